@@ -1,0 +1,5 @@
+public class SanguoOnline
+{
+    public int time;
+    public SanguoReward reward;
+}
