@@ -57,7 +57,7 @@ public class AwardPopupPanel : MonoBehaviour
 	/// <summary>
 	/// With an empty list the callback runs straight away and nothing is shown.
 	/// </summary>
-	public void initWidget(System.Collections.ArrayList list ,Callback call,AwakePopupType type = AwakePopupType.APT_Node)
+	public void initWidget(System.Collections.ArrayList list ,Callback call = null,AwakePopupType type = AwakePopupType.APT_Node)
     {
         if (playerUpgradeFX == null)
         {

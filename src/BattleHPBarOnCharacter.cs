@@ -46,7 +46,7 @@ public class BattleHPBarOnCharacter : MonoBehaviour {
 		}
 
 		// The left side uses one bar sprite, and all other sides use the other.
-		if (c.side == Character.Side.CS_LEFT) {
+		if (c.side == Character.Side.SIDE_LEFT) {
 			hp.spriteName = "renwuxuetiao";
 		} else {
 			hp.spriteName = "guaiwuxutiao";

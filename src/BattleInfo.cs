@@ -82,7 +82,7 @@ public class BattleInfo
 	/// Story stages carry the helper, difficulty, activity index, formation and chest count; unset
 	/// fields keep defaults.
 	/// </summary>
-	public static BattleInfo createTUITU(SanguoHero _helper, long _helperPlayerID, ArrayList _helperEquipList, int _stageSID, int _pveStageType, int _activityIndex, int _findex, int _chestCount)
+	public static BattleInfo createTUITU(SanguoHero _helper, long _helperPlayerID, ArrayList _helperEquipList, int _stageSID, int _pveStageType, int _activityIndex, int _findex, int _chestCount = 0)
 	{
 		BattleInfo bi = new BattleInfo ();
 		bi.battleType = BattleType.BT_推图;

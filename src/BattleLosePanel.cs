@@ -342,7 +342,7 @@ public class BattleLosePanel:SanguoPanel{
 			retry.SetActive(true);
 		}else if(Field.battleInfo.battleType==BattleInfo.BattleType.BT_试炼){
 			retry.SetActive (false);
-		}else if(Field.battleInfo.battleType==BattleInfo.BattleType.BT_未知
+		}else if(Field.battleInfo.battleType==BattleInfo.BattleType.BT_神秘入侵
 		         ||Field.battleInfo.battleType==BattleInfo.BattleType.BT_世界BOSS
 		         ||Field.battleInfo.battleType==BattleInfo.BattleType.BT_英雄预览
 		         ||Field.battleInfo.battleType==BattleInfo.BattleType.BT_DEBUG_副本测试

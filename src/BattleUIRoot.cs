@@ -324,7 +324,7 @@ public class BattleUIRoot : MonoBehaviour {
 	/// The stored values are read again by closeScreenFinished, which the screen animation is
 	/// expected to call.
 	/// </summary>
-	public void closeScreen(bool _nextIsCutScene, MonsterTemplate _nextBossTemplate,Callback _closeFinishedCallback, int _nextWave){
+	public void closeScreen(bool _nextIsCutScene, MonsterTemplate _nextBossTemplate,Callback _closeFinishedCallback, int _nextWave = -1){
 		closeFinishedCallback = _closeFinishedCallback;
 		nextIsCutScene = _nextIsCutScene;
 		nextBossTemplate = _nextBossTemplate;

@@ -89,7 +89,7 @@ public class BattleWinPanel : SanguoPanel
     public void registerBeforeBattle()
     {
         // For BT_巡回 nothing is recorded, and registed stays as it was.
-        if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_巡回) return;
+        if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_迷宫界面) return;
         this.beforeLevelDict.Clear();
         this.beforeExpRatioDict.Clear();
         this.beforeExpDict.Clear();

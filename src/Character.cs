@@ -526,7 +526,7 @@ public class Character : MonoBehaviour
             }
         }
 
-        if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_常规战斗)
+        if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_推图)
         {
             // In regular battles, the hat sid is read from the bigskillcamera field. It must parse
             // as an int, and only values above 0 add a hat.

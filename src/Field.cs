@@ -1205,7 +1205,7 @@ public class Field:MonoBehaviour
             isAutoFightOn = userSetAutoFight;
         }
         updateAutoFight();
-        if (battleInfo.battleType == BattleInfo.BattleType.BT_空)
+        if (battleInfo.battleType == BattleInfo.BattleType.BT_演示战斗)
         {
             uiRoot.ffLabel.text = LocalizationLoader.manager[50008];//跳过剧情
         }
@@ -1556,7 +1556,7 @@ public class Field:MonoBehaviour
         {
             // The cutscene-only battle type has no formation, so it handles fx and sid keys here
             // and returns before any formation is read.
-            if (battleInfo.battleType == BattleInfo.BattleType.BT_空)
+            if (battleInfo.battleType == BattleInfo.BattleType.BT_演示战斗)
             {
                 if (sid.Contains("fx"))
                 {
@@ -1840,7 +1840,7 @@ public class Field:MonoBehaviour
         // was the last wave and the win is played.
         if ((template.trigger % 10) == 1)
         {
-            if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_空) 
+            if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_演示战斗) 
             {
                 CreatePlayerNamePrefab.instance.initWidget();
             }
@@ -2575,7 +2575,7 @@ public class Field:MonoBehaviour
         c.behaviourType = behaviourType;
         c.follow = true;
         // Only normal hit behaviour launches the target into the air on impact.
-        if (behaviourType == SkillEffectTemplate.SkillBeattackedBehaviourType.SBBT_NORMAL)
+        if (behaviourType == SkillEffectTemplate.SkillBeattackedBehaviourType.SBBT_受击_浮空_非首次)
         {
             c.floatWhenHit = true;
         }
@@ -2616,7 +2616,7 @@ public class Field:MonoBehaviour
         c.moveDir = dir;
         c.behaviourType = behaviourType;
         c.follow = false;
-        if (behaviourType == SkillEffectTemplate.SkillBeattackedBehaviourType.SBBT_NORMAL)
+        if (behaviourType == SkillEffectTemplate.SkillBeattackedBehaviourType.SBBT_受击_浮空_非首次)
         {
             c.floatWhenHit = true;
         }
@@ -2874,7 +2874,7 @@ public class Field:MonoBehaviour
 
     private void winAnimFinished()
     {
-        if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_空 || Field.battleInfo.battleType == BattleInfo.BattleType.BT_世界BOSS ||
+        if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_演示战斗 || Field.battleInfo.battleType == BattleInfo.BattleType.BT_世界BOSS ||
             Field.battleInfo.battleType == BattleInfo.BattleType.BT_英雄预览 ||
             battleInfo.battleType == BattleInfo.BattleType.BT_DEBUG_英雄测试 ||
             Field.battleInfo.battleType == BattleInfo.BattleType.BT_竞技场 ||
@@ -3087,7 +3087,7 @@ public class Field:MonoBehaviour
         }
         else
         {
-            if (battleInfo.battleType == BattleInfo.BattleType.BT_空)
+            if (battleInfo.battleType == BattleInfo.BattleType.BT_演示战斗)
             {
                 return -1;
             }
@@ -3212,7 +3212,7 @@ public class Field:MonoBehaviour
                 this.beforeStar = SanguoPlayer.instance.getStageStar(Field.battleInfo.stageSID);
             }
         }
-        else if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_空)
+        else if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_演示战斗)
         {
             LoadSceneData.loadSceneName = "sanguohome";
             LoadScene.setNoteTypeAndStageID(NoteType.Type_all, -1);

@@ -252,7 +252,7 @@ public class FunctionHintComn
         /// </summary>
         public void setFunctionHint(RENRELIOBagPanel.RENRELIOBagOpenType openType, FunctionHintType type, long id, GameObject obj)
         {
-            if (openType != RENRELIOBagPanel.RENRELIOBagOpenType.OT_None || id <= 0)
+            if (openType != RENRELIOBagPanel.RENRELIOBagOpenType.WQPBOT_Main || id <= 0)
             {
                 return;
             }

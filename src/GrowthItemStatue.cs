@@ -148,7 +148,7 @@ public class GrowthItemStatue : MonoBehaviour
         // Leading byte of the reply is read and discarded to reach the reward payload.
         message.ReadByte();
 
-        sanguo.SanguoReward reward = message.ReadReward();
+        SanguoReward reward = message.ReadReward();
 
         ArrayList list = new ArrayList();
         list.Add(reward);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using sanguo;
 
 /// <summary>
 /// One entry in the guild list, with leader portrait, size, notice and a join or apply button.

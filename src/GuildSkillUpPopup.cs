@@ -1,5 +1,4 @@
 using UnityEngine;
-using sanguo;
 
 /// <summary>
 /// Popup that spends coins (type 0) or diamonds (type 1) on guild skill experience, within a daily

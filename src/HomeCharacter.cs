@@ -169,7 +169,7 @@ public class HomeCharacter : MonoBehaviour {
 		resourceRequest = DataFileDownloader.loadHatAsync("hat_" + template.resources);
 	}
 	
-	public void setCharacterBySID(int sid, int wakeCount, int capSid, bool _is2DModel){
+	public void setCharacterBySID(int sid, int wakeCount, int capSid = -1, bool _is2DModel = false){
 		is2DModel = _is2DModel;
 
 		if (internalCharGO != null) {
@@ -477,7 +477,7 @@ public class HomeCharacter : MonoBehaviour {
 	private int oldHeroSid = -1;
 	private int oldCapSid = -1; //this can be -1 as the default cap is completely left over and is indistinguishable
 
-	public void setCharacter(SanguoHero _hero, bool _isMonster, bool _is2DModel){
+	public void setCharacter(SanguoHero _hero, bool _isMonster = false, bool _is2DModel = false){
 		is2DModel = _is2DModel;
 
 		if (_hero != null) {

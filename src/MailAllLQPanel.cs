@@ -89,7 +89,7 @@ public class MailAllLQPanel : MonoBehaviour
 	/// <summary>
 	/// A button is hidden only when both its name and its callback are null.
 	/// </summary>
-	public void setOperation(string tishi, string name1, Callback call1, string name2, Callback call2)
+	public void setOperation(string tishi, string name1 = null, Callback call1 = null, string name2 = null, Callback call2 = null)
 	{
 		this.nameOperation1 = name1;
 		this.callOperation1 = call1;

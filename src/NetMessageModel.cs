@@ -44,6 +44,11 @@ public class NetMessageModel
 		}
 	}
 	
+	public void AddValue<T>(T value) where T : NetType
+	{
+		AddValue((object)value);
+	}
+	
 	
 	public ByteBuffer GetMessageBuffer()
 	{

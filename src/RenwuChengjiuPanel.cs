@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Ixlarel.Net;
-using Ixlarel.Asset;
-using CustomLitJson;
 
 public class RenwuChengjiuPanel : SanguoPanel
 {

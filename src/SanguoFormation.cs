@@ -5,6 +5,14 @@ using System.Collections.Generic;
 public class SanguoFormation
 {
     /// <summary>
+    /// Index of a formation in SanguoPlayer.formatioList: the arena team is the last one, 4.
+    /// </summary>
+    public enum FormationType
+    {
+        FT_竞技场 = 4,
+    }
+
+    /// <summary>
     /// Hero ids in team order; getForceForTeam skips ids of zero or below, so empty slots can hold
     /// 0.
     /// </summary>

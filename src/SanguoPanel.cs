@@ -62,7 +62,7 @@ public class SanguoPanel : MonoBehaviour {
 	public void setSanguoPanelInitData() {
 	}
 	
-    public virtual void onEnter(bool thisTimeAnimating,bool manuellyFinish = false)
+    public virtual void onEnter(bool thisTimeAnimating = true,bool manuellyFinish = false)
     {
 		gameObject.SetActive(true);
 
@@ -262,7 +262,7 @@ public class SanguoPanel : MonoBehaviour {
 		beginAnimFinished();
 	}
 
-	public virtual void onExit(bool thisTimeAnimating) {
+	public virtual void onExit(bool thisTimeAnimating = true) {
 		Vector2 offset = new Vector2(0,0);
 		if (moveDirection == MoveDirection.MD_Shang) {
 			offset = new Vector2(0, moveOffset);

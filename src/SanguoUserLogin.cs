@@ -19,7 +19,7 @@ public class SanguoUserLogin : BaseFPort
    /// <summary>
    /// 用户验证
    /// </summary>
-    public void userYanzheng(string accountName, string token, string channelID, Callback<NetMessageModel> callback, Callback noroleCallback, bool isReconnect = false)
+    public void userYanzheng(string accountName, string token, string channelID, Callback<NetMessageModel> callback, Callback noroleCallback = null, bool isReconnect = false)
     {
         _function = callback;
         _function2 = noroleCallback;

@@ -1,6 +1,5 @@
 using System.Security.Cryptography;
 using ICSharpCode.SharpZipLib.Zip;
-using JsonFx.Json;
 using LitJson;
 using UnityEngine;
 

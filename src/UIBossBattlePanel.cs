@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SdkUtil;
 
 public class UIBossBattlePanel:SanguoPanel {
 	
@@ -162,10 +161,10 @@ public class UIBossBattlePanel:SanguoPanel {
 			// list are hidden. A box whose hero template is missing keeps its earlier state.
 			if (i < m_specialHeroSid.Count){
 				SanguoItem item = null;
-				HeroTemplate template = HeroTemplate.getTemplate(m_specialHeroSid [i]);
-				if(template != null)
+				HeroTemplate heroTemplate = HeroTemplate.getTemplate(m_specialHeroSid [i]);
+				if(heroTemplate != null)
 				{
-					item = SanguoPlayer.getFlaseSanguoItem (99, template.sid, 1);
+					item = SanguoPlayer.getFlaseSanguoItem (99, heroTemplate.sid, 1);
 					if(i < 2)
 					{
 						//限制角色数量为2个

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Utils;
 /// <summary>
 /// History stack of screen ids, with a list of callbacks run after every push or pop.
 /// </summary>

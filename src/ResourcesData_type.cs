@@ -1,0 +1,7 @@
+/// <summary>
+/// Where a ResourcesDataModel entry comes from; normalRes is loaded through Resources.
+/// </summary>
+public enum ResourcesData_type
+{
+	normalRes,
+}

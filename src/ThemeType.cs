@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of a ThemeModel entry. Nothing in the game names a member.
+/// </summary>
+public enum ThemeType
+{
+}

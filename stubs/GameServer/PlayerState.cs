@@ -1,0 +1,284 @@
+// Stand-in game server: the in-memory accounts and player state the game server keeps, and their
+// wire forms in the layouts the client's readers take apart (SanguoPlayer.setState,
+// NetMessageModel.ReadHero/ReadItem/ReadFormation/ReadTask/ReadReward).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace GameServer
+{
+	/// <summary>
+	/// A sign-in account (SDK user or registered name); Role is null until a role is created.
+	/// </summary>
+	public class Account
+	{
+		public string User;
+		public string Password = string.Empty;
+		public PlayerState Role;
+	}
+
+	public class Hero
+	{
+		public int Sid;
+		public long Id;
+		public int Level = 1;
+		public int Exp;
+		public int Star = 1;
+		public int Awaken;
+		/// <summary>
+		/// Skill sid and level pairs.
+		/// </summary>
+		public List<int[]> Skills = new List<int[]>();
+	}
+
+	/// <summary>
+	/// A bag item; RawType is the client's item kind (1 material, 2 gem, 3 equipment, 4 gift,
+	/// 5 hero fragment, 6 equipment fragment, 7 exp material).
+	/// </summary>
+	public class Item
+	{
+		public int Sid;
+		public long Id;
+		public int Num = 1;
+		public int RawType = 1;
+		public int Level = 1;
+		public int Exp;
+	}
+
+	/// <summary>
+	/// One online-time reward step: seconds to wait, then gold and diamonds.
+	/// </summary>
+	public class OnlineStep
+	{
+		public int Time;
+		public int Gold;
+		public int Diamond;
+	}
+
+	/// <summary>
+	/// The game data rows the server builds state on, read from Assets/Resources/Data/NAME.json.
+	/// </summary>
+	public class GameData
+	{
+		readonly string dir;
+		readonly Dictionary<string, SortedDictionary<int, JsonElement>> cache = new Dictionary<string, SortedDictionary<int, JsonElement>>();
+
+		public GameData(string dir) { this.dir = dir; }
+
+		/// <summary>
+		/// Rows of a template by sid, in sid order (empty when the file is missing).
+		/// </summary>
+		public SortedDictionary<int, JsonElement> Rows(string name)
+		{
+			SortedDictionary<int, JsonElement> rows;
+			if (cache.TryGetValue(name, out rows)) return rows;
+			rows = new SortedDictionary<int, JsonElement>();
+			if (dir != null)
+			{
+				try
+				{
+					foreach (KeyValuePair<string, JsonElement> row in DataPack.ReadRows(Path.Combine(dir, name + ".json")))
+					{
+						int sid;
+						if (IntField(row.Value, "sid", out sid) || int.TryParse(row.Key, out sid)) rows[sid] = row.Value;
+					}
+				}
+				catch (Exception e)
+				{
+					Console.Error.WriteLine("[GameServer] data " + name + ": " + e.Message);
+				}
+			}
+			cache[name] = rows;
+			return rows;
+		}
+
+		public static bool IntField(JsonElement row, string field, out int value)
+		{
+			value = 0;
+			JsonElement e;
+			if (!row.TryGetProperty(field, out e)) return false;
+			if (e.ValueKind == JsonValueKind.Number) return e.TryGetInt32(out value);
+			return e.ValueKind == JsonValueKind.String && int.TryParse(e.GetString(), out value);
+		}
+
+		public int Int(JsonElement row, string field, int def)
+		{
+			int v;
+			return IntField(row, field, out v) ? v : def;
+		}
+	}
+
+	/// <summary>
+	/// A role: the numbers, heroes, bag, teams, guide progress and quests of one player.
+	/// </summary>
+	public class PlayerState
+	{
+		static long nextId = 1000000;
+
+		public static long NewId() { return System.Threading.Interlocked.Increment(ref nextId); }
+
+		public long Id;
+		public string Nickname;
+		public int Level = 1, Exp, Gold = 10000, Diamond = 100, Stamina = 60, TiliMax = 60, TiliMaxMax = 999;
+		public int Vip, Honor, Fragment, FriendshipDot, SkillDot, ChargeCount;
+		public int CreateTime;
+		public long GuildId;
+		public int BagCount = 100, EquipCount = 100;
+		public int SigninCount, ContinueLoginDays = 1, ActivityValue;
+		public bool TodaySignin, FirstChargeAward, YuekaAward;
+
+		public List<Hero> Heroes = new List<Hero>();
+		public List<Item> Items = new List<Item>();
+		/// <summary>
+		/// The normal teams and the arena team last (the client keeps 4 + 1); hero ids.
+		/// </summary>
+		public List<List<long>> Teams = new List<List<long>>();
+		public int DefaultTeam;
+		public long CaptainId = -1;
+		public Dictionary<int, int> Daily = new Dictionary<int, int>();
+		public Dictionary<int, int> Guide = new Dictionary<int, int>();
+		/// <summary>
+		/// Quests in progress: sid and condition values.
+		/// </summary>
+		public List<int[]> Tasks = new List<int[]>();
+		/// <summary>
+		/// Quests that can be taken (their sids).
+		/// </summary>
+		public List<int> WaitingTasks = new List<int>();
+		public List<int> OpenFunctions = new List<int>();
+
+		public List<OnlineStep> Online = new List<OnlineStep>
+		{
+			new OnlineStep { Time = 300, Gold = 1000 },
+			new OnlineStep { Time = 600, Gold = 2000 },
+			new OnlineStep { Time = 1800, Diamond = 20 },
+		};
+		public int OnlineIndex;
+
+		/// <summary>
+		/// A new role: the starting heroes (given sids, else the first hero of HeroTemplate, else
+		/// sid 1) in the first team as captain, and the first quest of TaskTemplate to take.
+		/// </summary>
+		public static PlayerState Create(string nickname, GameData data, int[] startHeroSids)
+		{
+			PlayerState p = new PlayerState();
+			p.Id = NewId();
+			p.Nickname = nickname;
+			p.CreateTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			for (int i = 0; i < 5; i++) p.Teams.Add(new List<long>());
+			SortedDictionary<int, JsonElement> heroRows = data.Rows("HeroTemplate");
+			int[] sids = startHeroSids;
+			if (sids == null || sids.Length == 0)
+			{
+				sids = new int[] { 1 };
+				foreach (int sid in heroRows.Keys) { sids[0] = sid; break; }
+			}
+			foreach (int sid in sids)
+			{
+				Hero h = new Hero { Sid = sid, Id = NewId() };
+				JsonElement row;
+				if (heroRows.TryGetValue(sid, out row))
+				{
+					h.Star = Math.Max(1, data.Int(row, "star", 1));
+					foreach (string f in new string[] { "skillsid1", "skillsid2", "skillsid3" })
+					{
+						int skill = data.Int(row, f, -1);
+						if (skill > 0) h.Skills.Add(new int[] { skill, 1 });
+					}
+				}
+				p.Heroes.Add(h);
+				p.Teams[0].Add(h.Id);
+			}
+			p.CaptainId = p.Heroes[0].Id;
+			foreach (int sid in data.Rows("TaskTemplate").Keys) { p.WaitingTasks.Add(sid); break; }
+			return p;
+		}
+
+		/// <summary>
+		/// The login reply after its status int, as SanguoPlayer.setState reads it.
+		/// </summary>
+		public void WriteState(MsgWriter w)
+		{
+			w.Byte(0);
+			WriteNumbers(w);
+			w.Long(Id).Str(Nickname).Int(CreateTime).Long(GuildId).Int(BagCount).Int(EquipCount);
+			// recruit prices (PT1, PT10, GJ1, GJ10, CJ1, CJ10, YQ), then free max/used pairs
+			w.Int(10000).Int(90000).Int(280).Int(2500).Int(500).Int(4500).Int(200);
+			w.Int(5).Int(0).Int(1).Int(0).Int(1).Int(0);
+			w.Int(SigninCount).Bool(TodaySignin).Bool(FirstChargeAward).Bool(YuekaAward).Int(ChargeCount).Int(ContinueLoginDays).Int(ActivityValue);
+			w.Int(0).Int(0).Int(0);
+			w.Byte(DefaultTeam).Long(CaptainId);
+			w.Short(Heroes.Count);
+			foreach (Hero h in Heroes) WriteHero(w, h);
+			w.Short(Items.Count);
+			foreach (Item it in Items) WriteItem(w, it);
+			w.Byte(Teams.Count);
+			for (int i = 0; i < Teams.Count; i++)
+			{
+				w.Str(string.Empty).Byte(Teams[i].Count);
+				foreach (long id in Teams[i]) w.Long(id);
+				w.Byte(0);
+			}
+			w.Short(0); // stages
+			w.Short(0); // map star awards
+			w.Byte(Daily.Count);
+			foreach (KeyValuePair<int, int> kv in Daily) w.Short(kv.Key).Int(kv.Value);
+			w.Short(Guide.Count);
+			foreach (KeyValuePair<int, int> kv in Guide) w.Short(kv.Key).Int(kv.Value);
+			w.Byte(Tasks.Count);
+			foreach (int[] t in Tasks) WriteTask(w, t);
+			w.Byte(OpenFunctions.Count);
+			foreach (int f in OpenFunctions) w.Short(f);
+		}
+
+		/// <summary>
+		/// The numbers block of the login reply and of the state push: level, exp, gold,
+		/// diamonds, stamina and its two caps, vip, honor, fragments, friendship and skill points.
+		/// </summary>
+		public void WriteNumbers(MsgWriter w)
+		{
+			w.Int(Level).Int(Exp).Int(Gold).Int(Diamond).Int(Stamina).Int(TiliMax).Int(TiliMaxMax)
+				.Int(Vip).Int(Honor).Int(Fragment).Int(FriendshipDot).Int(SkillDot);
+		}
+
+		public static void WriteHero(MsgWriter w, Hero h)
+		{
+			w.Short(h.Sid).Long(h.Id).Short(h.Level).Int(h.Exp).Int(h.Star).Int(h.Awaken);
+			w.Byte(0); // worn equipment
+			w.Byte(h.Skills.Count);
+			foreach (int[] s in h.Skills) w.Short(s[0]).Int(s[1]);
+		}
+
+		public static void WriteItem(MsgWriter w, Item it)
+		{
+			if (it == null)
+			{
+				w.Short(-1);
+				return;
+			}
+			w.Short(it.Sid).Long(it.Id).Short(it.Num).Int(it.RawType);
+			if (it.RawType == 3)
+			{
+				w.Int(it.Level).Int(it.Exp).Byte(0).Byte(0);
+			}
+		}
+
+		public static void WriteTask(MsgWriter w, int[] t)
+		{
+			w.Short(t[0]).Byte(t.Length - 1);
+			for (int i = 1; i < t.Length; i++) w.Short(t[i]);
+		}
+
+		/// <summary>
+		/// A reward in ReadReward's layout: an unused int, gold, diamonds, then the other amounts
+		/// at 0 and empty id lists.
+		/// </summary>
+		public static void WriteReward(MsgWriter w, int gold, int diamond)
+		{
+			w.Int(0).Int(gold).Int(diamond);
+			for (int i = 0; i < 8; i++) w.Int(0);
+			w.Byte(0).Int(0).Byte(0).Byte(0);
+		}
+	}
+}
