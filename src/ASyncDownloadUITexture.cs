@@ -6,6 +6,7 @@ using System.Collections;
 /// </summary>
 public class ASyncDownloadUITexture : MonoBehaviour {
 
+	public static string imageURL = "http://203.0.113.10/Resources/xuanchuanhua.png";
 	UITexture texture;
 	private bool downloading;
 	// Use this for initialization
@@ -25,7 +26,7 @@ public class ASyncDownloadUITexture : MonoBehaviour {
 	{
 		downloading = true;
 		
-		string url = "http://203.0.113.10/Resources/xuanchuanhua.png";
+		string url = imageURL;
 		WWW www = new WWW(url);
 		yield return www;
 

@@ -88,6 +88,8 @@ public class DataFileDownloader
 	};
 
 	public static string baseURL = "http://cdn.example/epicwar/client/raw/";
+	public static string cdnURL = "http://cdn.example/epicwar/client/raw/";
+	public static string cdnLowURL = "http://cdn.example/epicwar/client/raw/low/";
 
 	private static DownloadableDataInfo hatInfo = null;
 	private static DownloadableDataInfo commonInfo = null;
@@ -127,9 +129,9 @@ public class DataFileDownloader
 
 		if (SystemInfo.systemMemorySize <= MinSystemMemorySize) {
 			// 如果内存不高于最低配置，则使用低配贴图进行下载
-			baseURL = "http://cdn.example/epicwar/client/raw/low/";
+			baseURL = cdnLowURL;
 		} else {
-			baseURL = "http://cdn.example/epicwar/client/raw/";
+			baseURL = cdnURL;
 		}
 
 		unzipFolderName = Application.persistentDataPath + "/";

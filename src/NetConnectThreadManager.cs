@@ -18,6 +18,12 @@ public class NetConnectThreadManager : MonoBehaviour
 	/// </summary>
 	private bool _connecting;
 
+	/// <summary>
+	/// The connection connect() asked for. On a fast network it may open before GetNetConnect has
+	/// given it its callback; NetConnect then reports isNoConnected although it is open.
+	/// </summary>
+	private NetConnect _pending;
+
 	public static NetConnectThreadManager Instance
 	{
 		get
@@ -46,7 +52,7 @@ public class NetConnectThreadManager : MonoBehaviour
 		}
 		BaseFPort.isNoConnected = false;
 		manager._connecting = true;
-		ConnectManager.factory.GetNetConnect(BaseFPort.serverIP, BaseFPort.serverPort, manager.connectOpened);
+		manager._pending = ConnectManager.factory.GetNetConnect(BaseFPort.serverIP, BaseFPort.serverPort, manager.connectOpened);
 	}
 
 	/// <summary>
@@ -118,9 +124,16 @@ public class NetConnectThreadManager : MonoBehaviour
 		// NetConnect sets isNoConnected when the connect attempt fails.
 		if (_connecting && BaseFPort.isNoConnected)
 		{
-			_connecting = false;
 			BaseFPort.isNoConnected = false;
-			BaseFPort.showErrorPopup(2000);  //连接服务器失败
+			if (_pending != null && _pending.isActieve)
+			{
+				connectOpened(_pending);
+			}
+			else
+			{
+				_connecting = false;
+				BaseFPort.showErrorPopup(2000);  //连接服务器失败
+			}
 		}
 
 		TimerManager.manager().update();

@@ -13,13 +13,14 @@ public class ResUpdateManager : MonoBehaviour
 	public DataUpdateWidget dataUpdateWidget;
 	
 	public static int PLATFORM = 8;
+	public static string serverURL = "http://update.game.example:8502/";
     public static string getServerURL
     {
         get
         {
             string url = string.Empty;
                         
-            url = "http://update.game.example:8502/";
+            url = serverURL;
             return url;
         }
     }

@@ -90,14 +90,16 @@ public class UIButton : MonoBehaviour
 	}
 }
 
-/// A call kept for later: a delegate, or a method name on a target behaviour.
+/// A call kept for later: a delegate, or a method name on a target behaviour. Like Unity, a copy
+/// (Instantiate) keeps the target and method name but not a delegate.
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
-	MonoBehaviour mTarget;
-	string mMethodName;
-	Callback mCallback;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+	[NonSerialized] Callback mCallback;
 
 	public EventDelegate()
 	{

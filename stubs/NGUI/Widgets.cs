@@ -113,7 +113,7 @@ public class UISprite : UIBasicSprite
 
 public class UITexture : UIBasicSprite
 {
-	Texture mTexture;
+	[SerializeField] Texture mTexture;
 
 	public Texture mainTexture
 	{

@@ -1,0 +1,121 @@
+// The player's scene table: what each scene of the game holds, built as the Unity player would
+// load it from the scene files. Each builder makes the scene's root objects with their
+// components; the engine stand-in gives the fields left unset placeholder children. The game's
+// data (Assets/Resources/Data/*.json) is imported as the bytes the game's loader reads.
+using System.IO;
+using UnityEngine;
+
+public static class Scenes
+{
+	/// <summary>The scene the player starts with.</summary>
+	public const string First = "HotCheckScene";
+
+	/// <summary>Registers every scene (the first is build index 0) and the data import.</summary>
+	public static void Register()
+	{
+		EngineHost.RegisterImport(".json", ImportJson);
+		EngineHost.RegisterScene("HotCheckScene", BuildHotCheck);
+		EngineHost.RegisterScene("gameouter", BuildGameOuter);
+		EngineHost.RegisterScene("LoadScene", () => Root<LoadScene>("LoadScene"));
+		EngineHost.RegisterScene("sanguohome", BuildHome);
+		EngineHost.RegisterScene("sanguofx", BuildBattle);
+		EngineHost.RegisterScene("TitlesCartoonScene", BuildCartoon);
+	}
+
+	/// <summary>Points every address the client names at one HTTP server (the stand-in's BaseUrl).</summary>
+	public static void PointAt(string baseUrl)
+	{
+		ResUpdateManager.serverURL = baseUrl;
+		DataFileDownloader.cdnURL = baseUrl;
+		DataFileDownloader.cdnLowURL = baseUrl + "low/";
+		ASyncDownloadUITexture.imageURL = baseUrl + "Resources/xuanchuanhua.png";
+	}
+
+	/// <summary>Data/NAME.json becomes the serialized template table; other JSON stays text.</summary>
+	static byte[] ImportJson(string path)
+	{
+		if (Path.GetFileName(Path.GetDirectoryName(path)) == "Data")
+		{
+			byte[] bytes = GameServer.DataPack.Convert(path);
+			if (bytes != null) return bytes;
+		}
+		return File.ReadAllBytes(path);
+	}
+
+	static T Root<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	static T Child<T>(Component parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
+	static void Button(MonoBehaviour target, string name, string method)
+	{
+		Child<UIButton>(target, name).onClick.Add(new EventDelegate(target, method));
+	}
+
+	/// <summary>The update screen, and the object the SDKs answer to (kept for the whole run).</summary>
+	static void BuildHotCheck()
+	{
+		ResUpdateManager update = Root<ResUpdateManager>("ResUpdateManager");
+		update.dataUpdateWidget = Child<DataUpdateWidget>(update, "dataUpdateWidget");
+		update.dataUpdateWidget.gameObject.SetActive(false); // shown by initWidget
+		GameObject sdk = new GameObject(EngineHost.SdkCallbackObject);
+		sdk.AddComponent<TorteLioAndroidCallBack>();
+		sdk.AddComponent<BlyCallBack>();
+		Object.DontDestroyOnLoad(sdk);
+	}
+
+	/// <summary>The login screen with its buttons, the welcome notice and the role-name box.</summary>
+	static void BuildGameOuter()
+	{
+		LoginPanel login = Root<LoginPanel>("LoginPanel");
+		login.popupLayer = Child<PopupLayer>(login, "popupLayer").gameObject;
+		Button(login, "loginButton", "OnLoginClicked");
+		Button(login, "changeButton", "OnChangeClicked");
+		Button(login, "newUserButton", "OnNewUserClicked");
+		login.guideLabel = Child<UILabel>(login, "guideLabel");
+		login.guideLabel.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(login, "OnGuideClicked"));
+		Root<ObjWelcome>("ObjWelcome");
+		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
+	}
+
+	/// <summary>The main city with its settings (and their button), its sounds, and the panels its
+	/// entry reaches (online reward, quest marks, guide).</summary>
+	static void BuildHome()
+	{
+		SanguoHome home = Root<SanguoHome>("SanguoHome");
+		SystemSetPanel settings = Root<SystemSetPanel>("SystemSetPanel");
+		Child<UIButton>(home, "settingButton").onClick.Add(new EventDelegate(settings, "initWidget"));
+		AudioSourcePrefab sounds = Root<AudioSourcePrefab>("AudioSourcePrefab");
+		sounds.audio = new AudioSource[System.Enum.GetValues(typeof(AudioSourcePrefab.AudioSourceIndex)).Length];
+		for (int i = 0; i < sounds.audio.Length; i++) sounds.audio[i] = Child<AudioSource>(sounds, ((AudioSourcePrefab.AudioSourceIndex)i).ToString());
+		Root<OnLinePanel>("OnLinePanel");
+		Root<NPCTaskState>("NPCTaskState");
+		Root<GuideViewPanel>("GuideViewPanel");
+	}
+
+	/// <summary>The opening slideshow: three pictures; a tap on the panel goes on.</summary>
+	static void BuildCartoon()
+	{
+		TitlesCartoonPanel panel = Root<TitlesCartoonPanel>("TitlesCartoonPanel");
+		panel.ptTexture = new UITexture[3];
+		for (int i = 0; i < panel.ptTexture.Length; i++) panel.ptTexture[i] = Child<UITexture>(panel, "picture" + (i + 1));
+		panel.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(panel, "OnBackClicked"));
+	}
+
+	/// <summary>The battle field with its interface, and the role-name box of the demo battle.</summary>
+	static void BuildBattle()
+	{
+		Field field = Root<Field>("Field");
+		field.uiRoot = Root<BattleUIRoot>("BattleUIRoot");
+		Root<BattleMaze>("BattleMaze");
+		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
+	}
+}

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 1-3 of JOBS.md through the player's scene table and the server stand-in on loopback:
+/// launch and data update, login with server pick, register and role naming, the main city.
+/// </summary>
+public class StartTests : EngineTest, IDisposable
+{
+	const int MaxFrames = 900;
+
+	// One server for the run: DataFileDownloader keeps the data address of its first init.
+	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
+	{
+		Server s = new Server();
+		s.Start(0, 0);
+		return s;
+	});
+
+	static Server server { get { return shared.Value; } }
+
+	/// <summary>Closes the game connection and turns the guide back on (the game's defaults).</summary>
+	public void Dispose()
+	{
+		NetConnectThreadManager.disconnect();
+		GuideManage.isOpenGuide = true;
+		SanguoPlayer.isAllFunOpen = false;
+	}
+
+	/// <summary>A fresh device (own persistent folder, own SDK account) at the update screen.</summary>
+	void Launch(string account)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		EngineHost.PersistentDataPath = dir;
+		EngineHost.SdkAccount = account + ";token";
+		// A new process would init the downloader again for the new folder.
+		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Scenes.PointAt(server.BaseUrl);
+		Scenes.Register();
+		Application.LoadLevel(Scenes.First);
+		Host.Frames(2);
+	}
+
+	/// <summary>Job 1 up to the login screen: the data download is confirmed as a player would.</summary>
+	void UpdateData()
+	{
+		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
+		Assert.Equal("Game data needs to be downloaded. Download now?", Label("ResUpdateManager/dataUpdateWidget/contentLabel"));
+		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
+		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", EngineHost.Exceptions));
+	}
+
+	static void Tap(string path)
+	{
+		GameObject go = Host.Find(path);
+		Assert.True(go != null, "no active " + path);
+		UICamera.Tap(go);
+		Host.Frames(2);
+	}
+
+	static void Type(string path, string text)
+	{
+		GameObject go = Host.Find(path);
+		Assert.True(go != null, "no active " + path);
+		go.GetComponent<UIInput>().value = text;
+	}
+
+	static string Label(string path)
+	{
+		GameObject go = Host.Find(path);
+		UILabel label = go == null ? null : go.GetComponent<UILabel>();
+		return label == null ? null : label.text;
+	}
+
+	[Fact]
+	public void Job1_LaunchDownloadsDataAndOpensLogin()
+	{
+		Launch("job1");
+		UpdateData();
+		Assert.Equal("gameouter", Application.loadedLevelName);
+		string data = Path.Combine(EngineHost.PersistentDataPath, "data");
+		Assert.True(File.Exists(Path.Combine(data, "HeroTemplate.txt")));
+		Assert.True(Directory.Exists(Path.Combine(EngineHost.PersistentDataPath, "hotResource")));
+		Assert.Equal(server.DataCrc.ToString(), PlayerPrefs.GetString("zipdata_crc", "0"));
+		Assert.Equal(server.Version, Label("LoginPanel/LabelGameVersion"));
+		Assert.Equal(3, HeroTemplate.manager.Count);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void Job2_RegisterPickServerNameNewRoleAndLogOut()
+	{
+		string user = "job2-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		Launch(user);
+		UpdateData();
+
+		Type("LoginPanel/nameUI", user + "-reg");
+		Type("LoginPanel/passUI", "secret");
+		Tap("LoginPanel/newUserButton");
+		Until(() => server.Accounts.ContainsKey(user + "-reg") && SanguoPlayer.instance.gameToken == user + "-reg");
+
+		Tap("LoginPanel/changeButton");
+		Until(() => Host.Find("LoginPanel/serverPre/RootNode/cell(Clone)") != null);
+		Tap("LoginPanel/serverPre/RootNode/cell(Clone)");
+		Assert.Equal(server.TcpPort, BaseFPort.serverPort);
+
+		// The opening battle is skipped: the hidden keypad shows the guide switch, which turns it off.
+		foreach (char d in "200220") Tap("LoginPanel/VirtualWidget/VirtualButton" + d);
+		if (GuideManage.isOpenGuide) Tap("LoginPanel/guideLabel");
+		Assert.False(GuideManage.isOpenGuide);
+
+		Tap("LoginPanel/loginButton");
+		Until(() => Host.Find("CreatePlayerNamePrefab/confirmButton") != null && CreatePlayerNamePrefab.instance.transform.localPosition.x == 0);
+		Type("CreatePlayerNamePrefab/nameInput", "Zhao Yun");
+		Tap("CreatePlayerNamePrefab/confirmButton");
+		Until(() => Application.loadedLevelName == "sanguohome");
+		Assert.Equal("Zhao Yun", server.Accounts[user].Role.Nickname);
+		Assert.Equal("Zhao Yun", SanguoPlayer.instance.nickname);
+
+		// Logout from the settings returns to the login screen.
+		Tap("SanguoHome/settingButton");
+		Tap("SystemSetPanel/OutGameButtonSprite");
+		Until(() => Application.loadedLevelName == "gameouter" && Label("LoginPanel/serverNameUI") == server.ServerName);
+	}
+
+	[Fact]
+	public void Job3_MainCityShowsNameLevelGoldAndDiamonds()
+	{
+		string user = "job3-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		PlayerState role = PlayerState.Create("Cao Cao", server.Data, null);
+		role.Level = 3;
+		role.Gold = 12345;
+		role.Diamond = 678;
+		server.Accounts[user] = new Account { User = user, Role = role };
+		Launch(user);
+		UpdateData();
+
+		Tap("LoginPanel/loginButton");
+		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,345");
+		Host.Wait(1);
+		Assert.Equal("Cao Cao", Label("SanguoHome/topLeftWidget/nameLabel"));
+		Assert.Equal("3", Label("SanguoHome/topLeftWidget/lvlLabel"));
+		Assert.Equal("678", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
+		Assert.Contains("SanguoHome/topLeftWidget/nameLabel: Cao Cao", Host.Screen());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
