@@ -34,6 +34,8 @@ public static class Program
 		if (!url.EndsWith("/")) url += "/";
 		Console.Error.WriteLine("server " + url);
 
+		// A player's frames run at their real pace, so that `wait` lets that much real time pass too.
+		Host.FrameSleepMs = (int)(Host.FrameTime * 1000);
 		Scenes.PointAt(url);
 		Scenes.Register();
 		Application.LoadLevel(Scenes.First);

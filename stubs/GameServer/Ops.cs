@@ -9,7 +9,7 @@ using System.Net.Sockets;
 
 namespace GameServer
 {
-	public class Ops
+	public partial class Ops
 	{
 		/// <summary>
 		/// Status codes of the replies (the int every reader opens with).
@@ -214,7 +214,10 @@ namespace GameServer
 					return OK;
 				}
 			}
-			return Unhandled(port, sub);
+			int? area = Battle(s, role, port, sub, r, w) ?? City(s, role, port, sub, r, w) ?? Heroes(s, role, port, sub, r, w)
+				?? Items(s, role, port, sub, r, w) ?? Social(s, role, port, sub, r, w) ?? Trials(s, role, port, sub, r, w)
+				?? Events(s, role, port, sub, r, w);
+			return area ?? Unhandled(port, sub);
 		}
 
 		/// <summary>

@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests : EngineTest
+{
+	static T Off<T>(string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	[Fact]
+	public void CardsStackInTheirHerosSlotAndAStackIsSpentInOneCastOfItsSize()
+	{
+		Dictionary<int, BaseTemplate> savedSkills = SkillTemplate.manager;
+		Dictionary<int, BaseTemplate> savedHeroes = HeroTemplate.manager;
+		SkillTemplate.manager = new Dictionary<int, BaseTemplate>();
+		HeroTemplate.manager = new Dictionary<int, BaseTemplate>();
+		try
+		{
+			SkillTemplate.manager[801] = new SkillTemplate { sid = 801, priorityLevel = 50 };
+			SkillTemplate.manager[802] = new SkillTemplate { sid = 802, priorityLevel = 10 };
+			HeroTemplate.manager[11] = new HeroTemplate { sid = 11, asset1 = "liubei" };
+			HeroTemplate.manager[12] = new HeroTemplate { sid = 12, asset1 = "zhangfei" };
+			BattleCardManager manager = null;
+			BattleCardSlot fixedSlot = null, freeSlot = null;
+			List<BattleCard> cards = new List<BattleCard>();
+			var sw = System.Diagnostics.Stopwatch.StartNew(); string tm = "";
+			Frames.LoadScene("cards", () =>
+			{
+				new GameObject("cam").AddComponent<Camera>().tag = "MainCamera";
+				manager = new GameObject("cards").AddComponent<BattleCardManager>();
+				manager.enabled = false; // the conveyor is not driven here
+				fixedSlot = new GameObject("slot0").AddComponent<BattleCardSlot>();
+				freeSlot = new GameObject("slot1").AddComponent<BattleCardSlot>();
+				manager.slotList = new List<BattleCardSlot> { fixedSlot, freeSlot };
+				for (int i = 0; i < 4; i++) cards.Add(new GameObject("card" + i).AddComponent<BattleCard>());
+			});
+			tm += "load " + sw.ElapsedMilliseconds + ";";
+			Field.instance = Off<Field>("field"); // only its cast entry is reached
+			manager.moveSpeedToOp = 6000f; // as init sets it
+			manager.cardDisappearTime = 1f;
+
+			Character liubei = Off<Character>("liubei");
+			liubei.sid = 11;
+			Skill small = liubei.gameObject.AddComponent<Skill>();
+			small.sid = 801;
+			liubei.skills.Add(small);
+			liubei.ai = liubei.gameObject.AddComponent<AIStill>();
+			liubei.hurtBone = new GameObject("spine");
+			Character zhangfei = Off<Character>("zhangfei");
+			zhangfei.sid = 12;
+			Skill big = zhangfei.gameObject.AddComponent<Skill>();
+			big.sid = 802;
+
+			tm += "chars " + sw.ElapsedMilliseconds + ";";
+			// as init binds the slots
+			fixedSlot.setData(liubei, small, true);
+			freeSlot.setData(null, null, false);
+			for (int i = 0; i < 3; i++) cards[i].setData(liubei, small);
+			cards[3].setData(zhangfei, big);
+			Assert.Equal(BattleCardType.BCT_BigSkill, cards[3].type);
+
+			// dispatched from the pool as the conveyor does
+			manager.opZoneCards.Add(cards[0]);
+			cards[0].moveToSlot(fixedSlot);
+			Frames.Run(10);
+			Assert.False(fixedSlot.isSuper);
+			Assert.False(fixedSlot.countLabel.gameObject.activeSelf);
+
+			for (int i = 1; i < 3; i++)
+			{
+				manager.opZoneCards.Add(cards[i]);
+				cards[i].moveToSlot(fixedSlot);
+			}
+			manager.opZoneCards.Add(cards[3]);
+			cards[3].moveToSlot(freeSlot);
+			Frames.Run(10);
+			Assert.True(cards[3].isReady);
+			Assert.Equal(3, fixedSlot.getCardCount());
+			Assert.True(fixedSlot.isSuper);
+			Assert.True(fixedSlot.countLabel.gameObject.activeSelf);
+			Assert.Equal("*3", fixedSlot.countLabel.text);
+			Assert.Same(zhangfei, freeSlot.c); // a free slot is bound to its card's hero
+
+			tm += "stack " + sw.ElapsedMilliseconds + ";";
+			manager.useACard(cards[1]);
+			tm += "use " + sw.ElapsedMilliseconds + ";";
+			Assert.Equal(0, fixedSlot.getCardCount());
+			Assert.True(fixedSlot.isSlotLocked());
+			Assert.Equal(new[] { cards[3] }, manager.opZoneCards);
+			Assert.Equal(3, (int)typeof(AI).GetField("nextSmallSkillFactor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(liubei.ai));
+			Frames.Run(60);
+			Assert.True(cards[0] == null && cards[1] == null && cards[2] == null);
+
+			tm += "frames " + sw.ElapsedMilliseconds + ";";
+			Assert.Fail(tm);
+			manager.removeAllCardFor(zhangfei); // his hero fell
+			Assert.Null(freeSlot.c);
+			Assert.Equal(0, freeSlot.getCardCount());
+			Assert.Same(liubei, fixedSlot.c);
+		}
+		finally
+		{
+			SkillTemplate.manager = savedSkills;
+			HeroTemplate.manager = savedHeroes;
+			Field.instance = null;
+		}
+	}
+
+	[Fact]
+	public void BuffsChangeAPropertyForTheirTimeAndAStunHoldsTheAIUntilRemoved()
+	{
+		Dictionary<int, BaseTemplate> saved = BuffTemplate.manager;
+		BuffTemplate.manager = new Dictionary<int, BaseTemplate>();
+		try
+		{
+			BuffTemplate.manager[9301] = new BuffTemplate { sid = 9301, effectType = 300, propertytype = (int)CharacterDataModel.PropertyType.PT_patk, value = 10, coefvalue = 2, duration = 5 };
+			BuffTemplate.manager[9100] = new BuffTemplate { sid = 9100, effectType = 100, duration = 3 };
+			CharacterDataModel caster = new GameObject("caster").AddComponent<CharacterDataModel>();
+			CharacterDataModel target = new GameObject("target").AddComponent<CharacterDataModel>();
+			MonsterTemplate mt = new MonsterTemplate { sid = 1, level = 5, hp = 1000 };
+			caster.init(null, mt);
+			target.init(null, mt);
+			float patk = target.getValue(CharacterDataModel.PropertyType.PT_patk);
+
+			Buff buff = target.addBuff(caster, 9301, 3, 2);
+			Assert.Equal(patk, target.getValue(CharacterDataModel.PropertyType.PT_patk)); // not before execute
+			buff.execute();
+			Assert.Equal(patk + (10 + 2 * 3) * 2, target.getValue(CharacterDataModel.PropertyType.PT_patk));
+			Frames.Run(95, 0.1f); // a stat buff lasts its duration times the factor: 10 s
+			Assert.Equal(patk + 32, target.getValue(CharacterDataModel.PropertyType.PT_patk));
+			Frames.Run(10, 0.1f);
+			Assert.Equal(patk, target.getValue(CharacterDataModel.PropertyType.PT_patk));
+			Assert.True(buff == null);
+
+			Assert.True(target.allowWakeAI());
+			target.addBuff(caster, 9100, 1, 1);
+			target.addBuff(caster, 9301, 1, 1).execute();
+			Assert.False(target.allowWakeAI());
+			target.removeAllBuffs();
+			Assert.True(target.allowWakeAI());
+			Assert.Equal(patk, target.getValue(CharacterDataModel.PropertyType.PT_patk));
+		}
+		finally
+		{
+			BuffTemplate.manager = saved;
+		}
+	}
+}
