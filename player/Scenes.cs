@@ -99,6 +99,12 @@ public static class Scenes
 		Root<OnLinePanel>("OnLinePanel");
 		Root<NPCTaskState>("NPCTaskState");
 		Root<GuideViewPanel>("GuideViewPanel");
+		TrialScenes.AddToHome(home);
+		CityScenes.AddToHome(home);
+		HeroScenes.AddToHome(home);
+		ItemScenes.AddToHome(home);
+		EventScenes.AddToHome(home);
+		SocialScenes.AddToHome(home);
 	}
 
 	/// <summary>The opening slideshow: three pictures; a tap on the panel goes on.</summary>
@@ -114,7 +120,25 @@ public static class Scenes
 	static void BuildBattle()
 	{
 		Field field = Root<Field>("Field");
+		// The scene's settings: jump height and times, the push-back friction, AI on both sides.
+		field.floatHeight = 2f;
+		field.floatUpTime = 0.4f;
+		field.floatDownTime = 0.3f;
+		field.friction = 20f;
+		field.playerWithAI = true;
+		field.monsterWithAI = true;
+		field.mycamera = Child<MyCamera>(field, "mycamera");
+		field.mycamera.gameObject.AddComponent<Camera>().tag = "MainCamera";
 		field.uiRoot = Root<BattleUIRoot>("BattleUIRoot");
+		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
+		BattleCardManager cards = Child<BattleCardManager>(field.uiRoot, "cards");
+		cards.slotList = new System.Collections.Generic.List<BattleCardSlot>();
+		for (int i = 0; i < 5; i++) cards.slotList.Add(Child<BattleCardSlot>(cards, "slot" + i));
+		Child<BattleCardGenerator>(field.uiRoot, "cardGenerator");
+		Child<BattleEnergyManager>(field.uiRoot, "energy");
+		Child<BattleUIHand>(field.uiRoot, "hand");
+		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
+		Root<BattleLogManager>("BattleLogManager");
 		Root<BattleMaze>("BattleMaze");
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}

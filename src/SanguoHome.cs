@@ -25,6 +25,12 @@ public class SanguoHome : MonoBehaviour
 	public static bool isxialaShowing = false;
 
 	/// <summary>
+	/// Texts waiting for the marquee (server notices); Update scrolls them when no marquee is
+	/// running.
+	/// </summary>
+	public static List<string> marqueeList = new List<string>();
+
+	/// <summary>
 	/// Set by the lose screen together with the battle type BT_战斗失败; the city then opens
 	/// that function once.
 	/// </summary>
@@ -130,6 +136,8 @@ public class SanguoHome : MonoBehaviour
 	{
 		instance = this;
 		popupLayerCode = popupLayer.GetComponent<PopupLayer>();
+		// The pools of item boxes and hero cards the city's lists take their cells from.
+		CacheManage.getInstance.initAllCache(gameObject);
 	}
 
 	void OnDestroy()
@@ -138,6 +146,19 @@ public class SanguoHome : MonoBehaviour
 		{
 			instance = null;
 		}
+		if (SanguoPlayer.instance != null)
+		{
+			SanguoPlayer.instance.stateCallbackList.Remove(refreshFunctionHint);
+		}
+	}
+
+	/// <summary>
+	/// The red-dot hints of the city follow the player's state (a new mail or friend request);
+	/// the bag's hint lists are worked out by the bag screens (initBagData).
+	/// </summary>
+	private void refreshFunctionHint()
+	{
+		FunctionHintComn.getInstance.updateUI();
 	}
 
 	void Start()
@@ -154,6 +175,7 @@ public class SanguoHome : MonoBehaviour
 		UIEventListener.Get(touchPanel.gameObject).onPress = onTouchPress;
 		bindButton("gameActivity", OnGameActivityClicked);
 		bindButton("main_HeroBag", OnHeroBagClicked);
+		bindButton("main_bag", OnBagClicked);
 		bindButton("main_stage_open", OnStageOpenClicked);
 
 		// The HUD slides in; the task list finishes its entry when its reply arrives.
@@ -167,6 +189,8 @@ public class SanguoHome : MonoBehaviour
 		taskWidget.initWidget();
 		homeLineWidget.initWidget();
 		BtnFunManager.getInstance().ReSortOpenBtn(-1);
+		SanguoPlayer.instance.stateCallbackList.Add(refreshFunctionHint);
+		refreshFunctionHint();
 	}
 
 	private void bindButton(string name, UIEventListener.VoidDelegate call)
@@ -185,6 +209,13 @@ public class SanguoHome : MonoBehaviour
 			string[] list = xialaList.ToArray();
 			xialaList.Clear();
 			UIDialogManager.getInstance().ShowXialaUI(list, UI_camera.transform);
+		}
+		if (marqueeList.Count > 0 && !isMarqueeShowing)
+		{
+			string[] list = marqueeList.ToArray();
+			marqueeList.Clear();
+			isMarqueeShowing = true;
+			UIDialogManager.getInstance().ShowMarqueeUI(list, UI_camera.transform);
 		}
 		RenwuChengjiuSpriteDia.SetActive(isRenwuChengjiuDia);
 		updateBossCdTime();
@@ -537,9 +568,22 @@ public class SanguoHome : MonoBehaviour
 		RENRELIOHeroBagPanel.instance.initWidget(backFromPanel);
 	}
 
+	/// <summary>
+	/// The campaign button opens the chapter list; a chapter opens its stage map.
+	/// </summary>
+	/// <summary>
+	/// The item bag: its main mode (equipment first); closing it gives the city back.
+	/// </summary>
+	void OnBagClicked(GameObject obj)
+	{
+		touchPanel.onExit(false);
+		RENRELIOBagPanel.instance.initWidget(RENRELIOBagPanel.RENRELIOBagOpenType.WQPBOT_Main, -1, backFromPanel);
+		RENRELIOBagPanel.instance.onEnter(false);
+	}
+
 	void OnStageOpenClicked(GameObject obj)
 	{
-		onStageClicked();
+		WorldPanel.instance.initWidget();
 	}
 
 	private void backFromPanel()
@@ -562,6 +606,22 @@ public class SanguoHome : MonoBehaviour
 		onStageClicked();
 	}
 
+	/// <summary>
+	/// The friends button: the friend list, requests and stamina gifts are fetched first, since
+	/// the friends screen opens on the page their count chooses.
+	/// </summary>
+	public void OnFriendClicked()
+	{
+		SanguoNetFriend netFriend = new SanguoNetFriend();
+		netFriend.getFriendInit(returnFriendInit);
+	}
+
+	private void returnFriendInit(NetMessageModel message)
+	{
+		SanguoPlayer.instance.setFriendState(message);
+		FriendSystemPanel.instance.initWidget();
+	}
+
 	public void OnRechargeClicked()
 	{
 		UIDialogManager.getInstance().ShowChongZhiPanel(false, false);
@@ -579,6 +639,60 @@ public class SanguoHome : MonoBehaviour
 			currentJumpActivity = string.Empty;
 			shortcut(RunActivityPanel.instance.gameObject, page);
 		}
+	}
+
+	/// <summary>
+	/// Opens the daily missions and achievements: the daily list, then the achievement list, then
+	/// the panel.
+	/// </summary>
+	public void OnRenwuChengjiuClicked()
+	{
+		new SanguoNetTask().getDalyMissionList(returnDalyMissionList);
+	}
+
+	/// <summary>
+	/// Reply: byte, byte count, per mission short sid, int progress, byte state (0 running, 1 done,
+	/// 2 claimed); byte count, per activity chest taken its int threshold.
+	/// </summary>
+	private void returnDalyMissionList(NetMessageModel message)
+	{
+		message.ReadByte();
+		RenwuChengjiuPanel.m_dalymissionList.Clear();
+		int count = message.ReadByte();
+		for (int i = 0; i < count; i++)
+		{
+			DalyMissionInfo info = new DalyMissionInfo();
+			info.sid = message.ReadShort();
+			info.num = message.ReadInt();
+			info.statue = message.ReadByte();
+			RenwuChengjiuPanel.m_dalymissionList.Add(info);
+		}
+		RenwuChengjiuPanel.instance.getedAcAwardList.Clear();
+		count = message.ReadByte();
+		for (int i = 0; i < count; i++)
+		{
+			RenwuChengjiuPanel.instance.getedAcAwardList.Add(message.ReadInt());
+		}
+		new SanguoNetAchievement().getAchievementList(returnAchievementList);
+	}
+
+	/// <summary>
+	/// Reply: byte, short count, per achievement short sid, long progress, byte state.
+	/// </summary>
+	private void returnAchievementList(NetMessageModel message)
+	{
+		message.ReadByte();
+		RenwuChengjiuPanel.m_achievementList.Clear();
+		int count = message.ReadShort();
+		for (int i = 0; i < count; i++)
+		{
+			AchieveMentInfo info = new AchieveMentInfo();
+			info.sid = message.ReadShort();
+			info.num = message.ReadLong();
+			info.statue = message.ReadByte();
+			RenwuChengjiuPanel.m_achievementList.Add(info);
+		}
+		RenwuChengjiuPanel.instance.initWidget();
 	}
 
 	public void onExitGameSet()

@@ -438,7 +438,10 @@ public class SanguoPlayer
 	/// 5 daily states (readStageDict);
 	/// 6 a new mail (ReadMail);
 	/// 7 a friend request (ReadFriend);
-	/// 8 an event by name (string), whose monitor callbacks run.
+	/// 8 an event by name (string), whose monitor callbacks run;
+	/// 9 marquee texts: byte n strings, scrolled across the main city (SanguoHome.marqueeList);
+	/// 10 drop-down notices: byte n strings (SanguoHome.xialaList);
+	/// 11 a chat line of another player (ReadChat), filed by SystemChatPanel.receiveChat.
 	/// </summary>
 	public void boardcastHandler(NetMessageModel message)
 	{
@@ -507,6 +510,61 @@ public class SanguoPlayer
 			case 8:
 				executeMonitor(message.ReadString());
 				break;
+			case 9:
+				count = message.ReadByte();
+				for (int i = 0; i < count; i++)
+				{
+					SanguoHome.marqueeList.Add(message.ReadString());
+				}
+				break;
+			case 10:
+				count = message.ReadByte();
+				for (int i = 0; i < count; i++)
+				{
+					SanguoHome.xialaList.Add(message.ReadString());
+				}
+				break;
+			case 11:
+				SystemChatPanel.receiveChat(message.ReadChat());
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The friend screen's data (SanguoNetFriend.getFriendInit) replaces the friend state: the sub
+	/// byte, byte n friends (ReadFriend; time is when the friendship began, unix seconds), byte n
+	/// friend requests (ReadFriend), byte n stamina gifts from friends (long id, bool claimed),
+	/// byte n friends sent stamina today (long id).
+	/// </summary>
+	public void setFriendState(NetMessageModel message)
+	{
+		message.ReadByte();
+		friendArray.Clear();
+		int count = message.ReadByte();
+		for (int i = 0; i < count; i++)
+		{
+			SanguoFriend friend = message.ReadFriend();
+			friend.friendAddTime = friend.time * 1000L;
+			friendArray.Add(friend);
+		}
+		friendReqArray.Clear();
+		count = message.ReadByte();
+		for (int i = 0; i < count; i++)
+		{
+			friendReqArray.Add(message.ReadFriend());
+		}
+		friendTili.Clear();
+		count = message.ReadByte();
+		for (int i = 0; i < count; i++)
+		{
+			long friendId = message.ReadLong();
+			friendTili[friendId] = message.ReadBool();
+		}
+		myTili.Clear();
+		count = message.ReadByte();
+		for (int i = 0; i < count; i++)
+		{
+			myTili[message.ReadLong()] = 0;
 		}
 	}
 

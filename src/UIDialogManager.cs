@@ -91,10 +91,24 @@ public class UIDialogManager
 	}
 	#endregion
 
+	#region 跑马灯
+	/// <summary>
+	/// Scrolls the texts once; the marquee closes itself after the last one.
+	/// </summary>
+	public void ShowMarqueeUI(string[] list, Transform parent)
+	{
+		if (marqueeObj == null)
+		{
+			marqueeObj = createDialog("UImarquee", parent);
+		}
+		marqueeObj.GetComponent<UImarquee>().showMarquee(list);
+	}
+
 	public void CloseMarqueeUI()
 	{
 		destroyDialog(ref marqueeObj);
 	}
+	#endregion
 
 	#region 获得新英雄
 	public void ShowGetNewHeroUI(GameObject parent, int sid, Callback call, bool isRepeat = false)
@@ -139,6 +153,7 @@ public class UIDialogManager
 	{
 		destroyDialog(ref zhaoCaiObj);
 		zhaoCaiObj = createDialog("UiGoldAdd", null);
+		zhaoCaiObj.GetComponent<UiGoldAdd>();
 	}
 
 	public void CloseZhaoCaiUI()
@@ -151,6 +166,7 @@ public class UIDialogManager
 	{
 		destroyDialog(ref tiliAddObj);
 		tiliAddObj = createDialog("UiTiliAdd", parent == null ? null : parent.transform);
+		tiliAddObj.GetComponent<UiTiliAdd>();
 	}
 
 	public void CloseTiliAddUI()

@@ -103,6 +103,7 @@ namespace GameServer
 			}
 			byte[] payload = new MsgWriter().Int(status).Bytes(w.ToArray()).ToArray();
 			session.Send(Frame.Reply(port, num, status, payload));
+			if (status == OK) SocialAfterSignIn(session, port);
 		}
 
 		int Unhandled(int port, int sub)

@@ -30,6 +30,11 @@ namespace GameServer
 		/// Skill sid and level pairs.
 		/// </summary>
 		public List<int[]> Skills = new List<int[]>();
+		/// <summary>
+		/// Worn equipment by slot (EquipTemplate.position 0-5); null is an empty slot. The
+		/// pieces stay in the role's Items too.
+		/// </summary>
+		public Item[] Equip = new Item[6];
 	}
 
 	/// <summary>
@@ -44,6 +49,13 @@ namespace GameServer
 		public int RawType = 1;
 		public int Level = 1;
 		public int Exp;
+		/// <summary>
+		/// Equipment only: the gem sockets (null entry = empty socket), the random attributes
+		/// (type, value) and an enchant/reroll result waiting to be saved.
+		/// </summary>
+		public Item[] Gems = new Item[0];
+		public List<int[]> Attrs = new List<int[]>();
+		public List<int[]> NewAttrs;
 	}
 
 	/// <summary>
@@ -54,6 +66,22 @@ namespace GameServer
 		public int Time;
 		public int Gold;
 		public int Diamond;
+	}
+
+	/// <summary>
+	/// A campaign stage the role has opened: played flag, attacks today, bought resets, boss chest
+	/// taken, the three stars (1 earned), and the role's best combo and clear time (ranks).
+	/// </summary>
+	public class StageState
+	{
+		public int Sid;
+		public bool Played;
+		public int Attacks;
+		public int Resets;
+		public bool BossGift;
+		public int[] Stars = new int[3];
+		public int Combo;
+		public int Time;
 	}
 
 	/// <summary>
@@ -135,6 +163,10 @@ namespace GameServer
 		/// </summary>
 		public List<List<long>> Teams = new List<List<long>>();
 		public int DefaultTeam;
+		/// <summary>
+		/// The helpers (hbList) set for a team, by team index.
+		/// </summary>
+		public Dictionary<int, List<long>> Helpers = new Dictionary<int, List<long>>();
 		public long CaptainId = -1;
 		public Dictionary<int, int> Daily = new Dictionary<int, int>();
 		public Dictionary<int, int> Guide = new Dictionary<int, int>();
@@ -147,6 +179,29 @@ namespace GameServer
 		/// </summary>
 		public List<int> WaitingTasks = new List<int>();
 		public List<int> OpenFunctions = new List<int>();
+		/// <summary>
+		/// Opened campaign stages, and per chapter the star counts whose gift is taken.
+		/// </summary>
+		public List<StageState> Stages = new List<StageState>();
+		public Dictionary<int, List<int>> MapAwards = new Dictionary<int, List<int>>();
+		/// <summary>
+		/// Gold and stamina bought with diamonds today (the price doubles every two buys).
+		/// </summary>
+		public int GoldBuys, TiliBuys;
+		/// <summary>
+		/// Achievements done (requestDoneAch).
+		/// </summary>
+		public List<int> DoneAchievements = new List<int>();
+		/// <summary>
+		/// Events (OpsEvents): today's daily missions (sid, progress, state 0 running / 1 done /
+		/// 2 claimed; null until first listed), the activity chests taken (thresholds) and the
+		/// achievements claimed.
+		/// </summary>
+		public List<int[]> DailyMissions;
+		public List<int> ChestsTaken = new List<int>();
+		public List<int> AchievementsClaimed = new List<int>();
+
+		public StageState GetStage(int sid) { return Stages.Find(st => st.Sid == sid); }
 
 		public List<OnlineStep> Online = new List<OnlineStep>
 		{
@@ -155,6 +210,10 @@ namespace GameServer
 			new OnlineStep { Time = 1800, Diamond = 20 },
 		};
 		public int OnlineIndex;
+		/// <summary>
+		/// Mail, friends, likes, recruit and shop state (OpsSocial).
+		/// </summary>
+		public SocialState Social = new SocialState();
 
 		/// <summary>
 		/// A new role: the starting heroes (given sids, else the first hero of HeroTemplate, else
@@ -192,6 +251,9 @@ namespace GameServer
 			}
 			p.CaptainId = p.Heroes[0].Id;
 			foreach (int sid in data.Rows("TaskTemplate").Keys) { p.WaitingTasks.Add(sid); break; }
+			foreach (int sid in data.Rows("StageTemplate").Keys) { p.Stages.Add(new StageState { Sid = sid }); break; }
+			Ops.GiveStartItems(p, data);
+			Ops.GiveHeroStart(p, data);
 			return p;
 		}
 
@@ -220,8 +282,14 @@ namespace GameServer
 				foreach (long id in Teams[i]) w.Long(id);
 				w.Byte(0);
 			}
-			w.Short(0); // stages
-			w.Short(0); // map star awards
+			w.Short(Stages.Count);
+			foreach (StageState st in Stages) WriteStage(w, st, Nickname, Level, null, null);
+			w.Short(MapAwards.Count);
+			foreach (KeyValuePair<int, List<int>> kv in MapAwards)
+			{
+				w.Short(kv.Key).Byte(kv.Value.Count);
+				foreach (int star in kv.Value) w.Short(star);
+			}
 			w.Byte(Daily.Count);
 			foreach (KeyValuePair<int, int> kv in Daily) w.Short(kv.Key).Int(kv.Value);
 			w.Short(Guide.Count);
@@ -245,7 +313,8 @@ namespace GameServer
 		public static void WriteHero(MsgWriter w, Hero h)
 		{
 			w.Short(h.Sid).Long(h.Id).Short(h.Level).Int(h.Exp).Int(h.Star).Int(h.Awaken);
-			w.Byte(0); // worn equipment
+			w.Byte(h.Equip.Length); // worn equipment
+			foreach (Item e in h.Equip) WriteItem(w, e);
 			w.Byte(h.Skills.Count);
 			foreach (int[] s in h.Skills) w.Short(s[0]).Int(s[1]);
 		}
@@ -260,8 +329,55 @@ namespace GameServer
 			w.Short(it.Sid).Long(it.Id).Short(it.Num).Int(it.RawType);
 			if (it.RawType == 3)
 			{
-				w.Int(it.Level).Int(it.Exp).Byte(0).Byte(0);
+				w.Int(it.Level).Int(it.Exp).Byte(it.Gems.Length);
+				foreach (Item g in it.Gems) WriteItem(w, g);
+				w.Byte(it.Attrs.Count);
+				foreach (int[] a in it.Attrs) w.Short(a[0]).Int(a[1]);
 			}
+		}
+
+		/// <summary>
+		/// NetMessageModel.ReadStage: sid, played, attacks, resets, boss chest taken, the stars,
+		/// the two rank lists when given (by combo, by time), then the role's own two entries.
+		/// </summary>
+		public static void WriteStage(MsgWriter w, StageState st, string name, int level, List<PlayerState> byCombo, List<PlayerState> byTime)
+		{
+			w.Short(st.Sid).Bool(st.Played).Int(st.Attacks).Int(st.Resets).Bool(st.BossGift);
+			w.Byte(st.Stars.Length);
+			foreach (int star in st.Stars) w.Byte(star);
+			w.Bool(byCombo != null);
+			if (byCombo != null)
+			{
+				w.Byte(byCombo.Count);
+				foreach (PlayerState p in byCombo) p.WriteStageRank(w, st.Sid, true);
+				w.Byte(byTime.Count);
+				foreach (PlayerState p in byTime) p.WriteStageRank(w, st.Sid, false);
+			}
+			WriteRank(w, name, level, st.Combo, 0);
+			WriteRank(w, name, level, st.Time, 0);
+		}
+
+		/// <summary>
+		/// ReadStageRank of this role on a stage: name, level, best combo or time, captain sid and
+		/// the sids of the first team.
+		/// </summary>
+		public void WriteStageRank(MsgWriter w, int sid, bool combo)
+		{
+			StageState st = GetStage(sid);
+			Hero captain = Heroes.Find(h => h.Id == CaptainId);
+			w.Str(Nickname).Int(Level).Int(st == null ? 0 : (combo ? st.Combo : st.Time)).Short(captain == null ? 0 : captain.Sid);
+			List<long> team = Teams.Count > 0 ? Teams[0] : new List<long>();
+			w.Byte(team.Count);
+			foreach (long id in team)
+			{
+				Hero h = Heroes.Find(x => x.Id == id);
+				w.Short(h == null ? 0 : h.Sid);
+			}
+		}
+
+		static void WriteRank(MsgWriter w, string name, int level, int value, int captainSid)
+		{
+			w.Str(name).Int(level).Int(value).Short(captainSid).Byte(0);
 		}
 
 		public static void WriteTask(MsgWriter w, int[] t)

@@ -489,7 +489,9 @@ namespace UnityEngine
 
 		static readonly List<Type> fillChain = new List<Type>();
 
-		/// <summary>Gives each null serialized GameObject/Component field of c a placeholder child named after it.</summary>
+		/// <summary>Gives each null serialized GameObject/Component field of c a placeholder child named after it,
+		/// each null serialized List an empty one (as Unity deserializes them), and each null art
+		/// reference (material, texture, clip...) a blank asset.</summary>
 		internal static void FillPlaceholders(Component c, int depth)
 		{
 			Type type = c.GetType();
@@ -500,6 +502,31 @@ namespace UnityEngine
 				foreach (FieldInfo f in Serialization.SerializedFields(type, false))
 				{
 					Type ft = f.FieldType;
+					// A serialized List is never null in Unity either.
+					if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						if (f.GetValue(c) == null) f.SetValue(c, Activator.CreateInstance(ft));
+						continue;
+					}
+					if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) && ft != typeof(Object)
+						&& !ft.IsAbstract && ft.Namespace == "UnityEngine")
+					{
+						// Art (material, texture, clip...) the prefab would reference: a blank asset.
+						if (f.GetValue(c) as Object == null)
+						{
+							Object blank = (Object)Serialization.Blank(ft);
+							blank.name = f.Name;
+							blank.m_asset = true;
+							f.SetValue(c, blank);
+						}
+						continue;
+					}
+					// A serialized array is never null in Unity: empty unless the data fills it.
+					if (ft.IsArray && f.GetValue(c) == null)
+					{
+						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+						continue;
+					}
 					bool isGo = ft == typeof(GameObject);
 					bool isComp = typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component)
 						&& ft != typeof(Behaviour) && ft != typeof(MonoBehaviour) && !fillChain.Contains(ft);

@@ -27,36 +27,49 @@ public class BattleTests : EngineTest
 			HeroTemplate.manager[12] = new HeroTemplate { sid = 12, asset1 = "zhangfei" };
 			BattleCardManager manager = null;
 			BattleCardSlot fixedSlot = null, freeSlot = null;
+			Character liubei = null, zhangfei = null;
+			Skill small = null, big = null;
 			List<BattleCard> cards = new List<BattleCard>();
-			var sw = System.Diagnostics.Stopwatch.StartNew(); string tm = "";
-			Frames.LoadScene("cards", () =>
+			Loop.LoadScene("cards", () =>
 			{
 				new GameObject("cam").AddComponent<Camera>().tag = "MainCamera";
+				liubei = Off<Character>("liubei");
+				liubei.sid = 11;
+				small = liubei.gameObject.AddComponent<Skill>();
+				small.sid = 801;
+				liubei.skills.Add(small);
+				liubei.ai = liubei.gameObject.AddComponent<AIStill>();
+				zhangfei = Off<Character>("zhangfei");
+				zhangfei.sid = 12;
+				big = zhangfei.gameObject.AddComponent<Skill>();
+				big.sid = 802;
 				manager = new GameObject("cards").AddComponent<BattleCardManager>();
 				manager.enabled = false; // the conveyor is not driven here
 				fixedSlot = new GameObject("slot0").AddComponent<BattleCardSlot>();
 				freeSlot = new GameObject("slot1").AddComponent<BattleCardSlot>();
 				manager.slotList = new List<BattleCardSlot> { fixedSlot, freeSlot };
-				for (int i = 0; i < 4; i++) cards.Add(new GameObject("card" + i).AddComponent<BattleCard>());
+				// references the prefabs hold, so that no placeholder fighters are made for them
+				fixedSlot.setData(liubei, small, true);
+				freeSlot.setData(zhangfei, big, false);
+				for (int i = 0; i < 4; i++)
+				{
+					BattleCard card = new GameObject("card" + i).AddComponent<BattleCard>();
+					card.hero = liubei;
+					card.skill = small;
+					cards.Add(card);
+				}
 			});
-			tm += "load " + sw.ElapsedMilliseconds + ";";
+			foreach (BattleCard card in cards)
+			{
+				// a card prefab comes with no slot
+				Object.DestroyImmediate(card.slot.gameObject);
+				card.slot = null;
+			}
 			Field.instance = Off<Field>("field"); // only its cast entry is reached
+			Field.instance.dingSource = Field.instance.gameObject.AddComponent<AudioSource>();
 			manager.moveSpeedToOp = 6000f; // as init sets it
 			manager.cardDisappearTime = 1f;
 
-			Character liubei = Off<Character>("liubei");
-			liubei.sid = 11;
-			Skill small = liubei.gameObject.AddComponent<Skill>();
-			small.sid = 801;
-			liubei.skills.Add(small);
-			liubei.ai = liubei.gameObject.AddComponent<AIStill>();
-			liubei.hurtBone = new GameObject("spine");
-			Character zhangfei = Off<Character>("zhangfei");
-			zhangfei.sid = 12;
-			Skill big = zhangfei.gameObject.AddComponent<Skill>();
-			big.sid = 802;
-
-			tm += "chars " + sw.ElapsedMilliseconds + ";";
 			// as init binds the slots
 			fixedSlot.setData(liubei, small, true);
 			freeSlot.setData(null, null, false);
@@ -67,7 +80,7 @@ public class BattleTests : EngineTest
 			// dispatched from the pool as the conveyor does
 			manager.opZoneCards.Add(cards[0]);
 			cards[0].moveToSlot(fixedSlot);
-			Frames.Run(10);
+			Loop.Run(10);
 			Assert.False(fixedSlot.isSuper);
 			Assert.False(fixedSlot.countLabel.gameObject.activeSelf);
 
@@ -78,7 +91,7 @@ public class BattleTests : EngineTest
 			}
 			manager.opZoneCards.Add(cards[3]);
 			cards[3].moveToSlot(freeSlot);
-			Frames.Run(10);
+			Loop.Run(10);
 			Assert.True(cards[3].isReady);
 			Assert.Equal(3, fixedSlot.getCardCount());
 			Assert.True(fixedSlot.isSuper);
@@ -86,18 +99,14 @@ public class BattleTests : EngineTest
 			Assert.Equal("*3", fixedSlot.countLabel.text);
 			Assert.Same(zhangfei, freeSlot.c); // a free slot is bound to its card's hero
 
-			tm += "stack " + sw.ElapsedMilliseconds + ";";
 			manager.useACard(cards[1]);
-			tm += "use " + sw.ElapsedMilliseconds + ";";
 			Assert.Equal(0, fixedSlot.getCardCount());
 			Assert.True(fixedSlot.isSlotLocked());
 			Assert.Equal(new[] { cards[3] }, manager.opZoneCards);
 			Assert.Equal(3, (int)typeof(AI).GetField("nextSmallSkillFactor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(liubei.ai));
-			Frames.Run(60);
+			Loop.Run(60);
 			Assert.True(cards[0] == null && cards[1] == null && cards[2] == null);
 
-			tm += "frames " + sw.ElapsedMilliseconds + ";";
-			Assert.Fail(tm);
 			manager.removeAllCardFor(zhangfei); // his hero fell
 			Assert.Null(freeSlot.c);
 			Assert.Equal(0, freeSlot.getCardCount());
@@ -131,9 +140,9 @@ public class BattleTests : EngineTest
 			Assert.Equal(patk, target.getValue(CharacterDataModel.PropertyType.PT_patk)); // not before execute
 			buff.execute();
 			Assert.Equal(patk + (10 + 2 * 3) * 2, target.getValue(CharacterDataModel.PropertyType.PT_patk));
-			Frames.Run(95, 0.1f); // a stat buff lasts its duration times the factor: 10 s
+			Loop.Run(95, 0.1f); // a stat buff lasts its duration times the factor: 10 s
 			Assert.Equal(patk + 32, target.getValue(CharacterDataModel.PropertyType.PT_patk));
-			Frames.Run(10, 0.1f);
+			Loop.Run(10, 0.1f);
 			Assert.Equal(patk, target.getValue(CharacterDataModel.PropertyType.PT_patk));
 			Assert.True(buff == null);
 
@@ -148,6 +157,50 @@ public class BattleTests : EngineTest
 		finally
 		{
 			BuffTemplate.manager = saved;
+		}
+	}
+
+	[Fact]
+	public void EnergyOrbsAddRageOnArrivalUpToTheBarsMaximum()
+	{
+		float savedLeft = CharacterDataModel.nuqiLeft;
+		try
+		{
+			BattleCardManager cards = null;
+			BattleEnergyManager energy = null;
+			Loop.LoadScene("energy", () =>
+			{
+				new GameObject("cam").AddComponent<Camera>().tag = "MainCamera";
+				cards = new GameObject("cards").AddComponent<BattleCardManager>();
+				cards.slotList = new List<BattleCardSlot>();
+				cards.enabled = false;
+				energy = new GameObject("energy").AddComponent<BattleEnergyManager>();
+			});
+			Field.instance = Off<Field>("field");
+			Field.instance.uiRoot = Off<BattleUIRoot>("uiRoot");
+			CharacterDataModel.nuqiLeft = 100;
+
+			energy.make(new Vector3(2, 1, 5), 20, 0.2f);
+			energy.make(new Vector3(-2, 1, 5), 40, 0.4f);
+			Loop.Run(55); // 1.1 s: both orbs still flying
+			Assert.Equal(100, CharacterDataModel.nuqiLeft);
+			Loop.Run(8);  // 1.26 s: the first has arrived
+			Assert.Equal(120, CharacterDataModel.nuqiLeft);
+			Loop.Run(10);
+			Assert.Equal(CharacterDataModel.maxNuqi, CharacterDataModel.nuqiLeft);
+			Assert.Equal(2, cards.nuqiAddRoot.transform.childCount);
+			Assert.Equal("+40", cards.nuqiAddRoot.transform.GetChild(1).GetComponent<UILabel>().text);
+			Loop.Run(40);
+			Assert.Equal(0, Field.instance.uiRoot.transform.childCount); // the orbs are gone
+			Assert.Equal(0, cards.nuqiAddRoot.transform.childCount);
+
+			CharacterDataModel.increaseNuqi(-200, true); // a big skill spends the bar
+			Assert.Equal(0, CharacterDataModel.nuqiLeft);
+		}
+		finally
+		{
+			CharacterDataModel.nuqiLeft = savedLeft;
+			Field.instance = null;
 		}
 	}
 }

@@ -97,7 +97,7 @@ public class DataTests : EngineTest
 		int stateCalls = 0;
 		player.stateCallbackList.Add(() => stateCalls++);
 
-		Wire reply = Wire.Reply(1996).Int(0).Byte(0);
+		WireBytes reply = WireBytes.Reply(1996).Int(0).Byte(0);
 		foreach (int v in new[] { 12, 340, 5000, 300, 60, 100, 200, 3, 0, 0, 0, 0 }) reply.Int(v);
 		reply.Long(1001).Str("Liu Bei").Int(1400000000).Long(0).Int(100).Int(100);
 		for (int i = 0; i < 13; i++) reply.Int(0);
@@ -120,12 +120,12 @@ public class DataTests : EngineTest
 		reply.Byte(0);                      // tasks
 		reply.Byte(2).Short(101).Short(205); // open functions
 
-		using (Peer peer = new Peer())
+		using (ServerPeer peer = new ServerPeer())
 		{
 			new SanguoUserLogin().userYanzheng("player1", "token1", "1", SanguoPlayer.instance.setState);
 			peer.ReadRequest();
 			peer.Send(reply.Framed());
-			Assert.True(Frames.Until(() => stateCalls > 0));
+			Assert.True(Loop.Until(() => stateCalls > 0));
 		}
 		Assert.Empty(EngineHost.Exceptions);
 		Assert.Equal(12, player.level);

@@ -24,10 +24,10 @@ public class InterfaceTests : EngineTest
 			LoadSceneData.loadSceneName = "sanguofx";
 			LoadScene.setNoteTypeAndStageID(NoteType.Type_jinji, 5);
 			Application.LoadLevel("LoadScene");
-			Frames.Run(2);
+			Loop.Run(2);
 			Assert.Equal(new[] { "LoadScene" }, built); // the loading screen is drawn first
 			Assert.Equal("arena tip", loading.noteLabel.text);
-			Frames.Run(3);
+			Loop.Run(3);
 			Assert.Equal(new[] { "LoadScene", "sanguofx" }, built);
 			Assert.Equal("sanguofx", Application.loadedLevelName);
 		}
@@ -74,7 +74,7 @@ public class InterfaceTests : EngineTest
 	public void PopupButtonsHideTheBoxAndCallTheirCallbacks()
 	{
 		PopupLayer popup = null;
-		Frames.LoadScene("popup", () => popup = new GameObject("popup").AddComponent<PopupLayer>());
+		Loop.LoadScene("popup", () => popup = new GameObject("popup").AddComponent<PopupLayer>());
 		Assert.False(popup.gameObject.activeSelf);
 		int yes = 0, no = 0;
 

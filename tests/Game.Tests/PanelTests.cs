@@ -35,7 +35,7 @@ public class PanelTests : EngineTest
 			player.mapAwardList[1] = claimed;
 
 			WorldPanel panel = null;
-			Frames.LoadScene("world", () => panel = new GameObject("world").AddComponent<WorldPanel>());
+			Loop.LoadScene("world", () => panel = new GameObject("world").AddComponent<WorldPanel>());
 			panel.initWidget();
 			Assert.Equal(1, panel.rootNode.transform.childCount); // chapter 2 has no stage opened yet
 			Assert.Equal(0, panel.mapGiftData[1].type);           // 5 stars: the 3-star gift is claimed, 6 not reached
@@ -44,12 +44,12 @@ public class PanelTests : EngineTest
 			player.stageList[102] = Stage(102, 1, 1, 1);
 			player.stageList[201] = Stage(201, 0, 0, 0);
 			UICamera.Tap(panel.NormalStageButton);
-			Frames.Run(1);
+			Loop.Run(1);
 			Assert.Equal(1, panel.mapGiftData[1].type);
 			Assert.Equal(0, panel.mapGiftData[2].type);
 			Assert.Equal(2, panel.rootNode.transform.childCount);
 			UICamera.Tap(panel.EliteStageButton);
-			Frames.Run(1);
+			Loop.Run(1);
 			Assert.Empty(EngineHost.Exceptions);
 			Assert.Equal(1, panel.rootNode.transform.childCount);
 			Assert.True(panel.eliteHiSprite.activeSelf);
@@ -68,12 +68,12 @@ public class PanelTests : EngineTest
 		player.heroList[501] = new SanguoHero { id = 501, sid = 11 };
 		player.duizhangId = 501; // a line of the player's own shows the captain
 		SystemChatPanel panel = null;
-		Frames.LoadScene("chat", () =>
+		Loop.LoadScene("chat", () =>
 		{
 			panel = new GameObject("chat").AddComponent<SystemChatPanel>();
 			panel.pageHiSprites = new GameObject[0]; // prefab data
 		});
-		using (Peer peer = new Peer())
+		using (ServerPeer peer = new ServerPeer())
 		{
 			panel.initWidget(0, string.Empty, SystemChatPanel.SystemChatPageType.SCPT_Juntuan);
 			panel.chatInput.value = "hello";
@@ -87,14 +87,83 @@ public class PanelTests : EngineTest
 			panel.chatInput.value = " hi ";
 			panel.OnSendClicked();
 			byte[] sent = peer.ReadRequest();
-			byte[] body = new Wire().Byte(1).Short(4).Str("hi").Str("Cao Cao").Long(555).Body;
+			byte[] body = new WireBytes().Byte(1).Short(4).Str("hi").Str("Cao Cao").Long(555).Body;
 			Assert.Equal(new byte[] { 0x07, 0xE1 }, sent[1..3]);
 			Assert.Equal(body, sent[9..]);
 			Assert.Equal(0, panel.rootNode.transform.childCount);
 
-			peer.Send(Wire.Reply(2017).Int(0).Framed());
-			Assert.True(Frames.Until(() => panel.chatInput.value == string.Empty));
+			peer.Send(WireBytes.Reply(2017).Int(0).Framed());
+			Assert.True(Loop.Until(() => panel.chatInput.value == string.Empty));
 			Assert.Equal(1, panel.rootNode.transform.childCount);
+		}
+	}
+
+	/// <summary>What the store bridge's callback object receives.</summary>
+	public class StoreAnswers : MonoBehaviour
+	{
+		public List<string> paid = new List<string>();
+
+		void paySuccess(string param)
+		{
+			paid.Add(param);
+		}
+	}
+
+	[Fact]
+	public void ChargeOfferAsksForAPaymentIdAndHandsItToTheStoreWhichAnswersUnpaid()
+	{
+		Dictionary<int, BaseTemplate> saved = VipConfigTemplate.manager;
+		VipConfigTemplate.manager = new Dictionary<int, BaseTemplate>();
+		try
+		{
+			VipConfigTemplate.manager[1] = new VipConfigTemplate { sid = 1, level = 1, DiamondNum = 200 };
+			SanguoPlayer player = SanguoPlayer.instance = new SanguoPlayer();
+			player.id = 1001;
+			player.diamond = 10;
+			player.chargeCount = 50;
+			ChongZhiPanel panel = null;
+			StoreAnswers store = null;
+			Loop.LoadScene("charge", () =>
+			{
+				store = new GameObject(EngineHost.SdkCallbackObject).AddComponent<StoreAnswers>();
+				panel = new GameObject("charge").AddComponent<ChongZhiPanel>();
+			});
+			using (ServerPeer peer = new ServerPeer())
+			{
+				panel.initWidget(false, false);
+				Assert.Equal("50/200", panel.vipNextLabel.text);
+				Assert.True(panel.chargePage.activeSelf);
+				Assert.False(panel.vipPage.activeSelf);
+				Assert.Equal(new WireBytes().Byte(1).Int(ChannelSdkManager.CurChargePlatForm).Body, peer.ReadRequest()[9..]);
+				WireBytes offers = WireBytes.Reply(2013).Int(0).Byte(2);
+				offers.Int(1).Str("gem_60").Int(6).Int(60).Int(0);
+				offers.Int(2).Str("gem_300").Int(30).Int(300).Int(30);
+				peer.Send(offers.Framed());
+				Assert.True(Loop.Until(() => panel.rootNode.transform.childCount == 2));
+				GameObject second = panel.rootNode.transform.GetChild(1).gameObject;
+				Assert.Equal("+30", SanguoPlayer.getObjByName(second, "ExtraLabel").GetComponent<UILabel>().text);
+
+				UICamera.Tap(second);
+				Assert.Equal(new WireBytes().Byte(2).Int(2).Body, peer.ReadRequest()[9..]);
+				peer.Send(WireBytes.Reply(2013).Int(0).Str("P-77").Str("http://cb").Framed());
+				Assert.True(Loop.Until(() => ChongZhiPanel.m_curPaymentID == "P-77"));
+				Loop.Run(5);
+				Assert.Empty(store.paid); // the store stand-in answers unpaid
+				Assert.Equal(10, player.diamond);
+
+				EngineHost.SetPaid(true);
+				UICamera.Tap(second);
+				peer.ReadRequest();
+				peer.Send(WireBytes.Reply(2013).Int(0).Str("P-78").Str("http://cb").Framed());
+				Assert.True(Loop.Until(() => store.paid.Count > 0));
+				Assert.Equal(new[] { "gem_300,1001,P-78,http://cb" }, store.paid);
+			}
+		}
+		finally
+		{
+			VipConfigTemplate.manager = saved;
+			ChongZhiPanel.m_curPaymentID = string.Empty;
+			ChongZhiPanel.m_GsBackUrl = string.Empty;
 		}
 	}
 }

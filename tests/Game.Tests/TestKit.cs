@@ -10,17 +10,17 @@ using Xunit;
 
 // Test-side tools: a wire writer in the client's layout (big-endian, ByteKit length header), a TCP
 // peer standing for the game server, and frame pumping.
-public class Wire
+public class WireBytes
 {
 	readonly MemoryStream ms = new MemoryStream();
 
-	public Wire Byte(int v) { ms.WriteByte((byte)v); return this; }
-	public Wire Bool(bool v) { return Byte(v ? 1 : 0); }
-	public Wire Short(int v) { ms.WriteByte((byte)(v >> 8)); ms.WriteByte((byte)v); return this; }
-	public Wire Int(int v) { for (int s = 24; s >= 0; s -= 8) ms.WriteByte((byte)(v >> s)); return this; }
-	public Wire Long(long v) { for (int s = 56; s >= 0; s -= 8) ms.WriteByte((byte)(v >> s)); return this; }
+	public WireBytes Byte(int v) { ms.WriteByte((byte)v); return this; }
+	public WireBytes Bool(bool v) { return Byte(v ? 1 : 0); }
+	public WireBytes Short(int v) { ms.WriteByte((byte)(v >> 8)); ms.WriteByte((byte)v); return this; }
+	public WireBytes Int(int v) { for (int s = 24; s >= 0; s -= 8) ms.WriteByte((byte)(v >> s)); return this; }
+	public WireBytes Long(long v) { for (int s = 56; s >= 0; s -= 8) ms.WriteByte((byte)(v >> s)); return this; }
 
-	public Wire Str(string v)
+	public WireBytes Str(string v)
 	{
 		byte[] b = Encoding.UTF8.GetBytes(v);
 		Short(b.Length);
@@ -44,21 +44,21 @@ public class Wire
 	}
 
 	/// <summary>A reply frame: port, count, result, then the payload.</summary>
-	public static Wire Reply(int port, int result = 0)
+	public static WireBytes Reply(int port, int result = 0)
 	{
-		return new Wire().Short(port).Int(-1).Short(result);
+		return new WireBytes().Short(port).Int(-1).Short(result);
 	}
 }
 
 /// <summary>
 /// Stands for the game server: the client's server IP and port point at it.
 /// </summary>
-public class Peer : IDisposable
+public class ServerPeer : IDisposable
 {
 	readonly TcpListener listener;
 	Socket socket;
 
-	public Peer()
+	public ServerPeer()
 	{
 		listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
@@ -126,7 +126,7 @@ public class Peer : IDisposable
 	}
 }
 
-public static class Frames
+public static class Loop
 {
 	/// <summary>Runs frames until the condition holds (false after the time is up).</summary>
 	public static bool Until(Func<bool> done, int ms = 5000)

@@ -1,0 +1,101 @@
+// The main city's quest list, talk box, task and event screens, as the city scene holds them: each
+// screen is a root object (or the city's own widget) with its buttons wired to its handlers; the
+// city's buttons open them. Fields left unset become placeholder children named after them (the
+// engine stand-in's rule).
+using UnityEngine;
+
+public static class EventScenes
+{
+	static T Root<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
+	static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		return go;
+	}
+
+	/// <summary>Adds the screens to the city and their buttons to it.</summary>
+	public static void AddToHome(SanguoHome home)
+	{
+		AddTasks(home);
+		AddMissions(home);
+	}
+
+	/// <summary>Job 36: the quest rows (a tap runs the quest), the talk box (a tap goes on, the
+	/// skip button ends it) and the townsfolk's random talk.</summary>
+	static void AddTasks(SanguoHome home)
+	{
+		TaskWidget tasks = Child(home, "taskWidget").AddComponent<TaskWidget>();
+		home.taskWidget = tasks;
+		GameObject row = Child(tasks, "taskObject");
+		row.SetActive(false);
+		tasks.taskObject = row;
+		TaskPrefab prefab = row.AddComponent<TaskPrefab>();
+		row.AddComponent<UIButton>().onClick.Add(new EventDelegate(prefab, "OnTaskClicked"));
+
+		TalkPanel talk = Child(tasks, "talkPanel").AddComponent<TalkPanel>();
+		tasks.talkPanel = talk;
+		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
+		Button(talk, "SkipSprite", talk, "OnSkipClicked");
+		Child(talk, "SkipButtonLabel").AddComponent<UILabel>();
+		talk.transform.localPosition = new Vector3(5000, 5000, 0);
+
+		Root<NPCTalkRandPanel>("NPCTalkRandPanel");
+	}
+
+	/// <summary>A list row template, hidden as in the prefab; the screen shows its copies.</summary>
+	static GameObject Template(Component parent, string name)
+	{
+		GameObject go = Child(parent, name);
+		go.SetActive(false);
+		return go;
+	}
+
+	/// <summary>Job 37: the daily missions page (rows, activity bar and its chests), the
+	/// achievements page, and the city's button.</summary>
+	static void AddMissions(SanguoHome home)
+	{
+		Button(home, "RenwuChengjiuButton", home, "OnRenwuChengjiuClicked");
+		RenwuChengjiuPanel panel = Root<RenwuChengjiuPanel>("RenwuChengjiuPanel");
+		Child(panel, "btn_renwu");
+		Child(panel, "btn_chengjiu");
+		Child(panel, "BackButton");
+		GameObject daily = Child(panel, "obj_renwu");
+		Child(daily.transform, "scrollRoot").AddComponent<UIGrid>();
+		MissionRow(Template(daily.transform, "Item"));
+		Child(daily.transform, "BoxRoot");
+		// The chest's button sits four levels below the chest (GetActivityBtnClick walks up to it).
+		GameObject chest = Template(daily.transform, "ObjACBtn");
+		GameObject anim = Child(chest.transform, "box_ani");
+		anim.AddComponent<Animator>();
+		Child(Child(Child(anim.transform, "boxNode").transform, "btnNode").transform, "btnBox").AddComponent<UISprite>();
+		GameObject achievements = Child(panel, "obj_chengjiu");
+		Child(achievements.transform, "scrollRoot2");
+		MissionRow(Template(achievements.transform, "Item2"));
+		Template(achievements.transform, "ItemLevelDia");
+	}
+
+	/// <summary>A mission or achievement row: its progress (shown while running) and its claim button.</summary>
+	static void MissionRow(GameObject row)
+	{
+		GameObject progress = Child(row.transform, "obj_jindu");
+		Child(progress.transform, "sprite_jindu").AddComponent<UISprite>();
+		Child(progress.transform, "label_left").AddComponent<UILabel>();
+		Child(progress.transform, "label_right").AddComponent<UILabel>();
+		GameObject claim = Child(row.transform, "btn_lingqu");
+		claim.AddComponent<UISprite>();
+		Child(claim.transform, "labelCjLq").AddComponent<UILabel>();
+	}
+}

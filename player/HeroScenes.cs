@@ -1,0 +1,172 @@
+// The main city's hero screens, as the city scene holds them: the hero bag, a hero's functions
+// (level-up, star-up, awakening, skills, attributes), the team and equipment screens and the
+// decompose/synthesize screen, each a root object with its buttons wired to its handlers; the
+// city's buttons open them. Fields left unset become placeholder children named after them (the
+// engine stand-in's rule); arrays the screens index are filled here.
+using UnityEngine;
+
+public static class HeroScenes
+{
+	static T Root<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Child<T>(Component parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
+	static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		return go;
+	}
+
+	static GameObject[] Children(Component parent, string name, int count)
+	{
+		GameObject[] all = new GameObject[count];
+		for (int i = 0; i < count; i++) all[i] = Child(parent, name + i);
+		return all;
+	}
+
+	static T[] Children<T>(Component parent, string name, int count) where T : Component
+	{
+		T[] all = new T[count];
+		for (int i = 0; i < count; i++) all[i] = Child<T>(parent, name + i);
+		return all;
+	}
+
+	/// <summary>Adds the hero screens to the city.</summary>
+	public static void AddToHome(SanguoHome home)
+	{
+		WireItemBox();
+		AddHeroBag();
+		AddHeroFunction();
+		AddSkills();
+		Root<HeroAttrWidget>("HeroAttrWidget");
+		AddFenjie(home);
+	}
+
+	/// <summary>
+	/// The decompose and synthesize screen (the city's fenjiePanel) and the city button that
+	/// opens it.
+	/// </summary>
+	static void AddFenjie(SanguoHome home)
+	{
+		FenjiePanel fenjie = Child<FenjiePanel>(home, "fenjiePanel");
+		home.fenjiePanel = fenjie;
+		Button(home, "main_Fenjie", fenjie, "initWidget");
+		fenjie.addBoxCollider = Children<BoxCollider>(fenjie, "addBox", 6);
+		fenjie.itemBox = new GameObject[6];
+		for (int i = 0; i < 6; i++)
+		{
+			fenjie.itemBox[i] = Object.Instantiate(Resources.Load("UI/Prefab/itembox")) as GameObject;
+			fenjie.itemBox[i].name = "itemBox" + i;
+			fenjie.itemBox[i].transform.parent = fenjie.addBoxCollider[i].transform;
+		}
+		fenjie.addBoxFx = Children(fenjie, "addBoxFx", 6);
+		fenjie.pageLabel = Children<UILabel>(fenjie, "pageLabel", 3);
+		fenjie.pageHiSprite = Children<UISprite>(fenjie, "pageHiSprite", 3);
+		fenjie.pageHiFont = Children<UISprite>(fenjie, "pageHiFont", 3);
+		fenjie.autoAddBoxCollider = Button(fenjie, "autoAddButton", fenjie, "OnAutoaddClicked").GetComponent<UIButton>();
+		fenjie.fenjieBoxCollider = Button(fenjie, "fenjieButton", fenjie, "OnFenjieClicked").GetComponent<UIButton>();
+		Button(fenjie, "heroPageButton", fenjie, "OnHeroClicked");
+		Button(fenjie, "equipPageButton", fenjie, "OnEquipClicked");
+		Button(fenjie, "hechengPageButton", fenjie, "OnHcClick");
+		Button(fenjie, "backButton", fenjie, "OnBackClicked");
+		GameObject hc = Child(fenjie, "objHeCheng");
+		fenjie.objHeCheng = hc;
+		Child(hc.transform, "HCScrollRoot").AddComponent<UIGrid>();
+		Child(hc.transform, "HcItem").SetActive(false);
+	}
+
+	/// <summary>
+	/// The item box prefab answers a tap with ItemBox.isClicked (its button in the prefab), which
+	/// the hero cells, exp books and fragments rely on. Copies keep the wiring.
+	/// </summary>
+	static void WireItemBox()
+	{
+		GameObject box = Resources.Load("UI/Prefab/itembox") as GameObject;
+		foreach (Component c in box.GetComponents<Component>())
+		{
+			if (c is UIButton) return;
+		}
+		ItemBox item = box.GetComponent<ItemBox>();
+		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
+	}
+
+	/// <summary>The hero bag (the city's main_HeroBag): its function tabs and class filters.</summary>
+	static void AddHeroBag()
+	{
+		RENRELIOHeroBagPanel bag = Root<RENRELIOHeroBagPanel>("RENRELIOHeroBagPanel");
+		Button(bag, "HeroDescButton", bag, "OnDescClicked");
+		Button(bag, "HeroWakeButton", bag, "OnWakeClicked");
+		Button(bag, "HeroUpstarButton", bag, "OnUpstarClicked");
+		Button(bag, "HeroUplvlButton", bag, "OnUplvlClicked");
+		Button(bag, "HeroUpskillButton", bag, "OnUpSkillClicked");
+		Button(bag, "HeroAttrButton", bag, "OnAttrClicked");
+		Button(bag, "HeroAllButton", bag, "OnAllClicked");
+		Button(bag, "HeroZhanshiButton", bag, "OnZhanshiClicked");
+		Button(bag, "HeroFashiButton", bag, "OnFashiClicked");
+		Button(bag, "HeroShushiButton", bag, "OnShushiClicked");
+		Button(bag, "HeroSheshouButton", bag, "OnSheshouClicked");
+	}
+
+	/// <summary>One hero's page with its level-up, star-up and awakening panels.</summary>
+	static void AddHeroFunction()
+	{
+		HeroFunctionWidget hero = Root<HeroFunctionWidget>("HeroFunctionWidget");
+		hero.captainButton = Button(hero, "captainButton", hero, "OnCaptainSetClicked").AddComponent<UISprite>();
+		hero.yijianCDButton = Button(hero, "yijianCDButton", hero, "OnLoadClicked").AddComponent<UISprite>();
+		hero.yijianXXButton = Button(hero, "yijianXXButton", hero, "OnUnloadClicked").AddComponent<UISprite>();
+		hero.uplvlButton = Button(hero, "uplvlButton", hero, "OnUpexpClicked").GetComponent<UIButton>();
+		hero.upstarButton = Button(hero, "upstarButton", hero, "OnUpstarClicked").GetComponent<UIButton>();
+		hero.wakeButton = Button(hero, "wakeButton", hero, "OnWakeClicked").GetComponent<UIButton>();
+		Button(hero, "skillButton", hero, "OnSkillClicked");
+		Button(hero, "attrButton", hero, "OnAttrClicked");
+		hero.leftSprite = Button(hero, "leftSprite", hero, "OnLeftClicked");
+		hero.rightSprite = Button(hero, "rightSprite", hero, "OnRightClicked");
+		hero.equipPosPbject = Children(hero, "equipPos", 6);
+		hero.autoEuqipAnim = Children(hero, "autoEquipAnim", 6);
+
+		UpLvlWidget lvl = Child<UpLvlWidget>(hero, "upLvlWidget");
+		hero.upLvlWidget = lvl;
+		lvl.expItemNode = Children(lvl, "expItemNode", 4);
+		lvl.hiItemSprite = Children(lvl, "hiItemSprite", 4);
+		lvl.uplvlButton = Button(lvl, "uplvlButton", lvl, "OnUplvlClicked").GetComponent<UIButton>();
+		Button(lvl, "leftButton", lvl, "OnLeftClicked");
+		Button(lvl, "rightButton", lvl, "OnRightClicked");
+		Button(lvl, "backButton", lvl, "OnBackClicked");
+
+		UpStarWidget star = Child<UpStarWidget>(hero, "upSatrWidget");
+		hero.upSatrWidget = star;
+		GameObject starButton = Button(star, "starButton", star, "OnUpStarClicked");
+		star.starButton = starButton.AddComponent<BoxCollider>();
+		Button(star, "backButton", star, "OnBackClicked");
+
+		UpWakePanel wake = Child<UpWakePanel>(hero, "upWakeWidget");
+		hero.upWakeWidget = wake;
+		wake.attrNameLabel = Children<UILabel>(wake, "attrNameLabel", 4);
+		wake.attrValueLabel = Children<UILabel>(wake, "attrValueLabel", 4);
+		wake.wakeButton = Button(wake, "wakeButton", wake, "OnWakeClicked");
+		Button(wake, "backButton", wake, "OnBackClicked");
+	}
+
+	/// <summary>The skill list of a hero, with the skill point purchase.</summary>
+	static void AddSkills()
+	{
+		HeroSkillPanel skills = Root<HeroSkillPanel>("HeroSkillPanel");
+		Button(skills, "buyButton", skills, "OnBuyClicked");
+		Button(skills, "backButton", skills, "OnBackClicked");
+	}
+}

@@ -1,0 +1,181 @@
+// The main city's item screens, as the city scene holds them: the bag with its detail and
+// item-source panels (the city's main_bag button opens it), and the blacksmith room
+// (QianghuaAndFumoPanel, a part of the city: its two NPCs open the equipment screens and the gem
+// screens). Each screen is an object with its buttons wired to its handlers; fields left unset
+// become placeholder children named after them (the engine stand-in's rule); arrays the screens
+// index are filled here.
+using UnityEngine;
+
+public static class ItemScenes
+{
+	static T Root<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Child<T>(Component parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
+	static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		return go;
+	}
+
+	static T[] Children<T>(Component parent, string name, int count) where T : Component
+	{
+		T[] all = new T[count];
+		for (int i = 0; i < count; i++) all[i] = Child<T>(parent, name + i);
+		return all;
+	}
+
+	/// <summary>Adds the item screens to the city and the bag button to it.</summary>
+	public static void AddToHome(SanguoHome home)
+	{
+		WireItemBox();
+		AddBag(home);
+		AddSmith(home);
+		AddGems();
+	}
+
+	/// <summary>
+	/// The item box prefab answers a tap with ItemBox.isClicked (its button in the prefab), which
+	/// the bag and smith cells rely on. Copies keep the wiring.
+	/// </summary>
+	static void WireItemBox()
+	{
+		GameObject box = Resources.Load("UI/Prefab/itembox") as GameObject;
+		foreach (Component c in box.GetComponents<Component>())
+		{
+			if (c is UIButton) return;
+		}
+		ItemBox item = box.GetComponent<ItemBox>();
+		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
+	}
+
+	/// <summary>Job 17: the bag (tabs, batch sell), the item detail with its three actions, the item source list.</summary>
+	static void AddBag(SanguoHome home)
+	{
+		Child<UIButton>(home, "main_bag");
+
+		RENRELIOBagPanel bag = Root<RENRELIOBagPanel>("RENRELIOBagPanel");
+		string[] tabs = { "OnHeroClicked", "OnEquipClicked", "OnCapClicked", "OnToolClicked", "OnHeroFClicked", "OnEquipFClicked", "OnGemClicked" };
+		string[] names = { "HeroPag", "EquipPag", "CapPag", "ToolPag", "HeroFPag", "EquipFPag", "GemPag" };
+		bag.pagGameObject = new GameObject[tabs.Length];
+		bag.pagHiSprite = new GameObject[tabs.Length];
+		bag.pagHiLabel = new UILabel[tabs.Length];
+		bag.pagNameLabel = new UILabel[tabs.Length];
+		for (int i = 0; i < tabs.Length; i++)
+		{
+			GameObject tab = Button(bag, names[i], bag, tabs[i]);
+			bag.pagGameObject[i] = tab;
+			bag.pagHiSprite[i] = Child(tab.transform, "HiSprite");
+			bag.pagHiLabel[i] = Child<UILabel>(bag.pagHiSprite[i].transform, "HiLabel");
+			bag.pagNameLabel[i] = Child<UILabel>(tab.transform, "NameLabel");
+		}
+		bag.BatchSellButton = Button(bag, "BatchSellButton", bag, "OnBatchSellClicked");
+		bag.BatchSellLabel = Child<UILabel>(bag.BatchSellButton.transform, "BatchSellLabel");
+		Child<UIScrollView>(bag, "m_scrollView");
+
+		RENRELIOBagDetailsPanel detail = Root<RENRELIOBagDetailsPanel>("RENRELIOBagDetailsPanel");
+		Button(detail, "RENRELIOBagButton1", detail, "OnButton1Clicked");
+		Button(detail, "squad_button1", detail, "OnButton2Clicked");
+		Button(detail, "RENRELIOBagButton3", detail, "OnButton3Clicked");
+		Child<UIScrollView>(detail, "RENRELIOBagScrollView");
+
+		NewThingsDropPanel drop = Root<NewThingsDropPanel>("NewThingsDropPanel");
+		drop.ItemObj = Child(drop, "ItemObj");
+		Child<UILabel>(drop.ItemObj.transform, "Label");
+		drop.ItemObj.SetActive(false);
+		drop.scrollRoot = Child(drop, "scrollRoot");
+		drop.scrollRoot.AddComponent<UIGrid>();
+		foreach (string b in new string[] { "btn_shop", "btn_guanka", "btn_activity", "btn_pvp", "btn_other" })
+		{
+			Child<UISprite>(drop, b).spriteName = "anjian";
+		}
+
+		NewIntensifySelectPanel select = Root<NewIntensifySelectPanel>("NewIntensifySelectPanel");
+		Button(select, "sureButton", select, "OnSureClicked");
+		Button(select, "backButton", select, "OnBackClicked");
+	}
+
+	/// <summary>
+	/// Job 18: the blacksmith room's entrance (in the city, so that SanguoHome.shortcut finds its
+	/// NPCs) and the blacksmith screen with its four pages: upgrade, advance (NewIntensifyPanel),
+	/// enchant and reroll (EquipDetailWidget's parts, UIEquipSLSubView for the result).
+	/// </summary>
+	static void AddSmith(SanguoHome home)
+	{
+		Child<QianghuaAndFumoPanel>(home, "QianghuaAndFumoPanel");
+
+		QianghuaWidget smith = Root<QianghuaWidget>("QianghuaWidget");
+		smith.pageHiSprites = new UISprite[4];
+		string[] pages = { "OnEquipClicked", "OnDescClicked", "OnFumoClicked", "OnXilianClicked" };
+		string[] names = { "equipPageButton", "descPageButton", "fumoPageButton", "xilianPageButton" };
+		for (int i = 0; i < pages.Length; i++)
+		{
+			GameObject page = Button(smith, names[i], smith, pages[i]);
+			smith.pageHiSprites[i] = Child<UISprite>(page.transform, "hiSprite");
+		}
+
+		EquipUpgradeWidget upgrade = Child<EquipUpgradeWidget>(smith, "EquipUpgradeWidget");
+		EquipDetailWidget detail = Child<EquipDetailWidget>(upgrade, "equipDetail");
+		upgrade.equipDetail = detail;
+		detail.widget1 = Child<UIWidget>(detail, "widget1");
+		detail.widget2 = Child<UIWidget>(detail, "widget2");
+		detail.widget3 = Child<UIWidget>(detail, "widget3");
+		detail.widget4 = Child<UIWidget>(detail, "widget4");
+		detail.attrName = Children<UILabel>(detail.widget2, "attrName", 4);
+		detail.attrValue1 = Children<UILabel>(detail.widget2, "attrValue", 4);
+		detail.levelLabel = Child<UILabel>(detail.widget2, "levelLabel");
+		detail.nameLabel = Child<UILabel>(detail.widget2, "nameLabel");
+		detail.moneyLabel = Child<UILabel>(detail.widget2, "moneyLabel");
+		detail.qianghauButton = Button(detail.widget2, "qianghauButton", upgrade, "OnQianghuaClicked").AddComponent<BoxCollider>();
+		detail.autoQianghuaButton = Button(detail.widget2, "autoQianghuaButton", upgrade, "OnAutoQianghuaClicked").AddComponent<BoxCollider>();
+
+		Child<UIEquipSLSubView>(smith, "UIEquipSLSubView");
+
+		Child<NewIntensifyPanel>(smith, "NewIntensifyPanel");
+	}
+
+	/// <summary>Job 19: the gem screen with its inlay and merge pages.</summary>
+	static void AddGems()
+	{
+		FumoWidget gems = Root<FumoWidget>("FumoWidget");
+		Button(gems, "inlayButton", gems, "OnInlayButtonClicked");
+		Button(gems, "compoundButton", gems, "OnCompoundButtonClicked");
+
+		InlayWidget inlay = Child<InlayWidget>(gems, "InlayWidget");
+		inlay.fxNode3 = new GameObject[3];
+		for (int i = 0; i < 3; i++) inlay.fxNode3[i] = Child(inlay, "fxNode3_" + i);
+		inlay.unloadButton = Button(inlay, "unloadButton", inlay, "OnUnloadButtonClicked").AddComponent<UISprite>();
+		inlay.enterButton = Button(inlay, "enterButton", inlay, "OnEnterButtonClicked").AddComponent<UISprite>();
+		EquipDetail sockets = Child<EquipDetail>(inlay, "EquipDetail");
+		sockets.widget = new UIWidget[3];
+		for (int i = 0; i < 3; i++)
+		{
+			UIWidget w = Child<UIWidget>(sockets, "gem" + i);
+			GemWidget gw = w.gameObject.AddComponent<GemWidget>();
+			gw.bgBut = Button(w, "bgBut", gw, "OnButtonClicked");
+			sockets.widget[i] = w;
+		}
+		inlay.popupObject = Child<PopupScrollView>(inlay, "popupObject").gameObject;
+		inlay.cellObject = Resources.Load("UI/Prefab/itembox") as GameObject;
+
+		CompoundWidget merge = Child<CompoundWidget>(gems, "CompoundWidget");
+		merge.comp1Button = Button(merge, "comp1Button", merge, "OnCompound1ButtonClicked").AddComponent<UISprite>();
+		merge.comp10Button = Button(merge, "comp10Button", merge, "OnCompound10ButtonClicked").AddComponent<UISprite>();
+		Child<GemCompLeftWidget>(merge, "GemCompLeftWidget");
+	}
+}

@@ -1,0 +1,255 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 3 (server notices), 4, 5, 6 and 44 of JOBS.md through the player's scene table and the
+/// server stand-in on loopback: each starts in the main city as the player does and checks what
+/// the server's replies and pushes put on the screen.
+/// </summary>
+public class CityJobTests : EngineTest, IDisposable
+{
+	const int MaxFrames = 900;
+
+	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
+	{
+		Server s = new Server();
+		s.Start(0, 0);
+		return s;
+	});
+
+	static Server server { get { return shared.Value; } }
+
+	public void Dispose()
+	{
+		NetConnectThreadManager.disconnect();
+		GuideManage.isOpenGuide = true;
+		SanguoPlayer.isAllFunOpen = false;
+	}
+
+	/// <summary>A fresh device whose account already has this role, logged in to the main city
+	/// (the guide switched off, unless asked for: then every guide of the data is done).</summary>
+	PlayerState InCity(string name, Action<PlayerState> setUp = null, bool guide = false)
+	{
+		string user = "city-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		PlayerState role = PlayerState.Create(name, server.Data, null);
+		if (guide)
+		{
+			foreach (int sid in server.Data.Rows("GuideTemplate").Keys) role.Guide[sid] = 1;
+		}
+		if (setUp != null) setUp(role);
+		server.Accounts[user] = new Account { User = user, Role = role };
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		EngineHost.SdkAccount = user + ";token";
+		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Scenes.PointAt(server.BaseUrl);
+		Scenes.Register();
+		Application.LoadLevel(Scenes.First);
+		Host.Frames(2);
+		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
+		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
+		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
+		GuideManage.isOpenGuide = guide;
+		Tap("LoginPanel/loginButton");
+		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
+		Host.Wait(1);
+		return role;
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", Exceptions()));
+	}
+
+	static void Tap(string path)
+	{
+		GameObject go = Host.Find(path);
+		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", Exceptions()));
+		UICamera.Tap(go);
+		Host.Frames(2);
+	}
+
+	static string Label(string path)
+	{
+		GameObject go = Host.Find(path);
+		UILabel label = go == null ? null : go.GetComponent<UILabel>();
+		return label == null ? null : label.text;
+	}
+
+	static bool Shown(string text)
+	{
+		return Host.Screen().Any(l => l.EndsWith(": " + text));
+	}
+
+	/// <summary>The exceptions of the run, but those of the other areas' city screens being built.</summary>
+	static string[] Exceptions()
+	{
+		return EngineHost.Exceptions.Select(e => e.ToString())
+			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("CityScenes")).ToArray();
+	}
+
+	/// <summary>A 4444 push: its kind, then a byte count of texts.</summary>
+	static byte[] Texts(int kind, string text)
+	{
+		return new MsgWriter().Short(kind).Byte(1).Str(text).ToArray();
+	}
+
+	[Fact]
+	public void Job3_ServerNoticesScrollInTheMarqueeAndDropDown()
+	{
+		PlayerState role = InCity("Sima Yi");
+		server.Broadcast(role, Texts(9, "The arena season ends tonight."));
+		Until(() => Shown("The arena season ends tonight."));
+		Assert.Equal("Notice", Label("SanguoHome/UI_camera/UImarquee(Clone)/LabelTitle"));
+		server.Broadcast(role, Texts(10, "Double gold in the mine today."));
+		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Double gold in the mine today.");
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job4_ClosedFunctionOpensWithItsBannerAndRedDotFollowsMail()
+	{
+		PlayerState role = InCity("Xun Yu", null, true);
+		Assert.Null(Host.Find("SanguoHome/DownRightWidget/gameActivity"));
+		Assert.False(BtnFunManager.getInstance().CheckBtnIsOpenBySid(101));
+		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Trials open later in your journey.");
+
+		// A new mail arrives: its red dot lights up in the city.
+		MsgWriter mail = new MsgWriter().Short(6).Long(77).Int(1).Byte(0).Str("System").Str(role.Nickname).Int(0)
+			.Str("Welcome").Str("Welcome to the city.").Bool(false);
+		server.Broadcast(role, mail.ToArray());
+		Until(() => SanguoPlayer.instance.mailArray.Cast<SanguoMail>().Any(m => m.id == 77));
+		Assert.NotNull(Host.Find("SanguoHome/DownLeftWidget/mailHint"));
+
+		// The guide's function step opens it (GuideViewPanel.setGuideClick): the banner, then the button.
+		UIDialogManager.getInstance().ShowNewFunOpenUI(101);
+		SanguoPlayer.instance.openFunctionSids.Add(101);
+		Until(() => Label("SanguoHome/UI_camera/UiNewFunOpen(Clone)/label_funName") == "Trials");
+		Until(() => Host.Find("SanguoHome/DownRightWidget/gameActivity") != null && Host.Find("SanguoHome/UI_camera/UiNewFunOpen(Clone)") == null);
+		Until(() => role.DoneAchievements.Contains(101));
+		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Achievement done: Trials Unlocked!");
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job5_ProfileTeamPowerAndBuyingGoldAndStamina()
+	{
+		PlayerState role = InCity("Cao Ren", r => { r.Gold = 1000; r.Diamond = 100; });
+		Tap("SanguoHome/topLeftWidget/heroButton");
+		Assert.Equal("Cao Ren", Label("PlayerDetailsPanel/NameLabel"));
+		Assert.Equal(role.Id.ToString(), Label("PlayerDetailsPanel/IDNumberLabel"));
+		Assert.Equal("1000", Label("PlayerDetailsPanel/JinbiNumberLabel"));
+		Tap("PlayerDetailsPanel/BackButton");
+		Tap("SanguoHome/topLeftWidget/powerLabel");
+		Assert.Equal("Team Power", Label("SanguoHome/UI_camera/UITeamPowerDesc(Clone)/Label01"));
+		Tap("SanguoHome/UI_camera/UITeamPowerDesc(Clone)/btnClose");
+
+		int gold = role.Level * 312 + 31200;
+		Tap("SanguoHome/topMiddleWidget/jinbiObj/addButton");
+		Assert.Equal("20", Label("SanguoHome/UI_camera/UiGoldAdd(Clone)/labelDiamondCast"));
+		Tap("SanguoHome/UI_camera/UiGoldAdd(Clone)/btnZhaoCai");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == SanguoPlayer.getLocalNumberToString(1000 + gold));
+		Assert.Equal("80", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
+		Assert.Equal(1000 + gold, role.Gold);
+		Tap("SanguoHome/UI_camera/UiGoldAdd(Clone)/btnCloseUi");
+
+		Tap("SanguoHome/topMiddleWidget/tiliObj/addButton");
+		Tap("SanguoHome/UI_camera/UiTiliAdd(Clone)/btnBuyTili");
+		Until(() => Label("SanguoHome/topMiddleWidget/tiliLabel") == "110/60");
+		Assert.Equal("30", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
+		Assert.Equal(30, role.Diamond);
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job6_StageMapSweepRanksEliteResetAndStartWithAHelper()
+	{
+		PlayerState helper = PlayerState.Create("Zhou Yu", server.Data, null);
+		server.Accounts["city-helper-" + Guid.NewGuid().ToString("N")] = new Account { User = "helper", Role = helper };
+		PlayerState role = InCity("Lu Meng", r =>
+		{
+			r.Stages[0].Played = true;
+			r.Stages[0].Stars = new int[] { 1, 1, 1 };
+			r.Stages[0].Combo = 42;
+			r.Stages.Add(new StageState { Sid = 100, Played = true, Attacks = 3, Stars = new int[] { 1, 0, 0 } });
+		});
+		Tap("SanguoHome/main_stage_open");
+		Until(() => Label("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/nameLabel") == "Chapter 1: The Oath");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		Assert.Equal("Village Gate", Label("SanguoHome/SanguoStageSelect/stageRoot/checkpoint2/nameLabel1"));
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
+		Until(() => Label("SanguoHome/StageDetail/guankeNameLabel") == "Yellow Turban Camp");
+
+		// Ranks: the server's list of those who played the stage.
+		Tap("SanguoHome/StageDetail/HitRankButton");
+		Until(() => SanguoPlayer.instance.stageList[1].stageRankHit.Count == 1);
+		Assert.Equal("Lu Meng", SanguoPlayer.instance.stageList[1].stageRankHit[0].name);
+		Assert.Equal(42, SanguoPlayer.instance.stageList[1].stageRankHit[0].value);
+
+		// A 3-star stage sweeps: stamina spent, gold won.
+		Tap("SanguoHome/StageDetail/saodang1Button");
+		Until(() => Label("SanguoHome/topMiddleWidget/tiliLabel") == "54/60");
+		Assert.Equal(10000 + 600, role.Gold);
+
+		// The elite chapter's stage has no attempts left: a reset buys them back.
+		Tap("SanguoHome/StageDetail/BackButton");
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/EliteStageButton");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_100");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint100");
+		Until(() => Label("SanguoHome/StageDetail/battleCountLabel") == "0/3");
+		Tap("SanguoHome/StageDetail/StageResetButton");
+		Assert.Equal("Reset the attempts for 50 diamonds? Resets left today: 1", PopupLayer.instance.contentLabel.text);
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => Label("SanguoHome/StageDetail/battleCountLabel") == "3/3");
+		Assert.Equal(50, role.Diamond);
+		Assert.Equal(0, role.GetStage(100).Attacks);
+
+		// Start with a helper: the battle scene loads with the stage and the helper's hero.
+		Tap("SanguoHome/StageDetail/BackButton");
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/NormalStageButton");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
+		Tap("SanguoHome/StageDetail/ChuangguanButton");
+		Until(() => Label("SanguoHome/StageDetail/haoyouPopupPanel/rootNode/friendCell(Clone)/nameLabel") != null);
+		GameObject cell = Host.Find("SanguoHome/StageDetail/haoyouPopupPanel/rootNode").transform.Cast<Transform>()
+			.Select(t => t.gameObject).First(g => g.activeInHierarchy && g.GetComponent<FriendCell>().nameLabel.text == "Zhou Yu");
+		UICamera.Tap(cell);
+		Until(() => Application.loadedLevelName == "sanguofx");
+		Assert.Equal(BattleInfo.BattleType.BT_推图, Field.battleInfo.battleType);
+		Assert.Equal(1, Field.battleInfo.stageSID);
+		Assert.Equal(helper.Id, Field.battleInfo.helperPlayerID);
+		Assert.Equal(helper.Heroes[0].Sid, Field.battleInfo.helper.sid);
+	}
+
+	[Fact]
+	public void Job44_SettingsSwitchMusicAndSoundAndListLanguages()
+	{
+		InCity("Guo Jia");
+		Tap("SanguoHome/settingButton");
+		Assert.Equal("Settings", Label("SystemSetPanel/SetTitleLabel"));
+		Assert.Equal("Music", Label("SystemSetPanel/MusicLabel"));
+		Assert.Equal("Log Out", Label("SystemSetPanel/OutGameLabel"));
+		Assert.Equal("Chinese", Label("SystemSetPanel/LanguageButtonLabel"));
+		AudioSource music = Host.Find("SanguoHome/bgMusic").GetComponent<AudioSource>();
+		Assert.False(music.mute);
+		Tap("SystemSetPanel/MusicButtonSprite");
+		Assert.True(music.mute);
+		Assert.False(SystemSetData.PlayerIsYinyue);
+		Tap("SystemSetPanel/SoundButtonSprite");
+		Assert.True(AudioSourcePrefab.instance.audio[12].mute);
+		Tap("SystemSetPanel/LanguageButtonSprite");
+		Assert.True(Shown("English") && Shown("Thai"));
+		Tap("SystemLanguagePanel/BackButton");
+		Tap("SystemSetPanel/MusicButtonSprite");
+		Assert.False(music.mute);
+		Tap("SystemSetPanel/BackButton");
+		Assert.Null(Host.Find("SystemSetPanel/SetTitleLabel"));
+		Assert.Empty(Exceptions());
+	}
+}
