@@ -31,6 +31,8 @@ public static class EventScenes
 	{
 		AddTasks(home);
 		AddMissions(home);
+		AddOnline(home);
+		AddActivities(home);
 	}
 
 	/// <summary>Job 36: the quest rows (a tap runs the quest), the talk box (a tap goes on, the
@@ -97,5 +99,63 @@ public static class EventScenes
 		GameObject claim = Child(row.transform, "btn_lingqu");
 		claim.AddComponent<UISprite>();
 		Child(claim.transform, "labelCjLq").AddComponent<UILabel>();
+	}
+
+	/// <summary>Job 38: the city's online-reward button with its countdown, and the reward list
+	/// (one row per step, the running one with its claim button).</summary>
+	static void AddOnline(SanguoHome home)
+	{
+		HomeLineWidget line = Child(home, "homeLineWidget").AddComponent<HomeLineWidget>();
+		home.homeLineWidget = line;
+		line.onlinePre = Child(line, "onlinePre").AddComponent<OnLineButtonPrefab>();
+		line.onlinePre.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(line, "OnOnlineClicked"));
+
+		OnLinePanel panel = GameObject.Find("OnLinePanel").GetComponent<OnLinePanel>();
+		GameObject row = Template(panel, "cellObject");
+		panel.cellObject = row;
+		OnlineCellPrefab cell = row.AddComponent<OnlineCellPrefab>();
+		cell.getButton = Button(row.transform, "getButton", cell, "OnGetClicked");
+		Button(panel, "backButton", panel, "OnBackClicked");
+	}
+
+	static T Part<T>(Component parent) where T : Component
+	{
+		return Child(parent, typeof(T).Name).AddComponent<T>();
+	}
+
+	/// <summary>Jobs 38-43: the activity panel (its tabs, RunActivityTag1-21, are made when it
+	/// looks them up) with the page of each tab, and the city's button.</summary>
+	static void AddActivities(SanguoHome home)
+	{
+		RunActivityPanel panel = Root<RunActivityPanel>("RunActivityPanel");
+		Button(home, "HuoDongButton", home, "HuoDongClick");
+		Button(home, "RechargeButton", home, "OnRechargeClicked");
+		panel.tagRoot = Child(panel, "tagRoot");
+		panel.tagRoot.AddComponent<UIGrid>();
+		Button(panel, "backButton", panel, "OnBackClicked");
+
+		Part<ActivitySigninWidget>(panel);
+		ActivityQMZJWidget qmzj = Part<ActivityQMZJWidget>(panel);
+		qmzj.lqButton = Button(qmzj, "lqButton", qmzj, "OnLQClicked");
+		Part<ActivityTopupWidget>(panel);
+		Part<ActivityGrowupWidget>(panel);
+		Part<ContinuousLoginWidget>(panel);
+		Part<ZhongzhiWidget>(panel);
+		Part<ActivitySevenDayWidget>(panel);
+		Part<ActivityRacingWight>(panel);
+		Part<RankingRewardWidget>(panel);
+		Part<ActivityZCJBWidget>(panel);
+		Part<ActivityStageProgress>(panel);
+		Part<ActivityStageStar>(panel);
+		Part<ActivityTodayCZ>(panel);
+		Part<ActivityAllCZ>(panel);
+		Part<ActivityAllXF>(panel);
+		// A two-dimensional array is not serialized (the placeholder fill would give it a flat one).
+		Part<ActivityCarnival>(panel).m_funNames = new string[0, 0];
+		Part<ActivityAwardCodeWidget>(panel);
+		Part<ActivityFaceBookGZ>(panel);
+		Part<ActivityFaceBookShare>(panel);
+		Part<ActivityShopWidget>(panel);
+		Part<ActivityDoubleDes>(panel);
 	}
 }

@@ -55,6 +55,38 @@ public static class HeroScenes
 		AddSkills();
 		Root<HeroAttrWidget>("HeroAttrWidget");
 		AddFenjie(home);
+		AddTeam(home);
+	}
+
+	/// <summary>
+	/// The team screen: four hero slots (tapping one opens its equipment), the team tabs and the
+	/// team's bonds; the equipment screen it opens.
+	/// </summary>
+	static void AddTeam(SanguoHome home)
+	{
+		SanguoHeroPanel team = Root<SanguoHeroPanel>("SanguoHeroPanel");
+		UIEventListener.Get(Child(home, "main_Team")).onClick = go => SanguoHeroPanel.instance.onEnter(true);
+		team.heroModels = new SanguoHeroPanelModel[4];
+		team.nameObject = new FormationNamePrefab[4];
+		for (int i = 0; i < 4; i++)
+		{
+			team.heroModels[i] = Child<SanguoHeroPanelModel>(team, "squad_" + (i + 1));
+			team.heroModels[i].gameObject.tag = i.ToString();
+			team.heroModels[i].gameObject.AddComponent<UIEventListener>().onClick = team.onHeroClicked;
+			team.nameObject[i] = Child<FormationNamePrefab>(team, "nameObject" + i);
+		}
+		TeamTagWidget tags = Child<TeamTagWidget>(team, "TeamTagWidget");
+		tags.teamObjects = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			tags.teamObjects[i] = Child(tags, "team" + (i + 1));
+			tags.teamObjects[i].AddComponent<TeamButtonPrefab>();
+		}
+		SanguoEquipPanel equip = Root<SanguoEquipPanel>("SanguoEquipPanel");
+		equip.unloadButton = Button(equip, "unloadButton", equip, "OnUnloadButtonClick").AddComponent<UISprite>();
+		equip.detailButton = Button(equip, "detailButton", equip, "OnDetailButtonClick").AddComponent<UISprite>();
+		equip.leftSprite = Button(equip, "leftSprite", equip, "OnLeftClicked");
+		equip.rightSprite = Button(equip, "rightSprite", equip, "OnRightClicked");
 	}
 
 	/// <summary>
@@ -103,6 +135,7 @@ public static class HeroScenes
 		}
 		ItemBox item = box.GetComponent<ItemBox>();
 		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
+		if (item.StarSprites == null || item.StarSprites.Length == 0) item.StarSprites = Children<UISprite>(item, "star", 5);
 	}
 
 	/// <summary>The hero bag (the city's main_HeroBag): its function tabs and class filters.</summary>
@@ -136,6 +169,8 @@ public static class HeroScenes
 		Button(hero, "attrButton", hero, "OnAttrClicked");
 		hero.leftSprite = Button(hero, "leftSprite", hero, "OnLeftClicked");
 		hero.rightSprite = Button(hero, "rightSprite", hero, "OnRightClicked");
+		// The model and its quality effect sit on a node of their own, which hideWidgetUI turns off.
+		hero.hero3DModel = Child(Child(hero, "modelNode").transform, "hero3DModel");
 		hero.equipPosPbject = Children(hero, "equipPos", 6);
 		hero.autoEuqipAnim = Children(hero, "autoEquipAnim", 6);
 

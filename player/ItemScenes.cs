@@ -105,9 +105,41 @@ public static class ItemScenes
 			Child<UISprite>(drop, b).spriteName = "anjian";
 		}
 
+		WireEquipSlots();
+
 		NewIntensifySelectPanel select = Root<NewIntensifySelectPanel>("NewIntensifySelectPanel");
 		Button(select, "sureButton", select, "OnSureClicked");
 		Button(select, "backButton", select, "OnBackClicked");
+	}
+
+	/// <summary>
+	/// A hero's equipment slots (weapon, jacket, cloak, belt, cap, treasure: EquipTemplate.position
+	/// 0-5) open the bag in its dressing mode: each slot button carries its position as its tag,
+	/// which HeroFunctionWidget.OnEquipClicked reads. Slots the hero screen already has are kept.
+	/// </summary>
+	static void WireEquipSlots()
+	{
+		GameObject root = GameObject.Find("HeroFunctionWidget");
+		HeroFunctionWidget hero = root == null ? null : root.GetComponent<HeroFunctionWidget>();
+		if (hero == null) return;
+		// The team screen's model follows a change of equipment (equipItReturn).
+		if (GameObject.Find("SanguoEquipPanel") == null) Root<SanguoEquipPanel>("SanguoEquipPanel");
+		string[] names = { "weaponButton", "jackeButton", "cloakButton", "beltButton", "capButton", "gem1Button" };
+		UIButton[] slots = { hero.weaponButton, hero.jackeButton, hero.cloakButton, hero.beltButton, hero.capButton, hero.gem1Button };
+		for (int i = 0; i < names.Length; i++)
+		{
+			if (slots[i] != null) continue;
+			UIButton slot = Child<UIButton>(hero, names[i]);
+			slot.gameObject.tag = i.ToString();
+			UIEventListener.Get(slot.gameObject).onClick = hero.OnEquipClicked;
+			slots[i] = slot;
+		}
+		hero.weaponButton = slots[0];
+		hero.jackeButton = slots[1];
+		hero.cloakButton = slots[2];
+		hero.beltButton = slots[3];
+		hero.capButton = slots[4];
+		hero.gem1Button = slots[5];
 	}
 
 	/// <summary>

@@ -20,6 +20,32 @@ public static class Scenes
 		EngineHost.RegisterScene("sanguohome", BuildHome);
 		EngineHost.RegisterScene("sanguofx", BuildBattle);
 		EngineHost.RegisterScene("TitlesCartoonScene", BuildCartoon);
+		EngineHost.RegisterAssetKind("Sound/", typeof(AudioClip));
+		// Battle references set while fighting, empty in the scene and prefabs.
+		EngineHost.LeaveEmpty(typeof(BattleCardSlot), "c", "s");
+		EngineHost.LeaveEmpty(typeof(Skill), "provider");
+		EngineHost.LeaveEmpty(typeof(Character), "currentSkill", "ai", "stateMachine", "animationCallback", "targetOfFirstHitOfSmallSkill");
+		EngineHost.LeaveEmpty(typeof(BattleCard), "slot", "hero", "skill");
+		EngineHost.LeaveEmpty(typeof(BattleStateMachine), "character");
+		EngineHost.LeaveEmpty(typeof(AI), "character");
+		EngineHost.LeaveEmpty(typeof(AnimationCallbackOnCharacter), "character");
+
+		// A fighter: voice, skill and hurt sounds are its first three AudioSources.
+		EngineHost.RegisterPrefab("3D/Character/BattlePrefab/characterPrefab", prefab =>
+		{
+			for (int i = 0; i < 3; i++) prefab.AddComponent<AudioSource>();
+			// Its timers and bubble report to the fighter of the same prefab.
+			Character fighter = prefab.AddComponent<Character>();
+			foreach (string timer in new[] { "hurtTimer", "floatPauseTimer", "skillPrepareTimer" })
+			{
+				GameObject t = new GameObject(timer);
+				t.transform.parent = prefab.transform;
+				t.AddComponent<HurtTimer>().character = fighter;
+			}
+			GameObject bubble = new GameObject("bubble");
+			bubble.transform.parent = prefab.transform;
+			bubble.AddComponent<BattleEmoiconBubble>().character = fighter;
+		});
 	}
 
 	/// <summary>Points every address the client names at one HTTP server (the stand-in's BaseUrl).</summary>
@@ -119,6 +145,7 @@ public static class Scenes
 	/// <summary>The battle field with its interface, and the role-name box of the demo battle.</summary>
 	static void BuildBattle()
 	{
+		Root<BattleLogManager>("BattleLogManager"); // first: its Start sets the instance the fighters log to
 		Field field = Root<Field>("Field");
 		// The scene's settings: jump height and times, the push-back friction, AI on both sides.
 		field.floatHeight = 2f;
@@ -138,7 +165,6 @@ public static class Scenes
 		Child<BattleEnergyManager>(field.uiRoot, "energy");
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
-		Root<BattleLogManager>("BattleLogManager");
 		Root<BattleMaze>("BattleMaze");
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}

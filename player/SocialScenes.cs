@@ -63,6 +63,41 @@ public static class SocialScenes
 		AddFriends(home);
 		AddChat(home);
 		AddRank(home);
+		AddShopRoom(home);
+	}
+
+	/// <summary>Jobs 20 and 21: the shop room above the city's centre with its entrance (the tavern
+	/// keeper checkNPC_pub and the shop keeper ShopBut), the tavern with its result screen, the shop
+	/// with its buy box; the city's tavern and shop buttons run their functions (BtnFunManager 10018,
+	/// 10017) as the task jumps do. The mystery shop is a page of the activity screen.</summary>
+	static void AddShopRoom(SanguoHome home)
+	{
+		if (home.centerChamber == null) home.centerChamber = Child<SanguoHomeChamber>(home, "centerChamber");
+		home.centerChamber.top = Child<SanguoHomeChamber>(home, "shopChamber");
+
+		TavrenAndShopLayer entrance = Child<TavrenAndShopLayer>(home.centerChamber.top, "TavrenAndShopLayer");
+		home.tavrenAndShopLayer = entrance;
+		UIWidget entranceWidget = entrance.gameObject.AddComponent<UIWidget>();
+		Child(entrance, "checkNPC_pub");
+		Child(entrance, "ShopBut");
+
+		TavrenLayer tavern = Root<TavrenLayer>("TavrenLayer");
+		tavern.jiuguanAndShopPanel = entranceWidget;
+		entrance.jiuguanPanel = tavern.gameObject.AddComponent<UIWidget>();
+		RecruitShowPanel show = Child<RecruitShowPanel>(tavern, "RecruitShowPanel");
+		show.gameObject.SetActive(false);
+
+		ShopLayer shop = Root<ShopLayer>("ShopLayer");
+		shop.jiuguanAndShopPanel = entranceWidget;
+		entrance.shopPanel = shop.gameObject.AddComponent<UIWidget>();
+		ShopPopupLayer buy = Prefab<ShopPopupLayer>("ShopPopupLayer");
+		Tappable(Child(buy, "buyButton"), buy, "OnBuyClicked");
+		Tappable(Child(buy, "addButton"), buy, "OnAddClicked");
+		Tappable(Child(buy, "backButton"), buy, "OnBackClicked");
+		shop.shopCellObject = buy.gameObject;
+
+		Button(home, "tavernButton", () => BtnFunManager.getInstance().RunFunBysid(10018));
+		Button(home, "shopButton", () => BtnFunManager.getInstance().RunFunBysid(10017));
 	}
 
 	/// <summary>Job 22: the mailbox, a read mail, the claimed-all list; the city's mail button.</summary>

@@ -43,6 +43,128 @@ public static class TrialScenes
 	public static void AddToHome(SanguoHome home)
 	{
 		AddGuild(home);
+		AddArena(home);
+		AddTrials(home);
+	}
+
+	/// <summary>Job 29: the trials hub (its tiles come from GameActivityTemplate), the gold mine and the experience library.</summary>
+	static void AddTrials(SanguoHome home)
+	{
+		Child(home, "gameActivity"); // SanguoHome.Start binds it to the hub
+		GameActivityPanel hub = Root<GameActivityPanel>("GameActivityPanel");
+		hub.cellObject = Prefab("gameActivityTile");
+		GameActivityPrefab tile = hub.cellObject.AddComponent<GameActivityPrefab>();
+		tile.button = hub.cellObject.AddComponent<UIButton>();
+		tile.button.onClick.Add(new EventDelegate(tile, "OnClicked"));
+
+		GameActivityGoldEctype gold = Root<GameActivityGoldEctype>("GameActivityGoldEctype");
+		gold.cellObject = StageCell("goldStage");
+		gold.formationObject = Formation("goldTeams");
+		Button(gold, "batButton", gold, "OnBatClicked");
+		GameActivityExpEctype exp = Root<GameActivityExpEctype>("GameActivityExpEctype");
+		exp.cellObject = StageCell("expStage");
+		exp.formationObject = Formation("expTeams");
+		Button(exp, "batButton", exp, "OnBatClicked");
+
+		// Job 30: the training ground.
+		GameActivityDrillEctype drill = Root<GameActivityDrillEctype>("GameActivityDrillEctype");
+		drill.formationObject = Formation("drillTeams");
+		drill.batButton = Button(drill, "batButton", drill, "OnBatClicked");
+		drill.topButton = Button(drill, "topButton", drill, "OnTopClicked");
+		drill.downButton = Button(drill, "downButton", drill, "OnDownClicked");
+		Button(drill, "addButton", drill, "OnAddClicked");
+
+		// Job 31: plunder and fuse, and the look at a rival's team.
+		GameActivityLoot loot = Root<GameActivityLoot>("GameActivityLoot");
+		loot.lootObject = Prefab("lootRow");
+		GameActivityLootLootPrefab row = loot.lootObject.AddComponent<GameActivityLootLootPrefab>();
+		row.lootBut01 = Button(row, "lootBut01", row, "OnLootClicked");
+		row.lootBut10 = Button(row, "lootBut10", row, "OnLoot10Clicked");
+		Button(row, "lookButton", row, "OnLookClicked");
+		loot.fuseObject = Prefab("fuseRow");
+		GameActivityLootFusePrefab fuseRow = loot.fuseObject.AddComponent<GameActivityLootFusePrefab>();
+		loot.fuseObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(fuseRow, "OnClicked"));
+		loot.attrLabel = new UILabel[6];
+		for (int i = 0; i < loot.attrLabel.Length; i++) loot.attrLabel[i] = Child(loot, "attrLabel" + i).AddComponent<UILabel>();
+		loot.fuseButton = Button(loot, "fuseButton", loot, "OnFuseClicked").GetComponent<UIButton>();
+		Button(loot, "lootTab", loot, "OnBut1Clicked");
+		Button(loot, "fuseTab", loot, "OnBut2Clicked");
+		Button(loot, "AddButton", loot, "OnAddBatClicked");
+		Button(loot, "mianzhanButton", loot, "OnMianzhanClicked");
+		Button(loot, "updateButton", loot, "OnUpdateClicked");
+		LookBattleMemberPanel look = Root<LookBattleMemberPanel>("LookBattleMemberPanel");
+		look.cellObject = Prefab("itembox");
+		look.butSprite = Button(look, "butSprite", look, "OnButClicked");
+		Button(look, "backButton", look, "OnBackClicked");
+	}
+
+	/// <summary>A trial stage row: taps choose it; its rewards are item boxes.</summary>
+	static GameObject StageCell(string name)
+	{
+		GameObject cell = Prefab(name);
+		GameActivityEctypePrefab row = cell.AddComponent<GameActivityEctypePrefab>();
+		cell.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClicked"));
+		row.cellObject = Prefab("itembox");
+		return cell;
+	}
+
+	/// <summary>The team picker a trial screen copies: one tab per team.</summary>
+	static GameObject Formation(string name)
+	{
+		GameObject picker = Prefab(name);
+		picker.AddComponent<FormationPrefab>();
+		return picker;
+	}
+
+	/// <summary>Job 28: the arena with its opponents, reports, ranking rewards and honour shop.</summary>
+	static void AddArena(SanguoHome home)
+	{
+		ArenaPanel arena = Root<ArenaPanel>("ArenaPanel");
+		Button(home, "arenaButton", arena, "initWidget");
+		arena.my3dModel = Slots(arena, "my3dModel");
+		arena.enemy3dModel = Slots(arena, "enemy3dModel");
+		arena.my3dModelBg = Slots(arena, "my3dModelBg");
+		arena.enemy3dModelBg = Slots(arena, "enemy3dModelBg");
+		arena.enemyHero = Prefab("enemyHero");
+		arena.enemyHero.AddComponent<EnemyHero>();
+		arena.addButton = Button(arena, "addButton", arena, "OnAddDareNumberClicked").AddComponent<BoxCollider>();
+		arena.clearCdButton = Button(arena, "clearCdButton", arena, "OnClearDareCDTimeClicked");
+		Button(arena, "dareButton", arena, "OnDareClicked");
+		Button(arena, "rankingsButton", arena, "OnRankingsClicked");
+		Button(arena, "combatLogButton", arena, "OnCombatLogClicked");
+		Button(arena, "shopButton", arena, "OnArenaShopClicked");
+		Button(arena, "oneWinButton", arena, "OnOneWinClicked");
+		Button(arena, "updateButton", arena, "OnUpdateClicked");
+		Button(arena, "backButton", arena, "OnBackClicked");
+
+		arena.arenaReportPanel = Root<ArenaReportPanel>("ArenaReportPanel");
+		arena.arenaReportPanel.reportPrefab = Prefab("arenaReport");
+		Button(arena.arenaReportPanel, "backButton", arena.arenaReportPanel, "OnBackClicked");
+		arena.arenaGiftPanel = Root<ArenaGiftPanel>("ArenaGiftPanel");
+		arena.arenaGiftPanel.rankPrefab = Prefab("arenaRank");
+		arena.arenaGiftPanel.giftIcon = new GameObject[3];
+		arena.arenaGiftPanel.giftValue = new UILabel[3];
+		for (int i = 0; i < 3; i++)
+		{
+			arena.arenaGiftPanel.giftIcon[i] = Child(arena.arenaGiftPanel.giftNode == null ? (Component)arena.arenaGiftPanel : arena.arenaGiftPanel.giftNode.transform, "giftIcon" + i);
+			arena.arenaGiftPanel.giftValue[i] = Child(arena.arenaGiftPanel, "giftValue" + i).AddComponent<UILabel>();
+		}
+		Button(arena.arenaGiftPanel, "backButton", arena.arenaGiftPanel, "OnBackClicked");
+
+		ArenaShopPanel shop = Root<ArenaShopPanel>("ArenaShopPanel");
+		shop.cellObject = Prefab("arenaShopCell");
+		ArenaShopPrefab cell = shop.cellObject.AddComponent<ArenaShopPrefab>();
+		shop.cellObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnButtonClicked"));
+		Button(shop, "updateButton", shop, "OnUpdateClicked");
+		Button(shop, "backButton", shop, "OnBackClicked");
+	}
+
+	/// <summary>The four team places of a side (the arena shows a team of four).</summary>
+	static GameObject[] Slots(Component parent, string name)
+	{
+		GameObject[] slots = new GameObject[4];
+		for (int i = 0; i < slots.Length; i++) slots[i] = Child(parent, name + i);
+		return slots;
 	}
 
 	/// <summary>Job 26: the guild's join-or-create screen, its main screen and the member, request and log lists.</summary>

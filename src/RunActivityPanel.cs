@@ -229,7 +229,8 @@ public class RunActivityPanel : SanguoPanel
 		case TAG_AWARDCODE: ActivityAwardCodeWidget.instance.initWidget(); break;
 		case TAG_FBGZ: ActivityFaceBookGZ.instance.InitWidget(); break;
 		case TAG_FBSHARE: ActivityFaceBookShare.instance.InitWidget(); break;
-		case TAG_SHOP: ActivityShopWidget.instance.initWidget(); break;
+		// The mystery shop's goods come with its page: the reply fills the shop and opens it.
+		case TAG_SHOP: new SanguoNetShop().requestGetShopList(ActivityShopWidget.instance.retunRequretGetList); break;
 		case TAG_DOUBLE:
 			ActivityDoubleDes.instance.m_info = getDoubleInfo();
 			ActivityDoubleDes.instance.InitWidget();

@@ -75,6 +75,10 @@ public class SanguoHome : MonoBehaviour
 	public SanguoHomeChamber centerChamber;
 	[HideInInspector]
 	public SanguoHomeChamber currentTarget;
+	/// <summary>
+	/// The shop room's entrance (tavern and shop keepers); entering the room shows it.
+	/// </summary>
+	public TavrenAndShopLayer tavrenAndShopLayer;
 	public GameObject cameraPivotItemShop;
 	public GameObject cameraPivotHeroShop;
 	public HomeNpc npcMachao;
@@ -461,6 +465,15 @@ public class SanguoHome : MonoBehaviour
 		{
 			WQPUIManage.Instance.PushUIID(WQPUIID.UIIDTiejiangpu);
 		}
+		// The shop room's keepers answer while the camera is there.
+		if (target == centerChamber.top)
+		{
+			tavrenAndShopLayer.onEnter(false);
+		}
+		else if (tavrenAndShopLayer.gameObject.activeSelf)
+		{
+			tavrenAndShopLayer.onExit(false);
+		}
 		target.moveCameraFromChamberToThis(animated);
 	}
 
@@ -572,13 +585,21 @@ public class SanguoHome : MonoBehaviour
 	/// The campaign button opens the chapter list; a chapter opens its stage map.
 	/// </summary>
 	/// <summary>
-	/// The item bag: its main mode (equipment first); closing it gives the city back.
+	/// The item bag: its main mode (equipment first); closing it (its back button, or a jump to
+	/// the blacksmith or to an item's source) puts it and its detail away and gives the city back.
 	/// </summary>
 	void OnBagClicked(GameObject obj)
 	{
 		touchPanel.onExit(false);
-		RENRELIOBagPanel.instance.initWidget(RENRELIOBagPanel.RENRELIOBagOpenType.WQPBOT_Main, -1, backFromPanel);
+		RENRELIOBagPanel.instance.initWidget(RENRELIOBagPanel.RENRELIOBagOpenType.WQPBOT_Main, -1, backFromBag);
 		RENRELIOBagPanel.instance.onEnter(false);
+	}
+
+	private void backFromBag()
+	{
+		RENRELIOBagPanel.instance.onExit(false);
+		RENRELIOBagDetailsPanel.instance.OnBackClicked();
+		backFromPanel();
 	}
 
 	void OnStageOpenClicked(GameObject obj)
@@ -728,6 +749,9 @@ public class SanguoHome : MonoBehaviour
 		{
 			mainCharacter.setCharacter(SanguoPlayer.instance.getHero(heroId), false, true);
 		}
+		// The slot's panel and, beside it, the heroes that can take the slot.
+		SanguoEquipPanel.instance.onEnter(true);
+		RENRELIOBagPanel.instance.initWidget(RENRELIOBagPanel.RENRELIOBagOpenType.WQPBOT_Formation);
 	}
 
 	public void onExitBagHero()

@@ -266,7 +266,7 @@ namespace GameServer
 
 		/// <summary>
 		/// returnOnlineInit: the sub byte, open flag, the reward steps (seconds, reward), the
-		/// step now running and its seconds left. Closed once every step is taken.
+		/// step now running and its seconds left (OnlineLeft). Closed once every step is taken.
 		/// </summary>
 		static void WriteOnline(PlayerState p, int sub, MsgWriter w)
 		{
@@ -279,7 +279,7 @@ namespace GameServer
 				w.Int(step.Time);
 				PlayerState.WriteReward(w, step.Gold, step.Diamond);
 			}
-			w.Short(p.OnlineIndex).Int(p.Online[p.OnlineIndex].Time);
+			w.Short(p.OnlineIndex).Int(OnlineLeft(p));
 		}
 	}
 }

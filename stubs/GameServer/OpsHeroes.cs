@@ -23,16 +23,16 @@ namespace GameServer
 		const int HeroSkillDotsBought = 10;
 
 		/// <summary>
-		/// What the hero screens need on a new role: the role at level 5 (heroes level up to the
+		/// What the hero screens need on a new role: the role at level 10 (heroes level up to the
 		/// role's level), a second hero out of the team, fragments to make the third hero and to
 		/// raise stars, exp books, awakening stones, skill points and material to synthesize.
 		/// Sids in the heroes' range (300-399) except the exp books, whose sids the client names.
 		/// </summary>
 		public static void GiveHeroStart(PlayerState p, GameData data)
 		{
-			p.Level = Math.Max(p.Level, 5);
-			p.SkillDot = 10;
-			Hero second = new Hero { Sid = 2, Id = PlayerState.NewId(), Level = 3 };
+			p.Level = Math.Max(p.Level, 10);
+			p.SkillDot = 1;
+			Hero second = new Hero { Sid = 2, Id = PlayerState.NewId(), Level = 10 };
 			JsonElement row;
 			if (data.Rows("HeroTemplate").TryGetValue(2, out row))
 			{
@@ -43,7 +43,7 @@ namespace GameServer
 				}
 			}
 			p.Heroes.Add(second);
-			p.Items.Add(new Item { Sid = 301, Id = PlayerState.NewId(), Num = 15, RawType = 5 });
+			p.Items.Add(new Item { Sid = 301, Id = PlayerState.NewId(), Num = 25, RawType = 5 });
 			p.Items.Add(new Item { Sid = 303, Id = PlayerState.NewId(), Num = 10, RawType = 5 });
 			p.Items.Add(new Item { Sid = 23000, Id = PlayerState.NewId(), Num = 5, RawType = 7 });
 			p.Items.Add(new Item { Sid = 23001, Id = PlayerState.NewId(), Num = 2, RawType = 7 });
@@ -123,8 +123,11 @@ namespace GameServer
 					List<long> ids = new List<long>();
 					for (int i = 0; i < n; i++) ids.Add(r.Long());
 					bool helpers = r.Bool();
+					if (team == 255) team = role.Teams.Count - 1; // -1: the arena team, kept last
 					if (team >= role.Teams.Count) return ERR_HERO;
 					foreach (long id in ids) if (id > 0 && HeroFind(role, id) == null) return ERR_HERO;
+					// Slots stay in place; trailing empty ones (-1) are not kept.
+					while (ids.Count > 0 && ids[ids.Count - 1] <= 0) ids.RemoveAt(ids.Count - 1);
 					if (helpers) role.Helpers[team] = ids;
 					else role.Teams[team] = ids;
 					return OK;

@@ -384,8 +384,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Enchant (9, template 3004, stone 105) and reroll (11, template 3005, stone 107): the
-		/// unlocked attribute types get new values up to the equipment's randomAttrMax cap, the
-		/// locked ones keep theirs. Costs as EquipDetailWidget reckons them: gold
+		/// unlocked rows (the types the request lists) get new values up to the equipment's
+		/// randomAttrMax cap, enchanting also a new type among the caps; locked rows stay. Costs as EquipDetailWidget reckons them: gold
 		/// gold[rows-1] - goldvalue x locked, stones suipian[rows-1], diamonds diamond[locked-1].
 		/// The result waits for the save (12/13).
 		/// </summary>
@@ -427,9 +427,21 @@ namespace GameServer
 			e.NewAttrs = new List<int[]>();
 			foreach (int[] a in e.Attrs)
 			{
+				if (!open.Contains(a[0]))
+				{
+					e.NewAttrs.Add(new int[] { a[0], a[1] });
+					continue;
+				}
+				int type = a[0];
+				if (sub == 9)
+				{
+					// Enchanting draws another attribute type of the caps that no row holds yet.
+					List<int> free = caps.Keys.Where(t => !e.Attrs.Any(x => x[0] == t) && !e.NewAttrs.Any(x => x[0] == t)).ToList();
+					if (free.Count > 0) type = free[rnd.Next(free.Count)];
+				}
 				int max;
-				if (!caps.TryGetValue(a[0], out max)) max = Math.Max(1, a[1] * 2);
-				e.NewAttrs.Add(open.Contains(a[0]) ? new int[] { a[0], rnd.Next(1, max + 1) } : new int[] { a[0], a[1] });
+				if (!caps.TryGetValue(type, out max)) max = Math.Max(1, a[1] * 2);
+				e.NewAttrs.Add(new int[] { type, rnd.Next(1, max + 1) });
 			}
 			PushNumbers(role);
 			PushItems(role, new Item[] { stone });

@@ -55,7 +55,7 @@ namespace GameServer
 		public int Likes;
 		public int LikedDay = -1;
 		/// <summary>
-		/// Recruits done so far (picks the next hero), free recruits used and the time (unix
+		/// Recruits done so far (picks the next hero once the role has them all), free recruits used and the time (unix
 		/// seconds) the next free one is ready, per kind: 0 gold, 1 diamond, 2 super diamond.
 		/// </summary>
 		public int Recruits;
@@ -680,15 +680,16 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The mystery shop's eight slots: the shops' goods, gift packs first.
+		/// The mystery shop's eight slots: the shops' goods in turn, gift packs first.
 		/// </summary>
 		List<int> SocialActivityOffers(PlayerState role)
 		{
 			if (role.Social.ActivityOffers == null)
 			{
 				List<int> offers = new List<int>();
-				foreach (string table in new[] { "GiftTemplate", "GemTemplate", "MaterialTemplate" }) offers.AddRange(SocialGoods(table).Keys);
-				if (offers.Count > 8) offers.RemoveRange(8, offers.Count - 8);
+				List<int> goods = new List<int>();
+				foreach (string table in new[] { "GiftTemplate", "GemTemplate", "MaterialTemplate" }) goods.AddRange(SocialGoods(table).Keys);
+				for (int i = 0; i < 8 && goods.Count > 0; i++) offers.Add(goods[i % goods.Count]);
 				role.Social.ActivityOffers = offers;
 			}
 			return role.Social.ActivityOffers;
@@ -781,7 +782,7 @@ namespace GameServer
 		/// TavrenLayer.returnZhaomuGet: sub, for a paid kind the free recruits used and the seconds
 		/// until the next free one, then byte n results (short 6, int hero sid). A single recruit is
 		/// free when one is left and its wait is over; else it costs the price the login gave
-		/// (SanguoPlayer PT/GJ/CJ/YQ money). Heroes come in turn from HeroTemplate; a new one joins
+		/// (SanguoPlayer PT/GJ/CJ/YQ money), and brings a bonus item a recruit. Heroes come from HeroTemplate, those the role lacks first; a new one joins
 		/// the role (push kind 3), one it has turns into its stones (HeroTemplate stoneSid x
 		/// stoneConvertNum, push kind 2).
 		/// </summary>
@@ -814,7 +815,10 @@ namespace GameServer
 			List<Hero> joined = new List<Hero>();
 			for (int i = 0; i < count && sids.Count > 0; i++)
 			{
-				int sid = sids[st.Recruits++ % sids.Count];
+				// A hero the role lacks first (in sid order), else the heroes in turn.
+				int sid = sids.Find(x => !role.Heroes.Exists(h => h.Sid == x));
+				if (sid == 0) sid = sids[st.Recruits % sids.Count];
+				st.Recruits++;
 				w.Short(6).Int(sid);
 				if (role.Heroes.Exists(h => h.Sid == sid))
 				{
@@ -831,6 +835,10 @@ namespace GameServer
 				role.Heroes.Add(hero);
 				joined.Add(hero);
 			}
+			// Each recruit also brings the kind's bonus item that RecruitShowPanel names (the
+			// exp books 23000-23002, the friendship token 111).
+			if (kind < 0) SocialGive(role, 111, count, 1);
+			else SocialGive(role, 23000 + kind, count, 7);
 			if (joined.Count > 0)
 			{
 				MsgWriter push = new MsgWriter().Short(3).Short(joined.Count);

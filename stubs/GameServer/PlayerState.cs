@@ -200,6 +200,13 @@ namespace GameServer
 		public List<int[]> DailyMissions;
 		public List<int> ChestsTaken = new List<int>();
 		public List<int> AchievementsClaimed = new List<int>();
+		/// <summary>
+		/// Recharge: the payment ids handed out (none is ever paid here), the growth plan bought and
+		/// the levels of it taken.
+		/// </summary>
+		public List<string> Payments = new List<string>();
+		public bool GrowthBought;
+		public List<int> GrowthTaken = new List<int>();
 
 		public StageState GetStage(int sid) { return Stages.Find(st => st.Sid == sid); }
 
@@ -210,6 +217,10 @@ namespace GameServer
 			new OnlineStep { Time = 1800, Diamond = 20 },
 		};
 		public int OnlineIndex;
+		/// <summary>
+		/// Unix seconds at which the running online step began (0: not yet, set on the first listing).
+		/// </summary>
+		public long OnlineStart;
 		/// <summary>
 		/// Mail, friends, likes, recruit and shop state (OpsSocial).
 		/// </summary>
@@ -267,7 +278,7 @@ namespace GameServer
 			w.Long(Id).Str(Nickname).Int(CreateTime).Long(GuildId).Int(BagCount).Int(EquipCount);
 			// recruit prices (PT1, PT10, GJ1, GJ10, CJ1, CJ10, YQ), then free max/used pairs
 			w.Int(10000).Int(90000).Int(280).Int(2500).Int(500).Int(4500).Int(200);
-			w.Int(5).Int(0).Int(1).Int(0).Int(1).Int(0);
+			w.Int(5).Int(Social.FreeUsed[0]).Int(1).Int(Social.FreeUsed[1]).Int(1).Int(Social.FreeUsed[2]);
 			w.Int(SigninCount).Bool(TodaySignin).Bool(FirstChargeAward).Bool(YuekaAward).Int(ChargeCount).Int(ContinueLoginDays).Int(ActivityValue);
 			w.Int(0).Int(0).Int(0);
 			w.Byte(DefaultTeam).Long(CaptainId);
@@ -278,9 +289,14 @@ namespace GameServer
 			w.Byte(Teams.Count);
 			for (int i = 0; i < Teams.Count; i++)
 			{
-				w.Str(string.Empty).Byte(Teams[i].Count);
+				// The client keeps four slots a team (-1 an empty one) and the helpers set for it.
+				w.Str(string.Empty).Byte(Math.Max(4, Teams[i].Count));
 				foreach (long id in Teams[i]) w.Long(id);
-				w.Byte(0);
+				for (int k = Teams[i].Count; k < 4; k++) w.Long(-1);
+				List<long> helpers;
+				if (!Helpers.TryGetValue(i, out helpers)) helpers = new List<long>();
+				w.Byte(helpers.Count);
+				foreach (long id in helpers) w.Long(id);
 			}
 			w.Short(Stages.Count);
 			foreach (StageState st in Stages) WriteStage(w, st, Nickname, Level, null, null);

@@ -83,6 +83,33 @@ namespace UnityEngine
 			else { sceneNames.Add(name); sceneBuilders.Add(build); }
 		}
 
+		internal static readonly Dictionary<string, Action<GameObject>> prefabBuilders = new Dictionary<string, Action<GameObject>>();
+
+		/// <summary>What the prefab at a Resources path holds beyond a placeholder (components the code takes
+		/// by index, such as several AudioSources): the builder runs on the placeholder prefab when loaded.</summary>
+		public static void RegisterPrefab(string path, Action<GameObject> build)
+		{
+			prefabBuilders[path] = build;
+		}
+
+		internal static readonly HashSet<string> leftEmpty = new HashSet<string>();
+
+		/// <summary>Fields of a component type that its scenes and prefabs leave empty (None): references the
+		/// game sets at run time, which the placeholder fill must not invent (a card slot's hero).</summary>
+		public static void LeaveEmpty(Type type, params string[] fields)
+		{
+			foreach (string f in fields) leftEmpty.Add(type.FullName + "." + f);
+		}
+
+		internal static readonly List<KeyValuePair<string, Type>> assetKinds = new List<KeyValuePair<string, Type>>();
+
+		/// <summary>The kind of the assets under a Resources folder ("Sound/" holds AudioClips), for a
+		/// Resources.Load(path) that names no type and finds no file.</summary>
+		public static void RegisterAssetKind(string folder, Type type)
+		{
+			assetKinds.Add(new KeyValuePair<string, Type>(folder, type));
+		}
+
 		/// <summary>Resources.Load turns a file with this extension (".json") into a TextAsset's bytes.</summary>
 		public static void RegisterImport(string extension, Func<string, byte[]> import)
 		{
@@ -502,6 +529,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in Serialization.SerializedFields(type, false))
 				{
 					Type ft = f.FieldType;
+					if (leftEmpty.Count > 0 && leftEmpty.Contains(f.DeclaringType.FullName + "." + f.Name)) continue;
 					// A serialized List is never null in Unity either.
 					if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 					{

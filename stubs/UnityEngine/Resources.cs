@@ -56,7 +56,18 @@ namespace UnityEngine
 			Object o;
 			if (cache.TryGetValue(key, out o) && o != null) return o;
 			o = FromFile(path, systemTypeInstance);
-			if ((object)o == null) o = Placeholder(path, systemTypeInstance);
+			if ((object)o == null)
+			{
+				Type kind = systemTypeInstance;
+				if (kind == typeof(Object))
+				{
+					foreach (KeyValuePair<string, Type> k in EngineHost.assetKinds)
+					{
+						if (path.StartsWith(k.Key, StringComparison.Ordinal)) kind = k.Value;
+					}
+				}
+				o = Placeholder(path, kind);
+			}
 			if ((object)o != null) cache[key] = o;
 			return o;
 		}
@@ -96,6 +107,13 @@ namespace UnityEngine
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				GameObject prefab = NewPrefab(name);
+				Action<GameObject> build;
+				if (EngineHost.prefabBuilders.TryGetValue(path, out build))
+				{
+					build(prefab);
+					// What the builder left unset is missing prefab data, as for any placeholder.
+					foreach (Component c in prefab.GetComponentsInChildren<Component>(true)) EngineHost.FillPlaceholders(c, 0);
+				}
 				if (type == typeof(Object) || type == typeof(GameObject)) return prefab;
 				if (type.IsAbstract || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)) return null;
 				return prefab.GetOrAddComponent(type, 0);

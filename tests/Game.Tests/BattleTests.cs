@@ -51,7 +51,7 @@ public class BattleTests : EngineTest
 				// references the prefabs hold, so that no placeholder fighters are made for them
 				fixedSlot.setData(liubei, small, true);
 				freeSlot.setData(zhangfei, big, false);
-				for (int i = 0; i < 4; i++)
+				for (int i = 0; i < 5; i++)
 				{
 					BattleCard card = new GameObject("card" + i).AddComponent<BattleCard>();
 					card.hero = liubei;
@@ -73,7 +73,7 @@ public class BattleTests : EngineTest
 			// as init binds the slots
 			fixedSlot.setData(liubei, small, true);
 			freeSlot.setData(null, null, false);
-			for (int i = 0; i < 3; i++) cards[i].setData(liubei, small);
+			foreach (int i in new[] { 0, 1, 2, 4 }) cards[i].setData(liubei, small);
 			cards[3].setData(zhangfei, big);
 			Assert.Equal(BattleCardType.BCT_BigSkill, cards[3].type);
 
@@ -84,11 +84,13 @@ public class BattleTests : EngineTest
 			Assert.False(fixedSlot.isSuper);
 			Assert.False(fixedSlot.countLabel.gameObject.activeSelf);
 
-			for (int i = 1; i < 3; i++)
-			{
-				manager.opZoneCards.Add(cards[i]);
-				cards[i].moveToSlot(fixedSlot);
-			}
+			manager.opZoneCards.Add(cards[1]);
+			cards[1].moveToSlot(fixedSlot);
+			Loop.Run(10);
+			Assert.True(fixedSlot.isSuper); // two make a stack
+			Assert.Equal("*2", fixedSlot.countLabel.text);
+			manager.opZoneCards.Add(cards[2]);
+			cards[2].moveToSlot(fixedSlot);
 			manager.opZoneCards.Add(cards[3]);
 			cards[3].moveToSlot(freeSlot);
 			Loop.Run(10);
@@ -106,6 +108,11 @@ public class BattleTests : EngineTest
 			Assert.Equal(3, (int)typeof(AI).GetField("nextSmallSkillFactor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(liubei.ai));
 			Loop.Run(60);
 			Assert.True(cards[0] == null && cards[1] == null && cards[2] == null);
+			manager.opZoneCards.Add(cards[4]);
+			cards[4].moveToSlot(fixedSlot); // the next card starts a new stack
+			Loop.Run(10);
+			Assert.False(fixedSlot.isSuper);
+			Assert.False(fixedSlot.countLabel.gameObject.activeSelf);
 
 			manager.removeAllCardFor(zhangfei); // his hero fell
 			Assert.Null(freeSlot.c);

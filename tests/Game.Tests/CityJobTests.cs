@@ -46,6 +46,9 @@ public class CityJobTests : EngineTest, IDisposable
 		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		EngineHost.SdkAccount = user + ";token";
 		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		// A new process counts today's purchases from 0.
+		UiGoldAdd.BuyCount = 0;
+		UiTiliAdd.BuyCount = 0;
 		Scenes.PointAt(server.BaseUrl);
 		Scenes.Register();
 		Application.LoadLevel(Scenes.First);
@@ -165,6 +168,26 @@ public class CityJobTests : EngineTest, IDisposable
 		Assert.Empty(Exceptions());
 	}
 
+	/// <summary>
+	/// The gold price doubles every two buys: what the dialog shows is what the server charges.
+	/// </summary>
+	[Fact]
+	public void Job5_GoldPriceShownIsThePriceChargedAsItDoubles()
+	{
+		PlayerState role = InCity("Cao Hong", r => r.Diamond = 100);
+		Tap("SanguoHome/topMiddleWidget/jinbiObj/addButton");
+		int[] diamondsAfter = { 80, 60, 20 };
+		for (int i = 0; i < diamondsAfter.Length; i++)
+		{
+			int before = role.Diamond;
+			string shown = Label("SanguoHome/UI_camera/UiGoldAdd(Clone)/labelDiamondCast");
+			Tap("SanguoHome/UI_camera/UiGoldAdd(Clone)/btnZhaoCai");
+			Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == diamondsAfter[i].ToString());
+			Assert.Equal((before - diamondsAfter[i]).ToString(), shown);
+		}
+		Assert.Equal("40", Label("SanguoHome/UI_camera/UiGoldAdd(Clone)/labelDiamondCast"));
+	}
+
 	[Fact]
 	public void Job6_StageMapSweepRanksEliteResetAndStartWithAHelper()
 	{
@@ -176,6 +199,7 @@ public class CityJobTests : EngineTest, IDisposable
 			r.Stages[0].Stars = new int[] { 1, 1, 1 };
 			r.Stages[0].Combo = 42;
 			r.Stages.Add(new StageState { Sid = 100, Played = true, Attacks = 3, Stars = new int[] { 1, 0, 0 } });
+			r.Stages.Add(new StageState { Sid = 101, Played = true, Stars = new int[] { 1, 1, 0 } });
 		});
 		Tap("SanguoHome/main_stage_open");
 		Until(() => Label("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/nameLabel") == "Chapter 1: The Oath");
@@ -209,8 +233,14 @@ public class CityJobTests : EngineTest, IDisposable
 		Assert.Equal(50, role.Diamond);
 		Assert.Equal(0, role.GetStage(100).Attacks);
 
-		// Start with a helper: the battle scene loads with the stage and the helper's hero.
+		// The cleared boss stage of the chapter holds its chest: a tap takes it.
 		Tap("SanguoHome/StageDetail/BackButton");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint101");
+		Until(() => role.GetStage(101).BossGift && Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,100");
+		Assert.True(SanguoPlayer.instance.stageList[101].isLQBossGift);
+		Tap("AwardPopupPanel");
+
+		// Start with a helper: the battle scene loads with the stage and the helper's hero.
 		Tap("SanguoHome/main_stage_open");
 		Tap("SanguoHome/WorldPanel/NormalStageButton");
 		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
@@ -219,6 +249,7 @@ public class CityJobTests : EngineTest, IDisposable
 		Until(() => Label("SanguoHome/StageDetail/haoyouPopupPanel/rootNode/friendCell(Clone)/nameLabel") != null);
 		GameObject cell = Host.Find("SanguoHome/StageDetail/haoyouPopupPanel/rootNode").transform.Cast<Transform>()
 			.Select(t => t.gameObject).First(g => g.activeInHierarchy && g.GetComponent<FriendCell>().nameLabel.text == "Zhou Yu");
+		Assert.True(Exceptions().Length == 0, string.Join("\n", Exceptions()));
 		UICamera.Tap(cell);
 		Until(() => Application.loadedLevelName == "sanguofx");
 		Assert.Equal(BattleInfo.BattleType.BT_推图, Field.battleInfo.battleType);
@@ -248,6 +279,8 @@ public class CityJobTests : EngineTest, IDisposable
 		Tap("SystemLanguagePanel/BackButton");
 		Tap("SystemSetPanel/MusicButtonSprite");
 		Assert.False(music.mute);
+		Tap("SystemSetPanel/PlayerButtonSprite");
+		Assert.False(SanguoHome.instance.PlayerButtonSpriteDia.activeSelf);
 		Tap("SystemSetPanel/BackButton");
 		Assert.Null(Host.Find("SystemSetPanel/SetTitleLabel"));
 		Assert.Empty(Exceptions());

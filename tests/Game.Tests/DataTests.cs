@@ -97,18 +97,20 @@ public class DataTests : EngineTest
 		int stateCalls = 0;
 		player.stateCallbackList.Add(() => stateCalls++);
 
+		// the login reply in setState's layout, every value distinct so a misread shows
 		WireBytes reply = WireBytes.Reply(1996).Int(0).Byte(0);
-		foreach (int v in new[] { 12, 340, 5000, 300, 60, 100, 200, 3, 0, 0, 0, 0 }) reply.Int(v);
+		// level, exp, gold, diamonds, stamina, its caps, vip, honor, fragments, friendship, skill points
+		foreach (int v in new[] { 12, 340, 5000, 300, 60, 100, 200, 3, 4, 5, 6, 77 }) reply.Int(v);
 		reply.Long(1001).Str("Liu Bei").Int(1400000000).Long(0).Int(100).Int(100);
-		for (int i = 0; i < 13; i++) reply.Int(0);
-		reply.Int(0).Bool(false).Bool(false).Bool(false).Int(0).Int(1).Int(0);
-		reply.Int(0).Int(0).Int(0).Byte(0).Long(501);
-		reply.Short(1).Short(11).Long(501).Short(12).Int(0).Int(2).Int(0);
-		reply.Byte(1).Short(3001).Long(601).Short(1).Int(3).Int(5).Int(0).Byte(0).Byte(0);
-		reply.Byte(0);
-		reply.Short(1).Short(4001).Long(701).Short(9).Int(1);
-		reply.Byte(1).Str("team").Byte(1).Long(501).Byte(0);
-		reply.Short(2);
+		for (int i = 1; i <= 13; i++) reply.Int(i * 10); // recruit prices and free counts
+		reply.Int(3).Bool(true).Bool(false).Bool(true).Int(250).Int(4).Int(7); // sign-in, top-up, login days
+		reply.Int(1).Int(2).Int(8).Byte(0).Long(501);                          // maze counts, team, captain
+		reply.Short(1).Short(11).Long(501).Short(12).Int(0).Int(2).Int(0);     // one hero...
+		reply.Byte(1).Short(3001).Long(601).Short(1).Int(3).Int(5).Int(0).Byte(0).Byte(0); // ...wearing a weapon
+		reply.Byte(0);                                                         // ...no skills
+		reply.Short(1).Short(4001).Long(701).Short(9).Int(1);                  // one material
+		reply.Byte(1).Str("team").Byte(1).Long(501).Byte(0);                   // one team
+		reply.Short(2);                                                        // stages 101 and 102
 		foreach (int sid in new[] { 101, 102 })
 		{
 			reply.Short(sid).Bool(true).Int(0).Int(0).Bool(false).Byte(3).Byte(1).Byte(sid == 101 ? 1 : 0).Byte(0).Bool(false);
@@ -132,7 +134,16 @@ public class DataTests : EngineTest
 		Assert.Equal(340, player.exp);
 		Assert.Equal(5000, player.money);
 		Assert.Equal(300, player.diamond);
+		Assert.Equal(77, player.skillDot);
 		Assert.Equal(1001, player.id);
+		Assert.Equal(20, player.PT10money);
+		Assert.Equal(130, player.freeBuyCJCount);
+		Assert.Equal(3, player.signinCount);
+		Assert.True(player.todaySigninCount);
+		Assert.True(player.isGetedYueKaAward);
+		Assert.Equal(250, player.chargeCount);
+		Assert.Equal(4, player.ContinueLoginDays);
+		Assert.Equal(8, player.MazeAssitNum);
 		Assert.Equal("Liu Bei", player.nickname);
 		Assert.Equal(501, player.duizhangId);
 		Assert.Equal(new long[] { 501 }, player.heroList.Keys);

@@ -113,4 +113,113 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Empty(role.WaitingTasks);
 		Assert.Empty(Exceptions());
 	}
+
+	[Fact]
+	public void Job37_DailyMissionChestAndAchievementAreClaimedForTheirRewards()
+	{
+		PlayerState role = InCity("Sun Quan", r => r.ActivityValue = 30);
+		Tap("SanguoHome/RenwuChengjiuButton");
+		Until(() => Label("RenwuChengjiuPanel/obj_renwu/scrollRoot/Item(Clone)/label_rwTitle") == "Log in today");
+		Assert.Equal("30", Label("RenwuChengjiuPanel/LabelCurAcNum"));
+
+		// The done mission (listed first) is claimed: its gold, and its activity points on the server.
+		Tap("RenwuChengjiuPanel/obj_renwu/scrollRoot/Item(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "10,500");
+		Assert.Equal(2, role.DailyMissions.Find(m => m[0] == 701)[2]);
+		Assert.Equal(60, role.ActivityValue);
+
+		// The first chest (30 points, reached at login) gives its gold.
+		Tap("RenwuChengjiuPanel/obj_renwu/BoxRoot/ObjACBtn(Clone)/box_ani/boxNode/btnNode/btnBox");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,500");
+		Assert.Equal(new[] { 30 }, role.ChestsTaken.ToArray());
+
+		// The achievements page: the hero led is done; claiming it gives diamonds.
+		Tap("RenwuChengjiuPanel/btn_chengjiu");
+		Assert.Equal("Lead your first hero", Label("RenwuChengjiuPanel/obj_chengjiu/scrollRoot2/Item2(Clone)/label_rwTitle"));
+		Tap("RenwuChengjiuPanel/obj_chengjiu/scrollRoot2/Item2(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "120");
+		Assert.Equal(new[] { 700 }, role.AchievementsClaimed.ToArray());
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job38_OnlineRewardSignInGiftAndStaminaAreTaken()
+	{
+		// Online for 400 s already (the first step needs 300); one sign-in made on an earlier day.
+		PlayerState role = InCity("Zhuge Liang", r =>
+		{
+			r.OnlineStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 400;
+			r.SigninCount = 1;
+		});
+
+		// The online reward list: the first step can be taken, for its gold.
+		Until(() => Label("SanguoHome/homeLineWidget/timeLabel") == "Claim now");
+		Tap("SanguoHome/homeLineWidget/onlinePre");
+		Until(() => Host.Find("OnLinePanel/rootNode/cellObject(Clone)/getButton") != null);
+		Tap("OnLinePanel/rootNode/cellObject(Clone)/getButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Assert.Equal(1, role.OnlineIndex);
+		Until(() => Label("SanguoHome/homeLineWidget/timeLabel") == "00:09:59" || Label("SanguoHome/homeLineWidget/timeLabel") == "00:10:00");
+		Tap("OnLinePanel/backButton");
+
+		// The activity panel opens on the sign-in page, which signs today in: the second day's diamonds.
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("RunActivityPanel/ActivitySigninWidget/AllSigninNumberLabel") == "2/2");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "120");
+		Assert.True(role.TodaySignin);
+
+		// Two sign-ins reach the first cumulative gift.
+		Tap("RunActivityPanel/ActivitySigninWidget/GetGiftButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "14,000");
+		Assert.Equal(2, role.Daily[5]);
+
+		// The stamina hand-out (open all day in this data): 50 stamina, then taken for the hour.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag2");
+		Tap("RunActivityPanel/ActivityQMZJWidget/lqButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/tiliLabel") == "110/60");
+		Until(() => Label("RunActivityPanel/ActivityQMZJWidget/lqLabel") == "Claimed");
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job39_RechargeStopsAtTheStoreFirstTopUpGiftAndGrowthPlan()
+	{
+		// A VIP 2 role that has topped up before (its first-top-up gift not yet taken).
+		PlayerState role = InCity("Liu Biao", r =>
+		{
+			r.ChargeCount = 60;
+			r.Vip = 2;
+			r.Diamond = 1200;
+		});
+
+		// The recharge screen lists the store's offers; picking one gets a payment id and goes to
+		// the store, which does not pay: no diamonds arrive.
+		Tap("SanguoHome/RechargeButton");
+		Until(() => Label("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell1/DiamondLabel") == "300");
+		Tap("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell1");
+		Until(() => ChongZhiPanel.m_curPaymentID != string.Empty);
+		Assert.Equal(new[] { ChongZhiPanel.m_curPaymentID }, role.Payments.ToArray());
+		Host.Wait(1);
+		Assert.Equal(1200, role.Diamond);
+		Assert.Equal("1200", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
+
+		// The first-top-up page gives its gift (PrizeTemplate 220). Opening the panel signs in (+1000 gold).
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Tap("RunActivityPanel/tagRoot/RunActivityTag3");
+		Tap("RunActivityPanel/ActivityTopupWidget/btnGetAward");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "16,000" && Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "1300");
+		Assert.True(role.FirstChargeAward);
+
+		// The growth plan is bought for 1000 diamonds, then its level-1 tier gives 200 back.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
+		Until(() => Host.Find("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu") != null);
+		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "300");
+		Tap("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "500");
+		Assert.Equal(new[] { 1 }, role.GrowthTaken.ToArray());
+		Assert.Empty(Exceptions());
+	}
 }

@@ -166,4 +166,67 @@ public class PanelTests : EngineTest
 			ChongZhiPanel.m_GsBackUrl = string.Empty;
 		}
 	}
+
+	[Fact]
+	public void ActivityTabShowsOnlyWhileItsActivityRuns()
+	{
+		Dictionary<int, BaseTemplate> savedPlayer = PlayerTemplate.manager;
+		PlayerTemplate.manager = new Dictionary<int, BaseTemplate>();
+		PlayerTemplate.manager[PlayerTemplate.sanguoLQTiliCondSid] = new PlayerTemplate { sid = PlayerTemplate.sanguoLQTiliCondSid, levelUpExps = "12:00,120,1" };
+		try
+		{
+		SanguoPlayer.instance = new SanguoPlayer();
+		RunActivityPanel panel = null;
+		Loop.LoadScene("activity", () =>
+		{
+			SanguoHome home = new GameObject("home").AddComponent<SanguoHome>();
+			home.enabled = false;
+			panel = new GameObject("runActivity").AddComponent<RunActivityPanel>();
+			foreach (System.Type widget in new[] { typeof(ActivitySigninWidget), typeof(ActivityQMZJWidget), typeof(ActivityTopupWidget),
+				typeof(ActivityGrowupWidget), typeof(ContinuousLoginWidget), typeof(ZhongzhiWidget), typeof(ActivitySevenDayWidget),
+				typeof(ActivityRacingWight), typeof(RankingRewardWidget), typeof(ActivityZCJBWidget), typeof(ActivityStageProgress),
+				typeof(ActivityStageStar), typeof(ActivityTodayCZ), typeof(ActivityAllCZ), typeof(ActivityAllXF), typeof(ActivityCarnival),
+				typeof(ActivityAwardCodeWidget), typeof(ActivityFaceBookGZ), typeof(ActivityFaceBookShare), typeof(ActivityShopWidget),
+				typeof(ActivityDoubleDes), typeof(TopLeftWidget) })
+			{
+				new GameObject(widget.Name).AddComponent(widget);
+			}
+		});
+		using (ServerPeer peer = new ServerPeer())
+		{
+			panel.initWidget();
+			GameObject carnival = SanguoPlayer.getObjByName(panel.tagRoot, "RunActivityTag16");
+			GameObject doubleReward = SanguoPlayer.getObjByName(panel.tagRoot, "RunActivityTag21");
+			Assert.True(SanguoPlayer.getObjByName(panel.tagRoot, "RunActivityTag1").activeSelf); // sign-in always runs
+			Assert.False(carnival.activeSelf);
+			Assert.False(doubleReward.activeSelf);
+
+			WireBytes hideTimes = WireBytes.Reply(2021).Int(0).Byte(0).Str("2099-01-01 00:00:00");
+			WireBytes list = WireBytes.Reply(2021).Int(0).Byte(42).Short(2);
+			list.Int(1).Str("").Str("").Byte(1).Str("2000-01-01 00:00:00").Str("2001-01-01 00:00:00").Str("2001-01-02 00:00:00").Str("2").Int(3);
+			list.Int(2).Str("").Str("").Byte(1).Str("2000-01-01 00:00:00").Str("2099-01-01 00:00:00").Str("2099-01-02 00:00:00").Str("80").Int(24);
+			// replies come in request order; the sign-in page's own request is refused
+			byte[] request;
+			do
+			{
+				request = peer.ReadRequest();
+				int port = (request[1] << 8) | request[2];
+				if (port == 2021 && request[9] == 0) peer.Send(hideTimes.Framed());
+				else if (port == 2021 && request[9] == 42) peer.Send(list.Framed());
+				else peer.Send(WireBytes.Reply(port, 0).Int(1).Framed());
+			}
+			while (!(request[1] == 0x07 && request[2] == 0xE5 && request[9] == 42));
+			Assert.True(Loop.Until(() => RunActivityPanel.m_DoubleXSAclist.Count == 2));
+			Assert.True(carnival.activeSelf);       // the carnival runs till 2099
+			Assert.False(doubleReward.activeSelf);  // the double reward (type 3) is over; type 24 is no double reward
+		}
+		}
+		finally
+		{
+			PlayerTemplate.manager = savedPlayer;
+			RunActivityPanel.m_DoubleXSAclist.Clear();
+			RunActivityPanel.XSActivityDict.Clear();
+			RunActivityPanel.HideTime_Carnival = System.DateTime.MinValue;
+		}
+	}
 }

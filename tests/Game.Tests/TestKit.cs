@@ -67,8 +67,9 @@ public class ServerPeer : IDisposable
 		// What NetConnectThreadManager.connect does before the first connection.
 		ConnectManager.manager().init(NetConnectThreadManager.Instance.gameObject);
 		DataAccess.getInstance().removeAllReciveFuns();
-		// The connection is open before the first request, as LoginPanel opens it before signing in
-		// (a request that opens it itself races the connect: see the report).
+		// The connection is open before the first request, as LoginPanel opens it before signing in.
+		// (A request that opens it itself races the connect: ConnectFactory.GetNetConnect sets
+		// openFunction only after the connect has started, and on 127.0.0.1 it can finish first.)
 		NetConnect connect = ConnectManager.factory.GetNetConnect(BaseFPort.serverIP, BaseFPort.serverPort, null);
 		DateTime end = DateTime.UtcNow.AddSeconds(5);
 		while (!connect.isActieve && DateTime.UtcNow < end)

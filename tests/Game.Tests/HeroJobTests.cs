@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using ServerHero = GameServer.Hero;
+
+/// <summary>
+/// Jobs 11-16 of JOBS.md through the player's scene table and the server stand-in on loopback:
+/// each starts in the main city with a new role's starting heroes and bag, opens the hero screens
+/// from the city's buttons and checks what the server's replies and pushes change.
+/// </summary>
+public class HeroJobTests : EngineTest, IDisposable
+{
+	const int MaxFrames = 900;
+
+	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
+	{
+		Server s = new Server();
+		s.Start(0, 0);
+		return s;
+	});
+
+	static Server server { get { return shared.Value; } }
+
+	public void Dispose()
+	{
+		NetConnectThreadManager.disconnect();
+		GuideManage.isOpenGuide = true;
+		SanguoPlayer.isAllFunOpen = false;
+	}
+
+	/// <summary>A fresh device whose account has a new role, logged in to the main city with the
+	/// guide switched off.</summary>
+	PlayerState InCity(string name)
+	{
+		string user = "hero-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		PlayerState role = PlayerState.Create(name, server.Data, null);
+		server.Accounts[user] = new Account { User = user, Role = role };
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		EngineHost.SdkAccount = user + ";token";
+		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Scenes.PointAt(server.BaseUrl);
+		Scenes.Register();
+		Application.LoadLevel(Scenes.First);
+		Host.Frames(2);
+		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
+		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
+		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
+		GuideManage.isOpenGuide = false;
+		Tap("LoginPanel/loginButton");
+		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
+		Host.Wait(1);
+		return role;
+	}
+
+	/// <summary>The hero bag from the city's button, then one hero's page from its cell.</summary>
+	static void OpenHero(int sid)
+	{
+		Tap("SanguoHome/main_HeroBag");
+		Until(() => Host.Find("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_" + sid + "/XXX") != null);
+		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_" + sid + "/XXX");
+		Until(() => (Label("HeroFunctionWidget/heroName") ?? string.Empty).Contains(LocalizationLoader.getNS(50000 + sid)));
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", Exceptions()) + "\nscreen:\n" + string.Join("\n", Host.Screen().Where(l => (l.StartsWith("Hero") && !l.StartsWith("HeroAttr")) || l.Contains("fenjie") || l.Contains("popup"))));
+	}
+
+	static void Tap(string path)
+	{
+		GameObject go = Host.Find(path);
+		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", Exceptions()));
+		UICamera.Tap(go);
+		Host.Frames(2);
+	}
+
+	static string Label(string path)
+	{
+		GameObject go = Host.Find(path);
+		UILabel label = go == null ? null : go.GetComponent<UILabel>();
+		return label == null ? null : label.text;
+	}
+
+	/// <summary>The exceptions of the run, but those of the other areas' city screens being built
+	/// and of the new-hero show's model animation.</summary>
+	static string[] Exceptions()
+	{
+		return EngineHost.Exceptions.Select(e => e.ToString())
+			.Where(e => (!e.Contains("Scenes.BuildHome") || e.Contains("HeroScenes")) && !e.Contains("UIGetNewHero.ShowAniEffect")).ToArray();
+	}
+
+	static ServerHero HeroOf(PlayerState role, int sid)
+	{
+		return role.Heroes.First(h => h.Sid == sid);
+	}
+
+	static int Count(PlayerState role, int sid)
+	{
+		return role.Items.Where(i => i.Sid == sid).Sum(i => i.Num);
+	}
+
+	[Fact]
+	public void Job11_ComposeFromFragmentsMakeCaptainAndQuickEquip()
+	{
+		PlayerState role = InCity("Liu Bei");
+		Tap("SanguoHome/main_HeroBag");
+		Until(() => Label("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/JinduLabel") == "10/10");
+		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/XXX");
+		Assert.Equal("Make [94E134]Zhang Fei[-] from fragments?", Label("SanguoHome/popupLayerCode/contentLabel"));
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Label("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/XXX/levelLabel") == "Lv.1");
+		Assert.Equal(0, Count(role, 303));
+		Assert.Contains(SanguoPlayer.instance.heroList.Values, h => h.sid == 3);
+
+		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_2/XXX");
+		Until(() => Label("HeroFunctionWidget/heroName") == "[FFFFFF]Guan Yu[-]");
+		Tap("HeroFunctionWidget/captainButton");
+		Tap("SanguoHome/popupLayerCode/button2");
+		ServerHero guanYu = HeroOf(role, 2);
+		Until(() => SanguoPlayer.instance.duizhangId == guanYu.Id);
+		Assert.Equal(guanYu.Id, role.CaptainId);
+
+		Tap("HeroFunctionWidget/yijianCDButton");
+		Until(() => Label("HeroFunctionWidget/weaponButton/weaponObject/nameLabel") != null);
+		Assert.NotNull(guanYu.Equip[EquipPosition(Label("HeroFunctionWidget/weaponButton/weaponObject/nameLabel"), guanYu)]);
+		Assert.Empty(Exceptions());
+	}
+
+	/// <summary>The slot of the worn piece whose name the label shows.</summary>
+	static int EquipPosition(string label, ServerHero hero)
+	{
+		for (int i = 0; i < hero.Equip.Length; i++)
+		{
+			if (hero.Equip[i] != null && label.Contains(LocalizationLoader.getNS(int.Parse(EquipTemplate.getTemplate(hero.Equip[i].Sid).name)))) return i;
+		}
+		return -1;
+	}
+
+	[Fact]
+	public void Job12_ExpBooksLevelUpAndFragmentsRaiseAStar()
+	{
+		PlayerState role = InCity("Liu Bei");
+		OpenHero(1);
+		Tap("HeroFunctionWidget/uplvlButton");
+		Until(() => Label("HeroFunctionWidget/upLvlWidget/numberLabel") == "1");
+		Tap("HeroFunctionWidget/upLvlWidget/rightButton");
+		Assert.Equal("2", Label("HeroFunctionWidget/upLvlWidget/numberLabel"));
+		Tap("HeroFunctionWidget/upLvlWidget/uplvlButton");
+		// 2 books of 100 exp: 50 to level 2, 100 to level 3, 50 of 200 into level 3.
+		Until(() => Label("HeroFunctionWidget/upLvlWidget/lvlLabel") == "Lv.3");
+		Assert.Equal(3, HeroOf(role, 1).Level);
+		Assert.Equal(50, HeroOf(role, 1).Exp);
+		Assert.Equal(3, Count(role, 23000));
+		Tap("HeroFunctionWidget/upLvlWidget/backButton");
+
+		Tap("HeroFunctionWidget/upstarButton");
+		Until(() => Label("HeroFunctionWidget/upSatrWidget/expendNumber") == "[C69E6B]25[-][C69E6B]/20");
+		Tap("HeroFunctionWidget/upSatrWidget/starButton");
+		Until(() => Label("HeroFunctionWidget/upSatrWidget/expendNumber") == "[F4471C]5[-][C69E6B]/30");
+		Assert.Equal(2, HeroOf(role, 1).Star);
+		Assert.Equal(8000, role.Gold);
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "8,000");
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job13_AwakeningSpendsItsStones()
+	{
+		PlayerState role = InCity("Liu Bei");
+		OpenHero(2);
+		Tap("HeroFunctionWidget/wakeButton");
+		Until(() => Host.Find("HeroFunctionWidget/upWakeWidget/wakeButton") != null);
+		Tap("HeroFunctionWidget/upWakeWidget/wakeButton");
+		SanguoHero guanYu = SanguoPlayer.instance.getHero(HeroOf(role, 2).Id);
+		Until(() => guanYu.awakenCount == 1);
+		Assert.Equal(1, HeroOf(role, 2).Awaken);
+		Assert.Equal(3, Count(role, 311));
+		Assert.Equal(2, SanguoPlayer.instance.getItemSidInNumber(312));
+		Assert.True(Exceptions().Length == 0, string.Join("\n", Exceptions()));
+	}
+
+	[Fact]
+	public void Job14_SkillLevelsUpWithAPointAndPointsAreBought()
+	{
+		PlayerState role = InCity("Liu Bei");
+		OpenHero(2);
+		Tap("HeroFunctionWidget/skillButton");
+		Until(() => Host.Find("HeroSkillPanel/rootNode/cellObject(Clone)/upskillButton0") != null);
+		Assert.Equal("1/20", Label("HeroSkillPanel/skillDotLabel"));
+		Tap("HeroSkillPanel/rootNode/cellObject(Clone)/upskillButton0");
+		Until(() => Label("HeroSkillPanel/rootNode/cellObject(Clone)/levelLabel") == "Lv.2");
+		Assert.Equal(2, HeroOf(role, 2).Skills.First(s => s[0] == 3)[1]);
+		Assert.Equal(0, role.SkillDot);
+		Assert.Equal(9800, role.Gold);
+
+		Tap("HeroSkillPanel/buyButton");
+		Assert.Equal("Buy skill points for 50 diamonds? (1 left today)", Label("SanguoHome/popupLayerCode/contentLabel"));
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Label("HeroSkillPanel/skillDotLabel") == "10/20");
+		Assert.Equal(50, role.Diamond);
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job16_DecomposeAHeroAndSynthesizeMaterial()
+	{
+		PlayerState role = InCity("Liu Bei");
+		Tap("SanguoHome/main_Fenjie");
+		Tap("SanguoHome/fenjiePanel/autoAddButton");
+		Until(() => Host.Find("SanguoHome/fenjiePanel/addBox0/squad_hero_2") != null);
+		Tap("SanguoHome/fenjiePanel/fenjieButton");
+		Until(() => role.Heroes.Count == 1);
+		Until(() => !SanguoPlayer.instance.heroList.Values.Any(h => h.sid == 2));
+		Assert.Equal(12000, role.Gold);
+
+		Tap("SanguoHome/fenjiePanel/hechengPageButton");
+		Until(() => Host.Find("SanguoHome/fenjiePanel/objHeCheng/HCScrollRoot/HcItem(Clone)/btnOneClickHc") != null);
+		Tap("SanguoHome/fenjiePanel/objHeCheng/HCScrollRoot/HcItem(Clone)/btnOneClickHc");
+		Until(() => SanguoPlayer.instance.getItemSidInNumber(314) == 2);
+		Assert.Equal(0, Count(role, 313));
+		Assert.Empty(Exceptions());
+	}
+}

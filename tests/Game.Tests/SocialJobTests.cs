@@ -1,0 +1,265 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 20-25 of JOBS.md through the player's scene table and the server stand-in on loopback:
+/// each starts in the main city as the player does, opens the screen with the city's button and
+/// checks what the server's replies and pushes put on the screen.
+/// </summary>
+public class SocialJobTests : EngineTest, IDisposable
+{
+	const int MaxFrames = 900;
+
+	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
+	{
+		Server s = new Server();
+		s.Start(0, 0);
+		return s;
+	});
+
+	static Server server { get { return shared.Value; } }
+
+	public void Dispose()
+	{
+		NetConnectThreadManager.disconnect();
+		GuideManage.isOpenGuide = true;
+		SanguoPlayer.isAllFunOpen = false;
+	}
+
+	/// <summary>A fresh device whose account already has this role, logged in to the main city
+	/// with the guide switched off.</summary>
+	PlayerState InCity(string name, Action<PlayerState> setUp = null)
+	{
+		string user = "social-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		PlayerState role = PlayerState.Create(name, server.Data, null);
+		if (setUp != null) setUp(role);
+		server.Accounts[user] = new Account { User = user, Role = role };
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		EngineHost.SdkAccount = user + ";token";
+		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Scenes.PointAt(server.BaseUrl);
+		Scenes.Register();
+		Application.LoadLevel(Scenes.First);
+		Host.Frames(2);
+		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
+		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
+		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
+		GuideManage.isOpenGuide = false;
+		Tap("LoginPanel/loginButton");
+		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
+		Host.Wait(1);
+		return role;
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", Exceptions()));
+	}
+
+	static void Tap(string path)
+	{
+		GameObject go = Host.Find(path);
+		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", Exceptions()));
+		UICamera.Tap(go);
+		Host.Frames(2);
+	}
+
+	static string Label(string path)
+	{
+		GameObject go = Host.Find(path);
+		UILabel label = go == null ? null : go.GetComponent<UILabel>();
+		return label == null ? null : label.text;
+	}
+
+	static bool Shown(string text)
+	{
+		return Host.Screen().Any(l => l.Contains(text));
+	}
+
+	/// <summary>The exceptions of the run, but those of the other areas' city screens being built
+	/// and the new-hero window's model animation (a blank model has no Animation: UIGetNewHero.ShowAniEffect).</summary>
+	static string[] Exceptions()
+	{
+		return EngineHost.Exceptions.Select(e => e.ToString())
+			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("SocialScenes"))
+			.Where(e => !e.Contains("UIGetNewHero.ShowAniEffect")).ToArray();
+	}
+
+	[Fact]
+	public void Job20_FreeGoldRecruitBringsANewHeroAndStartsTheWait()
+	{
+		PlayerState role = InCity("Liu Bei");
+		int heroes = role.Heroes.Count;
+		int books = role.Items.Where(i => i.Sid == 23000).Sum(i => i.Num);
+		Tap("SanguoHome/tavernButton");
+		Until(() => Label("TavrenLayer/PTTitleLabel") == "Gold Recruit");
+		Tap("TavrenLayer/PTZhaomuBut1");
+		Until(() => Label("TavrenLayer/RecruitShowPanel/RecruitShowHintLabel") == "[D6C7A5]Bonus: [FFFFFF]Small Exp Book[-] x1[-]");
+		Until(() => SanguoPlayer.instance.heroList.Count == heroes + 1);
+		Assert.Equal(heroes + 1, role.Heroes.Count);
+		Assert.Contains(SanguoPlayer.instance.heroList.Values, h => h.sid == role.Heroes[heroes].Sid);
+		Assert.Equal(1, SanguoPlayer.instance.freeBuyPTCount);
+		Assert.Matches(@"^00:(10:00|09:[0-5][0-9])$", Label("TavrenLayer/PTFreeTimeLabel2"));
+		Assert.Equal("10,000", Label("SanguoHome/topMiddleWidget/jinbiLabel"));
+		Assert.Equal(books + 1, role.Items.Where(i => i.Sid == 23000).Sum(i => i.Num));
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job21_GiftPackBoughtForDiscountedDiamonds()
+	{
+		PlayerState role = InCity("Cao Pi");
+		Tap("SanguoHome/shopButton");
+		Until(() => Label("ShopLayer/RootNode/shopItem(Clone)/shopItemBox/name") == "[3FA9F5]Supply Pack[-]");
+		Assert.Equal("80", Label("ShopLayer/RootNode/shopItem(Clone)/shopItemBox/moneyNumber"));
+		Tap("ShopLayer/RootNode/shopItem(Clone)");
+		Tap("ShopLayer/ShopPopupLayer(Clone)/buyButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "20");
+		Assert.Contains(role.Items, i => i.Sid == 502 && i.RawType == 4);
+		Until(() => SanguoPlayer.instance.getItemSidInNumber(502) == 1);
+		Assert.True(SanguoPlayer.instance.gameShopGift.Single(g => g.sid == 502).isBuy);
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job22_WelcomeMailRewardIsClaimedFromTheMailbox()
+	{
+		PlayerState role = InCity("Sun Ce");
+		Tap("SanguoHome/mailButton");
+		Until(() => Label("MailSystemPanel/rootNode/MailCellButton_0/titleLabel") == "Welcome");
+		Assert.Equal("1/50", Label("MailSystemPanel/numberLabel"));
+		Tap("MailSystemPanel/rootNode/MailCellButton_0");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "15,000" && Label("MailSystemPanel/numberLabel") == "0/50");
+		Assert.Equal("150", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
+		Assert.True(Shown("AwardPopupPanel/midNode/awardCellPrefab(Clone)/numberLabel: 5000"));
+		Assert.Empty(role.Social.Mails);
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job23_FriendRequestAcceptedAndItsStaminaGiftClaimed()
+	{
+		PlayerState role = InCity("Zhou Yu");
+		Tap("SanguoHome/friendButton");
+		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialBotName);
+		Tap("FriendSystemPanel/page2Button");
+		Until(() => Label("FriendSystemPanel/friendNumber") == "1/30");
+		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1");
+		Until(() => SanguoPlayer.instance.friendArray.Count == 1 && Label("FriendSystemPanel/friendNumber") == "0/30");
+		Tap("FriendSystemPanel/TopComPrefab/TopComBack");
+
+		// Reopened, the list comes from the server with the new friend's waiting gift.
+		Tap("SanguoHome/friendButton");
+		Until(() => Label("FriendSystemPanel/friendNumber") == "1/30" && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button2") != null);
+		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button2");
+		Until(() => Label("SanguoHome/topMiddleWidget/tiliLabel") == "62/60");
+		Assert.Equal(62, role.Stamina);
+		Assert.Single(role.Social.Friends);
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job24_WorldChatLinesOfBothPlayers()
+	{
+		PlayerState role = InCity("Lu Su");
+		using (RawClient other = new RawClient(server, "Zhuge Liang"))
+		{
+			Tap("SanguoHome/chatButton");
+			other.Say("The east wind rises.");
+			Until(() => Shown("[World] Zhuge Liang: [D6C7A5]The east wind rises.[-]"));
+
+			Host.Find("SystemChatPanel/chatInput").GetComponent<UIInput>().value = "Allies then.";
+			Tap("SystemChatPanel/sendButton");
+			Until(() => Shown("[World] Lu Su: [D6C7A5]Allies then.[-]"));
+			Assert.Equal(string.Empty, Host.Find("SystemChatPanel/chatInput").GetComponent<UIInput>().value);
+			Assert.Contains("Allies then.", other.ReadPush(11));
+		}
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job25_LevelBoardListsRolesAndTakesALike()
+	{
+		PlayerState role = InCity("Ma Teng", r => r.Level = 40);
+		Tap("SanguoHome/rankButton");
+		Until(() => Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/nameLabel") == "Ma Teng");
+		Assert.Equal("Level:40", Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/valueLabel"));
+		Tap("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/zanBut");
+		Until(() => Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/zanLanel") == "1");
+		Assert.Equal(1, role.Social.Likes);
+		Assert.True(AllRankPanel.instance.IsPraise);
+		Assert.Empty(Exceptions());
+	}
+
+	/// <summary>A second player's connection in the client's wire format: signs in with its own
+	/// role and says lines in the world chat.</summary>
+	class RawClient : IDisposable
+	{
+		readonly TcpClient tcp;
+		readonly NetworkStream stream;
+		int num;
+
+		public RawClient(Server server, string name)
+		{
+			string user = "social-raw-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			PlayerState role = PlayerState.Create(name, server.Data, null);
+			role.Social.Welcomed = true;
+			server.Accounts[user] = new Account { User = user, Role = role };
+			tcp = new TcpClient("127.0.0.1", server.TcpPort);
+			stream = tcp.GetStream();
+			stream.ReadTimeout = 5000;
+			Send(1997, new MsgWriter().Str(user));
+			Assert.Equal(0, ReadReply(1997));
+		}
+
+		void Send(int port, MsgWriter values)
+		{
+			byte[] body = new MsgWriter().Short(port).Short(port).Int(++num).Bytes(values.ToArray()).ToArray();
+			byte[] frame = Frame.Wrap(body);
+			stream.Write(frame, 0, frame.Length);
+		}
+
+		/// <summary>The status of the reply on port (pushes before it are skipped).</summary>
+		int ReadReply(int port)
+		{
+			while (true)
+			{
+				MsgReader r = new MsgReader(Frame.Read(stream));
+				if (r.Short() != port) continue;
+				r.Int();
+				return r.Short();
+			}
+		}
+
+		public void Say(string text)
+		{
+			Send(2017, new MsgWriter().Byte(1).Short(3).Str(text).Str(string.Empty).Long(0));
+			Assert.Equal(0, ReadReply(2017));
+		}
+
+		/// <summary>The text of the next push of this kind.</summary>
+		public string ReadPush(int kind)
+		{
+			while (true)
+			{
+				MsgReader r = new MsgReader(Frame.Read(stream));
+				if (r.Short() != 4444 || r.Short() != kind) continue;
+				r.Short();
+				r.Str();
+				r.Long();
+				return r.Str();
+			}
+		}
+
+		public void Dispose()
+		{
+			tcp.Close();
+		}
+	}
+}
