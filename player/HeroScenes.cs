@@ -59,8 +59,8 @@ public static class HeroScenes
 	}
 
 	/// <summary>
-	/// The team screen: four hero slots (tapping one opens its equipment), the team tabs and the
-	/// team's bonds; the equipment screen it opens.
+	/// The team screen: four hero slots (tapping one opens its equipment), the team tabs, the
+	/// team's bonds and its helpers; the equipment screen it opens.
 	/// </summary>
 	static void AddTeam(SanguoHome home)
 	{
@@ -82,6 +82,8 @@ public static class HeroScenes
 			tags.teamObjects[i] = Child(tags, "team" + (i + 1));
 			tags.teamObjects[i].AddComponent<TeamButtonPrefab>();
 		}
+		HelperWidgetScript helpers = Root<HelperWidgetScript>("HelperWidgetScript");
+		UIEventListener.Get(Child(team, "helperButton")).onClick = go => helpers.initWidget(TeamTagWidget.instance.getTramIndex(), null);
 		SanguoEquipPanel equip = Root<SanguoEquipPanel>("SanguoEquipPanel");
 		equip.unloadButton = Button(equip, "unloadButton", equip, "OnUnloadButtonClick").AddComponent<UISprite>();
 		equip.detailButton = Button(equip, "detailButton", equip, "OnDetailButtonClick").AddComponent<UISprite>();

@@ -89,9 +89,13 @@ public static class ItemScenes
 		Child<UIScrollView>(bag, "m_scrollView");
 
 		RENRELIOBagDetailsPanel detail = Root<RENRELIOBagDetailsPanel>("RENRELIOBagDetailsPanel");
-		Button(detail, "RENRELIOBagButton1", detail, "OnButton1Clicked");
-		Button(detail, "squad_button1", detail, "OnButton2Clicked");
-		Button(detail, "RENRELIOBagButton3", detail, "OnButton3Clicked");
+		string[] buttons = { "RENRELIOBagButton1", "squad_button1", "RENRELIOBagButton3" };
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			GameObject button = Button(detail, buttons[i], detail, "OnButton" + (i + 1) + "Clicked");
+			Child<UILabel>(button.transform, "RENRELIOBagHiLabel" + (i + 1));
+			Child<UISprite>(button.transform, "RENRELIOBagNoSprite" + (i + 1));
+		}
 		Child<UIScrollView>(detail, "RENRELIOBagScrollView");
 
 		NewThingsDropPanel drop = Root<NewThingsDropPanel>("NewThingsDropPanel");

@@ -29,6 +29,7 @@ public static class Scenes
 		EngineHost.LeaveEmpty(typeof(BattleStateMachine), "character");
 		EngineHost.LeaveEmpty(typeof(AI), "character");
 		EngineHost.LeaveEmpty(typeof(AnimationCallbackOnCharacter), "character");
+		EngineHost.LeaveEmpty(typeof(CharacterDataModel), "character");
 
 		// A fighter: voice, skill and hurt sounds are its first three AudioSources.
 		EngineHost.RegisterPrefab("3D/Character/BattlePrefab/characterPrefab", prefab =>
@@ -44,7 +45,8 @@ public static class Scenes
 			}
 			GameObject bubble = new GameObject("bubble");
 			bubble.transform.parent = prefab.transform;
-			bubble.AddComponent<BattleEmoiconBubble>().character = fighter;
+			fighter.emotion = bubble.AddComponent<BattleEmoiconBubble>();
+			fighter.emotion.character = fighter;
 		});
 	}
 
@@ -154,9 +156,13 @@ public static class Scenes
 		field.friction = 20f;
 		field.playerWithAI = true;
 		field.monsterWithAI = true;
+		field.fubenceshiSID = 1; // without a signed-in player the scene plays the demo battle
 		field.mycamera = Child<MyCamera>(field, "mycamera");
 		field.mycamera.gameObject.AddComponent<Camera>().tag = "MainCamera";
 		field.uiRoot = Root<BattleUIRoot>("BattleUIRoot");
+		// The avatar flash of a big skill: hidden (nothing in the battle shows it).
+		field.uiRoot.uiTouxiang = Child<BattleTouxiang>(field.uiRoot, "uiTouxiang");
+		field.uiRoot.uiTouxiang.gameObject.SetActive(false);
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
 		BattleCardManager cards = Child<BattleCardManager>(field.uiRoot, "cards");
 		cards.slotList = new System.Collections.Generic.List<BattleCardSlot>();

@@ -33,9 +33,10 @@ public static class TrialScenes
 		return go;
 	}
 
-	/// <summary>A prefab the screen copies as it is (a placeholder asset, outside the scene).</summary>
-	static GameObject Prefab(string name)
+	/// <summary>A prefab the screen copies as it is (an asset outside the scene), made once by build.</summary>
+	static GameObject Prefab(string name, System.Action<GameObject> build = null)
 	{
+		EngineHost.RegisterPrefab("TrialPrefabs/" + name, build ?? (prefab => { }));
 		return Resources.Load<GameObject>("TrialPrefabs/" + name);
 	}
 
@@ -52,10 +53,12 @@ public static class TrialScenes
 	{
 		Child(home, "gameActivity"); // SanguoHome.Start binds it to the hub
 		GameActivityPanel hub = Root<GameActivityPanel>("GameActivityPanel");
-		hub.cellObject = Prefab("gameActivityTile");
-		GameActivityPrefab tile = hub.cellObject.AddComponent<GameActivityPrefab>();
-		tile.button = hub.cellObject.AddComponent<UIButton>();
-		tile.button.onClick.Add(new EventDelegate(tile, "OnClicked"));
+		hub.cellObject = Prefab("gameActivityTile", prefab =>
+		{
+			GameActivityPrefab tile = prefab.AddComponent<GameActivityPrefab>();
+			tile.button = prefab.AddComponent<UIButton>();
+			tile.button.onClick.Add(new EventDelegate(tile, "OnClicked"));
+		});
 
 		GameActivityGoldEctype gold = Root<GameActivityGoldEctype>("GameActivityGoldEctype");
 		gold.cellObject = StageCell("goldStage");
@@ -76,14 +79,18 @@ public static class TrialScenes
 
 		// Job 31: plunder and fuse, and the look at a rival's team.
 		GameActivityLoot loot = Root<GameActivityLoot>("GameActivityLoot");
-		loot.lootObject = Prefab("lootRow");
-		GameActivityLootLootPrefab row = loot.lootObject.AddComponent<GameActivityLootLootPrefab>();
-		row.lootBut01 = Button(row, "lootBut01", row, "OnLootClicked");
-		row.lootBut10 = Button(row, "lootBut10", row, "OnLoot10Clicked");
-		Button(row, "lookButton", row, "OnLookClicked");
-		loot.fuseObject = Prefab("fuseRow");
-		GameActivityLootFusePrefab fuseRow = loot.fuseObject.AddComponent<GameActivityLootFusePrefab>();
-		loot.fuseObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(fuseRow, "OnClicked"));
+		loot.lootObject = Prefab("lootRow", prefab =>
+		{
+			GameActivityLootLootPrefab row = prefab.AddComponent<GameActivityLootLootPrefab>();
+			row.lootBut01 = Button(row, "lootBut01", row, "OnLootClicked");
+			row.lootBut10 = Button(row, "lootBut10", row, "OnLoot10Clicked");
+			Button(row, "lookButton", row, "OnLookClicked");
+		});
+		loot.fuseObject = Prefab("fuseRow", prefab =>
+		{
+			GameActivityLootFusePrefab fuseRow = prefab.AddComponent<GameActivityLootFusePrefab>();
+			prefab.AddComponent<UIButton>().onClick.Add(new EventDelegate(fuseRow, "OnClicked"));
+		});
 		loot.attrLabel = new UILabel[6];
 		for (int i = 0; i < loot.attrLabel.Length; i++) loot.attrLabel[i] = Child(loot, "attrLabel" + i).AddComponent<UILabel>();
 		loot.fuseButton = Button(loot, "fuseButton", loot, "OnFuseClicked").GetComponent<UIButton>();
@@ -92,6 +99,44 @@ public static class TrialScenes
 		Button(loot, "AddButton", loot, "OnAddBatClicked");
 		Button(loot, "mianzhanButton", loot, "OnMianzhanClicked");
 		Button(loot, "updateButton", loot, "OnUpdateClicked");
+		// Job 34: the maze (its map is in the battle scene, BattleMaze).
+		Root<MazePanel>("MazePanel");
+
+		// Job 32: the daily puzzle (the quiz is SanguoHome's own gameActivityZhishiJS): three
+		// rows of hero, helmet and calling; a tap on two pieces of a column swaps them.
+		GameActivityLink link = Root<GameActivityLink>("GameActivityLink");
+		link.heroObj = Pieces(link, "heroWidget");
+		link.hatObj = Pieces(link, "hatWidget");
+		link.attrObj = Pieces(link, "attrWidget");
+		link.heroObjHi = new GameObject[3];
+		link.hatObjHi = new GameObject[3];
+		link.attrObjHi = new GameObject[3];
+		link.heroSpr = new GameObject[3];
+		link.hatSpr = new GameObject[3];
+		link.attrSpr = new UISprite[3];
+		link.showSpr1 = new UISprite[3];
+		link.showSpr2 = new UISprite[3];
+		for (int i = 0; i < 3; i++)
+		{
+			link.heroObjHi[i] = Child(link.heroObj[i].transform, "hi");
+			link.hatObjHi[i] = Child(link.hatObj[i].transform, "hi");
+			link.attrObjHi[i] = Child(link.attrObj[i].transform, "hi");
+			link.heroSpr[i] = Child(link.heroObj[i].transform, "model");
+			link.hatSpr[i] = Child(link.hatObj[i].transform, "model");
+			link.attrSpr[i] = Child(link.attrObj[i].transform, "icon").AddComponent<UISprite>();
+			link.showSpr1[i] = Child(link, "rowShade" + i).AddComponent<UISprite>();
+			link.showSpr2[i] = Child(link, "rowMark" + i).AddComponent<UISprite>();
+		}
+		Button(link, "beginButton", link, "OnBeginClicked");
+		Button(link, "rankButton", link, "OnRankclicked");
+		foreach (GameObject[] column in new[] { link.heroObj, link.hatObj, link.attrObj })
+		{
+			foreach (GameObject piece in column) UIEventListener.Get(piece).onClick = link.OnTouchClicked;
+		}
+
+		// Job 33: the world boss.
+		Root<UIBossBattlePanel>("UIBossBattlePanel");
+
 		LookBattleMemberPanel look = Root<LookBattleMemberPanel>("LookBattleMemberPanel");
 		look.cellObject = Prefab("itembox");
 		look.butSprite = Button(look, "butSprite", look, "OnButClicked");
@@ -101,19 +146,18 @@ public static class TrialScenes
 	/// <summary>A trial stage row: taps choose it; its rewards are item boxes.</summary>
 	static GameObject StageCell(string name)
 	{
-		GameObject cell = Prefab(name);
-		GameActivityEctypePrefab row = cell.AddComponent<GameActivityEctypePrefab>();
-		cell.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClicked"));
-		row.cellObject = Prefab("itembox");
-		return cell;
+		return Prefab(name, prefab =>
+		{
+			GameActivityEctypePrefab row = prefab.AddComponent<GameActivityEctypePrefab>();
+			prefab.AddComponent<UIButton>().onClick.Add(new EventDelegate(row, "OnClicked"));
+			row.cellObject = Prefab("itembox");
+		});
 	}
 
 	/// <summary>The team picker a trial screen copies: one tab per team.</summary>
 	static GameObject Formation(string name)
 	{
-		GameObject picker = Prefab(name);
-		picker.AddComponent<FormationPrefab>();
-		return picker;
+		return Prefab(name, prefab => prefab.AddComponent<FormationPrefab>());
 	}
 
 	/// <summary>Job 28: the arena with its opponents, reports, ranking rewards and honour shop.</summary>
@@ -125,8 +169,7 @@ public static class TrialScenes
 		arena.enemy3dModel = Slots(arena, "enemy3dModel");
 		arena.my3dModelBg = Slots(arena, "my3dModelBg");
 		arena.enemy3dModelBg = Slots(arena, "enemy3dModelBg");
-		arena.enemyHero = Prefab("enemyHero");
-		arena.enemyHero.AddComponent<EnemyHero>();
+		arena.enemyHero = Prefab("enemyHero", prefab => prefab.AddComponent<EnemyHero>());
 		arena.addButton = Button(arena, "addButton", arena, "OnAddDareNumberClicked").AddComponent<BoxCollider>();
 		arena.clearCdButton = Button(arena, "clearCdButton", arena, "OnClearDareCDTimeClicked");
 		Button(arena, "dareButton", arena, "OnDareClicked");
@@ -152,11 +195,21 @@ public static class TrialScenes
 		Button(arena.arenaGiftPanel, "backButton", arena.arenaGiftPanel, "OnBackClicked");
 
 		ArenaShopPanel shop = Root<ArenaShopPanel>("ArenaShopPanel");
-		shop.cellObject = Prefab("arenaShopCell");
-		ArenaShopPrefab cell = shop.cellObject.AddComponent<ArenaShopPrefab>();
-		shop.cellObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnButtonClicked"));
+		shop.cellObject = Prefab("arenaShopCell", prefab =>
+		{
+			ArenaShopPrefab cell = prefab.AddComponent<ArenaShopPrefab>();
+			prefab.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnButtonClicked"));
+		});
 		Button(shop, "updateButton", shop, "OnUpdateClicked");
 		Button(shop, "backButton", shop, "OnBackClicked");
+	}
+
+	/// <summary>The three pieces of a puzzle column, named as GameActivityLink knows them (heroWidget1...).</summary>
+	static GameObject[] Pieces(Component parent, string name)
+	{
+		GameObject[] pieces = new GameObject[3];
+		for (int i = 0; i < pieces.Length; i++) pieces[i] = Child(parent, name + (i + 1));
+		return pieces;
 	}
 
 	/// <summary>The four team places of a side (the arena shows a team of four).</summary>
@@ -201,10 +254,19 @@ public static class TrialScenes
 		Button(main, "storeButton", main, "OnStoreClicked");
 		Button(main, "cardButton", main, "OnCardClicked");
 		Root<UIGuildLevelWidget>("UIGuildLevelWidget");
+		UIGuildFeastWidget feast = Root<UIGuildFeastWidget>("UIGuildFeastWidget");
+		feast.openButton = Button(feast, "openButton", feast, "OnOpenFeastClicked");
+		feast.openButton.AddComponent<BoxCollider>();
+		Button(feast, "backButton", feast, "OnClickBack");
+		UIGuildCleanMineWidget mine = Root<UIGuildCleanMineWidget>("UIGuildCleanMineWidget");
+		mine.cellObject = Prefab("mineCell", prefab => prefab.AddComponent<CleanMinePrefab>());
+		mine.cellObjectRank = Prefab("mineRank", prefab => prefab.AddComponent<CleanMineRankPrefab>());
 		UIGuildStoreWidget store = Root<UIGuildStoreWidget>("UIGuildStoreWidget");
-		store.cellObject = Prefab("guildShopCell");
-		GuildShopPrefab cell = store.cellObject.AddComponent<GuildShopPrefab>();
-		store.cellObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnButtonClicked"));
+		store.cellObject = Prefab("guildShopCell", prefab =>
+		{
+			GuildShopPrefab cell = prefab.AddComponent<GuildShopPrefab>();
+			prefab.AddComponent<UIButton>().onClick.Add(new EventDelegate(cell, "OnButtonClicked"));
+		});
 		Button(store, "updateButton", store, "OnUpdateClicked");
 		Button(store, "backButton", store, "OnClickBack");
 		ArenaShopPopup shopPopup = Root<ArenaShopPopup>("ArenaShopPopup");

@@ -195,6 +195,15 @@ public class SanguoHome : MonoBehaviour
 		BtnFunManager.getInstance().ReSortOpenBtn(-1);
 		SanguoPlayer.instance.stateCallbackList.Add(refreshFunctionHint);
 		refreshFunctionHint();
+		InvokeRepeating("heartbeat", 10f, 10f);
+	}
+
+	/// <summary>
+	/// The team-strength heartbeat (212) every 10 s in the city; it goes out once login enabled it.
+	/// </summary>
+	private void heartbeat()
+	{
+		new HeartbeatFPort().heartbeat();
 	}
 
 	private void bindButton(string name, UIEventListener.VoidDelegate call)

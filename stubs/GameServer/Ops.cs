@@ -42,10 +42,54 @@ namespace GameServer
 
 			public void Send(byte[] frame)
 			{
+				// While a request is answered, what it sends waits for its reply (see Handle).
+				if (answering != null)
+				{
+					MemoryStream pending;
+					if (!answering.TryGetValue(this, out pending)) answering[this] = pending = new MemoryStream();
+					pending.Write(frame, 0, frame.Length);
+					return;
+				}
+				Write(frame);
+			}
+
+			void Write(byte[] data)
+			{
 				lock (Stream)
 				{
-					Stream.Write(frame, 0, frame.Length);
+					Stream.Write(data, 0, data.Length);
 					Stream.Flush();
+				}
+			}
+
+			/// <summary>
+			/// The frames each connection gets from the request being answered on this thread.
+			/// </summary>
+			[ThreadStatic]
+			static Dictionary<Session, MemoryStream> answering;
+
+			/// <summary>
+			/// Runs the answer to one request; its pushes and its reply go out together at the end, in
+			/// the order sent, one write per connection, as a server writes out its answer to a request.
+			/// </summary>
+			public static void Answering(Action answer)
+			{
+				answering = new Dictionary<Session, MemoryStream>();
+				Dictionary<Session, MemoryStream> all = answering;
+				try
+				{
+					answer();
+				}
+				finally
+				{
+					answering = null;
+					foreach (KeyValuePair<Session, MemoryStream> kv in all)
+					{
+						// a connection that closed meanwhile ends its own read loop
+						try { kv.Key.Write(kv.Value.ToArray()); }
+						catch (IOException) { }
+						catch (ObjectDisposedException) { }
+					}
 				}
 			}
 		}
@@ -79,6 +123,11 @@ namespace GameServer
 			{
 				if (!sessions.Contains(session)) sessions.Add(session);
 			}
+			Session.Answering(() => Answer(session, body));
+		}
+
+		void Answer(Session session, byte[] body)
+		{
 			int port, num;
 			MsgReader r = Frame.ParseRequest(body, out port, out num);
 			MsgWriter w = new MsgWriter();

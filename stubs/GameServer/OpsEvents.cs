@@ -25,6 +25,123 @@ namespace GameServer
 		const int GrowthPrice = 1000;
 		static readonly int[] GrowthTiers = { 1, 707, 10, 708 };
 
+		/// <summary>
+		/// The top-up and spending milestones by list request (47 today's top-up, 49 all top-ups,
+		/// 51 all spending): tiers (amount, prize sid), the daily state holding the amount, names.
+		/// </summary>
+		static readonly Dictionary<int, int[]> Milestones = new Dictionary<int, int[]>
+		{
+			{ 47, new int[] { 60, 709, 300, 710 } },
+			{ 49, new int[] { 100, 711, 1000, 712 } },
+			{ 51, new int[] { 100, 713, 500, 714 } },
+		};
+		static readonly Dictionary<int, int> MilestoneStates = new Dictionary<int, int> { { 47, 4 }, { 49, 2 }, { 51, 3 } };
+		static readonly Dictionary<int, string> MilestoneNames = new Dictionary<int, string>
+		{
+			{ 47, "Today's Top-up" }, { 49, "Top-up Milestones" }, { 51, "Spending Milestones" },
+		};
+		static readonly Dictionary<int, string> MilestoneTexts = new Dictionary<int, string>
+		{
+			{ 47, "Top up today to claim these gifts." },
+			{ 49, "Every top-up during the event counts." },
+			{ 51, "Every diamond spent during the event counts." },
+		};
+
+		static List<int> MilestonesTaken(PlayerState role, int sub)
+		{
+			List<int> taken;
+			if (!role.MilestonesTaken.TryGetValue(sub, out taken)) role.MilestonesTaken[sub] = taken = new List<int>();
+			return taken;
+		}
+
+		/// <summary>
+		/// A timed activity (NetMessageModel.ReadDoubleXSActivityInfo): running since yesterday for a week.
+		/// </summary>
+		static void WriteActivity(MsgWriter w, int id, string name, string des, int type)
+		{
+			System.DateTime today = System.DateTime.Now.Date;
+			const string f = "yyyy-MM-dd HH:mm:ss";
+			w.Int(id).Str(name).Str(des).Byte(1).Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f))
+				.Str(today.AddDays(7).ToString(f)).Str(string.Empty).Int(type);
+		}
+
+		/// <summary>
+		/// The login streak rewards (days logged in a row, prize sid) and the seven-day gifts (prize
+		/// sid of each day since the role was made).
+		/// </summary>
+		static readonly int[] StreakTiers = { 1, 715, 3, 716, 7, 717 };
+		static readonly int[] SevenDayPrizes = { 718, 719, 718, 719, 718, 719, 720 };
+
+		/// <summary>
+		/// Stage progress gifts (stage sid cleared, prize sid) and star collection gifts (stars, prize sid).
+		/// </summary>
+		static readonly int[] StageGiftTiers = { 1, 721, 2, 722, 3, 723 };
+		static readonly int[] StarGiftTiers = { 3, 724, 9, 725 };
+
+		static int StarsGathered(PlayerState role)
+		{
+			int stars = 0;
+			foreach (StageState st in role.Stages)
+			{
+				foreach (int star in st.Stars) stars += star;
+			}
+			return stars;
+		}
+
+		/// <summary>
+		/// The racing stage, the prizes of the first three places (racing and level ranking), and
+		/// the lucky spin: the cost and the diamonds won of each spin of the day, the realm's log.
+		/// </summary>
+		const int RacingStage = 1;
+		static readonly int[] PlacePrizes = { 726, 727, 728 };
+		static readonly int[] SpinCosts = { 20, 50, 100 };
+		static readonly int[] SpinWins = { 40, 80, 150 };
+		static readonly List<string> SpinLog = new List<string>();
+
+		/// <summary>
+		/// The spin state: spins made, spins allowed, next cost, the most each spin can win, the log.
+		/// </summary>
+		static void WriteSpin(PlayerState role, MsgWriter w)
+		{
+			w.Byte(role.Spins).Byte(SpinCosts.Length).Short(role.Spins < SpinCosts.Length ? SpinCosts[role.Spins] : 0);
+			w.Byte(SpinWins.Length);
+			foreach (int win in SpinWins) w.Int(win);
+			w.Byte(SpinLog.Count);
+			foreach (string line in SpinLog) w.Str(line);
+		}
+
+		/// <summary>
+		/// The realm's count for a shared goal: type 1, the roles at level targetValue2 or above.
+		/// </summary>
+		int SharedCount(JsonElement goal)
+		{
+			int level = server.Data.Int(goal, "targetValue2", 0);
+			int count = 0;
+			foreach (Account a in server.Accounts.Values)
+			{
+				if (a.Role != null && a.Role.Level >= level) count++;
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// An event's start, end and hide times (running since yesterday for a week).
+		/// </summary>
+		static void WriteEventTimes(MsgWriter w)
+		{
+			System.DateTime today = System.DateTime.Now.Date;
+			const string f = "yyyy-MM-dd HH:mm:ss";
+			w.Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f)).Str(today.AddDays(7).ToString(f));
+		}
+
+		/// <summary>
+		/// Gift codes (upper case) and their prize sids; the follow gift; the share gifts (shares
+		/// made, prize sid).
+		/// </summary>
+		static readonly Dictionary<string, int> GiftCodes = new Dictionary<string, int> { { "WELCOME700", 730 }, { "HEROES700", 732 } };
+		const int FollowPrize = 731;
+		static readonly int[] ShareTiers = { 1, 733, 3, 734 };
+
 		int? Events(Session s, PlayerState role, int port, int sub, MsgReader r, MsgWriter w)
 		{
 			switch (port * 100 + sub)
@@ -173,6 +290,10 @@ namespace GameServer
 					if (role.GrowthBought || role.Vip < 2 || role.Diamond < GrowthPrice) return ERR_EVENT;
 					role.GrowthBought = true;
 					role.Diamond -= GrowthPrice;
+					int spent;
+					role.Daily.TryGetValue(3, out spent);
+					role.Daily[3] = spent + GrowthPrice;
+					PushDaily(role);
 					PushEventNumbers(role);
 					w.Byte(sub);
 					return OK;
@@ -188,6 +309,239 @@ namespace GameServer
 					GivePrize(role, GrowthTiers[index * 2 + 1], w);
 					return OK;
 				}
+				case 202147: // getTodayCZ -> RunActivityPanel.returnTodayCZ: sub, open, the activity, tiers (amount, prize), tiers taken
+				case 202149: // getAllCZ -> returnAllCZ
+				case 202151: // getAllXF -> returnAllXF
+				{
+					int[] tiers = Milestones[sub];
+					w.Byte(sub).Bool(true);
+					WriteActivity(w, 700 + sub, MilestoneNames[sub], MilestoneTexts[sub], 0);
+					w.Byte(tiers.Length / 2);
+					for (int i = 0; i < tiers.Length; i += 2) w.Int(tiers[i]).Int(tiers[i + 1]);
+					List<int> taken = MilestonesTaken(role, sub);
+					w.Byte(taken.Count);
+					foreach (int i in taken) w.Byte(i);
+					return OK;
+				}
+				case 202148: // getTodayCZGift(byte tier) -> ActivityTodayCZPrefab.HandleNetMsg: sub; the tier's prize is given
+				case 202150: // getAllCZGift -> ActivityAllCZPrefab.HandleNetMsg
+				case 202152: // getAllXFGift -> ActivityAllXFPrefab.HandleNetMsg
+				{
+					int index = r.Byte();
+					int[] tiers = Milestones[sub - 1];
+					int value;
+					role.Daily.TryGetValue(MilestoneStates[sub - 1], out value);
+					List<int> taken = MilestonesTaken(role, sub - 1);
+					if (index * 2 + 1 >= tiers.Length || value < tiers[index * 2] || taken.Contains(index)) return ERR_EVENT;
+					taken.Add(index);
+					GivePrize(role, tiers[index * 2 + 1], null);
+					w.Byte(sub);
+					return OK;
+				}
+				case 202120: // getContinueLoginList -> RunActivityPanel.returnContinueLogin: sub, rewards (days, prize), days taken
+				{
+					w.Byte(sub).Byte(StreakTiers.Length / 2);
+					for (int i = 0; i < StreakTiers.Length; i += 2) w.Short(StreakTiers[i]).Short(StreakTiers[i + 1]);
+					w.Byte(role.StreakTaken.Count);
+					foreach (int days in role.StreakTaken) w.Short(days);
+					return OK;
+				}
+				case 202121: // getContinueLoginReward(byte index) -> ContinueItemStatue.HandleRewardMsg: the index, the reward
+				{
+					int index = r.Byte();
+					if (index * 2 + 1 >= StreakTiers.Length) return ERR_EVENT;
+					int days = StreakTiers[index * 2];
+					if (role.ContinueLoginDays < days || role.StreakTaken.Contains(days)) return ERR_EVENT;
+					role.StreakTaken.Add(days);
+					w.Byte(index);
+					GivePrize(role, StreakTiers[index * 2 + 1], w);
+					return OK;
+				}
+				case 202129: // requestGetSevenDayList -> RunActivityPanel.returnSevenDay: sub, open, times, today (from 0), prizes, days taken
+				{
+					System.DateTime created = System.DateTimeOffset.FromUnixTimeSeconds(role.CreateTime).LocalDateTime.Date;
+					int day = (int)(System.DateTime.Now.Date - created).TotalDays;
+					bool open = day < SevenDayPrizes.Length;
+					w.Byte(sub).Bool(open);
+					if (!open) return OK;
+					const string f = "yyyy-MM-dd HH:mm:ss";
+					w.Str(created.ToString(f)).Str(created.AddDays(7).ToString(f)).Str(created.AddDays(7).ToString(f)).Byte(day);
+					w.Byte(SevenDayPrizes.Length);
+					foreach (int prize in SevenDayPrizes) w.Short(prize);
+					w.Byte(role.SevenDayTaken.Count);
+					foreach (int taken in role.SevenDayTaken) w.Byte(taken);
+					return OK;
+				}
+				case 202130: // requestGetSevenDayAward(byte day) -> SevenDayItemStatue.HandleNetMsg: sub, the day's reward
+				{
+					int index = r.Byte();
+					System.DateTime created = System.DateTimeOffset.FromUnixTimeSeconds(role.CreateTime).LocalDateTime.Date;
+					int day = (int)(System.DateTime.Now.Date - created).TotalDays;
+					if (index >= SevenDayPrizes.Length || index > day || role.SevenDayTaken.Contains(index)) return ERR_EVENT;
+					role.SevenDayTaken.Add(index);
+					w.Byte(sub);
+					GivePrize(role, SevenDayPrizes[index], w);
+					return OK;
+				}
+				case 202140: // getCGList -> RunActivityPanel.returnStageCG: sub, open, times, tiers (stage sid, prize), tiers taken
+				case 202138: // getZXList -> returnStageZX: sub, open, times, stars gathered, tiers (stars, prize), tiers taken
+				{
+					bool stages = sub == 40;
+					int[] tiers = stages ? StageGiftTiers : StarGiftTiers;
+					List<int> taken = stages ? role.StageGiftsTaken : role.StarGiftsTaken;
+					System.DateTime today = System.DateTime.Now.Date;
+					const string f = "yyyy-MM-dd HH:mm:ss";
+					w.Byte(sub).Bool(true).Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f)).Str(today.AddDays(7).ToString(f));
+					if (!stages) w.Int(StarsGathered(role));
+					w.Byte(tiers.Length / 2);
+					for (int i = 0; i < tiers.Length; i += 2) w.Int(tiers[i]).Int(tiers[i + 1]);
+					w.Byte(taken.Count);
+					foreach (int i in taken) w.Byte(i);
+					return OK;
+				}
+				case 202141: // getCGGift(byte tier) -> ActivityStageProgressPrefab.HandleNetMsg: sub; the prize is given
+				case 202139: // getZXGift(byte tier) -> ActivityStageStar's row HandleNetMsg: sub; the prize is given
+				{
+					int index = r.Byte();
+					bool stages = sub == 41;
+					int[] tiers = stages ? StageGiftTiers : StarGiftTiers;
+					List<int> taken = stages ? role.StageGiftsTaken : role.StarGiftsTaken;
+					if (index * 2 + 1 >= tiers.Length || taken.Contains(index)) return ERR_EVENT;
+					StageState st = role.GetStage(tiers[index * 2]);
+					bool reached = stages ? st != null && System.Array.IndexOf(st.Stars, 1) >= 0 : StarsGathered(role) >= tiers[index * 2];
+					if (!reached) return ERR_EVENT;
+					taken.Add(index);
+					GivePrize(role, tiers[index * 2 + 1], null);
+					w.Byte(sub);
+					return OK;
+				}
+				case 202123: // getZhongZhiList -> RunActivityPanel.returnZhongZhi: sub, open, times, goals (sid, the realm's count), goals taken
+				{
+					SortedDictionary<int, JsonElement> goals = server.Data.Rows("ZhongZhiTemplate");
+					w.Byte(sub).Bool(goals.Count > 0);
+					if (goals.Count == 0) return OK;
+					WriteEventTimes(w);
+					w.Short(goals.Count);
+					foreach (KeyValuePair<int, JsonElement> kv in goals) w.Short(kv.Key).Long(SharedCount(kv.Value));
+					w.Short(role.SharedGoalsTaken.Count);
+					foreach (int sid in role.SharedGoalsTaken) w.Short(sid);
+					return OK;
+				}
+				case 202124: // getZhongZhiAward(short sid) -> ZhongZhiItem.returnRequestGetZhongZhhiAward: sub, the goal's reward
+				{
+					int sid = r.Short();
+					JsonElement goal;
+					if (!server.Data.Rows("ZhongZhiTemplate").TryGetValue(sid, out goal) || role.SharedGoalsTaken.Contains(sid)
+						|| SharedCount(goal) < server.Data.Int(goal, "targetValue1", 0)) return ERR_EVENT;
+					role.SharedGoalsTaken.Add(sid);
+					w.Byte(sub);
+					GivePrize(role, server.Data.Int(goal, "award", 0), w);
+					return OK;
+				}
+				case 202126: // getRacingList -> RunActivityPanel.returnRacing: sub, open, times, the stage raced, place prizes, the players who cleared it
+				case 202125: // getRankingAwardList -> returnRankingAward: sub, open, times, place prizes, the top players by level
+				{
+					List<PlayerState> players = new List<PlayerState>();
+					foreach (Account a in server.Accounts.Values)
+					{
+						if (a.Role == null) continue;
+						StageState st = a.Role.GetStage(RacingStage);
+						if (sub == 25 || (st != null && System.Array.IndexOf(st.Stars, 1) >= 0)) players.Add(a.Role);
+					}
+					players.Sort((x, y) => y.Level != x.Level ? y.Level - x.Level : x.Id.CompareTo(y.Id));
+					w.Byte(sub).Bool(true);
+					WriteEventTimes(w);
+					if (sub == 26) w.Short(RacingStage);
+					w.Byte(PlacePrizes.Length);
+					foreach (int prize in PlacePrizes) w.Short(prize);
+					int count = System.Math.Min(players.Count, PlacePrizes.Length);
+					w.Byte(count);
+					for (int i = 0; i < count; i++)
+					{
+						PlayerState p = players[i];
+						Hero captain = p.Heroes.Find(h => h.Id == p.CaptainId) ?? p.Heroes[0];
+						w.Str(p.Nickname).Short(captain.Sid).Int(p.Level);
+					}
+					return OK;
+				}
+				case 202133: // requestGetZCJBInfo -> RunActivityPanel.returnZCJB: sub, open, the spin state
+					w.Byte(sub).Bool(true);
+					WriteSpin(role, w);
+					return OK;
+				case 202134: // requestDoZcJb -> ActivityZCJBWidget.HandleGetAwardBack: sub, diamonds won, the spin state
+				{
+					if (role.Spins >= SpinCosts.Length || role.Diamond < SpinCosts[role.Spins]) return ERR_EVENT;
+					int cost = SpinCosts[role.Spins];
+					int won = SpinWins[role.Spins];
+					role.Spins++;
+					role.Diamond += won - cost;
+					SpinLog.Insert(0, "[u*" + System.Text.RegularExpressions.Regex.Replace(role.Nickname, @"\W", string.Empty) + "*1*]: spent [n*" + cost + "*] won [n*" + won + "*] diamonds");
+					if (SpinLog.Count > 5) SpinLog.RemoveAt(5);
+					PushEventNumbers(role);
+					w.Byte(sub).Int(won);
+					WriteSpin(role, w);
+					return OK;
+				}
+				case 202155: // SanguoNetFormations.getCodeAward(string code) -> ActivityAwardCodeWidget.HandleMsgGetAward: sub, the code's reward (each code once)
+				{
+					string code = r.Str().Trim().ToUpperInvariant();
+					int prize;
+					if (!GiftCodes.TryGetValue(code, out prize) || role.CodesUsed.Contains(code)) return ERR_EVENT;
+					role.CodesUsed.Add(code);
+					w.Byte(sub);
+					GivePrize(role, prize, w);
+					return OK;
+				}
+				case 202143: // getFacebookGzAwardSID -> RunActivityPanel.returnFBGZ: sub, the follow gift's prize sid
+					w.Byte(sub).Int(FollowPrize);
+					return OK;
+				case 202144: // getFacebookGzAward -> ActivityFaceBookGZ.returnGetCGList: sub; the follow gift is given once followed (daily state 11 at 1)
+				{
+					int followed;
+					role.Daily.TryGetValue(11, out followed);
+					if (followed != 1) return ERR_EVENT;
+					role.Daily[11] = 2;
+					GivePrize(role, FollowPrize, null);
+					PushDaily(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 202145: // getFacebookShareList -> RunActivityPanel.returnFBShare: sub, shares made (daily state 12), tiers (shares, prize), tiers taken
+				{
+					int shares;
+					role.Daily.TryGetValue(12, out shares);
+					w.Byte(sub).Int(shares).Byte(ShareTiers.Length / 2);
+					for (int i = 0; i < ShareTiers.Length; i += 2) w.Short(ShareTiers[i]).Short(ShareTiers[i + 1]);
+					w.Byte(role.ShareTaken.Count);
+					foreach (int i in role.ShareTaken) w.Byte(i);
+					return OK;
+				}
+				case 202146: // getFacebookShareAward(byte tier) -> FaceBookShareItem.returnCall: sub; the tier's prize is given
+				{
+					int index = r.Byte();
+					int shares;
+					role.Daily.TryGetValue(12, out shares);
+					if (index * 2 + 1 >= ShareTiers.Length || shares < ShareTiers[index * 2] || role.ShareTaken.Contains(index)) return ERR_EVENT;
+					role.ShareTaken.Add(index);
+					GivePrize(role, ShareTiers[index * 2 + 1], null);
+					w.Byte(sub);
+					return OK;
+				}
+				case 200814: // SanguoNetFormations.setAcFacebookValue(int key, int value) -> sub: the follow (11) and share (12, 13) states only, forward only
+				{
+					int key = r.Int();
+					int value = r.Int();
+					int now;
+					role.Daily.TryGetValue(key, out now);
+					int today;
+					role.Daily.TryGetValue(13, out today);
+					bool ok = (key == 11 && value > now && value <= 2) || (key == 12 && value == now + 1 && today == 0) || (key == 13 && value == 1);
+					if (!ok) return ERR_EVENT;
+					role.Daily[key] = value;
+					PushDaily(role);
+					w.Byte(sub);
+					return OK;
+				}
 				// RunActivityPanel's lists: the activities this stand-in does not run answer closed or empty.
 				case 202100: // getAcitvityHideTime: sub, carnival close time
 					w.Byte(sub).Str("2000-01-01 00:00:00");
@@ -195,29 +549,10 @@ namespace GameServer
 				case 202142: // getPartActivityList: sub, no timed activities
 					w.Byte(sub).Short(0);
 					return OK;
-				case 202120: // getContinueLoginList: sub, rewards, taken
-					w.Byte(sub).Byte(0).Byte(0);
-					return OK;
-				case 202123: // getZhongZhiList
-				case 202129: // requestGetSevenDayList
-				case 202126: // getRacingList
-				case 202125: // getRankingAwardList
-				case 202133: // requestGetZCJBInfo
-				case 202140: // getCGList
-				case 202138: // getZXList
-				case 202147: // getTodayCZ
-				case 202149: // getAllCZ
-				case 202151: // getAllXF
 					w.Byte(sub).Bool(false);
 					return OK;
 				case 202153: // getCarnivalInfoList: sub, day, goals
 					w.Byte(sub).Byte(0).Short(0);
-					return OK;
-				case 202143: // getFacebookGzAwardSID: sub, prize sid (0: off)
-					w.Byte(sub).Int(0);
-					return OK;
-				case 202145: // getFacebookShareList: sub, shares, tiers, taken
-					w.Byte(sub).Int(0).Byte(0).Byte(0);
 					return OK;
 			}
 			return null;
@@ -282,7 +617,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Gives a PrizeTemplate's gold (money) and diamonds (gold) to the role, writes them as the
-		/// reply's reward and pushes the new numbers.
+		/// reply's reward (unless w is null) and pushes the new numbers.
 		/// </summary>
 		void GivePrize(PlayerState role, int prizeSid, MsgWriter w)
 		{
@@ -295,7 +630,7 @@ namespace GameServer
 			}
 			role.Gold += gold;
 			role.Diamond += diamond;
-			PlayerState.WriteReward(w, gold, diamond);
+			if (w != null) PlayerState.WriteReward(w, gold, diamond);
 			PushEventNumbers(role);
 		}
 

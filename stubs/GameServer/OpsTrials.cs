@@ -25,6 +25,11 @@ namespace GameServer
 		public List<GuildMember> Members = new List<GuildMember>();
 		public List<PlayerState> Requests = new List<PlayerState>();
 		public List<KeyValuePair<string, long>> Log = new List<KeyValuePair<string, long>>();
+		/// <summary>
+		/// The feast: who opened it, its end (seconds), when it was opened (ms), the guests' ids.
+		/// </summary>
+		public long FeastId, FeastEnd, FeastOpened;
+		public List<long> FeastGuests = new List<long>();
 	}
 
 	public class GuildMember
@@ -100,7 +105,7 @@ namespace GameServer
 					GuildMember self = g.Members.Find(m => m.Role == role);
 					w.Byte(sub);
 					WriteGuild(w, g, role);
-					w.Long(0).Int(0).Byte(0).Long(0); // no feast running
+					WriteFeast(w, g);
 					w.Int(self == null ? 0 : self.Contribution);
 					return OK;
 				}
@@ -147,6 +152,62 @@ namespace GameServer
 				}
 				case 202201: // SanguoNetArmyGroupActivity.requestGuildLevelUp(byte type) -> ReturnLeveUp
 					return GuildBuild(role, sub, r.Byte(), w);
+				case 202202: // getOpenFeast -> UIGuildFeastWidget.returnOpenFeast: its end (seconds); 100 diamonds
+				{
+					Guild g = GuildById(role.GuildId);
+					long now = Now() / 1000;
+					if (g == null || g.FeastEnd > now || FeastDay(g.FeastOpened) == FeastDay(now * 1000) || role.Diamond < 100) return ERR_GUILD;
+					role.Diamond -= 100;
+					g.FeastId = role.Id;
+					g.FeastEnd = now + FeastSeconds;
+					g.FeastOpened = Now();
+					g.FeastGuests.Clear();
+					TrialPushNumbers(role);
+					w.Byte(sub).Int((int)g.FeastEnd);
+					return OK;
+				}
+				case 202203: // getGetFeast -> returnGetFeast: a guest of the running feast gets stamina
+				{
+					Guild g = GuildById(role.GuildId);
+					if (g == null || g.FeastEnd <= Now() / 1000 || g.FeastGuests.Contains(role.Id)) return ERR_GUILD;
+					g.FeastGuests.Add(role.Id);
+					role.Stamina += FeastStamina;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 202210: // getCleanMineInit -> UIGuildCleanMineWidget.returnCleanMineInit: the guild's board
+				{
+					Guild g = GuildById(role.GuildId);
+					if (g == null) return ERR_GUILD;
+					w.Byte(sub);
+					WriteMineBoard(w, MineOf(g));
+					return OK;
+				}
+				case 202211: // getCleanMineTouch(byte n, n cell indexes) -> returnCleanMineTouch: accepted, or the board
+				{
+					int n = r.Byte();
+					List<int> cells = new List<int>();
+					for (int i = 0; i < n; i++) cells.Add(r.Byte());
+					Guild g = GuildById(role.GuildId);
+					if (g == null) return ERR_GUILD;
+					GuildMine m = MineOf(g);
+					bool free = cells.Count > 0 && cells.TrueForAll(c => c < GuildMine.Cells && !m.Opened[c]);
+					w.Byte(sub).Bool(free);
+					if (!free)
+					{
+						WriteMineBoard(w, m);
+						return OK;
+					}
+					int[] count;
+					if (!m.Touches.TryGetValue(role, out count)) m.Touches[role] = count = new int[2];
+					foreach (int c in cells)
+					{
+						m.Opened[c] = true;
+						count[m.Mines.Contains(c) ? 1 : 0]++;
+					}
+					return OK;
+				}
 				case 200415: // SanguoNetShop.getGuildShopInit -> GuildShopList
 					if (GuildById(role.GuildId) == null) return ERR_GUILD;
 					WriteGuildShop(w, sub, GuildShopOf(role, false));
@@ -192,6 +253,53 @@ namespace GameServer
 					w.Byte(sub).Byte(team.Count);
 					foreach (Hero h in team) PlayerState.WriteHero(w, h);
 					w.Byte(0);
+					return OK;
+				}
+				case 201003: // getGoumai -> returnGoumai: one more challenge (50 diamonds, doubling every two)
+				{
+					ArenaState a = ArenaOf(role);
+					int cost = 50 << (a.Bought5 / 2); // SanguoPlayer.getBuyCountExpendArenaBat
+					if (role.Diamond < cost) return ERR_ARENA;
+					role.Diamond -= cost;
+					a.Bought5++;
+					a.DareNumber++;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 201004: // getClearDareCD -> returnClearDareCD: a diamond a started minute
+				{
+					ArenaState a = ArenaOf(role);
+					int cd = (int)Math.Max(0, a.DareCD - Now() / 1000);
+					int cost = (cd + 59) / 60; // SanguoPlayer.getBuyCountExpendArenaCD
+					if (cd <= 0 || role.Diamond < cost) return ERR_ARENA;
+					role.Diamond -= cost;
+					a.DareCD = 0;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 201007: // getGetOneWinGift -> returnGetOneWin: the next gift's cooldown, the gift
+				{
+					ArenaState a = ArenaOf(role);
+					if (!a.OneWinReady) return ERR_ARENA;
+					a.OneWinReady = false;
+					a.OneWinCD = OneWinSeconds;
+					role.Honor += 100;
+					role.Gold += 5000;
+					TrialPushNumbers(role);
+					w.Byte(sub).Int(a.OneWinCD);
+					PlayerState.WriteReward(w, 5000, 0);
+					return OK;
+				}
+				case 200409: // getArenaShopUpdate -> ArenaShopPanel.returnShopCD: the goods again for 50 honour
+				{
+					ArenaState a = ArenaOf(role);
+					if (role.Honor < 50) return ERR_ARENA; // SanguoPlayer.getBuyCountExpendArenaShop(0)
+					role.Honor -= 50;
+					a.Bought.Clear();
+					TrialPushNumbers(role);
+					WriteArenaShop(w, sub, a);
 					return OK;
 				}
 				case 201005: // getRankList -> ArenaGiftPanel.returnRankList: the first ten
@@ -241,10 +349,10 @@ namespace GameServer
 					w.Byte(sub).Byte(1);
 					WriteDrill(w, DrillOf(role));
 					return OK;
-				case 202108: // getDrillBuy -> returnDrillBuy: one more attempt for diamonds (doubling from 50)
+				case 202108: // getDrillBuy -> returnDrillBuy: one more attempt for diamonds (50, doubling every two)
 				{
 					Drill d = DrillOf(role);
-					int cost = 50 << d.Bought;
+					int cost = 50 << (d.Bought / 2); // SanguoPlayer.getBuyCountExpendActivityDrill
 					if (role.Diamond < cost) return ERR_TRIAL;
 					role.Diamond -= cost;
 					d.Bought++;
@@ -262,10 +370,10 @@ namespace GameServer
 					WriteDrill(w, d);
 					return OK;
 				}
-				case 202132: // requestResetMonster -> returnDrillInit: the chain from the first master (doubling from 50)
+				case 202132: // requestResetMonster -> returnDrillInit: the chain from the first master (50, doubling every two)
 				{
 					Drill d = DrillOf(role);
-					int cost = 50 << d.Resets;
+					int cost = 50 << (d.Resets / 2); // SanguoPlayer.getSlRestDiamondCast
 					if (role.Diamond < cost) return ERR_TRIAL;
 					role.Diamond -= cost;
 					int resets = d.Resets + 1, used = d.Used, bought = d.Bought;
@@ -342,10 +450,10 @@ namespace GameServer
 					TrialPushNumbers(role);
 					return OK;
 				}
-				case 202105: // getLootBuy -> returnSureAdd: one more attempt (doubling from 20 diamonds)
+				case 202105: // getLootBuy -> returnSureAdd: one more attempt (50 diamonds, doubling every two)
 				{
 					Loot l = LootOf(role);
-					int cost = 20 << l.Bought;
+					int cost = 50 << (l.Bought / 2); // SanguoPlayer.getBuyCountExpendActivityLoot
 					if (role.Diamond < cost) return ERR_TRIAL;
 					role.Diamond -= cost;
 					l.Bought++;
@@ -367,9 +475,520 @@ namespace GameServer
 					w.Byte(sub);
 					return OK;
 				}
+				case 202113: // getBossBattleInfo -> GameActivityPanel.retunRequretGetBossBattleInfo
+				{
+					Boss b = TheBoss();
+					BossFighter f = BossFighterOf(role);
+					w.Byte(sub).Int(BossSecondsLeft()).Int(BossCd(f)).Int(b.Sid).Int(b.Level).Int(b.Blood)
+						.Int(f.Hurt > 0 ? BossRank(f) : -1).Int(f.Hurt);
+					List<int> special = new List<int>();
+					foreach (int sid in server.Data.Rows("HeroTemplate").Keys)
+					{
+						if (special.Count < 2) special.Add(sid);
+					}
+					w.Byte(special.Count);
+					foreach (int sid in special) w.Short(sid);
+					return OK;
+				}
+				case 202114: // getIntoBossBattle(byte team) -> returnGetIntoBossBattle: the fight may start
+				{
+					int team = r.Byte();
+					Boss b = TheBoss();
+					BossFighter f = BossFighterOf(role);
+					if (b.Blood <= 0 || BossCd(f) > 0 || team >= role.Teams.Count || role.Teams[team].Count == 0) return ERR_TRIAL;
+					w.Byte(sub);
+					return OK;
+				}
+				case 202115: // requestClearCDTime -> returnClearCdTime: 5 diamonds a started minute
+				{
+					BossFighter f = BossFighterOf(role);
+					int cost = (BossCd(f) / 60 % 60 + 1) * 5;
+					if (BossCd(f) <= 0 || role.Diamond < cost) return ERR_TRIAL;
+					role.Diamond -= cost;
+					f.CdEnd = 0;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 202116: // getBossBattleRankingInfo -> retunRequretGetBossBattleRankingInfo: the first ten
+				{
+					List<BossFighter> ranks = BossRanking();
+					int n = Math.Min(10, ranks.Count);
+					w.Byte(sub).Byte(n);
+					for (int i = 0; i < n; i++)
+					{
+						PlayerState p = ranks[i].Role;
+						Hero captain = p.Heroes.Find(h => h.Id == p.CaptainId);
+						w.Int(i + 1).Str(p.Nickname).Int(captain == null ? 0 : captain.Sid).Int(ranks[i].Hurt);
+					}
+					return OK;
+				}
+				case 201107: // SanguoNetStage.battleEndWorldBoss(win, damage if lost) -> Field.battleEndReturn: sub
+				{
+					r.Str();
+					bool win = r.Bool();
+					Boss b = TheBoss();
+					int damage = win ? b.Blood : Math.Abs(r.Int());
+					damage = Math.Min(damage, b.Blood);
+					BossFighter f = BossFighterOf(role);
+					f.Hurt += damage;
+					f.CdEnd = Now() / 1000 + BossCdSeconds;
+					b.Blood -= damage;
+					w.Byte(sub);
+					return OK;
+				}
+				case 201501: // SanguoNetMaze.getCurrentMaze(long owner) -> MazePanel.returnInit: owner's name, closed, the maze
+				{
+					PlayerState owner = RoleById(r.Long()) ?? role;
+					Maze m;
+					mazes.TryGetValue(owner, out m);
+					w.Byte(sub).Str(owner.Nickname).Bool(m == null);
+					if (m != null) WriteMaze(w, m);
+					return OK;
+				}
+				case 201502: // newMaze(byte difficulty) -> returnStartNewMaze: the maze of that difficulty
+				{
+					int difficulty = r.Byte();
+					int terrain = 0;
+					foreach (KeyValuePair<int, System.Text.Json.JsonElement> row in server.Data.Rows("MazeTemplate"))
+					{
+						if (server.Data.Int(row.Value, "difficult", 0) == difficulty) { terrain = row.Key; break; }
+					}
+					System.Text.Json.JsonElement rule;
+					if (terrain == 0 || !server.Data.Rows("MazeMonsterTemplate").TryGetValue(difficulty, out rule) || server.Data.Int(rule, "openLv", 1) > role.Level) return ERR_TRIAL;
+					if (MazeUsed(role) >= 1) return ERR_TRIAL; // SanguoPlayer: one maze a day, plus those bought
+					mazesUsed[role] = MazeUsed(role) + 1;
+					Maze m = new Maze { Terrain = terrain, Difficulty = difficulty };
+					mazes[role] = m;
+					w.Byte(sub);
+					WriteMaze(w, m);
+					return OK;
+				}
+				case 201503: // enterBox(long owner) -> BattleMaze.enterBoxReturn: one chest, the difficulty's reward item
+				{
+					Maze m = MazeOf(r.Long());
+					if (m == null || m.Boxes >= MazeCount(m, "box")) return ERR_TRIAL;
+					m.Boxes++;
+					int item = MazeRewardItem(m);
+					w.Byte(sub).Byte(1).Bool(item > 0);
+					if (item > 0)
+					{
+						PushItems(role, new List<Item> { Give(role, item, ItemKind(item), 1) });
+						WriteItemReward(w, item, 1);
+					}
+					return OK;
+				}
+				case 201504: // enterEvent(long owner) -> enterEventReturn: the talk (TalkTemplate sid) and its gold
+				{
+					Maze m = MazeOf(r.Long());
+					if (m == null || m.Events >= MazeCount(m, "mazeevent") || role.Stamina < 5) return ERR_TRIAL;
+					m.Events++;
+					role.Stamina -= 5;
+					role.Gold += 1000 * m.Difficulty;
+					TrialPushNumbers(role);
+					int talk = 0;
+					foreach (int sid in server.Data.Rows("TalkTemplate_EN").Keys) { talk = sid; break; }
+					w.Byte(sub).Int(talk);
+					PlayerState.WriteReward(w, 1000 * m.Difficulty, 0);
+					return OK;
+				}
+				case 201505: // enterBattle(long owner, bool boss, byte team) -> enterBattleReturn: the fight may start
+				{
+					Maze m = MazeOf(r.Long());
+					bool isBoss = r.Bool();
+					int team = r.Byte();
+					if (m == null || team >= role.Teams.Count || role.Teams[team].Count == 0 || role.Stamina < 5) return ERR_TRIAL;
+					if (!isBoss && m.Monsters >= MazeCount(m, "monster")) return ERR_TRIAL;
+					role.Stamina -= 5;
+					TrialPushNumbers(role);
+					m.Fighting = isBoss ? 2 : 1;
+					w.Byte(sub);
+					return OK;
+				}
+				case 201506: // BuyOneChance -> returnBuyOneChance: another maze today (50 diamonds, doubling every two)
+				{
+					int bought;
+					mazesBought.TryGetValue(role, out bought);
+					int cost = 50 << (bought / 2);
+					if (role.Diamond < cost) return ERR_TRIAL;
+					role.Diamond -= cost;
+					mazesBought[role] = bought + 1;
+					mazesUsed[role] = MazeUsed(role) - 1;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 201508: // getAssistFriendList -> returnFriendList: the other roles with a maze
+				{
+					List<PlayerState> owners = new List<PlayerState>();
+					foreach (KeyValuePair<PlayerState, Maze> kv in mazes)
+					{
+						if (kv.Key != role) owners.Add(kv.Key);
+					}
+					w.Byte(sub).Byte(owners.Count);
+					foreach (PlayerState p in owners)
+					{
+						WriteFriend(w, p);
+						WriteMaze(w, mazes[p]);
+					}
+					return OK;
+				}
+				case 201109: // SanguoNetStage.battleEndMaze(win) -> Field.battleEndReturn: sub, win, the reward
+				{
+					r.Str();
+					bool win = r.Bool();
+					Maze m;
+					mazes.TryGetValue(role, out m);
+					w.Byte(sub).Bool(win);
+					if (!win) return OK;
+					int gold = 0;
+					if (m != null && m.Fighting == 1) { m.Monsters++; gold = 2000 * m.Difficulty; }
+					else if (m != null && m.Fighting == 2) { mazes.Remove(role); gold = 10000 * m.Difficulty; }
+					if (m != null) m.Fighting = 0;
+					role.Gold += gold;
+					TrialPushNumbers(role);
+					PlayerState.WriteReward(w, gold, 0);
+					return OK;
+				}
+				case 201401: // SanguoNetGameInvasion.getIntoInvasion(long finder, byte team) -> UiInvasion.HandleMsgOfIntoInvasion
+				{
+					long finder = r.Long();
+					int team = r.Byte();
+					Invasion inv;
+					PlayerState owner = RoleById(finder);
+					if (owner == null || !invasions.TryGetValue(owner, out inv) || inv.Killed || team >= role.Teams.Count || role.Teams[team].Count == 0) return ERR_TRIAL;
+					if (InvasionCd(role) > 0) return ERR_TRIAL;
+					inv.Fights++;
+					invasionFights[role] = inv;
+					int heroBlood = 0;
+					foreach (long id in role.Teams[team])
+					{
+						Hero h = role.Heroes.Find(x => x.Id == id);
+						if (h != null) heroBlood += h.Level * 100;
+					}
+					w.Byte(sub).Short(Math.Min(heroBlood, short.MaxValue)).Short(inv.Blood.Count);
+					foreach (int[] m in inv.Blood) w.Int(m[0]).Int(m[1]);
+					return OK;
+				}
+				case 201403: // getClearInvasionCdTime -> HandleMsgOfClearInvasionCdTime: 10 diamonds
+				{
+					if (InvasionCd(role) <= 0 || role.Diamond < 10) return ERR_TRIAL;
+					role.Diamond -= 10;
+					invasionCd.Remove(role);
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 201108: // SanguoNetStage.battleEndShenmiruqin(win, lost: the monsters' hp left) -> Field.battleEndReturn
+				{
+					r.Str();
+					bool win = r.Bool();
+					Invasion inv;
+					invasionFights.TryGetValue(role, out inv);
+					invasionFights.Remove(role);
+					if (inv != null)
+					{
+						inv.LastHurt = role.Nickname;
+						if (win)
+						{
+							inv.Killed = true;
+							inv.Blood.Clear();
+						}
+						else
+						{
+							int n = r.Byte();
+							List<int[]> left = new List<int[]>();
+							for (int i = 0; i < n; i++) left.Add(new int[] { r.Int(), Math.Max(0, r.Int()) });
+							inv.Blood = left;
+							invasionCd[role] = Now() / 1000 + InvasionCdSeconds;
+						}
+					}
+					w.Byte(sub).Bool(win);
+					if (!win) return OK;
+					int gold = 5000 * (inv == null ? 1 : inv.Level);
+					role.Gold += gold;
+					TrialPushNumbers(role);
+					PlayerState.WriteReward(w, gold, 0);
+					return OK;
+				}
+				case 202128: // SanguoNetGameActivity.getZhishiJS(byte right answers) -> returnZhishiJS: the quiz's reward
+				{
+					int right = r.Byte();
+					int used, bought;
+					role.Daily.TryGetValue(QuizCount, out used);
+					role.Daily.TryGetValue(QuizBought, out bought);
+					if (right > 10 || used >= 2 + bought) return ERR_TRIAL; // GameActivityZhishiJS: two a day and those bought
+					role.Daily[QuizCount] = used + 1;
+					int total;
+					role.Daily.TryGetValue(QuizTotalRight, out total);
+					role.Daily[QuizTotalRight] = total + right;
+					int gold = 1000 + 500 * right;
+					role.Gold += gold;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					PlayerState.WriteReward(w, gold, 0);
+					return OK;
+				}
+				case 202127: // getLink(byte rows right) -> GameActivityLink.returnLink: the puzzle's reward
+				{
+					int right = r.Byte();
+					int used, bought;
+					role.Daily.TryGetValue(LinkCount, out used);
+					role.Daily.TryGetValue(LinkBought, out bought);
+					if (right > 3 || used >= 5 + bought) return ERR_TRIAL; // GameActivityLink: five a day and those bought
+					role.Daily[LinkCount] = used + 1;
+					int gold = 1000 + 1000 * right;
+					role.Gold += gold;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					PlayerState.WriteReward(w, gold, 0);
+					return OK;
+				}
+				case 202135: // getLLK -> GameActivityLink's buy: one more puzzle (50 diamonds, doubling every two)
+				{
+					int bought;
+					role.Daily.TryGetValue(LinkBought, out bought);
+					int cost = 50 << (bought / 2); // SanguoPlayer.getBuyCountLLK
+					if (role.Diamond < cost) return ERR_TRIAL;
+					role.Diamond -= cost;
+					role.Daily[LinkBought] = bought + 1;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
+				case 202136: // getZSJS -> returnBuy: one more quiz (50 diamonds, doubling every two)
+				{
+					int bought;
+					role.Daily.TryGetValue(QuizBought, out bought);
+					int cost = 50 << (bought / 2); // SanguoPlayer.getBuyCountZSJS
+					if (role.Diamond < cost) return ERR_TRIAL;
+					role.Diamond -= cost;
+					role.Daily[QuizBought] = bought + 1;
+					TrialPushNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
 			}
 			return null;
 		}
+
+		/// <summary>
+		/// DailyState keys of the quiz: quizzes done, quizzes bought, right answers in all.
+		/// </summary>
+		const int QuizCount = 16, QuizBought = 17, QuizTotalRight = 18;
+
+		/// <summary>
+		/// DailyState keys of the daily puzzle: puzzles done and bought.
+		/// </summary>
+		const int LinkCount = 14, LinkBought = 15;
+
+		/// <summary>
+		/// An invader a role found on a stage sweep: a master of MonsterRobotTemplate with its
+		/// monsters' blood left (monster sid, blood).
+		/// </summary>
+		public class Invasion
+		{
+			public long Id;
+			public PlayerState Finder;
+			public int Type = 1, Level = 1, Robot, Head, Fights, FindTime;
+			public string LastHurt = string.Empty;
+			public bool Killed;
+			public List<int[]> Blood = new List<int[]>();
+		}
+
+		const int InvasionCdSeconds = 300;
+		readonly Dictionary<PlayerState, Invasion> invasions = new Dictionary<PlayerState, Invasion>();
+		readonly Dictionary<PlayerState, Invasion> invasionFights = new Dictionary<PlayerState, Invasion>();
+		readonly Dictionary<PlayerState, long> invasionCd = new Dictionary<PlayerState, long>();
+
+		int InvasionCd(PlayerState role)
+		{
+			long end;
+			return invasionCd.TryGetValue(role, out end) ? (int)Math.Max(0, end - Now() / 1000) : 0;
+		}
+
+		/// <summary>
+		/// The end of a stage sweep reply (StageDetail.returnSaodang): whether an invader shows
+		/// up, then the cooldown and the invader (showDaozhe's layout). One shows up when the role
+		/// has none running; it is the last master of the data, at the role's level.
+		/// For the sweep (200503) to call instead of writing false.
+		/// </summary>
+		public void WriteSweepInvasion(PlayerState role, MsgWriter w)
+		{
+			Invasion inv;
+			if (invasions.TryGetValue(role, out inv) && !inv.Killed)
+			{
+				w.Bool(false);
+				return;
+			}
+			int robot = 0;
+			foreach (int sid in server.Data.Rows("MonsterRobotTemplate").Keys) robot = sid;
+			if (robot == 0)
+			{
+				w.Bool(false);
+				return;
+			}
+			inv = new Invasion { Id = PlayerState.NewId(), Finder = role, Level = role.Level, Robot = robot, FindTime = (int)(Now() / 1000), Blood = RobotPets(robot) };
+			System.Text.Json.JsonElement row;
+			if (server.Data.Rows("MonsterRobotTemplate").TryGetValue(robot, out row)) inv.Head = server.Data.Int(row, "head", 0);
+			invasions[role] = inv;
+			w.Bool(true).Int(InvasionCd(role));
+			WriteInvasion(w, inv);
+		}
+
+		/// <summary>
+		/// An invasion as showDaozhe reads it: id, type, level, finder id, monster head, master
+		/// sid, finder name, finder head, last to hurt it, blood left, fights, found time, cooldown.
+		/// </summary>
+		void WriteInvasion(MsgWriter w, Invasion inv)
+		{
+			int blood = 0;
+			foreach (int[] m in inv.Blood) blood += m[1];
+			Hero captain = inv.Finder.Heroes.Find(h => h.Id == inv.Finder.CaptainId);
+			w.Long(inv.Id).Int(inv.Type).Int(inv.Level).Long(inv.Finder.Id).Short(inv.Head).Short(inv.Robot).Str(inv.Finder.Nickname)
+				.Short(captain == null ? 0 : captain.Sid).Str(inv.LastHurt).Int(blood).Int(inv.Fights).Int(inv.FindTime).Int(InvasionCd(inv.Finder));
+		}
+
+		/// <summary>
+		/// A maze being explored: its MazeTemplate, difficulty, monsters beaten, chests opened,
+		/// events met, the fight going on (1 a guard, 2 the lord) and the helpers' lines.
+		/// </summary>
+		public class Maze
+		{
+			public int Terrain, Difficulty, Monsters, Boxes, Events, Fighting;
+			public List<string> Help = new List<string>();
+		}
+
+		readonly Dictionary<PlayerState, Maze> mazes = new Dictionary<PlayerState, Maze>();
+		readonly Dictionary<PlayerState, int> mazesUsed = new Dictionary<PlayerState, int>();
+		readonly Dictionary<PlayerState, int> mazesBought = new Dictionary<PlayerState, int>();
+
+		int MazeUsed(PlayerState role)
+		{
+			int n;
+			mazesUsed.TryGetValue(role, out n);
+			return n;
+		}
+
+		Maze MazeOf(long owner)
+		{
+			PlayerState p = RoleById(owner);
+			Maze m;
+			return p != null && mazes.TryGetValue(p, out m) ? m : null;
+		}
+
+		int MazeCount(Maze m, string field)
+		{
+			System.Text.Json.JsonElement row;
+			return server.Data.Rows("MazeTemplate").TryGetValue(m.Terrain, out row) ? server.Data.Int(row, field, 0) : 0;
+		}
+
+		/// <summary>
+		/// A chest's item: the first reward item of the difficulty (MazeMonsterTemplate).
+		/// </summary>
+		int MazeRewardItem(Maze m)
+		{
+			System.Text.Json.JsonElement row;
+			if (!server.Data.Rows("MazeMonsterTemplate").TryGetValue(m.Difficulty, out row)) return 0;
+			string list = row.GetProperty("rewardItem").ToString();
+			return list.Length == 0 ? 0 : int.Parse(list.Split(',')[0]);
+		}
+
+		/// <summary>
+		/// The item kind of a sid by the table that holds it (1 material, 2 gem, 3 equipment, 5 hero fragment, 7 exp book).
+		/// </summary>
+		int ItemKind(int sid)
+		{
+			string[] tables = { "MaterialTemplate", "GemTemplate", "EquipTemplate", "PetFragmentTemplate", "ExpMaterialTemplate" };
+			int[] kinds = { 1, 2, 3, 5, 7 };
+			for (int i = 0; i < tables.Length; i++)
+			{
+				if (server.Data.Rows(tables[i]).ContainsKey(sid)) return kinds[i];
+			}
+			return 1;
+		}
+
+		/// <summary>
+		/// MazeModel.readMaze (and returnFriendList's maze): terrain, monsters, chests and events
+		/// done, the helpers' lines.
+		/// </summary>
+		static void WriteMaze(MsgWriter w, Maze m)
+		{
+			w.Short(m.Terrain).Byte(m.Monsters).Byte(m.Boxes).Byte(m.Events).Byte(m.Help.Count);
+			foreach (string line in m.Help) w.Str(line);
+		}
+
+		/// <summary>
+		/// ReadReward with one item: the amounts at 0, itemSIDs = { sid, count }.
+		/// </summary>
+		static void WriteItemReward(MsgWriter w, int sid, int count)
+		{
+			w.Int(0);
+			for (int i = 0; i < 10; i++) w.Int(0);
+			w.Byte(0).Int(2).Int(sid).Int(count).Byte(0).Byte(0);
+		}
+
+		/// <summary>
+		/// The world boss of the day (BossBloodTemplate sid, level, blood left) and its fighters.
+		/// </summary>
+		public class Boss
+		{
+			public int Sid, Level = 1, Blood;
+			public List<BossFighter> Fighters = new List<BossFighter>();
+		}
+
+		public class BossFighter
+		{
+			public PlayerState Role;
+			public int Hurt;
+			/// <summary>
+			/// When the next fight is allowed (seconds).
+			/// </summary>
+			public long CdEnd;
+		}
+
+		const int BossCdSeconds = 60;
+		Boss boss;
+
+		/// <summary>
+		/// The first boss of the data at level 1 and full blood.
+		/// </summary>
+		Boss TheBoss()
+		{
+			if (boss != null) return boss;
+			boss = new Boss();
+			foreach (KeyValuePair<int, System.Text.Json.JsonElement> row in server.Data.Rows("BossBloodTemplate"))
+			{
+				boss.Sid = row.Key;
+				boss.Blood = int.Parse(row.Value.GetProperty("bloods").ToString().Split(',')[0]);
+				break;
+			}
+			return boss;
+		}
+
+		BossFighter BossFighterOf(PlayerState role)
+		{
+			Boss b = TheBoss();
+			BossFighter f = b.Fighters.Find(x => x.Role == role);
+			if (f == null) b.Fighters.Add(f = new BossFighter { Role = role });
+			return f;
+		}
+
+		static int BossCd(BossFighter f) { return (int)Math.Max(0, f.CdEnd - Now() / 1000); }
+
+		/// <summary>
+		/// The boss stays until the end of the day (UTC).
+		/// </summary>
+		static int BossSecondsLeft() { return 86400 - (int)(Now() / 1000 % 86400); }
+
+		List<BossFighter> BossRanking()
+		{
+			List<BossFighter> ranks = TheBoss().Fighters.FindAll(x => x.Hurt > 0);
+			ranks.Sort((x, y) => y.Hurt.CompareTo(x.Hurt));
+			return ranks;
+		}
+
+		int BossRank(BossFighter f) { return BossRanking().IndexOf(f) + 1; }
 
 		/// <summary>
 		/// Fragments one plunder wins.
@@ -532,6 +1151,11 @@ namespace GameServer
 		public const int ERR_ARENA = 31;
 
 		/// <summary>
+		/// Seconds between two one-win gifts.
+		/// </summary>
+		const int OneWinSeconds = 3600;
+
+		/// <summary>
 		/// A role's arena day: challenges left, challenges bought, cooldown end (seconds), reports,
 		/// the one-win gift, and its shop (sid, count, honour price, item kind; sids bought).
 		/// </summary>
@@ -644,6 +1268,64 @@ namespace GameServer
 			foreach (int[] g in a.Goods) w.Short(g[0]).Int(g[1]).Int(g[2]);
 			w.Byte(a.Bought.Count);
 			foreach (int sid in a.Bought) w.Short(sid);
+		}
+
+		const int FeastSeconds = 7200, FeastStamina = 30;
+
+		static long FeastDay(long ms) { return ms / 86400000; }
+
+		/// <summary>
+		/// NetMessageModel.ReadFeast: the opener's id (0 none), its end (seconds), the guests, when
+		/// it was opened (ms).
+		/// </summary>
+		static void WriteFeast(MsgWriter w, Guild g)
+		{
+			bool running = g.FeastEnd > Now() / 1000;
+			w.Long(running ? g.FeastId : 0).Int((int)g.FeastEnd).Byte(g.FeastGuests.Count);
+			foreach (long id in g.FeastGuests) w.Long(id);
+			w.Long(g.FeastOpened);
+		}
+
+		/// <summary>
+		/// A guild's minesweeper board (12 x 8 cells, x-major indexes): cells opened, the mines,
+		/// and per role the cells and the mines it opened.
+		/// </summary>
+		public class GuildMine
+		{
+			public const int Cells = 96;
+			public bool[] Opened = new bool[Cells];
+			public HashSet<int> Mines = new HashSet<int>();
+			public Dictionary<PlayerState, int[]> Touches = new Dictionary<PlayerState, int[]>();
+		}
+
+		readonly Dictionary<Guild, GuildMine> guildMines = new Dictionary<Guild, GuildMine>();
+
+		/// <summary>
+		/// The guild's board; a new one has 12 mines spread from the guild's id.
+		/// </summary>
+		GuildMine MineOf(Guild g)
+		{
+			GuildMine m;
+			if (guildMines.TryGetValue(g, out m)) return m;
+			m = new GuildMine();
+			Random rnd = new Random((int)g.Id);
+			while (m.Mines.Count < 12) m.Mines.Add(rnd.Next(GuildMine.Cells));
+			guildMines[g] = m;
+			return m;
+		}
+
+		/// <summary>
+		/// createCleanMineInit: short cell count, a byte per cell (1 opened), byte mine count, the
+		/// mines' short indexes, short count, per role name, byte cells, byte mines it opened.
+		/// </summary>
+		static void WriteMineBoard(MsgWriter w, GuildMine m)
+		{
+			w.Short(GuildMine.Cells);
+			foreach (bool open in m.Opened) w.Bool(open);
+			w.Byte(m.Mines.Count);
+			foreach (int c in m.Mines) w.Short(c);
+			w.Short(m.Touches.Count);
+			foreach (KeyValuePair<PlayerState, int[]> kv in m.Touches) w.Str(kv.Key.Nickname).Byte(kv.Value[0]).Byte(kv.Value[1]);
 		}
 
 		/// <summary>

@@ -207,6 +207,30 @@ namespace GameServer
 		public List<string> Payments = new List<string>();
 		public bool GrowthBought;
 		public List<int> GrowthTaken = new List<int>();
+		/// <summary>
+		/// Top-up and spending milestones taken: tier indexes by the activity's list request (2021 sub).
+		/// </summary>
+		public Dictionary<int, List<int>> MilestonesTaken = new Dictionary<int, List<int>>();
+		/// <summary>
+		/// Login streak rewards taken (days) and seven-day gifts taken (day indexes from 0).
+		/// </summary>
+		public List<int> StreakTaken = new List<int>();
+		public List<int> SevenDayTaken = new List<int>();
+		/// <summary>
+		/// Stage progress gifts taken and star collection gifts taken (tier indexes).
+		/// </summary>
+		public List<int> StageGiftsTaken = new List<int>();
+		public List<int> StarGiftsTaken = new List<int>();
+		/// <summary>
+		/// Shared goals taken (ZhongZhiTemplate sids) and lucky spins made today.
+		/// </summary>
+		public List<int> SharedGoalsTaken = new List<int>();
+		public int Spins;
+		/// <summary>
+		/// Gift codes redeemed and share gifts taken (tier indexes).
+		/// </summary>
+		public List<string> CodesUsed = new List<string>();
+		public List<int> ShareTaken = new List<int>();
 
 		public StageState GetStage(int sid) { return Stages.Find(st => st.Sid == sid); }
 
@@ -289,14 +313,15 @@ namespace GameServer
 			w.Byte(Teams.Count);
 			for (int i = 0; i < Teams.Count; i++)
 			{
-				// The client keeps four slots a team (-1 an empty one) and the helpers set for it.
+				// The client keeps four slots a team and four helper slots (-1 an empty one).
 				w.Str(string.Empty).Byte(Math.Max(4, Teams[i].Count));
 				foreach (long id in Teams[i]) w.Long(id);
 				for (int k = Teams[i].Count; k < 4; k++) w.Long(-1);
 				List<long> helpers;
 				if (!Helpers.TryGetValue(i, out helpers)) helpers = new List<long>();
-				w.Byte(helpers.Count);
+				w.Byte(Math.Max(4, helpers.Count));
 				foreach (long id in helpers) w.Long(id);
+				for (int k = helpers.Count; k < 4; k++) w.Long(-1);
 			}
 			w.Short(Stages.Count);
 			foreach (StageState st in Stages) WriteStage(w, st, Nickname, Level, null, null);

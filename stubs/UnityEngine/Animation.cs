@@ -122,6 +122,13 @@ namespace UnityEngine
 				{
 					if (s.name == name) return s;
 				}
+				// A model that is a placeholder has every clip its code names, blank.
+				if (name != null && gameObject != null && gameObject.m_placeholder)
+				{
+					AnimationState blank = new AnimationState(new AnimationClip { name = name }, name);
+					states.Add(blank);
+					return blank;
+				}
 				return null;
 			}
 		}

@@ -289,10 +289,17 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Destroys everything, clears every queue and sets time back to 0.</summary>
+		/// <summary>Destroys everything, clears every queue and sets time back to 0. The host's registrations
+		/// (scenes, prefabs, imports, asset kinds, fields left empty) are forgotten too: the host registers again.</summary>
 		public static void Reset()
 		{
 			building = false;
+			sceneNames.Clear();
+			sceneBuilders.Clear();
+			imports.Clear();
+			prefabBuilders.Clear();
+			leftEmpty.Clear();
+			assetKinds.Clear();
 			foreach (GameObject r in roots.ToArray()) if (!r.m_destroyed) Guard(() => DestroyNow(r));
 			roots.Clear();
 			behaviours.Clear();

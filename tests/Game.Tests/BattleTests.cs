@@ -61,8 +61,8 @@ public class BattleTests : EngineTest
 			});
 			foreach (BattleCard card in cards)
 			{
-				// a card prefab comes with no slot
-				Object.DestroyImmediate(card.slot.gameObject);
+				// a card prefab comes with no slot (the player's scene table leaves it empty too)
+				if (card.slot != null) Object.DestroyImmediate(card.slot.gameObject);
 				card.slot = null;
 			}
 			Field.instance = Off<Field>("field"); // only its cast entry is reached

@@ -15,20 +15,14 @@ public class CityJobTests : EngineTest, IDisposable
 {
 	const int MaxFrames = 900;
 
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	readonly Server server = TestServer.Start();
 
 	public void Dispose()
 	{
 		NetConnectThreadManager.disconnect();
 		GuideManage.isOpenGuide = true;
 		SanguoPlayer.isAllFunOpen = false;
+		server.Stop();
 	}
 
 	/// <summary>A fresh device whose account already has this role, logged in to the main city

@@ -222,4 +222,115 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 1 }, role.GrowthTaken.ToArray());
 		Assert.Empty(Exceptions());
 	}
+
+	[Fact]
+	public void Job40_TopUpAndSpendingMilestonesGiveTheirTiers()
+	{
+		// 60 diamonds topped up today and 100 in all before; a VIP 2 role with diamonds to spend.
+		PlayerState role = InCity("Sun Ce", r =>
+		{
+			r.Daily[4] = 60;
+			r.Daily[2] = 100;
+			r.Vip = 2;
+			r.Diamond = 1200;
+		});
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+
+		// Today's top-up: the 60 tier is reached (its 300 tier is not).
+		Until(() => Host.Find("RunActivityPanel/tagRoot/RunActivityTag15") != null);
+		Tap("RunActivityPanel/tagRoot/RunActivityTag13");
+		Assert.Equal("Today's Top-up", Label("RunActivityPanel/ActivityTodayCZ/LabelWTitle"));
+		Tap("RunActivityPanel/ActivityTodayCZ/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "13,000");
+
+		// All top-ups: the 100 tier.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag14");
+		Tap("RunActivityPanel/ActivityAllCZ/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "18,000");
+		Assert.Equal(new[] { 0 }, role.MilestonesTaken[47].ToArray());
+		Assert.Equal(new[] { 0 }, role.MilestonesTaken[49].ToArray());
+
+		// Spending 1000 diamonds on the growth plan reaches both spending tiers.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
+		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "200");
+		Tap("RunActivityPanel/tagRoot/RunActivityTag15");
+		Tap("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "21,000");
+		Until(() => Host.Find("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu") != null);
+		Tap("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "260");
+		Assert.Equal(new[] { 0, 1 }, role.MilestonesTaken[51].ToArray());
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job41_LoginStreakSevenDayStageAndStarGiftsAreTaken()
+	{
+		// A role made today, logged in one day in a row, with three stars on its first stage.
+		PlayerState role = InCity("Lu Bu", r => r.Stages[0].Stars = new[] { 1, 1, 1 });
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Until(() => Host.Find("RunActivityPanel/tagRoot/RunActivityTag12") != null);
+
+		// Login streak: the one-day reward.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag5");
+		Until(() => Host.Find("RunActivityPanel/ContinuousLoginWidget/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu") != null);
+		Tap("RunActivityPanel/ContinuousLoginWidget/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,500");
+
+		// Seven-day gifts: today is day 1.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag7");
+		Until(() => Host.Find("RunActivityPanel/ActivitySevenDayWidget/SevenDayScrollRoot/SevenDayItem(Clone)/btn_lingqu") != null);
+		Tap("RunActivityPanel/ActivitySevenDayWidget/SevenDayScrollRoot/SevenDayItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "13,500");
+
+		// Stage rush: the first stage is cleared; star hunt: three stars gathered.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag11");
+		Tap("RunActivityPanel/ActivityStageProgress/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "15,500");
+		Tap("RunActivityPanel/tagRoot/RunActivityTag12");
+		Tap("RunActivityPanel/ActivityStageStar/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "18,000");
+
+		Assert.Equal(new[] { 1 }, role.StreakTaken.ToArray());
+		Assert.Equal(new[] { 0 }, role.SevenDayTaken.ToArray());
+		Assert.Equal(new[] { 0 }, role.StageGiftsTaken.ToArray());
+		Assert.Equal(new[] { 0 }, role.StarGiftsTaken.ToArray());
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job42_SharedGoalRankingAndLuckySpin()
+	{
+		// Another player of the realm, so that two players reach level 1 (the shared goal).
+		string other = "event-other-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		server.Accounts[other] = new Account { User = other, Role = PlayerState.Create("Yuan Shao", server.Data, null) };
+		PlayerState role = InCity("Cao Pi", r => r.Level = 99);
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Until(() => Host.Find("RunActivityPanel/tagRoot/RunActivityTag10") != null);
+
+		// The shared goal is reached by the realm: its gift.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag6");
+		Until(() => Host.Find("RunActivityPanel/ZhongzhiWidget/ZhongZhiScrollRoot/700/btn_lingqu") != null);
+		Tap("RunActivityPanel/ZhongzhiWidget/ZhongZhiScrollRoot/700/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "15,000");
+		Assert.Equal(new[] { 700 }, role.SharedGoalsTaken.ToArray());
+
+		// The level ranking leads with the role.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag9");
+		Until(() => Label("RunActivityPanel/RankingRewardWidget/RankingRewardScrollRoot/0/label_rankPlayerName") == "Cao Pi");
+
+		// The lucky spin: 20 diamonds in, 40 out; the realm's log names the role.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag10");
+		Tap("RunActivityPanel/ActivityZCJBWidget/BtnToZC");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "120");
+		Until(() => Label("RunActivityPanel/ActivityZCJBWidget/LabelRestNum") == "Spins left  2/3");
+		Assert.Contains("CaoPi", Label("RunActivityPanel/ActivityZCJBWidget/ObjLogRoot/ZCLogItem(Clone)/LabelLogTitle"));
+		Assert.Equal(1, role.Spins);
+		Assert.Empty(Exceptions());
+	}
 }

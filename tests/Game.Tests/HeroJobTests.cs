@@ -16,20 +16,14 @@ public class HeroJobTests : EngineTest, IDisposable
 {
 	const int MaxFrames = 900;
 
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	readonly Server server = TestServer.Start();
 
 	public void Dispose()
 	{
 		NetConnectThreadManager.disconnect();
 		GuideManage.isOpenGuide = true;
 		SanguoPlayer.isAllFunOpen = false;
+		server.Stop();
 	}
 
 	/// <summary>A fresh device whose account has a new role, logged in to the main city with the
@@ -151,7 +145,10 @@ public class HeroJobTests : EngineTest, IDisposable
 		Assert.Equal("2", Label("HeroFunctionWidget/upLvlWidget/numberLabel"));
 		Tap("HeroFunctionWidget/upLvlWidget/uplvlButton");
 		// 2 books of 100 exp: 50 to level 2, 100 to level 3, 50 of 200 into level 3.
-		Until(() => Label("HeroFunctionWidget/upLvlWidget/lvlLabel") == "Lv.3");
+		long liuBei = HeroOf(role, 1).Id;
+		Until(() => SanguoPlayer.instance.getHero(liuBei).level == 3);
+		Assert.Equal("Lv.3", Label("HeroFunctionWidget/upLvlWidget/lvlLabel"));
+		Assert.Equal("1", Label("HeroFunctionWidget/upLvlWidget/numberLabel"));
 		Assert.Equal(3, HeroOf(role, 1).Level);
 		Assert.Equal(50, HeroOf(role, 1).Exp);
 		Assert.Equal(3, Count(role, 23000));
@@ -202,6 +199,41 @@ public class HeroJobTests : EngineTest, IDisposable
 		Tap("SanguoHome/popupLayerCode/button2");
 		Until(() => Label("HeroSkillPanel/skillDotLabel") == "10/20");
 		Assert.Equal(50, role.Diamond);
+		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job15_TeamSlotTakesAHeroBondLightsAndAHelperJoins()
+	{
+		PlayerState role = InCity("Liu Bei");
+		Tap("SanguoHome/main_Team");
+		Until(() => Label("SanguoHeroPanel/nameObject0/nameLabel") == "[94E134]Liu Bei[-]");
+		string bond = "SanguoHeroPanel/duiwuJiban/rootNode/DuiwuJibanPrefab(Clone)/";
+		Assert.Equal("Peach Garden Oath", Label(bond + "nameLabel"));
+		Assert.StartsWith("[646464]", Label(bond + "attrLabel"));
+		Tap("SanguoHeroPanel/squad_2");
+		Until(() => Host.Find("RENRELIOBagPanel/rootNode/squad_hero_2") != null);
+		Tap("RENRELIOBagPanel/rootNode/squad_hero_2");
+		long guanYu = HeroOf(role, 2).Id;
+		Until(() => Label("SanguoHeroPanel/nameObject1/nameLabel") == "[94E134]Guan Yu[-]");
+		Assert.Equal(new long[] { HeroOf(role, 1).Id, guanYu }, role.Teams[0]);
+		Assert.Equal("[FFFFFF]Guan Yu[-]", Label("SanguoEquipPanel/nameLabel"));
+		// Both heroes of the bond are in the team now: the team screen shown again lights it up.
+		Tap("SanguoHome/main_Team");
+		Assert.StartsWith("[94E134]", Label(bond + "attrLabel"));
+
+		Tap("SanguoEquipPanel/unloadButton");
+		Until(() => Label("SanguoEquipPanel/lvlLabel") == "Lv.0");
+		Assert.Equal(new long[] { HeroOf(role, 1).Id }, role.Teams[0]);
+		Assert.Equal(-1L, (long)((SanguoFormation)SanguoPlayer.instance.formatioList[0]).memList[1]);
+
+		// Out of the team, Guan Yu can help it: the first helper slot is open at level 10.
+		Tap("SanguoHeroPanel/helperButton");
+		Until(() => Host.Find("HelperWidgetScript/HeroRootNode/squad_hero_2") != null);
+		Tap("HelperWidgetScript/HeroRootNode/squad_hero_2");
+		Until(() => role.Helpers.ContainsKey(0));
+		Assert.Equal(new long[] { guanYu }, role.Helpers[0]);
+		Until(() => ((SanguoFormation)SanguoPlayer.instance.formatioList[0]).hbList[0] == guanYu);
 		Assert.Empty(Exceptions());
 	}
 

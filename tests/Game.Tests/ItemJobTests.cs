@@ -15,20 +15,15 @@ public class ItemJobTests : EngineTest, IDisposable
 {
 	const int MaxFrames = 900;
 
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	readonly Server server = TestServer.Start();
 
 	public void Dispose()
 	{
 		NetConnectThreadManager.disconnect();
 		GuideManage.isOpenGuide = true;
 		SanguoPlayer.isAllFunOpen = false;
+		SanguoHome.xialaList.Clear(); // the merge and advance notices still queued
+		server.Stop();
 	}
 
 	/// <summary>A fresh device whose account has a new role (level 10), logged in to the main city.</summary>
@@ -119,7 +114,7 @@ public class ItemJobTests : EngineTest, IDisposable
 		// The bag opens on the equipment, the best piece shown in the detail.
 		Tap("SanguoHome/main_bag");
 		Until(() => Label("RENRELIOBagDetailsPanel/RENRELIOBagNameLabel") == "[3FA9F5]Iron Sword[-]  [9FC846]+0[-]");
-		Assert.Equal("Sell", Label("RENRELIOBagDetailsPanel/RENRELIOBagHiLabel2"));
+		Assert.Equal("Sell", Label("RENRELIOBagDetailsPanel/squad_button1/RENRELIOBagHiLabel2"));
 
 		// Use: a gold pouch gives 500 gold.
 		Tap("RENRELIOBagPanel/ToolPag");
@@ -135,8 +130,11 @@ public class ItemJobTests : EngineTest, IDisposable
 		Tap("RENRELIOBagDetailsPanel/squad_button1");
 		Assert.Equal("Sell 1 [FFFFFF]Leather Armour[-] for 100 gold?", PopupLayer.instance.contentLabel.text);
 		Confirm();
-		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "10,600");
+		// The gold comes with the first push; the reply (the 100 gold shown in the award popup) comes last.
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "10,600" && Host.Screen().Contains("AwardPopupPanel/midNode/awardCellPrefab(Clone)/numberLabel: 100"));
 		Assert.Equal(0, Count(role, 401));
+		// The bag is redrawn by the reply, after the push that took the armour out.
+		Assert.DoesNotContain(Host.Find("RENRELIOBagPanel/rootNode").GetComponentsInChildren<ItemBox>(), b => b.item != null && b.item.sid == 401);
 		Host.Wait(1.5f);
 
 		// Compose: five cloak pieces make a cloak.
@@ -160,7 +158,7 @@ public class ItemJobTests : EngineTest, IDisposable
 		Tap("SanguoHome/main_HeroBag");
 		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_1/XXX");
 		Tap("HeroFunctionWidget/weaponButton");
-		Until(() => Label("RENRELIOBagDetailsPanel/RENRELIOBagHiLabel2") == "Equip");
+		Until(() => Label("RENRELIOBagDetailsPanel/squad_button1/RENRELIOBagHiLabel2") == "Equip");
 		Tap("RENRELIOBagDetailsPanel/squad_button1");
 		Until(() => Label("HeroFunctionWidget/weaponButton/weaponObject/nameLabel") == "[3FA9F5]Iron Sword[-]");
 		Assert.Equal(402, role.Heroes[0].Equip[0].Sid);
@@ -175,7 +173,7 @@ public class ItemJobTests : EngineTest, IDisposable
 
 		// Enhance: from the sword's detail in the bag to the blacksmith's upgrade page.
 		Tap("SanguoHome/main_bag");
-		Until(() => Label("RENRELIOBagDetailsPanel/RENRELIOBagHiLabel3") == "Enhance");
+		Until(() => Label("RENRELIOBagDetailsPanel/RENRELIOBagButton3/RENRELIOBagHiLabel3") == "Enhance");
 		Tap("RENRELIOBagDetailsPanel/RENRELIOBagButton3");
 		Until(() => Label("QianghuaWidget/EquipUpgradeWidget/equipDetail/widget2/levelLabel") == "0/10");
 		Tap("QianghuaWidget/EquipUpgradeWidget/equipDetail/widget2/qianghauButton");

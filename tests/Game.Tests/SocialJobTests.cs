@@ -16,20 +16,14 @@ public class SocialJobTests : EngineTest, IDisposable
 {
 	const int MaxFrames = 900;
 
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	readonly Server server = TestServer.Start();
 
 	public void Dispose()
 	{
 		NetConnectThreadManager.disconnect();
 		GuideManage.isOpenGuide = true;
 		SanguoPlayer.isAllFunOpen = false;
+		server.Stop();
 	}
 
 	/// <summary>A fresh device whose account already has this role, logged in to the main city
@@ -143,24 +137,39 @@ public class SocialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job23_FriendRequestAcceptedAndItsStaminaGiftClaimed()
+	public void Job23_FriendsSendAndClaimStaminaAndTakeARequest()
 	{
-		PlayerState role = InCity("Zhou Yu");
+		// An older friend (since yesterday, so stamina may go to him) and the server-held role's request.
+		PlayerState old = PlayerState.Create("Gan Ning", server.Data, null);
+		old.Social.Welcomed = true;
+		string oldUser = "social-old-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		server.Accounts[oldUser] = new Account { User = oldUser, Role = old };
+		int yesterday = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400;
+		PlayerState role = InCity("Zhou Yu", r =>
+		{
+			r.Social.Friends.Add(old.Id);
+			r.Social.FriendSince[old.Id] = yesterday;
+			old.Social.Friends.Add(r.Id);
+			old.Social.FriendSince[r.Id] = yesterday;
+		});
 		Tap("SanguoHome/friendButton");
-		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialBotName);
+		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == "Gan Ning" && Label("FriendSystemPanel/friendNumber") == "1/30");
+		Tap("FriendSystemPanel/yijianzsObj");
+		Until(() => old.Social.GiftsReceived.ContainsKey(role.Id) && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1") == null);
+
 		Tap("FriendSystemPanel/page2Button");
-		Until(() => Label("FriendSystemPanel/friendNumber") == "1/30");
+		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialBotName);
 		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1");
-		Until(() => SanguoPlayer.instance.friendArray.Count == 1 && Label("FriendSystemPanel/friendNumber") == "0/30");
+		Until(() => SanguoPlayer.instance.friendArray.Count == 2 && Label("FriendSystemPanel/friendNumber") == "0/30");
 		Tap("FriendSystemPanel/TopComPrefab/TopComBack");
 
 		// Reopened, the list comes from the server with the new friend's waiting gift.
 		Tap("SanguoHome/friendButton");
-		Until(() => Label("FriendSystemPanel/friendNumber") == "1/30" && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button2") != null);
+		Until(() => Label("FriendSystemPanel/friendNumber") == "2/30" && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button2") != null);
 		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button2");
 		Until(() => Label("SanguoHome/topMiddleWidget/tiliLabel") == "62/60");
 		Assert.Equal(62, role.Stamina);
-		Assert.Single(role.Social.Friends);
+		Assert.Equal(2, role.Social.Friends.Count);
 		Assert.Empty(Exceptions());
 	}
 

@@ -13,15 +13,7 @@ public class StartTests : EngineTest, IDisposable
 {
 	const int MaxFrames = 900;
 
-	// One server for the run: DataFileDownloader keeps the data address of its first init.
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	readonly Server server = TestServer.Start();
 
 	/// <summary>Closes the game connection and turns the guide back on (the game's defaults).</summary>
 	public void Dispose()
@@ -29,6 +21,7 @@ public class StartTests : EngineTest, IDisposable
 		NetConnectThreadManager.disconnect();
 		GuideManage.isOpenGuide = true;
 		SanguoPlayer.isAllFunOpen = false;
+		server.Stop();
 	}
 
 	/// <summary>A fresh device (own persistent folder, own SDK account) at the update screen.</summary>

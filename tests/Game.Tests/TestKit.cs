@@ -155,3 +155,15 @@ public static class Loop
 		EngineHost.RunFrame(0.02f);
 	}
 }
+
+/// <summary>The server stand-in for one test: its accounts and server-wide lists (helpers, boards,
+/// chat) begin empty, so no test sees another's roles. Stop it when the test ends.</summary>
+public static class TestServer
+{
+	public static GameServer.Server Start()
+	{
+		GameServer.Server s = new GameServer.Server();
+		s.Start(0, 0);
+		return s;
+	}
+}

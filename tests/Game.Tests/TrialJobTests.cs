@@ -81,11 +81,15 @@ public class TrialJobTests : EngineTest, IDisposable
 		return label == null ? null : label.text;
 	}
 
-	/// <summary>The exceptions of the run, but those of the other areas' city screens being built.</summary>
+	/// <summary>Classes of the battle scene: what they throw is the battle's matter (another area), not these jobs'.</summary>
+	static readonly string[] battleScene = { "at Field.", "at Character.", "at MyCamera.", "at BattleTouxiang.", "at BattleEmoiconBubble." };
+
+	/// <summary>The exceptions of the run, but those of the other areas' city screens being built and of the battle scene.</summary>
 	static string[] Exceptions()
 	{
 		return EngineHost.Exceptions.Select(e => e.ToString())
-			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("TrialScenes")).ToArray();
+			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("TrialScenes"))
+			.Where(e => !battleScene.Any(e.Contains)).ToArray();
 	}
 
 	static void NoExceptions()
@@ -100,23 +104,54 @@ public class TrialJobTests : EngineTest, IDisposable
 		return go != null && go.transform.localPosition.x == 0;
 	}
 
-	/// <summary>From the city: the guild screen, a new guild named after the role, its main screen.</summary>
-	static void FoundGuild(PlayerState role)
+	/// <summary>A role in the city founds "Guild &lt;id&gt;" through the guild screen; its main screen shows.</summary>
+	PlayerState FoundGuild(string name, Action<PlayerState> setUp = null)
 	{
+		PlayerState role = InCity(name, setUp);
 		Tap("SanguoHome/guildButton");
 		Until(() => OnScreen("UiGuildObjJoinOrCreat"));
 		Tap("UiGuildObjJoinOrCreat/creatButton");
 		Type("UiGuildObjJoinOrCreat/ObjCreat/InputGuildName", "Guild " + role.Id);
 		Tap("UiGuildObjJoinOrCreat/ObjCreat/sureButton");
 		Until(() => Label("UiGuildMainUiWidget/LabelGuildNameMU") == "Guild " + role.Id);
+		return role;
+	}
+
+	/// <summary>From the city: the guild screen, a search for the guild by name, its join button, its main screen.</summary>
+	static void JoinGuild(string guild)
+	{
+		Tap("SanguoHome/guildButton");
+		Until(() => OnScreen("UiGuildObjJoinOrCreat"));
+		Type("UiGuildObjJoinOrCreat/InputSearch", guild);
+		Tap("UiGuildObjJoinOrCreat/searchButton");
+		Until(() => Label("UiGuildObjJoinOrCreat/GuildGridRoot/GuildGridItem(Clone)/LabelGuildName") == guild);
+		Tap("UiGuildObjJoinOrCreat/GuildGridRoot/GuildGridItem(Clone)/btnSureToJoin");
+		Until(() => OnScreen("UiGuildMainUiWidget") && Label("UiGuildMainUiWidget/LabelGuildNameMU") == guild);
 	}
 
 	[Fact]
-	public void Job27_BuildTheGuildForGoldThenBuyInItsShopWithTheContribution()
+	public void Job27_AMemberFeastsBuildsBuysInTheShopAndSweepsMines()
 	{
+		PlayerState founder = FoundGuild("Sun Jian");
 		PlayerState role = InCity("Lu Su", r => r.Gold = 50000);
 		int stones = SanguoPlayer.instance.getItemTotalOnSid(105);
-		FoundGuild(role);
+		JoinGuild("Guild " + founder.Id);
+
+		// A member opens the feast (the leader may not) and is its first guest.
+		int diamonds = role.Diamond, stamina = role.Stamina;
+		Tap("UiGuildMainUiWidget/feastButton");
+		Until(() => OnScreen("UIGuildFeastWidget"));
+		Tap("UIGuildFeastWidget/openButton");
+		Assert.Equal("Open the feast for 100 diamonds?", PopupLayer.instance.contentLabel.text);
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => Label("UIGuildFeastWidget/openButtonLabel") == "Claim");
+		Assert.Equal(diamonds - 100, role.Diamond);
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Tap("UIGuildFeastWidget/openButton");
+		Until(() => Label("UIGuildFeastWidget/openButtonLabel") == "Claimed");
+		Assert.Equal(stamina + 30, role.Stamina);
+		Tap("UIGuildFeastWidget/backButton");
+		Until(() => OnScreen("UiGuildMainUiWidget"));
 
 		Tap("UiGuildMainUiWidget/levelButton");
 		Until(() => OnScreen("UIGuildLevelWidget"));
@@ -142,6 +177,15 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Label("UiGuildMainUiWidget/LabelContributionMU") == "0");
 		Assert.Equal("Sold Out", Label("UIGuildStoreWidget/rootNode/guildShopCell(Clone)/nameLabel"));
 		Assert.Equal(stones + 5, role.Items.Find(i => i.Sid == 105).Num);
+		Tap("UIGuildStoreWidget/backButton");
+
+		// The guild's minesweeper: a cell opened counts for the player.
+		Tap("UiGuildMainUiWidget/cleanMineButton");
+		Until(() => OnScreen("UIGuildCleanMineWidget") && UIGuildCleanMineWidget.instance.rootNode.transform.childCount == 96);
+		Assert.Equal("0", Label("UIGuildCleanMineWidget/touchAllLabel"));
+		Tap("UIGuildCleanMineWidget/rootNode/mineCell(Clone)");
+		Until(() => Label("UIGuildCleanMineWidget/touchAllLabel") != "0" || Label("UIGuildCleanMineWidget/touchMineLabel") != "0");
+		Assert.Contains("Lu Su", Host.Screen().Where(l => l.StartsWith("UIGuildCleanMineWidget/rootNodeRank/")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
 		NoExceptions();
 	}
 
@@ -276,33 +320,152 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job26_FoundAGuildSeeItsMembersAndLogThenLeave()
+	public void Job33_WorldBossFightLoadsAndItsEndCountsTheDamage()
 	{
-		PlayerState role = InCity("Sun Quan");
-		Tap("SanguoHome/guildButton");
-		Until(() => OnScreen("UiGuildObjJoinOrCreat"));
-		Tap("UiGuildObjJoinOrCreat/creatButton");
-		Type("UiGuildObjJoinOrCreat/ObjCreat/InputGuildName", "Wu " + role.Id);
-		Tap("UiGuildObjJoinOrCreat/ObjCreat/sureButton");
-		Until(() => Label("UiGuildMainUiWidget/LabelGuildNameMU") == "Wu " + role.Id);
+		PlayerState role = InCity("Guan Yu");
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/gameActivityTile(Clone)") != null);
+		Assert.Equal("World Boss", Label("GameActivityPanel/rootNode/gameActivityTile(Clone)/nameLabel"));
+		Tap("GameActivityPanel/rootNode/gameActivityTile(Clone)");
+		Until(() => Label("UIBossBattlePanel/labelBossName") == "Toad Emperor");
+		int blood = int.Parse(Label("UIBossBattlePanel/labelBloodLeft"));
+		Assert.Equal("20000", Label("UIBossBattlePanel/labelBloodRight"));
+		Assert.Equal("-", Label("UIBossBattlePanel/labelMyRank"));
+
+		Tap("UIBossBattlePanel/benFight");
+		Until(() => Application.loadedLevelName == "sanguofx");
+		Assert.Equal(BattleInfo.BattleType.BT_世界BOSS, Field.battleInfo.battleType);
+		Assert.Equal(blood, Field.battleInfo.rightList.Cast<SanguoHero>().First().blood);
+		NoExceptions();
+
+		// The battle ends as Field ends it: a loss with the damage dealt (negative, as Field counts it).
+		bool answered = false;
+		new SanguoNetStage().battleEndWorldBoss(false, -1234, m => { m.ReadByte(); answered = true; });
+		Until(() => answered);
+		Application.LoadLevel("sanguohome");
+		Until(() => Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/gameActivity") != null);
+		Host.Wait(1);
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/gameActivityTile(Clone)") != null);
+		Tap("GameActivityPanel/rootNode/gameActivityTile(Clone)");
+		Until(() => Label("UIBossBattlePanel/labelMyHurt") == "1234");
+		Assert.Equal((blood - 1234).ToString(), Label("UIBossBattlePanel/labelBloodLeft"));
+		Assert.NotEqual("-", Label("UIBossBattlePanel/labelMyRank"));
+		Assert.True(Label("UIBossBattlePanel/labelTiemRest").Contains(":"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void Job34_MazeOpensANewMazeEntersItsMapAndAWonFightPays()
+	{
+		PlayerState role = InCity("Zhou Yu");
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityMazeBtn") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityMazeBtn");
+		Until(() => OnScreen("MazePanel") && Label("MazePanel/LabelRestNum") == "1");
+		Tap("MazePanel/normal");
+		Assert.Equal("Open a normal maze?", PopupLayer.instance.contentLabel.text);
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => Label("MazePanel/detailMaxEvent") == "5");
+		Assert.Equal("5", Label("MazePanel/detailCurrentEvent")); // what is left: chest, event, two guards and the lord
+
+		Tap("MazePanel/BtnEnter");
+		Until(() => Application.loadedLevelName == "sanguofx");
+		Assert.Equal(BattleInfo.BattleType.BT_迷宫界面, Field.battleInfo.battleType);
+		Assert.Equal(601, Field.battleInfo.mazeSID);
+		Assert.Equal(role.Id, Field.battleInfo.mazeProviderID);
+
+		// A guard's tile asks for the fight and the won battle ends as Field ends it.
+		int gold = role.Gold;
+		bool fight = false, ended = false;
+		new SanguoNetMaze().enterBattle(role.Id, false, 0, m => fight = true);
+		Until(() => fight);
+		new SanguoNetStage().battleEndMaze(true, m => { m.ReadByte(); Assert.True(m.ReadBool()); Assert.Equal(2000, m.ReadReward().gold); ended = true; });
+		Until(() => ended);
+		Assert.Equal(gold + 2000, role.Gold);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void Job32_DailyPuzzleAndQuizRewardWhatWasRight()
+	{
+		PlayerState role = InCity("Xu Shu");
+		int gold = role.Gold;
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLinkBtn") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityLinkBtn");
+		Until(() => Label("GameActivityLink/batLbael1") == "5");
+		Tap("GameActivityLink/beginButton");
+		Until(() => Label("GameActivityLink/beginLabel") == "Go" && !GameActivityLink.instance.touchObj.activeSelf);
+		Vector3 first = Host.Find("GameActivityLink/hatWidget1").transform.localPosition;
+		Tap("GameActivityLink/hatWidget1");
+		Tap("GameActivityLink/hatWidget2");
+		Until(() => !GameActivityLink.instance.touchObj.activeSelf);
+		Assert.NotEqual(first, Host.Find("GameActivityLink/hatWidget1").transform.localPosition);
+
+		Tap("GameActivityLink/beginButton");
+		int right = GameActivityLink.instance.showSpr2.Count(m => m.spriteName == "lianliankanzhengque");
+		Until(() => role.Daily.ContainsKey(14) && role.Daily[14] == 1);
+		Assert.Equal(gold + 1000 + 1000 * right, role.Gold);
+		Until(() => Label("GameActivityLink/beginLabel") == "Start");
+
+		// The quiz: ten questions, each answered right.
+		Tap("GameActivityLink/topComPrefab/TopComBack");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityZhishiJSBtn") != null);
+		gold = role.Gold;
+		Tap("GameActivityPanel/rootNode/GameActivityZhishiJSBtn");
+		const string quiz = "SanguoHome/gameActivityZhishiJS/";
+		Until(() => Label(quiz + "TodayAnswerNumberLabel") == "[C69E6B]Quizzes today: [D6C7A5]2 [-][-]");
+		Tap(quiz + "BeginButtonSprite");
+		string[] options = { "A", "B", "C", "D" };
+		for (int n = 1; n <= 10; n++)
+		{
+			Until(() => Label(quiz + "PlanNumberLabel") == n + "/10");
+			// The player knows the answers: the data's first answer is the right one.
+			string question = Label(quiz + "IssueDetailsLabel");
+			AnswerTemplate at = AnswerTemplate.manager.Values.Cast<AnswerTemplate>().First(a => a.question == question);
+			string option = options.First(o => Label(quiz + "Option" + o + "DescLabel").Contains("." + at.answer1 + "[-]"));
+			Tap(quiz + "Option" + option + "DBSprite");
+			Tap(quiz + "ConfirmButtonSprite");
+		}
+		Until(() => Label(quiz + "EndDescLabel2") == "You answered 10 questions right and won:");
+		Assert.Equal("Are you a sage or a god?", Label(quiz + "EndDescLabel1"));
+		Until(() => SanguoPlayer.instance.money == gold + 6000);
+		Assert.Equal(gold + 6000, role.Gold);
+		Assert.Equal(10, role.Daily[18]);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void Job26_FoundAGuildAnotherJoinsSeesMembersAndLogThenLeaves()
+	{
+		PlayerState founder = FoundGuild("Sun Quan");
+		string guild = "Guild " + founder.Id;
 		Assert.Equal("Members  1/20", Label("UiGuildMainUiWidget/LabelGuildPlayerNumMU"));
-		Assert.NotEqual(0, role.GuildId);
-		Assert.Equal(role.GuildId, SanguoPlayer.instance.guildID);
+		Assert.Equal(founder.GuildId, SanguoPlayer.instance.guildID);
+
+		PlayerState member = InCity("Lu Meng");
+		JoinGuild(guild);
+		Assert.Equal("Members  2/20", Label("UiGuildMainUiWidget/LabelGuildPlayerNumMU"));
+		Assert.Equal(founder.GuildId, member.GuildId);
 
 		Tap("UiGuildMainUiWidget/memberButton");
 		Until(() => OnScreen("UIGuildPlayerListWidget") && Host.Find("UIGuildPlayerListWidget/PlayerGridRoot/PlayerGridItem(Clone)") != null);
-		Assert.Equal("Sun Quan", Label("UIGuildPlayerListWidget/PlayerGridRoot/PlayerGridItem(Clone)/LabelPlayerName"));
+		string[] names = Host.Screen().Where(l => l.Contains("/PlayerGridItem(Clone)/LabelPlayerName: ")).Select(l => l.Substring(l.IndexOf(": ") + 2)).ToArray();
+		Assert.Equal(new[] { "Lu Meng", "Sun Quan" }, names.OrderBy(n => n));
+		Tap("UIGuildPlayerListWidget/btnClose");
 
-		UIGuildPlayerListWidget.instance.transform.localPosition = new Vector3(5000, 5000, 0);
-		UiGuildMainUiWidget.instance.initWidget(false);
+		Until(() => OnScreen("UiGuildMainUiWidget"));
 		Tap("UiGuildMainUiWidget/logButton");
 		Until(() => OnScreen("UIGuildLogListWidget") && Host.Find("UIGuildLogListWidget/LogGridRoot/LogGridItem(Clone)") != null);
-		Assert.Contains("Sun Quan", Label("UIGuildLogListWidget/LogGridRoot/LogGridItem(Clone)/LabelLogDes"));
+		Assert.Contains(Host.Screen(), l => l.Contains("/LabelLogDes: ") && l.Contains("Lu Meng"));
+		Tap("UIGuildLogListWidget/btnClose");
 
-		UiGuildMainUiWidget.instance.initWidget(false);
+		Until(() => OnScreen("UiGuildMainUiWidget"));
 		Tap("UiGuildMainUiWidget/exitButton");
 		Until(() => OnScreen("UiGuildObjJoinOrCreat"));
-		Assert.Equal(0, role.GuildId);
+		Assert.Equal(0, member.GuildId);
+		Assert.Equal(0, SanguoPlayer.instance.guildID);
 		NoExceptions();
 	}
 }
