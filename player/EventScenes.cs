@@ -150,9 +150,10 @@ public static class EventScenes
 		Part<ActivityTodayCZ>(panel);
 		Part<ActivityAllCZ>(panel);
 		Part<ActivityAllXF>(panel);
-		// A two-dimensional array is not serialized (the placeholder fill would give it a flat one).
-		Part<ActivityCarnival>(panel).m_funNames = new string[0, 0];
-		Part<ActivityAwardCodeWidget>(panel);
+		Part<ActivityCarnival>(panel);
+		ActivityAwardCodeWidget code = Part<ActivityAwardCodeWidget>(panel);
+		UIInput input = Child(code, "InputACode").AddComponent<UIInput>();
+		input.label = Child(input, "Label").AddComponent<UILabel>();
 		Part<ActivityFaceBookGZ>(panel);
 		Part<ActivityFaceBookShare>(panel);
 		Part<ActivityShopWidget>(panel);

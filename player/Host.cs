@@ -26,10 +26,16 @@ public static class Host
 		Frames(Math.Max(1, (int)Math.Ceiling(seconds / FrameTime)));
 	}
 
-	/// <summary>Runs frames until the condition holds; false when maxFrames ran out first.</summary>
+	/// <summary>Real milliseconds RunUntil goes on for at least, however many frames that takes: on a
+	/// slow or busy machine replies from the network arrive later in frames.</summary>
+	public static int MinWaitMs = 3000;
+
+	/// <summary>Runs frames until the condition holds; false when maxFrames ran out first (and at
+	/// least MinWaitMs passed).</summary>
 	public static bool RunUntil(Func<bool> done, int maxFrames)
 	{
-		for (int i = 0; i < maxFrames; i++)
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < MinWaitMs; i++)
 		{
 			if (done()) return true;
 			Frames(1);

@@ -163,6 +163,30 @@ public static class Scenes
 		// The avatar flash of a big skill: hidden (nothing in the battle shows it).
 		field.uiRoot.uiTouxiang = Child<BattleTouxiang>(field.uiRoot, "uiTouxiang");
 		field.uiRoot.uiTouxiang.gameObject.SetActive(false);
+		// The pause menu: resume, give up (a loss), and the win button it shows with the guide off.
+		Child<UIButton>(field.uiRoot, "pauseButton").onClick.Add(new EventDelegate(field, "pauseInMenuClicked"));
+		field.pausePanel = Child<BattlePausePanel>(field.uiRoot, "pausePanel");
+		Child<UIButton>(field.pausePanel, "resumeButton").onClick.Add(new EventDelegate(field, "resumeInMenuClicked"));
+		Child<UIButton>(field.pausePanel, "exitButton").onClick.Add(new EventDelegate(field, "loseInMenuClicked"));
+		UIButton win = Child<UIButton>(field.pausePanel, "winObj");
+		win.onClick.Add(new EventDelegate(field, "winInMenuClicked"));
+		field.pausePanel.winObj = win.gameObject;
+		field.pausePanel.gameObject.SetActive(false);
+		// The lost-battle panel: retry, back to the city, and its six suggestions (recruit, enhance,
+		// star-up, awaken, elite stages, skills).
+		BattleLosePanel lose = Child<BattleLosePanel>(field.uiRoot, "losePanel");
+		field.uiRoot.losePanel = lose;
+		lose.retry = Child<UIButton>(lose, "retryButton").gameObject;
+		lose.retry.GetComponent<UIButton>().onClick.Add(new EventDelegate(field.uiRoot, "retry"));
+		Child<UIButton>(lose, "backButton").onClick.Add(new EventDelegate(field.uiRoot, "backToHomeLose"));
+		lose.backFuncButtonList = new System.Collections.Generic.List<GameObject>();
+		foreach (string jump in new[] { "Jiuguan", "Qianghua", "Shengxing", "Juexing", "Jingying", "Jineng" })
+		{
+			UIButton b = Child<UIButton>(lose, jump + "Button");
+			b.onClick.Add(new EventDelegate(lose, jump + "Clicked"));
+			lose.backFuncButtonList.Add(b.gameObject);
+		}
+		// (its own Awake hides it, as every SanguoPanel)
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
 		BattleCardManager cards = Child<BattleCardManager>(field.uiRoot, "cards");
 		cards.slotList = new System.Collections.Generic.List<BattleCardSlot>();

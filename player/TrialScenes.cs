@@ -136,11 +136,53 @@ public static class TrialScenes
 
 		// Job 33: the world boss.
 		Root<UIBossBattlePanel>("UIBossBattlePanel");
+		// Job 35: the invasion screen, a dialog the sweep opens.
+		EngineHost.RegisterPrefab("UI/Prefab/UiInvasion", BuildInvasion);
 
 		LookBattleMemberPanel look = Root<LookBattleMemberPanel>("LookBattleMemberPanel");
 		look.cellObject = Prefab("itembox");
 		look.butSprite = Button(look, "butSprite", look, "OnButClicked");
 		Button(look, "backButton", look, "OnBackClicked");
+	}
+
+	/// <summary>The invasion dialog: the invader (its model, level and blood), a team picker, the challenge button.</summary>
+	static void BuildInvasion(GameObject prefab)
+	{
+		UiInvasion inv = prefab.AddComponent<UiInvasion>();
+		TopCom(inv, "TopComPrefab");
+		FormationPrefab teams = Child(inv, "FormationPrefab").AddComponent<FormationPrefab>();
+		teams.rootNode = Child(teams, "rootNode");
+		teams.teamButtonObject = Child(teams, "teamButton");
+		teams.teamButtonObject.AddComponent<TeamButtonPrefab>();
+		inv.objLeft2 = Child(inv, "objLeft2");
+		Child(inv.objLeft2.transform, "BossModelRoot").AddComponent<HomeCharacter>();
+		foreach (string name in new[] { "l2_labelTitle", "l2_labelLevel", "l2_labelBlood" }) Child(inv.objLeft2.transform, name).AddComponent<UILabel>();
+		GameObject effect = Child(inv, "objEffect");
+		effect.SetActive(false);
+		foreach (string name in new[] { "smrq_zhongwen", "smrq_hanwen", "smrq_yingwen", "smrq_taiwen" }) Child(effect.transform, name);
+		inv.ObjUI = Child(inv, "ObjUI");
+		inv.ObjUI.SetActive(false);
+		inv.scrollRoot = Child(inv.ObjUI.transform, "scrollRoot");
+		inv.scrollRoot.AddComponent<UIGrid>();
+		inv.BtnChallenge = Child(inv.ObjUI.transform, "BtnChallenge");
+		inv.btn_clearCdTime = Child(inv.ObjUI.transform, "btn_clearCdTime");
+		inv.BtnBack = Child(inv.ObjUI.transform, "BtnBack");
+	}
+
+	/// <summary>The bar on top of a screen: its title, back button and the player's stamina, gold and diamonds.</summary>
+	static TopComPrefab TopCom(Component parent, string name)
+	{
+		TopComPrefab top = Child(parent, name).AddComponent<TopComPrefab>();
+		Child(top, "TopComBack").AddComponent<UISprite>().gameObject.AddComponent<BoxCollider>();
+		foreach (string part in new[] { "Widget1", "Widget2", "Widget3", "Widget4", "TipsWidget" }) Child(top, part);
+		foreach (string kind in new[] { "Tili", "Gold", "Diamond", "Else" })
+		{
+			foreach (string part in new[] { "Bg", "Icon", "AddBut" }) Child(top, kind + part).AddComponent<UISprite>();
+			Child(top, kind + "Number").AddComponent<UILabel>();
+		}
+		Child(top, "TopComNameLabel").AddComponent<UILabel>();
+		Child(top, "TipsLabel").AddComponent<UILabel>();
+		return top;
 	}
 
 	/// <summary>A trial stage row: taps choose it; its rewards are item boxes.</summary>

@@ -260,7 +260,8 @@ public class SanguoPlayer
 	/// <summary>
 	/// Reads the login reply (also the re-login after a dropped connection) and replaces the whole
 	/// state with it. Layout, after the status byte:
-	/// the numbers block (readNumbers); long id, string nickname, int createPlayerTime, long guildID,
+	/// the numbers block (readNumbers); long id, string nickname, int createPlayerTime, long server
+	/// time (unix ms: syncs HeartbeatFPort.serverMilliSecondFrom1970, which getCurrentTimestamp reads), long guildID,
 	/// int bagCount, int equipCount; recruit prices and free counts as ints (PT1, PT10, GJ1, GJ10,
 	/// CJ1, CJ10, YQ, then max/used pairs for PT, GJ, CJ); int signinCount, bool todaySigninCount,
 	/// bool isGetFirstChargeAward, bool isGetedYueKaAward, int chargeCount, int ContinueLoginDays,
@@ -280,6 +281,7 @@ public class SanguoPlayer
 		id = message.ReadLong();
 		nickname = message.ReadString();
 		createPlayerTime = message.ReadInt();
+		HeartbeatFPort.serverMilliSecondFrom1970 = message.ReadLong();
 		guildID = message.ReadLong();
 		bagCount = message.ReadInt();
 		equipCount = message.ReadInt();
@@ -1297,11 +1299,16 @@ public class SanguoPlayer
 
 	#region 时间
 	/// <summary>
-	/// Now as unix milliseconds.
+	/// Now as unix milliseconds: the server's time (HeartbeatFPort's estimate, synced by the login
+	/// reply), or the device's before the first login.
 	/// </summary>
 	public static long getCurrentTimestamp()
 	{
-		return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		if (HeartbeatFPort._serverMilliSecondFrom1970 == 0)
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		}
+		return HeartbeatFPort.serverMilliSecondFrom1970;
 	}
 
 	/// <summary>

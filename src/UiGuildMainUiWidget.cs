@@ -88,8 +88,8 @@ public class UiGuildMainUiWidget : MonoBehaviour
 		LabelGuildRankMU.text = m_guildInfo.m_guildRank.ToString();
 		LabelContributionMU.text = m_guildInfo.m_contribution.ToString();
 		LabelGuildNoticeMU.text = m_guildInfo.m_innerNotice;
-		// Only the leader and the deputy handle requests and the notice.
-		bool isManager = m_guildInfo.m_selfPosition == 1 || m_guildInfo.m_selfPosition == 2;
+		// Only the leader (3) and the deputy (2) handle requests and the notice (UIGuildPlayerListItem's ranks).
+		bool isManager = m_guildInfo.m_selfPosition == 3 || m_guildInfo.m_selfPosition == 2;
 		BtnRequestList.SetActive(isManager);
 		BtnEditNotice.SetActive(isManager);
 		SpriteRequestDia.SetActive(isManager && (m_guildInfo.m_checkHaveApp || SanguoPlayer.instance.guildRequestList.Count > 0));

@@ -105,7 +105,7 @@ namespace GameServer
 						w.Bool(true);
 						PlayerState.WriteReward(w, gold, 0);
 					}
-					w.Bool(false);
+					WriteSweepInvasion(role, w);
 					return OK;
 				}
 				case 200508: // getStageRank(sid) -> StageRankPanel.returnStageRank: sub, the stage with its ranks

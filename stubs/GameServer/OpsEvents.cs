@@ -59,7 +59,7 @@ namespace GameServer
 		/// </summary>
 		static void WriteActivity(MsgWriter w, int id, string name, string des, int type)
 		{
-			System.DateTime today = System.DateTime.Now.Date;
+			System.DateTime today = Server.Now.Date;
 			const string f = "yyyy-MM-dd HH:mm:ss";
 			w.Int(id).Str(name).Str(des).Byte(1).Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f))
 				.Str(today.AddDays(7).ToString(f)).Str(string.Empty).Int(type);
@@ -129,7 +129,7 @@ namespace GameServer
 		/// </summary>
 		static void WriteEventTimes(MsgWriter w)
 		{
-			System.DateTime today = System.DateTime.Now.Date;
+			System.DateTime today = Server.Now.Date;
 			const string f = "yyyy-MM-dd HH:mm:ss";
 			w.Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f)).Str(today.AddDays(7).ToString(f));
 		}
@@ -205,7 +205,7 @@ namespace GameServer
 					role.Gold += step.Gold;
 					role.Diamond += step.Diamond;
 					role.OnlineIndex++;
-					role.OnlineStart = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+					role.OnlineStart = Server.Clock.ToUnixTimeSeconds();
 					PushEventNumbers(role);
 					WriteOnline(role, sub, w);
 					return OK;
@@ -242,7 +242,7 @@ namespace GameServer
 				}
 				case 200603: // SanguoNetOnline.getLQtili -> ActivityQMZJWidget.returnLQtili: sub; 50 stamina, the hour taken (daily state 6)
 				{
-					int hour = System.DateTime.Now.Hour;
+					int hour = Server.Now.Hour;
 					int taken;
 					role.Daily.TryGetValue(6, out taken);
 					if (hour <= taken || role.Stamina >= role.TiliMaxMax) return ERR_EVENT;
@@ -360,7 +360,7 @@ namespace GameServer
 				case 202129: // requestGetSevenDayList -> RunActivityPanel.returnSevenDay: sub, open, times, today (from 0), prizes, days taken
 				{
 					System.DateTime created = System.DateTimeOffset.FromUnixTimeSeconds(role.CreateTime).LocalDateTime.Date;
-					int day = (int)(System.DateTime.Now.Date - created).TotalDays;
+					int day = (int)(Server.Now.Date - created).TotalDays;
 					bool open = day < SevenDayPrizes.Length;
 					w.Byte(sub).Bool(open);
 					if (!open) return OK;
@@ -376,7 +376,7 @@ namespace GameServer
 				{
 					int index = r.Byte();
 					System.DateTime created = System.DateTimeOffset.FromUnixTimeSeconds(role.CreateTime).LocalDateTime.Date;
-					int day = (int)(System.DateTime.Now.Date - created).TotalDays;
+					int day = (int)(Server.Now.Date - created).TotalDays;
 					if (index >= SevenDayPrizes.Length || index > day || role.SevenDayTaken.Contains(index)) return ERR_EVENT;
 					role.SevenDayTaken.Add(index);
 					w.Byte(sub);
@@ -389,7 +389,7 @@ namespace GameServer
 					bool stages = sub == 40;
 					int[] tiers = stages ? StageGiftTiers : StarGiftTiers;
 					List<int> taken = stages ? role.StageGiftsTaken : role.StarGiftsTaken;
-					System.DateTime today = System.DateTime.Now.Date;
+					System.DateTime today = Server.Now.Date;
 					const string f = "yyyy-MM-dd HH:mm:ss";
 					w.Byte(sub).Bool(true).Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f)).Str(today.AddDays(7).ToString(f));
 					if (!stages) w.Int(StarsGathered(role));
@@ -563,7 +563,7 @@ namespace GameServer
 		/// </summary>
 		static int OnlineLeft(PlayerState p)
 		{
-			long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			long now = Server.Clock.ToUnixTimeSeconds();
 			if (p.OnlineStart == 0) p.OnlineStart = now;
 			return (int)System.Math.Max(0, p.Online[p.OnlineIndex].Time - (now - p.OnlineStart));
 		}
@@ -640,7 +640,7 @@ namespace GameServer
 		/// </summary>
 		int[] SigninAward(int day)
 		{
-			System.DateTime now = System.DateTime.Now;
+			System.DateTime now = Server.Now;
 			foreach (KeyValuePair<int, JsonElement> kv in server.Data.Rows("SigninTemplate"))
 			{
 				System.DateTime month = System.Convert.ToDateTime(Text(kv.Value, "time"));

@@ -97,9 +97,9 @@ namespace GameServer
 
 		readonly HashSet<Session> socialGreeted = new HashSet<Session>();
 
-		static int SocialNow() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+		static int SocialNow() { return (int)Server.Clock.ToUnixTimeSeconds(); }
 
-		static int SocialToday() { return (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400); }
+		static int SocialToday() { return (int)(Server.Clock.ToUnixTimeSeconds() / 86400); }
 
 		int? Social(Session s, PlayerState role, int port, int sub, MsgReader r, MsgWriter w)
 		{

@@ -36,9 +36,9 @@ namespace GameServer
 	{
 		public PlayerState Role;
 		/// <summary>
-		/// 1 leader, 2 deputy, 3 member.
+		/// 3 leader, 2 deputy, 1 member (UIGuildPlayerListItem's ranks).
 		/// </summary>
-		public int Position = 3;
+		public int Position = 1;
 		public int Contribution;
 		public int TodayContribution;
 		public int JoinTime;
@@ -85,7 +85,7 @@ namespace GameServer
 					if (name.Length == 0 || role.GuildId != 0 || Guilds.Exists(x => x.Name == name)) return ERR_GUILD;
 					Guild g = new Guild { Id = PlayerState.NewId(), Name = name, Notice = notice };
 					Guilds.Add(g);
-					AddMember(g, role, 1);
+					AddMember(g, role, 3);
 					w.Byte(sub).Long(g.Id);
 					return OK;
 				}
@@ -93,7 +93,7 @@ namespace GameServer
 				{
 					Guild g = GuildById(r.Long());
 					if (g == null || role.GuildId != 0 || g.Members.Count >= g.MemberMax) return ERR_GUILD;
-					if (g.RequestType == 1) AddMember(g, role, 3);
+					if (g.RequestType == 1) AddMember(g, role, 1);
 					else if (!g.Requests.Contains(role)) g.Requests.Add(role);
 					w.Byte(sub);
 					return OK;
@@ -118,7 +118,7 @@ namespace GameServer
 					if (g.Members.Count == 0) Guilds.Remove(g);
 					else
 					{
-						if (!g.Members.Exists(m => m.Position == 1)) g.Members[0].Position = 1;
+						if (!g.Members.Exists(m => m.Position == 3)) g.Members[0].Position = 3;
 						g.Log.Add(new KeyValuePair<string, long>(LogName(role) + " left the guild.", Now()));
 					}
 					w.Byte(sub);
@@ -129,8 +129,102 @@ namespace GameServer
 					string notice = r.Str();
 					Guild g = GuildById(role.GuildId);
 					GuildMember self = g == null ? null : g.Members.Find(m => m.Role == role);
-					if (self == null || self.Position > 2) return ERR_GUILD;
+					if (self == null || self.Position < 2) return ERR_GUILD;
 					g.InnerNotice = notice;
+					w.Byte(sub);
+					return OK;
+				}
+				case 202005: // joinCancelGuild(long id): the request is withdrawn
+				{
+					Guild g = GuildById(r.Long());
+					if (g == null || !g.Requests.Remove(role)) return ERR_GUILD;
+					w.Byte(sub);
+					return OK;
+				}
+				case 202007: // acceptJoinRequest(long player) -> retunAccept (leader and deputy)
+				case 202008: // refuseJoinRequest(long player) -> retunRefues
+				{
+					long id = r.Long();
+					Guild g = GuildById(role.GuildId);
+					GuildMember self = MemberOf(role);
+					PlayerState p = g == null ? null : g.Requests.Find(x => x.Id == id);
+					if (self == null || self.Position < 2 || p == null) return ERR_GUILD;
+					g.Requests.Remove(p);
+					if (sub == 7)
+					{
+						if (p.GuildId != 0 || g.Members.Count >= g.MemberMax) return ERR_GUILD;
+						AddMember(g, p, 1);
+					}
+					w.Byte(sub);
+					return OK;
+				}
+				case 202009: // acceptAllJoinRequest (leader and deputy): as many as there is room for
+				case 202010: // refuseAllJoinRequest -> retunRefuseAllRequest
+				{
+					Guild g = GuildById(role.GuildId);
+					GuildMember self = MemberOf(role);
+					if (self == null || self.Position < 2) return ERR_GUILD;
+					List<PlayerState> waiting = new List<PlayerState>(g.Requests);
+					g.Requests.Clear();
+					if (sub == 9)
+					{
+						foreach (PlayerState p in waiting)
+						{
+							if (p.GuildId == 0 && g.Members.Count < g.MemberMax) AddMember(g, p, 1);
+						}
+					}
+					w.Byte(sub);
+					return OK;
+				}
+				case 202012: // setOutNotice(string): the notice others see (leader and deputy)
+				case 202014: // setGuildName(string) (the leader)
+				{
+					string text = r.Str();
+					Guild g = GuildById(role.GuildId);
+					GuildMember self = MemberOf(role);
+					if (self == null || self.Position < (sub == 14 ? 3 : 2)) return ERR_GUILD;
+					if (sub == 12) g.Notice = text;
+					else
+					{
+						text = text.Trim();
+						if (text.Length == 0 || Guilds.Exists(x => x != g && x.Name == text)) return ERR_GUILD;
+						g.Name = text;
+					}
+					w.Byte(sub);
+					return OK;
+				}
+				case 202015: // deletPlayerById(long player) -> UIGuildPlayerListItem.retunTakeOut (the leader)
+				{
+					long id = r.Long();
+					Guild g = GuildById(role.GuildId);
+					GuildMember self = MemberOf(role);
+					GuildMember target = g == null ? null : g.Members.Find(m => m.Role.Id == id);
+					if (self == null || self.Position < 3 || target == null || target == self) return ERR_GUILD;
+					g.Members.Remove(target);
+					target.Role.GuildId = 0;
+					g.Log.Add(new KeyValuePair<string, long>(LogName(target.Role) + " left the guild.", Now()));
+					w.Byte(sub);
+					return OK;
+				}
+				case 202016: // setRequestType(int): 0 requests wait for the leader, 1 anyone joins at once
+				{
+					int type = r.Int();
+					GuildMember self = MemberOf(role);
+					if (self == null || self.Position < 2) return ERR_GUILD;
+					GuildById(role.GuildId).RequestType = type == 0 ? 0 : 1;
+					w.Byte(sub);
+					return OK;
+				}
+				case 202019: // setPlyaerPosition(long player, byte position) -> retunChangeLeader / retunChangePosition (the leader)
+				{
+					long id = r.Long();
+					int position = r.Byte();
+					Guild g = GuildById(role.GuildId);
+					GuildMember self = MemberOf(role);
+					GuildMember target = g == null ? null : g.Members.Find(m => m.Role.Id == id);
+					if (self == null || self.Position < 3 || target == null || target == self || position < 1 || position > 3) return ERR_GUILD;
+					target.Position = position;
+					if (position == 3) self.Position = 1; // the leadership is handed over
 					w.Byte(sub);
 					return OK;
 				}
@@ -285,7 +379,6 @@ namespace GameServer
 					if (!a.OneWinReady) return ERR_ARENA;
 					a.OneWinReady = false;
 					a.OneWinCD = OneWinSeconds;
-					role.Honor += 100;
 					role.Gold += 5000;
 					TrialPushNumbers(role);
 					w.Byte(sub).Int(a.OneWinCD);
@@ -811,7 +904,6 @@ namespace GameServer
 		/// The end of a stage sweep reply (StageDetail.returnSaodang): whether an invader shows
 		/// up, then the cooldown and the invader (showDaozhe's layout). One shows up when the role
 		/// has none running; it is the last master of the data, at the role's level.
-		/// For the sweep (200503) to call instead of writing false.
 		/// </summary>
 		public void WriteSweepInvasion(PlayerState role, MsgWriter w)
 		{
@@ -1156,8 +1248,9 @@ namespace GameServer
 		const int OneWinSeconds = 3600;
 
 		/// <summary>
-		/// A role's arena day: challenges left, challenges bought, cooldown end (seconds), reports,
-		/// the one-win gift, and its shop (sid, count, honour price, item kind; sids bought).
+		/// A role's arena day: challenges left, challenges bought, cooldown end (seconds), the
+		/// one-win gift, and its shop (sid, count, honour price, item kind; sids bought). The
+		/// arena battle's end (not answered here) is what would set the cooldown and the gift.
 		/// </summary>
 		public class ArenaState
 		{
@@ -1441,7 +1534,7 @@ namespace GameServer
 			server.Broadcast(role, p.ToArray());
 		}
 
-		static long Now() { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
+		static long Now() { return Server.Clock.ToUnixTimeMilliseconds(); }
 
 		Guild GuildById(long id)
 		{
@@ -1485,7 +1578,7 @@ namespace GameServer
 		void WriteGuild(MsgWriter w, Guild g, PlayerState reader)
 		{
 			GuildMember self = g.Members.Find(m => m.Role == reader);
-			GuildMember leader = g.Members.Find(m => m.Position == 1) ?? g.Members[0];
+			GuildMember leader = g.Members.Find(m => m.Position == 3) ?? g.Members[0];
 			w.Long(g.Id).Str(g.Name).Int(g.Level).Long(g.Exp).Long(GuildLevelExp(g.Level)).Int(g.Members.Count).Int(g.MemberMax)
 				.Int(Guilds.IndexOf(g) + 1).Bool(g.Requests.Count > 0).Str(g.Notice).Int(g.RequestType)
 				.Str(g.InnerNotice).Int(self == null ? 0 : self.Position);

@@ -183,6 +183,8 @@ namespace GameServer
 		/// Opened campaign stages, and per chapter the star counts whose gift is taken.
 		/// </summary>
 		public List<StageState> Stages = new List<StageState>();
+		/// <summary>The stage of the battle started last (getZhandou), which the battle end (2011) reports on.</summary>
+		public int BattleStage = -1;
 		public Dictionary<int, List<int>> MapAwards = new Dictionary<int, List<int>>();
 		/// <summary>
 		/// Gold and stamina bought with diamonds today (the price doubles every two buys).
@@ -259,7 +261,7 @@ namespace GameServer
 			PlayerState p = new PlayerState();
 			p.Id = NewId();
 			p.Nickname = nickname;
-			p.CreateTime = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			p.CreateTime = (int)Server.Clock.ToUnixTimeSeconds();
 			for (int i = 0; i < 5; i++) p.Teams.Add(new List<long>());
 			SortedDictionary<int, JsonElement> heroRows = data.Rows("HeroTemplate");
 			int[] sids = startHeroSids;
@@ -299,7 +301,7 @@ namespace GameServer
 		{
 			w.Byte(0);
 			WriteNumbers(w);
-			w.Long(Id).Str(Nickname).Int(CreateTime).Long(GuildId).Int(BagCount).Int(EquipCount);
+			w.Long(Id).Str(Nickname).Int(CreateTime).Long(Server.Clock.ToUnixTimeMilliseconds()).Long(GuildId).Int(BagCount).Int(EquipCount);
 			// recruit prices (PT1, PT10, GJ1, GJ10, CJ1, CJ10, YQ), then free max/used pairs
 			w.Int(10000).Int(90000).Int(280).Int(2500).Int(500).Int(4500).Int(200);
 			w.Int(5).Int(Social.FreeUsed[0]).Int(1).Int(Social.FreeUsed[1]).Int(1).Int(Social.FreeUsed[2]);

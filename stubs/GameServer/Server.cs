@@ -56,6 +56,24 @@ namespace GameServer
 		/// </summary>
 		public readonly ConcurrentDictionary<string, Account> Accounts = new ConcurrentDictionary<string, Account>();
 
+		/// <summary>
+		/// How far the server's clock is set from the real time (zero: the real time). Every time
+		/// the server reads (today's date, the hour, cooldowns) or sends (the login reply's server
+		/// time, the notice's sysTime) comes from Clock; the tests set a fixed date and hour.
+		/// </summary>
+		public static TimeSpan ClockOffset = TimeSpan.Zero;
+		public static DateTimeOffset Clock { get { return DateTimeOffset.UtcNow + ClockOffset; } }
+		/// <summary>The server's local time now.</summary>
+		public static DateTime Now { get { return Clock.LocalDateTime; } }
+
+		/// <summary>
+		/// Sets the clock so that it reads the given local time now; it runs on from there.
+		/// </summary>
+		public static void SetClock(DateTime local)
+		{
+			ClockOffset = new DateTimeOffset(DateTime.SpecifyKind(local, DateTimeKind.Local)) - DateTimeOffset.UtcNow;
+		}
+
 		public byte[] DataZip { get; private set; }
 		public uint DataCrc { get; private set; }
 		public byte[] HotZip { get; private set; }
@@ -310,7 +328,7 @@ namespace GameServer
 		/// </summary>
 		public string NoticeJson()
 		{
-			DateTime now = DateTime.Now;
+			DateTime now = Now;
 			string fmt = "yyyy-MM-dd HH:mm:ss";
 			DateTime start = NoticeText.Length > 0 ? now.AddDays(-1) : now.AddDays(1);
 			return "{\"starttime\":\"" + start.ToString(fmt, CultureInfo.InvariantCulture) + "\",\"endtime\":\"" + now.AddDays(2).ToString(fmt, CultureInfo.InvariantCulture)

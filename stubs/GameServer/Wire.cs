@@ -57,6 +57,9 @@ namespace GameServer
 
 		public int Remaining { get { return data.Length - pos; } }
 
+		/// <summary>A reader at the same place, for a look at a request another area answers.</summary>
+		public MsgReader Copy() { return new MsgReader(data, pos); }
+
 		byte Next()
 		{
 			if (pos >= data.Length) throw new EndOfStreamException();

@@ -557,7 +557,7 @@ namespace UnityEngine
 						continue;
 					}
 					// A serialized array is never null in Unity: empty unless the data fills it.
-					if (ft.IsArray && f.GetValue(c) == null)
+					if (ft.IsArray && ft.GetArrayRank() == 1 && f.GetValue(c) == null)
 					{
 						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 						continue;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using GameServer;
 using UnityEngine;
@@ -71,7 +72,7 @@ public class BattleJobTests : EngineTest, IDisposable
 			EngineHost.RunFrame(0.1f);
 			foreach (string line in Host.Screen()) lines.Add(line);
 		}
-		Assert.True(NameBoxOpen(), "the demo battle did not end; exceptions: " + string.Join("\n", System.Linq.Enumerable.Take(EngineHost.Exceptions, 2)));
+		Assert.True(NameBoxOpen(), "the demo battle did not end; exceptions: " + string.Join("\n", System.Linq.Enumerable.TakeLast(EngineHost.Exceptions.Select(e => e.ToString().Substring(0, Math.Min(700, e.ToString().Length))), 2)));
 		Assert.Equal(BattleInfo.BattleType.BT_演示战斗, Field.battleInfo.battleType);
 		Assert.Contains("Field/dialogPanel/dialogPrefab(Clone)/contentLabel: Brothers, we fight for the people!", lines);
 		Assert.Contains("Field/dialogPanel/dialogPrefab(Clone)/contentLabel: The rebels are beaten. Now tell us your name!", lines);
@@ -108,6 +109,55 @@ public class BattleJobTests : EngineTest, IDisposable
 		Assert.Equal("Guan Yu", server.Accounts[user].Role.Nickname);
 	}
 
+	/// <summary>
+	/// Jobs 7 and 8 for a campaign stage: the team fights stage 2; giving up in the pause menu ends
+	/// the battle as a loss (battleEnd 2011/1), the lose panel shows its title, retry and four
+	/// suggestions, and its back button returns to the main city.
+	/// </summary>
+	[Fact]
+	public void Job8_GivingUpAStageBattleShowsTheLosePanelAndGoesBackToTheCity()
+	{
+		string user = "job8-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		PlayerState role = PlayerState.Create("Sun Quan", server.Data, null);
+		role.Stages.Add(new StageState { Sid = 2, Played = false });
+		server.Accounts[user] = new Account { User = user, Role = role };
+		Launch(user);
+		Tap("LoginPanel/loginButton");
+		Until(() => Application.loadedLevelName == "sanguohome", 900);
+
+		// What the stage screen does: ask for the battle, then open it.
+		bool answered = false;
+		new SanguoNetStage().getZhandou(false, 2, -1, SanguoPlayer.instance.morenIndex, m => answered = true);
+		Until(() => answered, 300);
+		Field.battleInfo = BattleInfo.createTUITU(null, -1, null, 2, 1, 0, SanguoPlayer.instance.morenIndex);
+		LoadSceneData.loadSceneName = "sanguofx";
+		LoadScene.setNoteTypeAndStageID(NoteType.Type_stage, 2);
+		Application.LoadLevel("LoadScene");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.mes != null && Field.instance.mes.Count > 0, 600);
+		Host.Wait(2);
+		SanguoFormation team = (SanguoFormation)SanguoPlayer.instance.formatioList[SanguoPlayer.instance.morenIndex];
+		foreach (long id in team.memList)
+		{
+			if (id > 0) Assert.Contains(Field.instance.mes, c => c.id == id);
+		}
+
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		Until(() => Host.Find("BattleUIRoot/losePanel/backButton") != null, 300);
+		Assert.Equal("Defeat", Label("BattleUIRoot/losePanel/titleLabel"));
+		Assert.NotNull(Host.Find("BattleUIRoot/losePanel/retryButton"));
+		int suggestions = 0;
+		foreach (string jump in new[] { "Jiuguan", "Qianghua", "Shengxing", "Juexing", "Jingying", "Jineng" })
+		{
+			if (Host.Find("BattleUIRoot/losePanel/" + jump + "Button") != null) suggestions++;
+		}
+		Assert.Equal(4, suggestions);
+		Assert.False(role.GetStage(2).Played);
+
+		Tap("BattleUIRoot/losePanel/backButton");
+		Until(() => Application.loadedLevelName == "sanguohome", 600);
+	}
+
 	/// <summary>A fresh device and account: the data download confirmed, up to the login screen.</summary>
 	static void Launch(string user)
 	{
@@ -124,6 +174,6 @@ public class BattleJobTests : EngineTest, IDisposable
 
 	static void Until(Func<bool> done, int maxFrames)
 	{
-		Assert.True(Host.RunUntil(done, maxFrames), "timed out; exceptions: " + string.Join("\n", System.Linq.Enumerable.Take(EngineHost.Exceptions, 2)));
+		Assert.True(Host.RunUntil(done, maxFrames), "timed out; exceptions: " + string.Join("\n", System.Linq.Enumerable.TakeLast(EngineHost.Exceptions.Select(e => e.ToString().Substring(0, Math.Min(700, e.ToString().Length))), 2)));
 	}
 }

@@ -101,7 +101,7 @@ public class DataTests : EngineTest
 		WireBytes reply = WireBytes.Reply(1996).Int(0).Byte(0);
 		// level, exp, gold, diamonds, stamina, its caps, vip, honor, fragments, friendship, skill points
 		foreach (int v in new[] { 12, 340, 5000, 300, 60, 100, 200, 3, 4, 5, 6, 77 }) reply.Int(v);
-		reply.Long(1001).Str("Liu Bei").Int(1400000000).Long(0).Int(100).Int(100);
+		reply.Long(1001).Str("Liu Bei").Int(1400000000).Long(1804672800000L).Long(0).Int(100).Int(100); // ..., the server's time (2027-03-10 10:00 UTC), ...
 		for (int i = 1; i <= 13; i++) reply.Int(i * 10); // recruit prices and free counts
 		reply.Int(3).Bool(true).Bool(false).Bool(true).Int(250).Int(4).Int(7); // sign-in, top-up, login days
 		reply.Int(1).Int(2).Int(8).Byte(0).Long(501);                          // maze counts, team, captain
@@ -156,6 +156,8 @@ public class DataTests : EngineTest
 		Assert.Equal(102, player.maxStageSid);
 		Assert.Equal(2, player.getStageDictValue(5));
 		Assert.Equal(new[] { 101, 205 }, player.openFunctionSids);
+		// the client's now is the server's time from the reply, running on
+		Assert.InRange(SanguoPlayer.getCurrentTimestamp() - 1804672800000L, 0L, 60000L);
 	}
 
 	[Fact]

@@ -45,8 +45,9 @@ public abstract class EngineTest
 /// <summary>
 /// The static fields of the game's assemblies as their type initializers leave them, taken once when
 /// the test assembly loads (before any test ran), and put back before each test. Values are kept as
-/// they were; an array is copied again; any other object (an empty list or dictionary, a state object
-/// made by "new X()") is made anew of its type. A readonly collection that began empty is emptied.
+/// they were; an array is copied again; any other object (a list or dictionary, a state object made by
+/// "new X()") is made anew of its type, with the items it began with. A readonly collection that
+/// began empty is emptied; other readonly fields are left alone.
 /// </summary>
 public static class FreshStatics
 {
@@ -111,13 +112,18 @@ public static class FreshStatics
 			}
 			else
 			{
+				Type kind = value.GetType();
 				ICollection items = value as ICollection;
 				if (items != null && items.Count > 0)
 				{
-					throw new InvalidOperationException("FreshStatics: " + type.FullName + "." + field.Name + " begins with items; copy them");
+					// a list or table that begins with items: a copy of them each time (copy constructor)
+					object first = Activator.CreateInstance(kind, value);
+					restores.Add(() => field.SetValue(null, Activator.CreateInstance(kind, first)));
 				}
-				Type kind = value.GetType();
-				restores.Add(() => field.SetValue(null, Activator.CreateInstance(kind, true)));
+				else
+				{
+					restores.Add(() => field.SetValue(null, Activator.CreateInstance(kind, true)));
+				}
 			}
 		}
 	}

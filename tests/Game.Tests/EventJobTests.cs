@@ -148,7 +148,7 @@ public class EventJobTests : EngineTest, IDisposable
 		// Online for 400 s already (the first step needs 300); one sign-in made on an earlier day.
 		PlayerState role = InCity("Zhuge Liang", r =>
 		{
-			r.OnlineStart = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 400;
+			r.OnlineStart = Server.Clock.ToUnixTimeSeconds() - 400;
 			r.SigninCount = 1;
 		});
 
@@ -332,5 +332,58 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Contains("CaoPi", Label("RunActivityPanel/ActivityZCJBWidget/ObjLogRoot/ZCLogItem(Clone)/LabelLogTitle"));
 		Assert.Equal(1, role.Spins);
 		Assert.Empty(Exceptions());
+	}
+
+	[Fact]
+	public void Job43_GiftCodeFollowAndShareGifts()
+	{
+		// Followed the page and shared the game once before.
+		PlayerState role = InCity("Ma Teng", r =>
+		{
+			r.Daily[11] = 1;
+			r.Daily[12] = 1;
+			r.Daily[13] = 1;
+		});
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Until(() => Host.Find("RunActivityPanel/tagRoot/RunActivityTag19") != null);
+
+		// A gift code gives its reward once.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag17");
+		Host.Find("RunActivityPanel/ActivityAwardCodeWidget/InputACode").GetComponent<UIInput>().value = "welcome700";
+		Tap("RunActivityPanel/ActivityAwardCodeWidget/LQButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "150");
+		Assert.Equal(new[] { "WELCOME700" }, role.CodesUsed.ToArray());
+
+		// The follow gift, then the page shows it taken.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag18");
+		Tap("RunActivityPanel/ActivityFaceBookGZ/BtnGetAward");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "13,000");
+		Until(() => Label("RunActivityPanel/ActivityFaceBookGZ/BtnGetAward/Label") == "Claimed");
+		Assert.Equal(2, role.Daily[11]);
+
+		// One share made: the first share gift.
+		Tap("RunActivityPanel/tagRoot/RunActivityTag19");
+		Assert.Equal("Shares: 1", Label("RunActivityPanel/ActivityFaceBookShare/LabelDes02"));
+		Tap("RunActivityPanel/ActivityFaceBookShare/ObjAwardScroll/FbShareItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "160");
+		Assert.Equal(new[] { 0 }, role.ShareTaken.ToArray());
+		Assert.Empty(Exceptions());
+	}
+
+	/// <summary>
+	/// The follow/share state write (2008/14) is the one daily state the client sets itself: it must
+	/// not reach the top-up amounts the milestones pay on.
+	/// </summary>
+	[Fact]
+	public void Job43_ClientStateWriteCannotRaiseTopUps()
+	{
+		PlayerState role = InCity("Zhang Lu");
+		bool answered = false;
+		new SanguoNetFormations().setAcFacebookValue(DailyState.CUMULATIVE_CHARGE_VALUE, 1000, m => answered = true);
+		new SanguoNetFormations().setAcFacebookValue(DailyState.FACEBOOK_GZ, 1, m => answered = true);
+		Until(() => answered);
+		Assert.False(role.Daily.ContainsKey(DailyState.CUMULATIVE_CHARGE_VALUE));
+		Assert.Equal(1, role.Daily[DailyState.FACEBOOK_GZ]);
 	}
 }

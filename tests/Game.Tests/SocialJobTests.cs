@@ -144,7 +144,7 @@ public class SocialJobTests : EngineTest, IDisposable
 		old.Social.Welcomed = true;
 		string oldUser = "social-old-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		server.Accounts[oldUser] = new Account { User = oldUser, Role = old };
-		int yesterday = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 86400;
+		int yesterday = (int)Server.Clock.ToUnixTimeSeconds() - 86400;
 		PlayerState role = InCity("Zhou Yu", r =>
 		{
 			r.Social.Friends.Add(old.Id);

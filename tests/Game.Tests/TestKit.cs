@@ -167,3 +167,20 @@ public static class TestServer
 		return s;
 	}
 }
+
+/// <summary>
+/// The server stand-in's clock in every test (and so the client's, which the login reply syncs):
+/// a fixed date and hour that the shipped data covers (the sign-in calendar of March 2027, the
+/// stamina hand-out's 12:00-24:00 window, the hourly shop restock an hour away), running on from
+/// when the tests start, so that each test gives the same result at any real time.
+/// </summary>
+public static class TestClock
+{
+	public static readonly DateTime Start = new DateTime(2027, 3, 10, 14, 0, 0);
+
+	[System.Runtime.CompilerServices.ModuleInitializer]
+	internal static void Init()
+	{
+		GameServer.Server.SetClock(Start);
+	}
+}

@@ -130,23 +130,25 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job27_AMemberFeastsBuildsBuysInTheShopAndSweepsMines()
+	public void Job27_GuildFeastBuildShopAndMines()
 	{
+		// The leader opens the feast (a plain member may not); a member joining later is its guest.
 		PlayerState founder = FoundGuild("Sun Jian");
-		PlayerState role = InCity("Lu Su", r => r.Gold = 50000);
-		int stones = SanguoPlayer.instance.getItemTotalOnSid(105);
-		JoinGuild("Guild " + founder.Id);
-
-		// A member opens the feast (the leader may not) and is its first guest.
-		int diamonds = role.Diamond, stamina = role.Stamina;
+		int diamonds = founder.Diamond;
 		Tap("UiGuildMainUiWidget/feastButton");
 		Until(() => OnScreen("UIGuildFeastWidget"));
 		Tap("UIGuildFeastWidget/openButton");
 		Assert.Equal("Open the feast for 100 diamonds?", PopupLayer.instance.contentLabel.text);
 		Tap(Host.PathOf(PopupLayer.instance.button2));
 		Until(() => Label("UIGuildFeastWidget/openButtonLabel") == "Claim");
-		Assert.Equal(diamonds - 100, role.Diamond);
-		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Assert.Equal(diamonds - 100, founder.Diamond);
+
+		PlayerState role = InCity("Lu Su", r => r.Gold = 50000);
+		int stones = SanguoPlayer.instance.getItemTotalOnSid(105);
+		int stamina = role.Stamina;
+		JoinGuild("Guild " + founder.Id);
+		Tap("UiGuildMainUiWidget/feastButton");
+		Until(() => OnScreen("UIGuildFeastWidget") && Label("UIGuildFeastWidget/openButtonLabel") == "Claim");
 		Tap("UIGuildFeastWidget/openButton");
 		Until(() => Label("UIGuildFeastWidget/openButtonLabel") == "Claimed");
 		Assert.Equal(stamina + 30, role.Stamina);
@@ -383,6 +385,33 @@ public class TrialJobTests : EngineTest, IDisposable
 		new SanguoNetStage().battleEndMaze(true, m => { m.ReadByte(); Assert.True(m.ReadBool()); Assert.Equal(2000, m.ReadReward().gold); ended = true; });
 		Until(() => ended);
 		Assert.Equal(gold + 2000, role.Gold);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void Job35_SweepFindsAnInvaderWhoseFightLoadsAndItsLostEndIsAnswered()
+	{
+		PlayerState role = InCity("Ma Chao", r => { r.Stages[0].Played = true; r.Stages[0].Stars = new int[] { 1, 1, 1 }; });
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
+		Until(() => Label("SanguoHome/StageDetail/guankeNameLabel") == "Yellow Turban Camp");
+		Tap("SanguoHome/StageDetail/saodang1Button");
+		const string dialog = "SanguoHome/UI_camera/UiInvasion(Clone)";
+		Until(() => Host.Find(dialog + "/ObjUI") != null);
+		Assert.Equal("Lv." + role.Level, Label(dialog + "/objLeft2/l2_labelLevel"));
+		Assert.EndsWith("1100/1100[-]", Label(dialog + "/objLeft2/l2_labelBlood"));
+
+		Tap(dialog + "/ObjUI/BtnChallenge");
+		Until(() => Application.loadedLevelName == "sanguofx");
+		Assert.Equal(BattleInfo.BattleType.BT_神秘入侵, Field.battleInfo.battleType);
+		Assert.Equal(new[] { 800, 300 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.blood));
+		NoExceptions();
+
+		// The lost battle ends as Field ends it: the monsters' blood left (2011/8), answered as a loss.
+		bool ended = false;
+		new SanguoNetStage().battleEndShenmiruqin(false, new System.Collections.Generic.List<int> { 103, 500, 101, 0 }, m => { m.ReadByte(); Assert.False(m.ReadBool()); ended = true; });
+		Until(() => ended);
 		NoExceptions();
 	}
 
