@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -164,6 +165,132 @@ public class BattleTests : EngineTest
 		finally
 		{
 			BuffTemplate.manager = saved;
+		}
+	}
+
+	/// <summary>A fighter with a monster's properties, as Character.init gives it its data model.</summary>
+	static Character Fighter(string name, int kind)
+	{
+		Character c = Off<Character>(name);
+		CharacterDataModel model = c.gameObject.AddComponent<CharacterDataModel>();
+		model.init(c, new MonsterTemplate { sid = 1, level = 5, hp = 5000, kindtype = kind });
+		typeof(Character).GetField("dataModel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, model);
+		c.hurtBone = c.gameObject;
+		return c;
+	}
+
+	[Fact]
+	public void AHitDealsAttackTimesSkillShareAndLevelLessDefenceWithCritAndTypeAdvantageAndLowersHealth()
+	{
+		Character attacker = null, receiver = null;
+		Loop.LoadScene("hit", () =>
+		{
+			new GameObject("cam").AddComponent<Camera>().tag = "MainCamera";
+			new GameObject("bloodLabels").AddComponent<BloodLabelManage>();
+			attacker = Fighter("attacker", 1);
+			receiver = Fighter("receiver", 3);
+		});
+		Field.instance = Off<Field>("field");
+		Field.battleInfo = BattleInfo.createTUITU(null, -1, null, 2, 1, 0, 0);
+		try
+		{
+			// 150% of the physical attack, +5% a skill level
+			SkillEffectTemplate hit = new SkillEffectTemplate { damageType = 1, coefvalue = 500, bombrange = "-1", projectilevalue = "15000", bombvalue = "-1" };
+			hit.postProcess();
+			attacker.setProperty(CharacterDataModel.PropertyType.PT_patk, 1000);
+			attacker.setProperty(CharacterDataModel.PropertyType.PT_phit, 10000);
+			attacker.setProperty(CharacterDataModel.PropertyType.PT_pcrit, 0);
+			receiver.setProperty(CharacterDataModel.PropertyType.PT_pdef, 2000); // lets half through
+			receiver.setProperty(CharacterDataModel.PropertyType.PT_pdodge, 0);
+			bool shown, crit, kezhi, miss;
+
+			// 1000 * 1.5 * 1.2 * 0.5 = 900, spread by 5% either way
+			int damage = hit.calDamage(attacker, receiver, 4, false, 0, out shown, 1, out crit, out kezhi, out miss);
+			Assert.True(shown && !crit && !kezhi && !miss);
+			Assert.InRange(damage, 854, 946);
+			receiver.beattacked(attacker, false, damage, crit, miss);
+			Assert.Equal(5000 - damage, receiver.getProperty(CharacterDataModel.PropertyType.PT_curhp));
+
+			// a sure crit (x1.5) at factor 2, against the kind the attacker counters (x1.2)
+			Character countered = Fighter("countered", 2);
+			countered.setProperty(CharacterDataModel.PropertyType.PT_pdef, 2000);
+			countered.setProperty(CharacterDataModel.PropertyType.PT_pdodge, 0);
+			attacker.setProperty(CharacterDataModel.PropertyType.PT_pcrit, 10000);
+			damage = hit.calDamage(attacker, countered, 4, false, 0, out shown, 2, out crit, out kezhi, out miss);
+			Assert.True(crit && kezhi && !miss);
+			Assert.InRange(damage, 3077, 3403); // 900 * 1.5 * 1.2 * 2 = 3240
+
+			// dodge above the attacker's hit: every hit misses
+			receiver.setProperty(CharacterDataModel.PropertyType.PT_pdodge, 12000);
+			Assert.Equal(0, hit.calDamage(attacker, receiver, 4, false, 0, out shown, 1, out crit, out kezhi, out miss));
+			Assert.True(miss);
+		}
+		finally
+		{
+			Field.instance = null;
+			Field.battleInfo = null;
+		}
+	}
+
+	static void Until(System.Func<bool> done)
+	{
+		Assert.True(Host.RunUntil(done, 1200), "timed out; " + string.Join("\n", EngineHost.Exceptions));
+	}
+
+	static void Fell(List<Character> side, Character by)
+	{
+		foreach (Character c in side.ToArray()) c.beattacked(by, false, 1000000, false, false);
+	}
+
+	[Fact]
+	public void AStageIsLostWhenAllHeroesFallAndWonWhenItsLastWaveFalls()
+	{
+		Server server = TestServer.Start();
+		try
+		{
+			string user = "fight-" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+			PlayerState role = PlayerState.Create("Sun Quan", server.Data, null);
+			role.Stages.Add(new StageState { Sid = 2, Played = false }); // one wave: 101 and 102
+			server.Accounts[user] = new Account { User = user, Role = role };
+			EngineHost.SdkAccount = user + ";token";
+			Scenes.PointAt(server.BaseUrl);
+			Scenes.Register();
+			Application.LoadLevel(Scenes.First);
+			Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
+			UICamera.Tap(Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton"));
+			Until(() => Host.Find("LoginPanel/serverNameUI") != null && Host.Find("LoginPanel/serverNameUI").GetComponent<UILabel>().text == server.ServerName);
+			UICamera.Tap(Host.Find("LoginPanel/loginButton"));
+			Until(() => Application.loadedLevelName == "sanguohome");
+
+			// as the stage screen opens a battle
+			bool answered = false;
+			new SanguoNetStage().getZhandou(false, 2, -1, SanguoPlayer.instance.morenIndex, m => answered = true);
+			Until(() => answered);
+			Field.battleInfo = BattleInfo.createTUITU(null, -1, null, 2, 1, 0, SanguoPlayer.instance.morenIndex);
+			LoadSceneData.loadSceneName = "sanguofx";
+			LoadScene.setNoteTypeAndStageID(NoteType.Type_stage, 2);
+			Application.LoadLevel("LoadScene");
+			Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.mes != null && Field.instance.enemies.Count > 0);
+			Host.Wait(2);
+
+			Fell(Field.instance.mes, Field.instance.enemies[0]);
+			Until(() => Host.Find("BattleUIRoot/losePanel/retryButton") != null);
+			Assert.Null(Host.Find("BattleUIRoot/winPanel"));
+			Assert.False(role.GetStage(2).Played);
+
+			UICamera.Tap(Host.Find("BattleUIRoot/losePanel/retryButton"));
+			Until(() => Field.instance != null && Field.instance.mes != null && Field.instance.mes.Count > 0 && !Field.instance.mes[0].isDead && Field.instance.enemies.Count > 0);
+			Host.Wait(2);
+			Fell(Field.instance.enemies, Field.instance.mes[0]);
+			Until(() => Host.Find("BattleUIRoot/winPanel") != null);
+			Assert.Null(Host.Find("BattleUIRoot/losePanel"));
+			Assert.True(role.GetStage(2).Played);
+			Assert.Equal(3, role.GetStage(2).Stars[0]); // no hero fell
+		}
+		finally
+		{
+			NetConnectThreadManager.disconnect();
+			server.Stop();
 		}
 	}
 
