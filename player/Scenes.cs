@@ -88,6 +88,15 @@ public static class Scenes
 		Child<UIButton>(target, name).onClick.Add(new EventDelegate(target, method));
 	}
 
+	/// <summary>A win-panel button: a sprite whose trigger calls the method on target.</summary>
+	static GameObject WinButton(BattleWinPanel panel, string name, MonoBehaviour target, string method)
+	{
+		UIEventTrigger trigger = Child<UIEventTrigger>(panel, name);
+		trigger.gameObject.AddComponent<UISprite>();
+		trigger.onClick.Add(new EventDelegate(target, method));
+		return trigger.gameObject;
+	}
+
 	/// <summary>The update screen, and the object the SDKs answer to (kept for the whole run).</summary>
 	static void BuildHotCheck()
 	{
@@ -163,6 +172,9 @@ public static class Scenes
 		// The avatar flash of a big skill: hidden (nothing in the battle shows it).
 		field.uiRoot.uiTouxiang = Child<BattleTouxiang>(field.uiRoot, "uiTouxiang");
 		field.uiRoot.uiTouxiang.gameObject.SetActive(false);
+		// The gold picked up in the battle: its label holds the running total, 0 at the start.
+		field.uiRoot.goldLabel = Child<UILabel>(field.uiRoot, "goldLabel");
+		field.uiRoot.goldLabel.text = "0";
 		// The pause menu: resume, give up (a loss), and the win button it shows with the guide off.
 		Child<UIButton>(field.uiRoot, "pauseButton").onClick.Add(new EventDelegate(field, "pauseInMenuClicked"));
 		field.pausePanel = Child<BattlePausePanel>(field.uiRoot, "pausePanel");
@@ -187,6 +199,13 @@ public static class Scenes
 			lose.backFuncButtonList.Add(b.gameObject);
 		}
 		// (its own Awake hides it, as every SanguoPanel)
+		// The won-battle panel: retry, next stage (its trigger is swapped for a notice while the next
+		// stage is shut) and back to the city.
+		BattleWinPanel winPanel = Child<BattleWinPanel>(field.uiRoot, "winPanel");
+		field.uiRoot.winPanel = winPanel;
+		winPanel.retryButton = WinButton(winPanel, "retryButton", field.uiRoot, "retry");
+		winPanel.nextButton = WinButton(winPanel, "nextButton", field.uiRoot, "next");
+		winPanel.backButton = WinButton(winPanel, "backButton", field.uiRoot, "backToHomeWin");
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
 		BattleCardManager cards = Child<BattleCardManager>(field.uiRoot, "cards");
 		cards.slotList = new System.Collections.Generic.List<BattleCardSlot>();

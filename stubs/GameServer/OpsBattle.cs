@@ -48,6 +48,9 @@ namespace GameServer
 						if (stars > st.Stars[sub - 1]) st.Stars[sub - 1] = stars;
 						if (st.Combo < combo) st.Combo = combo;
 						if (st.Time == 0 || seconds < st.Time) st.Time = seconds;
+						// A won stage opens the next one, as SanguoPlayer.updateStage does on the client.
+						int next = row.ValueKind == JsonValueKind.Object ? server.Data.Int(row, "nextSid", -1) : -1;
+						if (next > 0 && role.GetStage(next) == null && server.Data.Rows("StageTemplate").ContainsKey(next)) role.Stages.Add(new StageState { Sid = next });
 						PlayerState.WriteReward(w, gold, 0);
 					}
 					PlayerState.WriteStage(w, st, role.Nickname, role.Level, null, null);

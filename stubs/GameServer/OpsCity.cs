@@ -49,7 +49,8 @@ namespace GameServer
 					return OK;
 				}
 				case 200502: // SanguoNetStage.getZhandou (first try 2, retry/next 4): sid, helper, team
-				case 200504: // -> StageDetail/HaoyouPopup.readBattleMessage: sub, no invasion, the reward
+				case 200504: // -> StageDetail/HaoyouPopup.readBattleMessage: sub, no invasion, the reward; retry/next
+				             // -> BattleUIRoot.retryReturn: sub, the reward (no invasion flag)
 				{
 					int sid = r.Short();
 					r.Long();
@@ -58,7 +59,9 @@ namespace GameServer
 					if (st == null) return ERR_CITY_STAGE;
 					JsonElement row = StageRow(sid);
 					if (role.Stamina < server.Data.Int(row, "decrForce", 0)) return ERR_CITY_STAMINA;
-					w.Byte(sub).Bool(false).Bool(true);
+					w.Byte(sub);
+					if (sub == 2) w.Bool(false);
+					w.Bool(true);
 					PlayerState.WriteReward(w, StageGold(row), 0);
 					return OK;
 				}

@@ -158,6 +158,62 @@ public class BattleJobTests : EngineTest, IDisposable
 		Until(() => Application.loadedLevelName == "sanguohome", 600);
 	}
 
+	/// <summary>
+	/// Job 8, the win side: stage 2 fought with another player's helper is won; the win panel asks
+	/// to befriend the helper, and yes sends the friend request (2019/3) the helper's role receives;
+	/// next asks for the next stage (2005/4) and opens its battle; its back button returns to the city.
+	/// </summary>
+	[Fact]
+	public void Job8_WinningWithAHelperAsksItAsFriendThenNextOpensTheNextStage()
+	{
+		string user = "job8w-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		PlayerState role = PlayerState.Create("Sun Quan", server.Data, null);
+		role.Stages.Add(new StageState { Sid = 2, Played = false });
+		server.Accounts[user] = new Account { User = user, Role = role };
+		PlayerState helper = PlayerState.Create("Zhao Yun", server.Data, null);
+		server.Accounts[user + "-helper"] = new Account { User = user + "-helper", Role = helper };
+		Launch(user);
+		foreach (int key in new[] { 2, 0, 0, 2, 2, 0 }) Tap("LoginPanel/VirtualWidget/VirtualButton" + key);
+		Tap("LoginPanel/guideLabel"); // the guide off
+		Tap("LoginPanel/loginButton");
+		Until(() => Application.loadedLevelName == "sanguohome", 900);
+
+		// What the helper popup does: ask for the battle, then open it with the helper (not a friend).
+		bool answered = false;
+		new SanguoNetStage().getZhandou(false, 2, helper.Id, SanguoPlayer.instance.morenIndex, m => answered = true);
+		Until(() => answered, 300);
+		Field.battleInfo = BattleInfo.createTUITU(null, helper.Id, null, 2, 1, 0, SanguoPlayer.instance.morenIndex);
+		Field.battleInfo.isPopHelper = true;
+		Field.battleInfo.helperPlayerName = helper.Nickname;
+		LoadSceneData.loadSceneName = "sanguofx";
+		LoadScene.setNoteTypeAndStageID(NoteType.Type_stage, 2);
+		Application.LoadLevel("LoadScene");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.mes != null && Field.instance.enemies.Count > 0, 600);
+		Host.Wait(2);
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+
+		Until(() => Host.Find("Field/popupLayer/button2") != null, 900);
+		Assert.Equal("Your helper Zhao Yun fought beside you. Send a friend request?", Label("Field/popupLayer/contentLabel"));
+		Assert.True(role.GetStage(2).Played);
+		Tap("Field/popupLayer/button2");
+		Until(() => helper.Social.Requests.Contains(role.Id), 300);
+
+		Tap("BattleUIRoot/winPanel/nextButton");
+		Until(() => Field.battleInfo.stageSID == 3 && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count > 0, 600);
+		Assert.Equal("sanguofx", Application.loadedLevelName);
+		Assert.False(role.GetStage(3).Played);
+
+		// The second win from the pause menu (it offers one with the guide switched off).
+		Host.Wait(2);
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/winObj");
+		Until(() => Host.Find("Field/popupLayer/button1") != null, 900);
+		Tap("Field/popupLayer/button1");
+		Tap("BattleUIRoot/winPanel/backButton");
+		Until(() => Application.loadedLevelName == "sanguohome", 600);
+		Assert.True(role.GetStage(3).Played);
+	}
+
 	/// <summary>A fresh device and account: the data download confirmed, up to the login screen.</summary>
 	static void Launch(string user)
 	{
