@@ -177,6 +177,9 @@ public class BattleJobTests : EngineTest, IDisposable
 		Tap("LoginPanel/guideLabel"); // the guide off
 		Tap("LoginPanel/loginButton");
 		Until(() => Application.loadedLevelName == "sanguohome", 900);
+		// The city's quest chain has taken the first quest (2009/3) before the city is left.
+		Until(() => SanguoPlayer.instance.taskingArray.Cast<SanguoTask>().Any(t => t.type == TaskEnumType.TET_Execute), 300);
+		Assert.Empty(EngineHost.Exceptions);
 
 		// What the helper popup does: ask for the battle, then open it with the helper (not a friend).
 		bool answered = false;
@@ -212,6 +215,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		Tap("BattleUIRoot/winPanel/backButton");
 		Until(() => Application.loadedLevelName == "sanguohome", 600);
 		Assert.True(role.GetStage(3).Played);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>A fresh device and account: the data download confirmed, up to the login screen.</summary>
