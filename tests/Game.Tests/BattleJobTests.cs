@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 /// <summary>
 /// Jobs 7-10 of JOBS.md (battle) through the player's scene table: the demo battle, its cut scene,
@@ -13,33 +12,11 @@ using Xunit;
 /// </summary>
 public class BattleJobTests : EngineTest, IDisposable
 {
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	static Server server { get { return SharedServer<BattleJobTests>.Value; } }
 
 	public void Dispose()
 	{
 		NetConnectThreadManager.disconnect();
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = Host.Find(path);
-		UILabel label = go == null ? null : go.GetComponent<UILabel>();
-		return label == null ? null : label.text;
-	}
-
-	static void Tap(string path)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path);
-		UICamera.Tap(go);
-		Host.Frames(2);
 	}
 
 	static bool NameBoxOpen()
@@ -221,19 +198,12 @@ public class BattleJobTests : EngineTest, IDisposable
 	/// <summary>A fresh device and account: the data download confirmed, up to the login screen.</summary>
 	static void Launch(string user)
 	{
-		EngineHost.SdkAccount = user + ";token";
-		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Scenes.PointAt(server.BaseUrl);
-		Scenes.Register();
-		Application.LoadLevel(Scenes.First);
-		Host.Frames(2);
-		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null, 900);
-		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
-		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName, 900);
+		SceneKit.Launch(server, user);
+		UpdateData(server, done => Until(done, 900), path => Tap(path));
 	}
 
 	static void Until(Func<bool> done, int maxFrames)
 	{
-		Assert.True(Host.RunUntil(done, maxFrames), "timed out; exceptions: " + string.Join("\n", System.Linq.Enumerable.TakeLast(EngineHost.Exceptions.Select(e => e.ToString().Substring(0, Math.Min(700, e.ToString().Length))), 2)));
+		SceneKit.Until(done, () => string.Join("\n", System.Linq.Enumerable.TakeLast(EngineHost.Exceptions.Select(e => e.ToString().Substring(0, Math.Min(700, e.ToString().Length))), 2)), maxFrames);
 	}
 }

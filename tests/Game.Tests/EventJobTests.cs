@@ -1,10 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 /// <summary>
 /// Jobs 36-43 of JOBS.md (quests and talk, daily missions and achievements, sign-in and online
@@ -14,16 +13,7 @@ using Xunit;
 /// </summary>
 public class EventJobTests : EngineTest, IDisposable
 {
-	const int MaxFrames = 900;
-
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	static Server server { get { return SharedServer<EventJobTests>.Value; } }
 
 	public void Dispose()
 	{
@@ -34,45 +24,15 @@ public class EventJobTests : EngineTest, IDisposable
 	/// <summary>A fresh device whose account already has this role, logged in to the main city (guide off).</summary>
 	PlayerState InCity(string name, Action<PlayerState> setUp = null)
 	{
-		string user = "event-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		PlayerState role = PlayerState.Create(name, server.Data, null);
 		if (setUp != null) setUp(role);
-		server.Accounts[user] = new Account { User = user, Role = role };
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		EngineHost.SdkAccount = user + ";token";
-		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Scenes.PointAt(server.BaseUrl);
-		Scenes.Register();
-		Application.LoadLevel(Scenes.First);
-		Host.Frames(2);
-		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
-		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
-		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
-		GuideManage.isOpenGuide = false;
-		Tap("LoginPanel/loginButton");
-		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
+		SceneKit.InCity(server, "event-", role, name, false, Until, Tap, false);
 		return role;
 	}
 
-	static void Until(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", Exceptions()));
-	}
-
-	static void Tap(string path)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", Exceptions()));
-		UICamera.Tap(go);
-		Host.Frames(2);
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = Host.Find(path);
-		UILabel label = go == null ? null : go.GetComponent<UILabel>();
-		return label == null ? null : label.text;
-	}
+	static string Failure() { return string.Join("\n", Exceptions()); }
+	static void Until(Func<bool> done) { SceneKit.Until(done, Failure); }
+	static void Tap(string path) { SceneKit.Tap(path, Failure); }
 
 	/// <summary>The exceptions of the run, but those of the other areas' city screens being built.</summary>
 	static string[] Exceptions()

@@ -1,10 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 using ServerHero = GameServer.Hero;
 
 /// <summary>
@@ -12,41 +11,14 @@ using ServerHero = GameServer.Hero;
 /// each starts in the main city with a new role's starting heroes and bag, opens the hero screens
 /// from the city's buttons and checks what the server's replies and pushes change.
 /// </summary>
-public class HeroJobTests : EngineTest, IDisposable
+public class HeroJobTests : ServerTest
 {
-	const int MaxFrames = 900;
-
-	readonly Server server = TestServer.Start();
-
-	public void Dispose()
-	{
-		NetConnectThreadManager.disconnect();
-		GuideManage.isOpenGuide = true;
-		SanguoPlayer.isAllFunOpen = false;
-		server.Stop();
-	}
-
 	/// <summary>A fresh device whose account has a new role, logged in to the main city with the
 	/// guide switched off.</summary>
 	PlayerState InCity(string name)
 	{
-		string user = "hero-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		PlayerState role = PlayerState.Create(name, server.Data, null);
-		server.Accounts[user] = new Account { User = user, Role = role };
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		EngineHost.SdkAccount = user + ";token";
-		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Scenes.PointAt(server.BaseUrl);
-		Scenes.Register();
-		Application.LoadLevel(Scenes.First);
-		Host.Frames(2);
-		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
-		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
-		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
-		GuideManage.isOpenGuide = false;
-		Tap("LoginPanel/loginButton");
-		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
-		Host.Wait(1);
+		SceneKit.InCity(server, "hero-", role, name, false, Until, Tap);
 		return role;
 	}
 
@@ -59,25 +31,9 @@ public class HeroJobTests : EngineTest, IDisposable
 		Until(() => (Label("HeroFunctionWidget/heroName") ?? string.Empty).Contains(LocalizationLoader.getNS(50000 + sid)));
 	}
 
-	static void Until(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", Exceptions()) + "\nscreen:\n" + string.Join("\n", Host.Screen().Where(l => (l.StartsWith("Hero") && !l.StartsWith("HeroAttr")) || l.Contains("fenjie") || l.Contains("popup"))));
-	}
-
-	static void Tap(string path)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", Exceptions()));
-		UICamera.Tap(go);
-		Host.Frames(2);
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = Host.Find(path);
-		UILabel label = go == null ? null : go.GetComponent<UILabel>();
-		return label == null ? null : label.text;
-	}
+	static string Failure() { return string.Join("\n", Exceptions()); }
+	static void Until(Func<bool> done) { SceneKit.Until(done, () => Failure() + "\nscreen:\n" + string.Join("\n", Host.Screen().Where(l => (l.StartsWith("Hero") && !l.StartsWith("HeroAttr")) || l.Contains("fenjie") || l.Contains("popup")))); }
+	static void Tap(string path) { SceneKit.Tap(path, Failure); }
 
 	/// <summary>The exceptions of the run, but those of the other areas' city screens being built
 	/// and of the new-hero show's model animation.</summary>

@@ -1,67 +1,35 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 /// <summary>
 /// Jobs 17-19 of JOBS.md (the bag, the blacksmith, the gems) through the player's scene table and
 /// the server stand-in on loopback: each starts in the main city with the new role's starting
 /// stock, works the screens as the player does and checks the screens and the role's state.
 /// </summary>
-public class ItemJobTests : EngineTest, IDisposable
+public class ItemJobTests : ServerTest
 {
-	const int MaxFrames = 900;
-
-	readonly Server server = TestServer.Start();
-
-	public void Dispose()
+	public override void Dispose()
 	{
-		NetConnectThreadManager.disconnect();
-		GuideManage.isOpenGuide = true;
-		SanguoPlayer.isAllFunOpen = false;
 		SanguoHome.xialaList.Clear(); // the merge and advance notices still queued
-		server.Stop();
+		base.Dispose();
 	}
 
 	/// <summary>A fresh device whose account has a new role (level 10), logged in to the main city.</summary>
 	PlayerState InCity(string name)
 	{
-		string user = "items-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		PlayerState role = PlayerState.Create(name, server.Data, null);
 		role.Level = 10;
-		server.Accounts[user] = new Account { User = user, Role = role };
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		EngineHost.SdkAccount = user + ";token";
-		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Scenes.PointAt(server.BaseUrl);
-		Scenes.Register();
-		Application.LoadLevel(Scenes.First);
-		Host.Frames(2);
-		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
-		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
-		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
-		GuideManage.isOpenGuide = false;
-		Tap("LoginPanel/loginButton");
-		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
-		Host.Wait(1);
+		SceneKit.InCity(server, "items-", role, name, false, Until, Tap);
 		return role;
 	}
 
-	static void Until(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", Exceptions()));
-	}
-
-	static void Tap(string path)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", Exceptions()));
-		UICamera.Tap(go);
-		Host.Frames(2);
-	}
+	static string Failure() { return string.Join("\n", Exceptions()); }
+	static void Until(Func<bool> done) { SceneKit.Until(done, Failure); }
+	static void Tap(string path) { SceneKit.Tap(path, Failure); }
 
 	/// <summary>Taps the active item box of that sid among the cells under the path.</summary>
 	static void TapCell(string parent, int sid)
@@ -80,13 +48,6 @@ public class ItemJobTests : EngineTest, IDisposable
 		Until(() => PopupLayer.instance != null && PopupLayer.instance.gameObject.activeInHierarchy);
 		UICamera.Tap(PopupLayer.instance.button2);
 		Host.Frames(2);
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = Host.Find(path);
-		UILabel label = go == null ? null : go.GetComponent<UILabel>();
-		return label == null ? null : label.text;
 	}
 
 	static bool Shown(string text)

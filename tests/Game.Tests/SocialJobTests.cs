@@ -1,75 +1,31 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 /// <summary>
 /// Jobs 20-25 of JOBS.md through the player's scene table and the server stand-in on loopback:
 /// each starts in the main city as the player does, opens the screen with the city's button and
 /// checks what the server's replies and pushes put on the screen.
 /// </summary>
-public class SocialJobTests : EngineTest, IDisposable
+public class SocialJobTests : ServerTest
 {
-	const int MaxFrames = 900;
-
-	readonly Server server = TestServer.Start();
-
-	public void Dispose()
-	{
-		NetConnectThreadManager.disconnect();
-		GuideManage.isOpenGuide = true;
-		SanguoPlayer.isAllFunOpen = false;
-		server.Stop();
-	}
-
 	/// <summary>A fresh device whose account already has this role, logged in to the main city
 	/// with the guide switched off.</summary>
 	PlayerState InCity(string name, Action<PlayerState> setUp = null)
 	{
-		string user = "social-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		PlayerState role = PlayerState.Create(name, server.Data, null);
 		if (setUp != null) setUp(role);
-		server.Accounts[user] = new Account { User = user, Role = role };
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		EngineHost.SdkAccount = user + ";token";
-		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Scenes.PointAt(server.BaseUrl);
-		Scenes.Register();
-		Application.LoadLevel(Scenes.First);
-		Host.Frames(2);
-		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
-		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
-		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
-		GuideManage.isOpenGuide = false;
-		Tap("LoginPanel/loginButton");
-		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
-		Host.Wait(1);
+		SceneKit.InCity(server, "social-", role, name, false, Until, Tap);
 		return role;
 	}
 
-	static void Until(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", Exceptions()));
-	}
-
-	static void Tap(string path)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", Exceptions()));
-		UICamera.Tap(go);
-		Host.Frames(2);
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = Host.Find(path);
-		UILabel label = go == null ? null : go.GetComponent<UILabel>();
-		return label == null ? null : label.text;
-	}
+	static string Failure() { return string.Join("\n", Exceptions()); }
+	static void Until(Func<bool> done) { SceneKit.Until(done, Failure); }
+	static void Tap(string path) { SceneKit.Tap(path, Failure); }
 
 	static bool Shown(string text)
 	{

@@ -1,41 +1,22 @@
 using System;
 using System.IO;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 /// <summary>
 /// Jobs 1-3 of JOBS.md through the player's scene table and the server stand-in on loopback:
 /// launch and data update, login with server pick, register and role naming, the main city.
 /// </summary>
-public class StartTests : EngineTest, IDisposable
+public class StartTests : ServerTest
 {
-	const int MaxFrames = 900;
-
-	readonly Server server = TestServer.Start();
-
-	/// <summary>Closes the game connection and turns the guide back on (the game's defaults).</summary>
-	public void Dispose()
-	{
-		NetConnectThreadManager.disconnect();
-		GuideManage.isOpenGuide = true;
-		SanguoPlayer.isAllFunOpen = false;
-		server.Stop();
-	}
-
 	/// <summary>A fresh device (own persistent folder, own SDK account) at the update screen.</summary>
 	void Launch(string account)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		EngineHost.PersistentDataPath = dir;
-		EngineHost.SdkAccount = account + ";token";
-		// A new process would init the downloader again for the new folder.
-		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Scenes.PointAt(server.BaseUrl);
-		Scenes.Register();
-		Application.LoadLevel(Scenes.First);
-		Host.Frames(2);
+		SceneKit.Launch(server, account);
 	}
 
 	/// <summary>Job 1 up to the login screen: the data download is confirmed as a player would.</summary>
@@ -47,32 +28,7 @@ public class StartTests : EngineTest, IDisposable
 		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
 	}
 
-	static void Until(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", EngineHost.Exceptions));
-	}
-
-	static void Tap(string path)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path);
-		UICamera.Tap(go);
-		Host.Frames(2);
-	}
-
-	static void Type(string path, string text)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.GetComponent<UIInput>().value = text;
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = Host.Find(path);
-		UILabel label = go == null ? null : go.GetComponent<UILabel>();
-		return label == null ? null : label.text;
-	}
+	static void Until(Func<bool> done) { SceneKit.Until(done, () => string.Join("\n", EngineHost.Exceptions)); }
 
 	[Fact]
 	public void Job1_LaunchDownloadsDataAndOpensLogin()

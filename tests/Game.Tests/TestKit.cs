@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -182,5 +183,100 @@ public static class TestClock
 	internal static void Init()
 	{
 		GameServer.Server.SetClock(Start);
+	}
+}
+
+/// <summary>One server stand-in per test class that shares it, started at its first use.</summary>
+public static class SharedServer<T>
+{
+	static readonly Lazy<GameServer.Server> shared = new Lazy<GameServer.Server>(TestServer.Start);
+
+	public static GameServer.Server Value { get { return shared.Value; } }
+}
+
+/// <summary>An area test with its own server stand-in; Dispose closes the game connection, turns the
+/// guide back on (the game's defaults) and stops the server.</summary>
+public abstract class ServerTest : EngineTest, IDisposable
+{
+	protected readonly GameServer.Server server = TestServer.Start();
+
+	public virtual void Dispose()
+	{
+		NetConnectThreadManager.disconnect();
+		GuideManage.isOpenGuide = true;
+		SanguoPlayer.isAllFunOpen = false;
+		server.Stop();
+	}
+}
+
+/// <summary>
+/// The area tests' way through the player's screens (import with <c>using static SceneKit;</c>).
+/// A failed wait or tap tells what <c>failure</c> gives (the run's exceptions as the test file sees them).
+/// </summary>
+public static class SceneKit
+{
+	public const int MaxFrames = 900;
+
+	public static void Until(Func<bool> done, Func<string> failure, int maxFrames = MaxFrames)
+	{
+		Assert.True(Host.RunUntil(done, maxFrames), "timed out; exceptions: " + failure());
+	}
+
+	public static void Tap(string path, Func<string> failure = null)
+	{
+		GameObject go = Host.Find(path);
+		Assert.True(go != null, failure == null ? "no active " + path : "no active " + path + "; exceptions: " + failure());
+		UICamera.Tap(go);
+		Host.Frames(2);
+	}
+
+	public static void Type(string path, string text)
+	{
+		GameObject go = Host.Find(path);
+		Assert.True(go != null, "no active " + path);
+		go.GetComponent<UIInput>().value = text;
+	}
+
+	public static string Label(string path)
+	{
+		GameObject go = Host.Find(path);
+		UILabel label = go == null ? null : go.GetComponent<UILabel>();
+		return label == null ? null : label.text;
+	}
+
+	/// <summary>The game started on the device (its persistent folder as set) with this SDK account, at the update screen.</summary>
+	public static void Launch(GameServer.Server server, string account)
+	{
+		EngineHost.SdkAccount = account + ";token";
+		// A new process would init the downloader again for the new folder.
+		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Scenes.PointAt(server.BaseUrl);
+		Scenes.Register();
+		Application.LoadLevel(Scenes.First);
+		Host.Frames(2);
+	}
+
+	/// <summary>The data download confirmed as a player would, up to the login screen.</summary>
+	public static void UpdateData(GameServer.Server server, Action<Func<bool>> until, Action<string> tap)
+	{
+		until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
+		tap("ResUpdateManager/dataUpdateWidget/confirmButton");
+		until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
+	}
+
+	/// <summary>A fresh device whose new account (user name: the prefix and a random part) has this role,
+	/// logged in to the main city with the guide as given; then (settle) a second of frames.</summary>
+	public static void InCity(GameServer.Server server, string prefix, GameServer.PlayerState role, string name, bool guide,
+		Action<Func<bool>> until, Action<string> tap, bool settle = true)
+	{
+		string user = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+		server.Accounts[user] = new GameServer.Account { User = user, Role = role };
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Launch(server, user);
+		UpdateData(server, until, tap);
+		GuideManage.isOpenGuide = guide;
+		tap("LoginPanel/loginButton");
+		until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
+		if (settle) Host.Wait(1);
 	}
 }

@@ -1,10 +1,9 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 /// <summary>
 /// Jobs 26-35 of JOBS.md (guild, arena, trials, world boss, maze, invasion) through the player's
@@ -13,16 +12,7 @@ using Xunit;
 /// </summary>
 public class TrialJobTests : EngineTest, IDisposable
 {
-	const int MaxFrames = 900;
-
-	static readonly Lazy<Server> shared = new Lazy<Server>(() =>
-	{
-		Server s = new Server();
-		s.Start(0, 0);
-		return s;
-	});
-
-	static Server server { get { return shared.Value; } }
+	static Server server { get { return SharedServer<TrialJobTests>.Value; } }
 
 	public void Dispose()
 	{
@@ -33,53 +23,15 @@ public class TrialJobTests : EngineTest, IDisposable
 	/// <summary>A fresh device whose account already has this role, logged in to the main city (guide off).</summary>
 	PlayerState InCity(string name, Action<PlayerState> setUp = null)
 	{
-		string user = "trial-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 		PlayerState role = PlayerState.Create(name, server.Data, null);
 		if (setUp != null) setUp(role);
-		server.Accounts[user] = new Account { User = user, Role = role };
-		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		EngineHost.SdkAccount = user + ";token";
-		typeof(DataFileDownloader).GetField("isinited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Scenes.PointAt(server.BaseUrl);
-		Scenes.Register();
-		Application.LoadLevel(Scenes.First);
-		Host.Frames(2);
-		Until(() => Host.Find("ResUpdateManager/dataUpdateWidget/confirmButton") != null);
-		Tap("ResUpdateManager/dataUpdateWidget/confirmButton");
-		Until(() => Label("LoginPanel/serverNameUI") == server.ServerName);
-		GuideManage.isOpenGuide = false;
-		Tap("LoginPanel/loginButton");
-		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
-		Host.Wait(1);
+		SceneKit.InCity(server, "trial-", role, name, false, Until, Tap);
 		return role;
 	}
 
-	static void Until(Func<bool> done)
-	{
-		Assert.True(Host.RunUntil(done, MaxFrames), "timed out; exceptions: " + string.Join("\n", EngineHost.Exceptions));
-	}
-
-	static void Tap(string path)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path + "; exceptions: " + string.Join("\n", EngineHost.Exceptions));
-		UICamera.Tap(go);
-		Host.Frames(2);
-	}
-
-	static void Type(string path, string text)
-	{
-		GameObject go = Host.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.GetComponent<UIInput>().value = text;
-	}
-
-	static string Label(string path)
-	{
-		GameObject go = Host.Find(path);
-		UILabel label = go == null ? null : go.GetComponent<UILabel>();
-		return label == null ? null : label.text;
-	}
+	static string Failure() { return string.Join("\n", EngineHost.Exceptions); }
+	static void Until(Func<bool> done) { SceneKit.Until(done, Failure); }
+	static void Tap(string path) { SceneKit.Tap(path, Failure); }
 
 	/// <summary>Classes of the battle scene: what they throw is the battle's matter (another area), not these jobs'.</summary>
 	static readonly string[] battleScene = { "at Field.", "at Character.", "at MyCamera.", "at BattleTouxiang.", "at BattleEmoiconBubble." };
