@@ -3,29 +3,10 @@
 // city's buttons open them. Fields left unset become placeholder children named after them (the
 // engine stand-in's rule).
 using UnityEngine;
+using static SceneParts;
 
 public static class EventScenes
 {
-	static T Root<T>(string name) where T : Component
-	{
-		return new GameObject(name).AddComponent<T>();
-	}
-
-	static GameObject Child(Component parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
-	static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
-		return go;
-	}
-
 	/// <summary>Adds the screens to the city and their buttons to it.</summary>
 	public static void AddToHome(SanguoHome home)
 	{

@@ -4,48 +4,10 @@
 // city's buttons open them. Fields left unset become placeholder children named after them (the
 // engine stand-in's rule); arrays the screens index are filled here.
 using UnityEngine;
+using static SceneParts;
 
 public static class HeroScenes
 {
-	static T Root<T>(string name) where T : Component
-	{
-		return new GameObject(name).AddComponent<T>();
-	}
-
-	static GameObject Child(Component parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Child<T>(Component parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
-	static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
-		return go;
-	}
-
-	static GameObject[] Children(Component parent, string name, int count)
-	{
-		GameObject[] all = new GameObject[count];
-		for (int i = 0; i < count; i++) all[i] = Child(parent, name + i);
-		return all;
-	}
-
-	static T[] Children<T>(Component parent, string name, int count) where T : Component
-	{
-		T[] all = new T[count];
-		for (int i = 0; i < count; i++) all[i] = Child<T>(parent, name + i);
-		return all;
-	}
-
 	/// <summary>Adds the hero screens to the city.</summary>
 	public static void AddToHome(SanguoHome home)
 	{

@@ -4,6 +4,7 @@
 // data (Assets/Resources/Data/*.json) is imported as the bytes the game's loader reads.
 using System.IO;
 using UnityEngine;
+using static SceneParts;
 
 public static class Scenes
 {
@@ -68,18 +69,6 @@ public static class Scenes
 			if (bytes != null) return bytes;
 		}
 		return File.ReadAllBytes(path);
-	}
-
-	static T Root<T>(string name) where T : Component
-	{
-		return new GameObject(name).AddComponent<T>();
-	}
-
-	static T Child<T>(Component parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
 	}
 
 	/// <summary>A button under the parent that calls the method on target when tapped.</summary>

@@ -4,42 +4,10 @@
 // the screens make. Fields left unset become placeholder children named after them (the engine
 // stand-in's rule).
 using UnityEngine;
+using static SceneParts;
 
 public static class SocialScenes
 {
-	static T Root<T>(string name) where T : Component
-	{
-		return new GameObject(name).AddComponent<T>();
-	}
-
-	static GameObject Child(Component parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Child<T>(Component parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
-	}
-
-	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
-	static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
-		return go;
-	}
-
-	/// <summary>A button under the parent that runs call when tapped.</summary>
-	static GameObject Button(Component parent, string name, EventDelegate.Callback call)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(call));
-		return go;
-	}
-
 	/// <summary>Makes an existing object a button calling the method on target.</summary>
 	static void Tappable(GameObject go, MonoBehaviour target, string method)
 	{

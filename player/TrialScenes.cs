@@ -2,29 +2,10 @@
 // root object with its buttons wired to its handlers; the city's buttons open them. Fields left
 // unset become placeholder children named after them (the engine stand-in's rule).
 using UnityEngine;
+using static SceneParts;
 
 public static class TrialScenes
 {
-	static T Root<T>(string name) where T : Component
-	{
-		return new GameObject(name).AddComponent<T>();
-	}
-
-	static GameObject Child(Component parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
-	static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
-		return go;
-	}
-
 	/// <summary>A list row template, hidden as in the prefab; the screen shows its copies.</summary>
 	static GameObject Template(Component parent, string name)
 	{

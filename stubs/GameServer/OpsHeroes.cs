@@ -60,14 +60,14 @@ namespace GameServer
 					return HeroCompose(role, sub, r.Long(), w);
 				case 200007: // setHeroEquipShortcut(hero, byte n, n equipment ids) -> status only (the client dresses the hero)
 				{
-					Hero h = HeroFind(role, r.Long());
+					Hero h = FindHero(role, r.Long());
 					int n = r.Byte();
 					List<long> ids = new List<long>();
 					for (int i = 0; i < n; i++) ids.Add(r.Long());
 					if (h == null) return ERR_HERO;
 					foreach (long id in ids)
 					{
-						Item e = HeroItem(role, id);
+						Item e = FindItem(role, id);
 						if (e == null || e.RawType != 3) return ERR_HERO;
 						int pos = HeroEquipPosition(e.Sid);
 						if (pos < 0 || pos >= h.Equip.Length) return ERR_HERO;
@@ -81,14 +81,14 @@ namespace GameServer
 				}
 				case 200010: // unsetHeroEquipShortcut(hero) -> status only: every slot but 4 emptied
 				{
-					Hero h = HeroFind(role, r.Long());
+					Hero h = FindHero(role, r.Long());
 					if (h == null) return ERR_HERO;
 					for (int i = 0; i < h.Equip.Length; i++) if (i != 4) h.Equip[i] = null;
 					return OK;
 				}
 				case 200811: // SanguoNetFormations.setCaptain(long hero) -> HeroFunctionWidget.returnSetCaptain: sub
 				{
-					Hero h = HeroFind(role, r.Long());
+					Hero h = FindHero(role, r.Long());
 					if (h == null) return ERR_HERO;
 					role.CaptainId = h.Id;
 					w.Byte(sub);
@@ -125,7 +125,7 @@ namespace GameServer
 					bool helpers = r.Bool();
 					if (team == 255) team = role.Teams.Count - 1; // -1: the arena team, kept last
 					if (team >= role.Teams.Count) return ERR_HERO;
-					foreach (long id in ids) if (id > 0 && HeroFind(role, id) == null) return ERR_HERO;
+					foreach (long id in ids) if (id > 0 && FindHero(role, id) == null) return ERR_HERO;
 					// Slots stay in place; trailing empty ones (-1) are not kept.
 					while (ids.Count > 0 && ids[ids.Count - 1] <= 0) ids.RemoveAt(ids.Count - 1);
 					if (helpers) role.Helpers[team] = ids;
@@ -143,18 +143,6 @@ namespace GameServer
 				case 200104: // SanguoNetEquipBag.requestHeCheng(short material, short times) -> HeChengItemStatue.HandleMsgAfterHecheng: sub
 					return HeroSynthesize(role, sub, r.Short(), r.Short(), w);
 			}
-			return null;
-		}
-
-		static Hero HeroFind(PlayerState role, long id)
-		{
-			foreach (Hero h in role.Heroes) if (h.Id == id) return h;
-			return null;
-		}
-
-		static Item HeroItem(PlayerState role, long id)
-		{
-			foreach (Item it in role.Items) if (it.Id == id) return it;
 			return null;
 		}
 
@@ -281,7 +269,7 @@ namespace GameServer
 		/// </summary>
 		int HeroCompose(PlayerState role, int sub, long fragmentId, MsgWriter w)
 		{
-			Item frag = HeroItem(role, fragmentId);
+			Item frag = FindItem(role, fragmentId);
 			if (frag == null) return ERR_HERO;
 			int need = HeroInt("PetFragmentTemplate", frag.Sid, "fuseNum", 0);
 			int sid = HeroInt("PetFragmentTemplate", frag.Sid, "fusePetSid", -1);
@@ -303,7 +291,7 @@ namespace GameServer
 		/// </summary>
 		int HeroLevelUp(PlayerState role, int sub, long heroId, int bookSid, int count, MsgWriter w)
 		{
-			Hero h = HeroFind(role, heroId);
+			Hero h = FindHero(role, heroId);
 			if (h == null || count <= 0) return ERR_HERO;
 			if (h.Level >= role.Level) return ERR_HERO_MAX;
 			if (HeroCount(role, bookSid) < count) return ERR_HERO_COST;
@@ -343,7 +331,7 @@ namespace GameServer
 		/// </summary>
 		int HeroStarUp(PlayerState role, int sub, long heroId, MsgWriter w)
 		{
-			Hero h = HeroFind(role, heroId);
+			Hero h = FindHero(role, heroId);
 			if (h == null) return ERR_HERO;
 			if (h.Star >= 10) return ERR_HERO_MAX;
 			int quality = HeroInt("HeroTemplate", h.Sid, "quality", 1);
@@ -367,7 +355,7 @@ namespace GameServer
 		/// </summary>
 		int HeroAwaken(PlayerState role, int sub, long heroId, MsgWriter w)
 		{
-			Hero h = HeroFind(role, heroId);
+			Hero h = FindHero(role, heroId);
 			if (h == null) return ERR_HERO;
 			int[][] rows = HeroTable("HeroTemplate", h.Sid, "wakeConsumeSidNumbers");
 			if (h.Awaken >= rows.Length) return ERR_HERO_MAX;
@@ -388,7 +376,7 @@ namespace GameServer
 		/// </summary>
 		int HeroSkillUp(PlayerState role, int sub, long heroId, int index, MsgWriter w)
 		{
-			Hero h = HeroFind(role, heroId);
+			Hero h = FindHero(role, heroId);
 			if (h == null) return ERR_HERO;
 			int[][] sids = HeroTable("HeroTemplate", h.Sid, "skillSids");
 			int[][] money = HeroTable("HeroTemplate", h.Sid, "skillmoneySids");
@@ -423,7 +411,7 @@ namespace GameServer
 			List<Hero> gone = new List<Hero>();
 			foreach (long id in ids)
 			{
-				Hero h = HeroFind(role, id);
+				Hero h = FindHero(role, id);
 				if (h == null || h.Id == role.CaptainId || role.Teams.Any(t => t.Contains(id)) || h.Equip.Any(e => e != null)) return ERR_HERO;
 				gone.Add(h);
 				gold += 1000 * HeroInt("HeroTemplate", h.Sid, "quality", 1);
@@ -446,7 +434,7 @@ namespace GameServer
 			List<Item> gone = new List<Item>();
 			foreach (long id in ids)
 			{
-				Item e = HeroItem(role, id);
+				Item e = FindItem(role, id);
 				if (e == null || e.RawType != 3 || role.Heroes.Any(h => h.Equip.Contains(e))) return ERR_HERO;
 				gone.Add(e);
 				gold += HeroInt("EquipTemplate", e.Sid, "sellPrice", 0);

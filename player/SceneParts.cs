@@ -1,0 +1,53 @@
+// The pieces the scene builders put scenes together with: roots, children, buttons wired to
+// their handlers, and numbered rows.
+using UnityEngine;
+
+public static class SceneParts
+{
+	public static T Root<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	public static GameObject Child(Component parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	public static T Child<T>(Component parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	/// <summary>A button under the parent that calls the method on target when tapped.</summary>
+	public static GameObject Button(Component parent, string name, MonoBehaviour target, string method)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		return go;
+	}
+
+	/// <summary>A button under the parent that runs call when tapped.</summary>
+	public static GameObject Button(Component parent, string name, EventDelegate.Callback call)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(call));
+		return go;
+	}
+
+	public static GameObject[] Children(Component parent, string name, int count)
+	{
+		GameObject[] all = new GameObject[count];
+		for (int i = 0; i < count; i++) all[i] = Child(parent, name + i);
+		return all;
+	}
+
+	public static T[] Children<T>(Component parent, string name, int count) where T : Component
+	{
+		T[] all = new T[count];
+		for (int i = 0; i < count; i++) all[i] = Child<T>(parent, name + i);
+		return all;
+	}
+}
