@@ -67,16 +67,30 @@ public static class Host
 		return null;
 	}
 
-	/// <summary>An active descendant by path; names may hold '/' only as separators.</summary>
+	/// <summary>An active descendant by path; names may hold '/' only as separators. A name ending in
+	/// "[N]" takes the N-th (from 0) of the active siblings so named: "mineCell(Clone)[1]".</summary>
 	static GameObject Below(Transform t, string rest)
 	{
 		string[] parts = rest.Split(new[] { '/' }, 2);
+		string name = parts[0];
+		int index = -1;
+		System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(name, @"^(.*)\[(\d+)\]$");
+		if (m.Success)
+		{
+			name = m.Groups[1].Value;
+			index = int.Parse(m.Groups[2].Value);
+		}
 		foreach (Transform c in t)
 		{
-			if (c.name != parts[0] || !c.gameObject.activeInHierarchy) continue;
+			if (c.name != name || !c.gameObject.activeInHierarchy) continue;
+			if (index > 0)
+			{
+				index--;
+				continue;
+			}
 			if (parts.Length == 1) return c.gameObject;
 			GameObject found = Below(c, parts[1]);
-			if (found != null) return found;
+			if (found != null || index == 0) return found;
 		}
 		return null;
 	}
