@@ -80,6 +80,8 @@ public class ResUpdateManager : MonoBehaviour
 	public void Start()
 	{
 		Debug.Log("路径:"+Application.persistentDataPath);
+		// The saved language, before any text is loaded.
+		SanguoPlayer.InitLanguage();
 		
 		hotResourceLocalFilepath = Application.persistentDataPath+"/hot.zip";
 		

@@ -222,6 +222,11 @@ public class SanguoPlayer
 		}
 		foreach (CharacterDataModel.PropertyType pt in Enum.GetValues(typeof(CharacterDataModel.PropertyType)))
 		{
+			// Aliases (ATK_PHYSICS...) repeat a value: its name is already in.
+			if (m_attrList.ContainsKey((int)pt))
+			{
+				continue;
+			}
 			int ns;
 			string name = string.Empty;
 			if (ATTR_NAME_NS.TryGetValue(pt, out ns))
@@ -239,7 +244,25 @@ public class SanguoPlayer
 
 	static readonly Dictionary<CharacterDataModel.PropertyType, int> ATTR_NAME_NS = new Dictionary<CharacterDataModel.PropertyType, int>()
 	{
+		{ CharacterDataModel.PropertyType.PT_force, 30089 },
 		{ CharacterDataModel.PropertyType.PT_hp, 40045 },
+		{ CharacterDataModel.PropertyType.PT_curhp, 40045 },
+		{ CharacterDataModel.PropertyType.PT_atk, 40046 },
+		{ CharacterDataModel.PropertyType.PT_critRatio, 40289 },
+		{ CharacterDataModel.PropertyType.PT_def, 40290 },
+		{ CharacterDataModel.PropertyType.PT_ppenatk, 40291 },
+		{ CharacterDataModel.PropertyType.PT_mpenatk, 40292 },
+		{ CharacterDataModel.PropertyType.PT_pvignoper, 40295 },
+		{ CharacterDataModel.PropertyType.PT_mvignoper, 40296 },
+		{ CharacterDataModel.PropertyType.PT_patkcoef, 40297 },
+		{ CharacterDataModel.PropertyType.PT_matkcoef, 40298 },
+		{ CharacterDataModel.PropertyType.PT_curhppercent, 40299 },
+		{ CharacterDataModel.PropertyType.PT_attackFactor, 40300 },
+		{ CharacterDataModel.PropertyType.PT_nearfirst, 40302 },
+		{ CharacterDataModel.PropertyType.PT_middlefirst, 40303 },
+		{ CharacterDataModel.PropertyType.PT_farfirst, 40304 },
+		{ CharacterDataModel.PropertyType.PT_nuqi, 40305 },
+		{ CharacterDataModel.PropertyType.PT_attributeCleanUpCount, 40306 },
 		{ CharacterDataModel.PropertyType.PT_patk, 40280 },
 		{ CharacterDataModel.PropertyType.PT_matk, 40281 },
 		{ CharacterDataModel.PropertyType.PT_pdef, 40282 },
@@ -1014,7 +1037,7 @@ public class SanguoPlayer
 		{
 			return true;
 		}
-		PopupLayer.instance.initWidget(LocalizationLoader.getNS(30307), UIDialogManager.getInstance().ShowChongZhiPanelRENRELIO, null);
+		PopupLayer.instance.initWidget(LocalizationLoader.getNS(30092), UIDialogManager.getInstance().ShowChongZhiPanelRENRELIO, null);
 		return false;
 	}
 
@@ -1287,13 +1310,23 @@ public class SanguoPlayer
 	}
 
 	/// <summary>
-	/// Saves the current language and points the data loader at its files.
+	/// Saves the current language and points the data loader at its files; a language other than
+	/// the saved one (whose texts are loaded) has its texts loaded now.
 	/// </summary>
 	public static void SetLanguage()
 	{
+		bool changed = getPlayerLanguageType != PlayerPrefs.GetInt(LANGUAGE_KEY, PLAYER_LANGUAGE_TYPE.PLT_ZH_CN);
 		PlayerPrefs.SetInt(LANGUAGE_KEY, getPlayerLanguageType);
 		PlayerPrefs.Save();
 		SanguoXmlLoader.SetReadLanguageFileName();
+		if (changed)
+		{
+			SanguoXmlLoader.loadLanguage();
+			if (instance != null)
+			{
+				instance.m_textsBuilt = false;
+			}
+		}
 	}
 	#endregion
 
@@ -1800,7 +1833,7 @@ public class SanguoPlayer
 	/// <summary>
 	/// Text id of the notice that a team has no hero.
 	/// </summary>
-	const int EMPTY_TEAM_NS = 40229;
+	const int EMPTY_TEAM_NS = 30236;
 
 	/// <summary>
 	/// True when team index has at least one hero and can fight; otherwise the player is told so

@@ -2,8 +2,9 @@
 // Java here: calls on UnityPlayer.currentActivity go to the SDK stand-ins. Sign-in ("login") answers
 // loginSuccess("<EngineHost.SdkAccount>") and "logout" answers logoutSuccess, sent on the next frame
 // through UnitySendMessage to the object named EngineHost.SdkCallbackObject. The billing call answers
-// unpaid (nothing) unless a test called EngineHost.SetPaid(true). Analytics, share and the other
-// calls do nothing.
+// unpaid (nothing) unless a test called EngineHost.SetPaid(true). "showCenter" (the user centre)
+// writes a log line; the follow and share calls answer GzSuccess/FbShareSuccess to the panel of
+// that name. Analytics and the other calls do nothing.
 using System;
 
 namespace UnityEngine
@@ -28,6 +29,16 @@ namespace UnityEngine
 					break;
 				case "BuyThingsFromGooglePay":
 					if (EngineHost.IsPaid) UnitySendMessage(EngineHost.SdkCallbackObject, "paySuccess", arg);
+					break;
+				case "showCenter":
+					Debug.Log("SDK user centre: " + arg);
+					break;
+				// The page followed / the game shared: the panel that asked hears of it.
+				case "FaceBookGz":
+					UnitySendMessage("ActivityFaceBookGZ", "GzSuccess", string.Empty);
+					break;
+				case "FaceBookShare":
+					UnitySendMessage("ActivityFaceBookShare", "FbShareSuccess", string.Empty);
 					break;
 			}
 		}

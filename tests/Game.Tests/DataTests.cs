@@ -90,6 +90,21 @@ public class DataTests : EngineTest
 	}
 
 	[Fact]
+	public void EachLanguageHasTheErrorTextOfEveryServerRefusal()
+	{
+		for (int type = 1; type <= 4; type++)
+		{
+			SanguoPlayer.getPlayerLanguageType = type;
+			SanguoXmlLoader.loadLanguage();
+			SanguoPlayer player = new SanguoPlayer();
+			foreach (FieldInfo f in typeof(GameServer.Ops).GetFields())
+			{
+				if (f.IsLiteral && f.Name.StartsWith("ERR_")) Assert.True(player.errorDict[(int)f.GetValue(null)].Length > 0, "lang" + type + " " + f.Name);
+			}
+		}
+	}
+
+	[Fact]
 	public void LoginReplyReplacesThePlayersState()
 	{
 		SanguoPlayer player = SanguoPlayer.instance = new SanguoPlayer();

@@ -41,7 +41,7 @@ public class StartTests : ServerTest
 		Assert.True(Directory.Exists(Path.Combine(EngineHost.PersistentDataPath, "hotResource")));
 		Assert.Equal(server.DataCrc.ToString(), PlayerPrefs.GetString("zipdata_crc", "0"));
 		Assert.Equal(server.Version, Label("LoginPanel/LabelGameVersion"));
-		Assert.Equal(3, HeroTemplate.manager.Count);
+		Assert.Equal(4, HeroTemplate.manager.Count);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -101,5 +101,44 @@ public class StartTests : ServerTest
 		Assert.Equal("678", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
 		Assert.Contains("SanguoHome/topLeftWidget/nameLabel: Cao Cao", Host.Screen());
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void LanguagePickedInSettingsLoadsItsFileNowAndAtTheNextStart()
+	{
+		// The resources with an English file (type 2) that tells itself apart.
+		string root = Path.Combine(Path.GetTempPath(), "game-tests-res", Guid.NewGuid().ToString("N"));
+		foreach (string f in Directory.GetFiles(EngineHost.ResourcesRoot, "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(root, Path.GetRelativePath(EngineHost.ResourcesRoot, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		File.AppendAllText(Path.Combine(root, "Localization", "lang2.txt"), "40233\tSettings (2)\n40347\tLogin (2)\n");
+		EngineHost.ResourcesRoot = root;
+		try
+		{
+			SceneKit.InCity(server, "lang-", PlayerState.Create("Xun Yu", server.Data, null), "Xun Yu", false, Until, p => Tap(p));
+			Tap("SanguoHome/settingButton");
+			Tap("SystemSetPanel/LanguageButtonSprite");
+			Tap("SystemLanguagePanel/RootNode/LanguagePrefab(Clone)[1]");
+			Tap(Host.PathOf(PopupLayer.instance.button2));
+			Assert.True(EngineHost.QuitRequested);
+			Assert.Equal("Settings (2)", LocalizationLoader.getNS(40233));
+
+			// The next start on this device, as a new process.
+			string device = EngineHost.PersistentDataPath;
+			NetConnectThreadManager.disconnect();
+			EngineHost.Reset();
+			FreshStatics.Restore();
+			EngineHost.PersistentDataPath = device;
+			SceneKit.Launch(server, "lang-next");
+			Until(() => Label("LoginPanel/dengluLabel") == "Login (2)");
+		}
+		finally
+		{
+			EngineHost.ResourcesRoot = null;
+			Directory.Delete(root, true);
+		}
 	}
 }
