@@ -111,6 +111,7 @@ public static class EventScenes
 		RunActivityPanel panel = Root<RunActivityPanel>("RunActivityPanel");
 		Button(home, "HuoDongButton", home, "HuoDongClick");
 		Button(home, "RechargeButton", home, "OnRechargeClicked");
+		Button(home, "YueKaButton", () => UIDialogManager.getInstance().ShowYueKaUI());
 		panel.tagRoot = Child(panel, "tagRoot");
 		panel.tagRoot.AddComponent<UIGrid>();
 		Button(panel, "backButton", panel, "OnBackClicked");

@@ -222,10 +222,19 @@ public class UIDialogManager
 	}
 	#endregion
 
+	#region 月卡
+	public void ShowYueKaUI()
+	{
+		destroyDialog(ref yueKaObj);
+		yueKaObj = createDialog("UiYueKa", null);
+		yueKaObj.GetComponent<UiYueKa>();
+	}
+
 	public void CloseYueKaUI()
 	{
 		destroyDialog(ref yueKaObj);
 	}
+	#endregion
 
 	/// <summary>
 	/// Shows the success picture spriteName over parent for a moment.

@@ -17,7 +17,58 @@ namespace GameServer
 			new object[] { 1, "diamond_60", 6, 60, 0 },
 			new object[] { 2, "diamond_300", 30, 300, 30 },
 			new object[] { 3, "diamond_980", 98, 980, 120 },
+			new object[] { MonthCardOffer, "month_card", 25, 300, 0 },
 		};
+
+		/// <summary>
+		/// The month card's offer: once paid it runs 30 days from its buy time (daily state 9), with
+		/// a daily gift (PrizeTemplate 93).
+		/// </summary>
+		const int MonthCardOffer = 4;
+
+		/// <summary>
+		/// The store's payment notice at the back URL that requestToCharge gave (HTTP "pay": product,
+		/// player and payment id, as the paid store sends them). A waiting payment of the player is
+		/// credited once: the offer's diamonds and extra; the diamonds charged (ChargeCount, daily
+		/// states 1, 2 and today's 4) and the VIP level they reach (VipConfigTemplate DiamondNum); the
+		/// month card starts now. The numbers and daily states are pushed; the heartbeat brings the
+		/// charge count.
+		/// </summary>
+		public string PayNotice(Dictionary<string, string> query)
+		{
+			string product, player, payment;
+			query.TryGetValue("product", out product);
+			query.TryGetValue("player", out player);
+			query.TryGetValue("payment", out payment);
+			lock (server.sync)
+			{
+				PlayerState role = null;
+				foreach (Account a in server.Accounts.Values)
+				{
+					if (a.Role != null && a.Role.Id.ToString() == player) role = a.Role;
+				}
+				object[] offer = System.Array.Find(ChargeOffers, o => (string)o[1] == product);
+				if (role == null || offer == null || !role.Payments.Remove(payment)) return "rejected";
+				int diamonds = (int)offer[3];
+				role.Diamond += diamonds + (int)offer[4];
+				role.ChargeCount += diamonds;
+				role.Daily[1] = role.ChargeCount;
+				foreach (int key in new int[] { 2, 4 })
+				{
+					int value;
+					role.Daily.TryGetValue(key, out value);
+					role.Daily[key] = value + diamonds;
+				}
+				if ((int)offer[0] == MonthCardOffer) role.Daily[9] = (int)Server.Clock.ToUnixTimeSeconds();
+				foreach (JsonElement row in server.Data.Rows("VipConfigTemplate").Values)
+				{
+					if (server.Data.Int(row, "DiamondNum", 0) <= role.ChargeCount) role.Vip = System.Math.Max(role.Vip, server.Data.Int(row, "level", 0));
+				}
+				PushEventNumbers(role);
+				PushDaily(role);
+				return "ok";
+			}
+		}
 
 		/// <summary>
 		/// The growth plan: its diamond price and its tiers (level reached, prize sid).
@@ -307,6 +358,16 @@ namespace GameServer
 					role.GrowthTaken.Add(level);
 					w.Byte(sub);
 					GivePrize(role, GrowthTiers[index * 2 + 1], w);
+					return OK;
+				}
+				case 202156: // SanguoNetFormations.getYueKaAward -> UiYueKa.HandleMsgGetAward: sub, the month card's gift (PrizeTemplate 93), once a day for 30 days from the buy
+				{
+					int bought;
+					role.Daily.TryGetValue(9, out bought);
+					if (bought <= 0 || role.YuekaAward || Server.Clock.ToUnixTimeSeconds() - bought >= 30 * 86400) return ERR_EVENT;
+					role.YuekaAward = true;
+					w.Byte(sub);
+					GivePrize(role, 93, w);
 					return OK;
 				}
 				case 202147: // getTodayCZ -> RunActivityPanel.returnTodayCZ: sub, open, the activity, tiers (amount, prize), tiers taken

@@ -203,7 +203,7 @@ namespace GameServer
 		public List<int> ChestsTaken = new List<int>();
 		public List<int> AchievementsClaimed = new List<int>();
 		/// <summary>
-		/// Recharge: the payment ids handed out (none is ever paid here), the growth plan bought and
+		/// Recharge: the payment ids handed out and not yet paid (see Ops.PayNotice), the growth plan bought and
 		/// the levels of it taken.
 		/// </summary>
 		public List<string> Payments = new List<string>();

@@ -235,6 +235,7 @@ namespace GameServer
 				case "certify": body = Utf8(CertifyJson(query)); break;
 				case "data.zip": body = DataZip; type = "application/zip"; break;
 				case "hot.zip": body = HotZip; type = "application/zip"; break;
+				case "pay": body = Utf8(ops.PayNotice(query)); type = "text/plain"; break;
 				default:
 					Console.Error.WriteLine("[GameServer] HTTP 404 " + target);
 					Respond(s, method, 404, "Not Found", "text/plain", Utf8("not found"), null);

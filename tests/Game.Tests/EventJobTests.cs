@@ -183,6 +183,43 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Empty(Exceptions());
 	}
 
+	/// <summary>
+	/// The paid path (jobs 39, 40), with the store set paid by the test: the month card bought from
+	/// its screen reaches the server as the store's payment notice, which credits diamonds, VIP and
+	/// the charge count; then the card's daily gift, the first top-up gift and a top-up milestone.
+	/// </summary>
+	[Fact]
+	public void Job39_PaidTopUpCreditsAndPaysMonthCardFirstGiftAndMilestone()
+	{
+		EngineHost.SetPaid(true);
+		PlayerState role = InCity("Liu Zhang");
+		Tap("SanguoHome/YueKaButton");
+		Tap("SanguoHome/UI_camera/UiYueKa(Clone)/BtnBuyYueKa");
+		Until(() => Host.Find("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell3") != null);
+		Tap("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell3");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "400");
+		Until(() => SanguoPlayer.instance.chargeCount == 300 && Label("SanguoHome/topLeftWidget/VIPLabel") == "2");
+		Assert.Empty(role.Payments);
+		Assert.True(SanguoPlayer.isBuyedYueKa());
+
+		// The month card's gift, once a day.
+		Tap("SanguoHome/YueKaButton");
+		Tap("SanguoHome/UI_camera/UiYueKa(Clone)/BtnGetAward");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "500");
+		Assert.True(role.YuekaAward);
+
+		// The first top-up gift, then today's top-up milestone of 300.
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Tap("RunActivityPanel/tagRoot/RunActivityTag3");
+		Tap("RunActivityPanel/ActivityTopupWidget/btnGetAward");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "600");
+		Tap("RunActivityPanel/tagRoot/RunActivityTag13");
+		Tap("RunActivityPanel/ActivityTodayCZ/ContinueScrollRoot/ContinueItem(Clone)[1]/btn_lingqu");
+		Until(() => role.MilestonesTaken[47].Contains(1));
+		Assert.Empty(Exceptions());
+	}
+
 	[Fact]
 	public void Job40_TopUpAndSpendingMilestonesGiveTheirTiers()
 	{
