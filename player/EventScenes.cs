@@ -104,6 +104,21 @@ public static class EventScenes
 		return Child(parent, typeof(T).Name).AddComponent<T>();
 	}
 
+	/// <summary>Job 41: the carnival's day buttons (each day's goals are of event type 700, the
+	/// heroes led), its type tabs and its goal row template.</summary>
+	static void AddCarnival(ActivityCarnival carnival)
+	{
+		GameObject days = Child(carnival, "ObjBtnRoot");
+		for (int day = 1; day <= 4; day++)
+		{
+			CarnivalBtnInfo info = Child<CarnivalBtnInfo>(days.transform, "DayBtn0" + day);
+			info.m_curDay = day;
+			info.m_InsideType.Add(700);
+		}
+		for (int i = 0; i < 3; i++) Child<CarnivalBtnInfo>(carnival, "TypeBtn0" + (i + 1)).m_funIndex = i;
+		Template(carnival, "CarnivalItem");
+	}
+
 	/// <summary>Jobs 38-43: the activity panel (its tabs, RunActivityTag1-21, are made when it
 	/// looks them up) with the page of each tab, and the city's button.</summary>
 	static void AddActivities(SanguoHome home)
@@ -112,6 +127,8 @@ public static class EventScenes
 		Button(home, "HuoDongButton", home, "HuoDongClick");
 		Button(home, "RechargeButton", home, "OnRechargeClicked");
 		Button(home, "YueKaButton", () => UIDialogManager.getInstance().ShowYueKaUI());
+		Template(Part<LimitMonthBuyActivityScript>(home), "ViewCell");
+		Part<LimitTimeBuyActivityScript>(home);
 		panel.tagRoot = Child(panel, "tagRoot");
 		panel.tagRoot.AddComponent<UIGrid>();
 		Button(panel, "backButton", panel, "OnBackClicked");
@@ -132,7 +149,7 @@ public static class EventScenes
 		Part<ActivityTodayCZ>(panel);
 		Part<ActivityAllCZ>(panel);
 		Part<ActivityAllXF>(panel);
-		Part<ActivityCarnival>(panel);
+		AddCarnival(Part<ActivityCarnival>(panel));
 		ActivityAwardCodeWidget code = Part<ActivityAwardCodeWidget>(panel);
 		UIInput input = Child(code, "InputACode").AddComponent<UIInput>();
 		input.label = Child(input, "Label").AddComponent<UILabel>();

@@ -108,12 +108,12 @@ namespace GameServer
 		/// <summary>
 		/// A timed activity (NetMessageModel.ReadDoubleXSActivityInfo): running since yesterday for a week.
 		/// </summary>
-		static void WriteActivity(MsgWriter w, int id, string name, string des, int type)
+		static void WriteActivity(MsgWriter w, int id, string name, string des, int type, string param = "")
 		{
 			System.DateTime today = Server.Now.Date;
 			const string f = "yyyy-MM-dd HH:mm:ss";
 			w.Int(id).Str(name).Str(des).Byte(1).Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f))
-				.Str(today.AddDays(7).ToString(f)).Str(string.Empty).Int(type);
+				.Str(today.AddDays(7).ToString(f)).Str(param).Int(type);
 		}
 
 		/// <summary>
@@ -183,6 +183,27 @@ namespace GameServer
 			System.DateTime today = Server.Now.Date;
 			const string f = "yyyy-MM-dd HH:mm:ss";
 			w.Str(today.AddDays(-1).ToString(f)).Str(today.AddDays(6).ToString(f)).Str(today.AddDays(7).ToString(f));
+		}
+
+		/// <summary>
+		/// The month packs (activity 18: most buys, then item sid and diamond price of each pack) and
+		/// the limited gift (activity 19: item sid, price).
+		/// </summary>
+		const string MonthPacks = "3,105,60,107,120";
+		const string TimedPack = "311,100";
+
+		/// <summary>
+		/// The newcomer carnival: its day (1 to 4) since the role was made, and its close a week after.
+		/// </summary>
+		static int CarnivalDay(PlayerState role)
+		{
+			System.DateTime created = System.DateTimeOffset.FromUnixTimeSeconds(role.CreateTime).LocalDateTime.Date;
+			return System.Math.Min(4, (int)(Server.Now.Date - created).TotalDays + 1);
+		}
+
+		static System.DateTime CarnivalEnd(PlayerState role)
+		{
+			return System.DateTimeOffset.FromUnixTimeSeconds(role.CreateTime).LocalDateTime.Date.AddDays(7);
 		}
 
 		/// <summary>
@@ -603,18 +624,63 @@ namespace GameServer
 					w.Byte(sub);
 					return OK;
 				}
-				// RunActivityPanel's lists: the activities this stand-in does not run answer closed or empty.
-				case 202100: // getAcitvityHideTime: sub, carnival close time
-					w.Byte(sub).Str("2000-01-01 00:00:00");
+				case 202100: // getAcitvityHideTime -> RunActivityPanel.returnHideTime: sub, the carnival's close time
+					w.Byte(sub).Str(CarnivalEnd(role).ToString("yyyy-MM-dd HH:mm:ss"));
 					return OK;
-				case 202142: // getPartActivityList: sub, no timed activities
-					w.Byte(sub).Short(0);
+				case 202142: // getPartActivityList -> returnPartActivityList: sub, the timed activities: the month packs (18), the limited gift (19)
+					w.Byte(sub).Short(2);
+					WriteActivity(w, 718, string.Empty, string.Empty, 18, MonthPacks);
+					WriteActivity(w, 719, string.Empty, string.Empty, 19, TimedPack);
 					return OK;
-					w.Byte(sub).Bool(false);
+				case 202157: // getXGBuyA(byte pack) -> LimitMonthBuyActivityScript.returnBuy: sub; the pack's item for its diamonds (daily state 8 counts the buys)
+				case 202158: // getXSBuyA -> LimitTimeBuyActivityScript.returnBuy: sub; the gift's item, once (daily state 7)
+				{
+					bool month = sub == 57;
+					string[] p = (month ? MonthPacks : TimedPack).Split(',');
+					int at = month ? 1 + r.Byte() * 2 : 0;
+					int key = month ? 8 : 7;
+					int bought;
+					role.Daily.TryGetValue(key, out bought);
+					if (at + 1 >= p.Length || bought >= (month ? int.Parse(p[0]) : 1) || role.Diamond < int.Parse(p[at + 1])) return ERR_EVENT;
+					role.Diamond -= int.Parse(p[at + 1]);
+					role.Daily[key] = bought + 1;
+					PushItems(role, new Item[] { Give(role, int.Parse(p[at]), 1, 1) });
+					PushEventNumbers(role);
+					PushDaily(role);
+					w.Byte(sub);
 					return OK;
-				case 202153: // getCarnivalInfoList: sub, day, goals
-					w.Byte(sub).Byte(0).Short(0);
+				}
+				case 202153: // getCarnivalInfoList -> RunActivityPanel.returnCarnival: sub, the carnival's day (from 1), its goals as achievements
+				{
+					List<int[]> goals = Achievements(role, true);
+					w.Byte(sub).Byte(CarnivalDay(role)).Short(goals.Count);
+					foreach (int[] a in goals) w.Short(a[0]).Long(a[1]).Byte(a[2]);
 					return OK;
+				}
+				case 202159: // getCarnivalReward(short sid) -> CarnivalItemStatue.HandleRewardMsg: sub, the goal's reward (a goal of a day reached)
+				{
+					int sid = r.Short();
+					int[] a = Achievements(role, true).Find(x => x[0] == sid);
+					JsonElement row = server.Data.Rows("AchievementTemplate")[sid];
+					if (a == null || a[2] != 1 || server.Data.Int(row, "carnival", 0) > CarnivalDay(role)) return ERR_EVENT;
+					role.AchievementsClaimed.Add(sid);
+					w.Byte(sub);
+					GivePrize(role, server.Data.Int(row, "prizeSid", 0), w);
+					return OK;
+				}
+				case 202160: // BuyCarnivalNew -> ActivityCarnival.HandleMsgOfBuyLb: sub; the newcomer pack (PlayerTemplate 3009: prize, price), once, VIP 1; daily state 10 its end
+				{
+					int[] pack = Ints(Text(server.Data.Rows("PlayerTemplate")[3009], "levelUpExps"));
+					int bought;
+					role.Daily.TryGetValue(10, out bought);
+					if (bought != 0 || role.Vip < 1 || role.Diamond < pack[1]) return ERR_EVENT;
+					role.Diamond -= pack[1];
+					role.Daily[10] = (int)new System.DateTimeOffset(CarnivalEnd(role)).ToUnixTimeSeconds();
+					GivePrize(role, pack[0], null);
+					PushDaily(role);
+					w.Byte(sub);
+					return OK;
+				}
 			}
 			return null;
 		}
@@ -660,13 +726,15 @@ namespace GameServer
 
 		/// <summary>
 		/// The achievements with progress and state (0 running, 1 done, 2 claimed): event type 700
-		/// counts the heroes led; the others are done once reported done (requestDoneAch).
+		/// counts the heroes led; the others are done once reported done (requestDoneAch). The
+		/// carnival's goals (carnival 1-4) are listed apart.
 		/// </summary>
-		List<int[]> Achievements(PlayerState role)
+		List<int[]> Achievements(PlayerState role, bool carnival = false)
 		{
 			List<int[]> list = new List<int[]>();
 			foreach (KeyValuePair<int, JsonElement> kv in server.Data.Rows("AchievementTemplate"))
 			{
+				if ((server.Data.Int(kv.Value, "carnival", 0) != 0) != carnival) continue;
 				int count = server.Data.Int(kv.Value, "count", 0);
 				bool heroes = server.Data.Int(kv.Value, "eventType", 0) == 700;
 				int num = heroes ? role.Heroes.Count : role.DoneAchievements.Contains(kv.Key) ? count : 0;

@@ -220,6 +220,24 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Empty(Exceptions());
 	}
 
+	/// <summary>The month packs (activity 18) open from the city's top-left button once the activity
+	/// panel listed the timed activities; a pack is bought for its diamonds.</summary>
+	[Fact]
+	public void Job39_MonthPackIsBoughtForDiamonds()
+	{
+		PlayerState role = InCity("Liu Yan");
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Host.Find("SanguoHome/topLeftWidget/XGActivity/XGButtonSprite") != null);
+		Tap("RunActivityPanel/backButton");
+		Tap("SanguoHome/topLeftWidget/XGActivity/XGButtonSprite");
+		Until(() => Label("SanguoHome/LimitMonthBuyActivityScript/RootNode/ViewCell(Clone)/NameLabel") == "[94E134]Enchant Stone[-]");
+		Tap("SanguoHome/LimitMonthBuyActivityScript/RootNode/ViewCell(Clone)/BuyButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "40");
+		Assert.Equal(11, role.Items.Find(i => i.Sid == 105).Num);
+		Assert.Equal(1, role.Daily[DailyState.MONTH_LIMIT_GIFT_VALUE]);
+		Assert.Empty(Exceptions());
+	}
+
 	[Fact]
 	public void Job40_TopUpAndSpendingMilestonesGiveTheirTiers()
 	{
@@ -296,6 +314,29 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 0 }, role.SevenDayTaken.ToArray());
 		Assert.Equal(new[] { 0 }, role.StageGiftsTaken.ToArray());
 		Assert.Equal(new[] { 0 }, role.StarGiftsTaken.ToArray());
+		Assert.Empty(Exceptions());
+	}
+
+	/// <summary>The carnival of a role made today: day 1's goal (a hero led) pays, and the newcomer
+	/// pack (VIP 1) is bought.</summary>
+	[Fact]
+	public void Job41_CarnivalGoalIsClaimedAndNewcomerPackBought()
+	{
+		PlayerState role = InCity("Yuan Shu", r => r.Vip = 1);
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Until(() => Host.Find("RunActivityPanel/tagRoot/RunActivityTag16") != null && ActivityCarnival.instance.m_achievementList.Count > 0);
+		Tap("RunActivityPanel/tagRoot/RunActivityTag16");
+		Until(() => Label("RunActivityPanel/ActivityCarnival/CarnivalScrollRoot/CarnivalItem(Clone)/label_rwTitle") == "Lead your first hero");
+		Tap("RunActivityPanel/ActivityCarnival/CarnivalScrollRoot/CarnivalItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,500");
+		Assert.Contains(801, role.AchievementsClaimed);
+
+		Tap("RunActivityPanel/ActivityCarnival/BtnNewPlayerAward");
+		Tap("RunActivityPanel/ActivityCarnival/obj_BuyLB/BtnBuyLb");
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "150" && Label("SanguoHome/topMiddleWidget/jinbiLabel") == "13,500");
+		Until(() => Host.Find("RunActivityPanel/ActivityCarnival/obj_BuyLB/LabelBuyed") != null);
 		Assert.Empty(Exceptions());
 	}
 
