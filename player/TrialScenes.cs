@@ -25,6 +25,7 @@ public static class TrialScenes
 	public static void AddToHome(SanguoHome home)
 	{
 		AddGuild(home);
+		AddGuildSkillsAndCards(GameObject.Find("UiGuildMainUiWidget").GetComponent<UiGuildMainUiWidget>());
 		AddArena(home);
 		AddTrials(home);
 	}
@@ -299,5 +300,36 @@ public static class TrialScenes
 		Template(Root<UIGuildPlayerListWidget>("UIGuildPlayerListWidget"), "PlayerGridItem");
 		Template(Root<UIGuildJoinRequesListWidget>("UIGuildJoinRequesListWidget"), "PlayerGridItem");
 		Template(Root<UIGuildLogListWidget>("UIGuildLogListWidget"), "LogGridItem");
+	}
+
+	/// <summary>Job 27: the guild's skill list (a cell per skill, its two buttons opening the gold
+	/// or diamond popup) and the card screen (the set-up slots, the card lists, the card prefab),
+	/// opened from the guild's main screen.</summary>
+	static void AddGuildSkillsAndCards(UiGuildMainUiWidget main)
+	{
+		Button(main, "skillButton", main, "OnSkillClicked");
+		UIGuildSkillWidget skills = Root<UIGuildSkillWidget>("UIGuildSkillWidget");
+		skills.cellObject = Template(skills, "cellObject");
+		GuildSkillPrefab cell = skills.cellObject.AddComponent<GuildSkillPrefab>();
+		cell.button1 = Button(cell, "button1", cell, "OnButton1Clicked");
+		cell.button2 = Button(cell, "button2", cell, "OnButton2Clicked");
+		Button(skills, "backButton", skills, "OnClickBack");
+		GuildSkillUpPopup popup = Child<GuildSkillUpPopup>(skills, "upPopup");
+		skills.upPopup = popup;
+		popup.input = Child<UIInput>(popup, "input");
+		popup.input.label = Child<UILabel>(popup.input, "Label");
+		Button(popup, "upButton", popup, "OnUpClicked");
+		Button(popup, "qinglingButton", popup, "OnQinglingClicked");
+		Button(popup, "backButton", popup, "OnBackClicked");
+
+		EngineHost.RegisterPrefab("UI/Prefab/GuildCard", prefab => Child(prefab.transform, "UI_newfunopen_trail").SetActive(false));
+		UIGuildCardUpgradeWidget cards = Root<UIGuildCardUpgradeWidget>("UIGuildCardUpgradeWidget");
+		GameObject support = Child(cards, "ObjCardSupport");
+		Child<UIGrid>(support.transform, "ObjCardRoot");
+		GameObject top = Child(support.transform, "ObjOnTopRoot");
+		for (int i = 1; i <= 3; i++) Child<GuildCardTopItem>(top.transform, "topItme" + i);
+		GameObject levelUp = Child(cards, "ObjCardLevelUp");
+		Child<UIGrid>(levelUp.transform, "ObjCardRoot");
+		Template(levelUp.transform, "ObjCardItem");
 	}
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The guild's main screen (port 2020): name, level, members, rank, contribution and inner
 /// notice of the player's guild, with a button per guild screen. A guild screen opens over it and
 /// its back calls initWidget(false) to show this screen again. The guild lists a screen shows
-/// (members, requests, log, cards, other guilds) are fetched here before it opens.
+/// (members, requests, log, cards, skills, other guilds) are fetched here before it opens.
 /// </summary>
 public class UiGuildMainUiWidget : MonoBehaviour
 {
@@ -243,6 +243,35 @@ public class UiGuildMainUiWidget : MonoBehaviour
 		}
 		hide();
 		card.initWidget();
+	}
+	#endregion
+
+	#region 技能
+	public void OnSkillClicked()
+	{
+		SanguoNetArmyGroupActivity net = new SanguoNetArmyGroupActivity();
+		net.getGuildSkill(retunSkillList);
+	}
+
+	/// <summary>
+	/// Reply: byte, byte count, then per skill short sid, int level, int exp.
+	/// </summary>
+	private void retunSkillList(NetMessageModel message)
+	{
+		message.ReadByte();
+		UIGuildSkillWidget skill = UIGuildSkillWidget.instance;
+		skill.skillDict.Clear();
+		int count = message.ReadByte();
+		for (int i = 0; i < count; i++)
+		{
+			SanguoGuildSkill info = new SanguoGuildSkill();
+			info.skillSid = message.ReadShort();
+			info.skillLvl = message.ReadInt();
+			info.skillExp = message.ReadInt();
+			skill.skillDict[info.skillSid] = info;
+		}
+		hide();
+		skill.initWidget();
 	}
 	#endregion
 

@@ -302,6 +302,81 @@ namespace GameServer
 					}
 					return OK;
 				}
+				case 202204: // getGuildSkill -> UiGuildMainUiWidget.retunSkillList: sub, the role's guild skills (sid, level, exp)
+				{
+					if (GuildById(role.GuildId) == null) return ERR_GUILD;
+					Dictionary<int, int[]> skills = GuildSkillsOf(role);
+					w.Byte(sub).Byte(skills.Count);
+					foreach (KeyValuePair<int, int[]> kv in skills) w.Short(kv.Key).Int(kv.Value[0]).Int(kv.Value[1]);
+					return OK;
+				}
+				case 202205: // getGuildSkillUp(short sid, byte type, int amount) -> UIGuildSkillWidget.retunSkillUp: sub, the skill (sid, level, exp)
+				{
+					// Gold (type 0, a point per 100) or diamonds (1, 25 points each) within the day's
+					// caps (daily states 20 and 21), for a skill the guild's level opened.
+					int sid = r.Short(), type = r.Byte(), amount = r.Int();
+					Guild g = GuildById(role.GuildId);
+					int[] skill;
+					System.Text.Json.JsonElement row;
+					if (g == null || type > 1 || amount <= 0 || !GuildSkillsOf(role).TryGetValue(sid, out skill)
+						|| !server.Data.Rows("GuildSkillTemplate").TryGetValue(sid, out row) || server.Data.Int(row, "openLevel", 1) > g.Level) return ERR_GUILD;
+					int spent;
+					role.Daily.TryGetValue(20 + type, out spent);
+					if (spent + amount > (type == 0 ? 1000000 : 1000) || (type == 0 ? role.Gold : role.Diamond) < amount) return ERR_GUILD;
+					if (type == 0) role.Gold -= amount;
+					else role.Diamond -= amount;
+					role.Daily[20 + type] = spent + amount;
+					int[] exps = Ints(Text(row, "exps"));
+					int max = server.Data.Int(row, "maxLevel", 1);
+					if (skill[0] < max) skill[1] += type == 0 ? amount / 100 : amount * 25;
+					while (skill[0] < max && skill[1] >= exps[skill[0] - 1])
+					{
+						skill[1] -= exps[skill[0] - 1];
+						skill[0]++;
+					}
+					if (skill[0] >= max) skill[1] = 0;
+					TrialPushNumbers(role);
+					PushDaily(role);
+					w.Byte(sub).Short(sid).Int(skill[0]).Int(skill[1]);
+					return OK;
+				}
+				case 202206: // getGuildCardListInfo -> UiGuildMainUiWidget.retunCardList: sub, the cards the guild's level opened (sid, level), the cards set up
+				{
+					Guild g = GuildById(role.GuildId);
+					if (g == null) return ERR_GUILD;
+					GuildCards cards = GuildCardsOf(role, g);
+					w.Byte(sub).Byte(cards.Levels.Count);
+					foreach (KeyValuePair<int, int> kv in cards.Levels) w.Short(kv.Key).Int(kv.Value);
+					w.Byte(cards.Top.Count);
+					foreach (int sid in cards.Top) w.Short(sid);
+					return OK;
+				}
+				case 202207: // requestCardLevelUp(short sid) -> UIGuildCardUpgradeWidget.retunCardLvUp: sub; the level's contribution (needExp), up to level 20
+				{
+					int sid = r.Short();
+					Guild g = GuildById(role.GuildId);
+					GuildMember self = MemberOf(role);
+					int level;
+					if (g == null || self == null || !GuildCardsOf(role, g).Levels.TryGetValue(sid, out level) || level >= 20) return ERR_GUILD;
+					int[] need = Ints(Text(server.Data.Rows("GuildCardTemplate")[sid], "needExp"));
+					if (level > need.Length || self.Contribution < need[level - 1]) return ERR_GUILD;
+					self.Contribution -= need[level - 1];
+					role.Daily[22] = self.Contribution;
+					GuildCardsOf(role, g).Levels[sid] = level + 1;
+					w.Byte(sub);
+					return OK;
+				}
+				case 202208: // requestSetUpCard(byte n, n int sids) -> UIGuildCardUpgradeWidget.returnRequestUpCard: sub; up to three open cards set up
+				{
+					int n = r.Byte();
+					List<int> top = new List<int>();
+					for (int i = 0; i < n; i++) top.Add(r.Int());
+					Guild g = GuildById(role.GuildId);
+					if (g == null || n > 3 || !top.TrueForAll(GuildCardsOf(role, g).Levels.ContainsKey)) return ERR_GUILD;
+					GuildCardsOf(role, g).Top = top;
+					w.Byte(sub);
+					return OK;
+				}
 				case 200415: // SanguoNetShop.getGuildShopInit -> GuildShopList
 					if (GuildById(role.GuildId) == null) return ERR_GUILD;
 					WriteGuildShop(w, sub, GuildShopOf(role, false));
@@ -1469,6 +1544,47 @@ namespace GameServer
 		/// Which of the day's builds (bit per type) each role has made.
 		/// </summary>
 		readonly Dictionary<PlayerState, int> guildBuilds = new Dictionary<PlayerState, int>();
+
+		/// <summary>
+		/// Each role's guild skills: by GuildSkillTemplate sid its level (from 1) and exp in it.
+		/// </summary>
+		readonly Dictionary<PlayerState, Dictionary<int, int[]>> guildSkills = new Dictionary<PlayerState, Dictionary<int, int[]>>();
+
+		Dictionary<int, int[]> GuildSkillsOf(PlayerState role)
+		{
+			Dictionary<int, int[]> skills;
+			if (!guildSkills.TryGetValue(role, out skills))
+			{
+				guildSkills[role] = skills = new Dictionary<int, int[]>();
+				foreach (int sid in server.Data.Rows("GuildSkillTemplate").Keys) skills[sid] = new int[] { 1, 0 };
+			}
+			return skills;
+		}
+
+		/// <summary>
+		/// A role's guild cards: the level of each card open (from 1) and the cards set up.
+		/// </summary>
+		public class GuildCards
+		{
+			public SortedDictionary<int, int> Levels = new SortedDictionary<int, int>();
+			public List<int> Top = new List<int>();
+		}
+
+		readonly Dictionary<PlayerState, GuildCards> guildCards = new Dictionary<PlayerState, GuildCards>();
+
+		/// <summary>
+		/// The role's cards, with each card the guild's level opened (GuildCardTemplate openLevel) at level 1.
+		/// </summary>
+		GuildCards GuildCardsOf(PlayerState role, Guild g)
+		{
+			GuildCards cards;
+			if (!guildCards.TryGetValue(role, out cards)) guildCards[role] = cards = new GuildCards();
+			foreach (KeyValuePair<int, System.Text.Json.JsonElement> kv in server.Data.Rows("GuildCardTemplate"))
+			{
+				if (server.Data.Int(kv.Value, "openLevel", 1) <= g.Level && !cards.Levels.ContainsKey(kv.Key)) cards.Levels[kv.Key] = 1;
+			}
+			return cards;
+		}
 
 		/// <summary>
 		/// A role's guild shop: goods (sid, count, money type, price, item kind), indexes bought,

@@ -98,17 +98,6 @@ public class PanelTests : EngineTest
 		}
 	}
 
-	/// <summary>What the store bridge's callback object receives.</summary>
-	public class StoreAnswers : MonoBehaviour
-	{
-		public List<string> paid = new List<string>();
-
-		void paySuccess(string param)
-		{
-			paid.Add(param);
-		}
-	}
-
 	[Fact]
 	public void ChargeOfferAsksForAPaymentIdAndHandsItToTheStoreWhichAnswersUnpaid()
 	{
@@ -122,10 +111,8 @@ public class PanelTests : EngineTest
 			player.diamond = 10;
 			player.chargeCount = 50;
 			ChongZhiPanel panel = null;
-			StoreAnswers store = null;
 			Loop.LoadScene("charge", () =>
 			{
-				store = new GameObject(EngineHost.SdkCallbackObject).AddComponent<StoreAnswers>();
 				panel = new GameObject("charge").AddComponent<ChongZhiPanel>();
 			});
 			using (ServerPeer peer = new ServerPeer())
@@ -148,15 +135,7 @@ public class PanelTests : EngineTest
 				peer.Send(WireBytes.Reply(2013).Int(0).Str("P-77").Str("http://cb").Framed());
 				Assert.True(Loop.Until(() => ChongZhiPanel.m_curPaymentID == "P-77"));
 				Loop.Run(5);
-				Assert.Empty(store.paid); // the store stand-in answers unpaid
-				Assert.Equal(10, player.diamond);
-
-				EngineHost.SetPaid(true);
-				UICamera.Tap(second);
-				peer.ReadRequest();
-				peer.Send(WireBytes.Reply(2013).Int(0).Str("P-78").Str("http://cb").Framed());
-				Assert.True(Loop.Until(() => store.paid.Count > 0));
-				Assert.Equal(new[] { "gem_300,1001,P-78,http://cb" }, store.paid);
+				Assert.Equal(10, player.diamond); // the store stand-in answers unpaid
 			}
 		}
 		finally

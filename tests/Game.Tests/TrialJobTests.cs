@@ -82,6 +82,41 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
+	public void Job27_GuildSkillGainsExperienceAndCardLevelsUp()
+	{
+		PlayerState founder = FoundGuild("Zhou Yu");
+		Tap("UiGuildMainUiWidget/skillButton");
+		Until(() => OnScreen("UIGuildSkillWidget") && Label("UIGuildSkillWidget/rootNode/cellObject(Clone)/jinduValue") == "0/100");
+		// The gold popup's hint (text 40394) is two parts split by '*'; until the texts hold it, one stands here.
+		if (LocalizationLoader.getNS(40394).IndexOf('*') < 0) LocalizationLoader.manager[40394] = "*";
+		// 1000 gold (the popup's default) give the skill 10 experience.
+		Tap("UIGuildSkillWidget/rootNode/cellObject(Clone)/button1");
+		Tap("UIGuildSkillWidget/upPopup/upButton");
+		Until(() => Label("UIGuildSkillWidget/rootNode/cellObject(Clone)/jinduValue") == "10/100" && Label("SanguoHome/topMiddleWidget/jinbiLabel") == "9,000");
+		Assert.Equal(1000, founder.Daily[DailyState.TECH_BUILD_PT_VALUE]);
+		Tap("UIGuildSkillWidget/upPopup/backButton");
+		Tap("UIGuildSkillWidget/backButton");
+
+		// A special build gives 50 contribution; the first card's level-up takes 10 of it.
+		Until(() => OnScreen("UiGuildMainUiWidget"));
+		Tap("UiGuildMainUiWidget/levelButton");
+		Tap("UIGuildLevelWidget/BtnSpecialBuild");
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => founder.Daily.ContainsKey(22));
+		Tap("UIGuildLevelWidget/btnClose");
+		Until(() => Label("UiGuildMainUiWidget/LabelContributionMU") == "50");
+		Tap("UiGuildMainUiWidget/cardButton");
+		Until(() => OnScreen("UIGuildCardUpgradeWidget"));
+		Tap("UIGuildCardUpgradeWidget/BtnCardLevelUp");
+		Until(() => Host.Find("UIGuildCardUpgradeWidget/ObjCardLevelUp/ObjCardRoot/ObjCardItem(Clone)/BtnLevelUp") != null);
+		Tap("UIGuildCardUpgradeWidget/ObjCardLevelUp/ObjCardRoot/ObjCardItem(Clone)/BtnLevelUp");
+		Tap("UIGuildCardUpgradeWidget/ObjSureLevelUp/BtnSureLevelUp");
+		Until(() => Label("UIGuildCardUpgradeWidget/ObjSureLevelUp/LabelCardLevel") == "Lv.2");
+		Assert.Equal(40, founder.Daily[22]);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void Job27_GuildFeastBuildShopAndMines()
 	{
 		// The leader opens the feast (a plain member may not); a member joining later is its guest.
