@@ -186,7 +186,8 @@ public class EventJobTests : EngineTest, IDisposable
 	/// <summary>
 	/// The paid path (jobs 39, 40), with the store set paid by the test: the month card bought from
 	/// its screen reaches the server as the store's payment notice, which credits diamonds, VIP and
-	/// the charge count; then the card's daily gift, the first top-up gift and a top-up milestone.
+	/// the charge count; then the card's daily gift, the first top-up gift, a top-up milestone and
+	/// the growth plan.
 	/// </summary>
 	[Fact]
 	public void Job39_PaidTopUpCreditsAndPaysMonthCardFirstGiftAndMilestone()
@@ -217,6 +218,19 @@ public class EventJobTests : EngineTest, IDisposable
 		Tap("RunActivityPanel/tagRoot/RunActivityTag13");
 		Tap("RunActivityPanel/ActivityTodayCZ/ContinueScrollRoot/ContinueItem(Clone)[1]/btn_lingqu");
 		Until(() => role.MilestonesTaken[47].Contains(1));
+
+		// A second top-up (980 and 120 more) pays for the growth plan, whose first tier is taken.
+		Tap("SanguoHome/RechargeButton");
+		Until(() => Host.Find("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell2") != null);
+		Tap("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell2");
+		Until(() => role.Diamond >= 1000 && SanguoPlayer.instance.diamond == role.Diamond);
+		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
+		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Host.Find("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu") != null && role.GrowthBought);
+		Tap("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu");
+		Until(() => role.GrowthTaken.Contains(1));
+		Assert.Equal(1280, role.ChargeCount);
 		Assert.Empty(Exceptions());
 	}
 
