@@ -2,9 +2,8 @@
 // Java here: calls on UnityPlayer.currentActivity go to the SDK stand-ins. Sign-in ("login") answers
 // loginSuccess("<EngineHost.SdkAccount>") and "logout" answers logoutSuccess, sent on the next frame
 // through UnitySendMessage to the object named EngineHost.SdkCallbackObject. The billing call answers
-// unpaid (nothing) unless a test called EngineHost.SetPaid(true); paid, it sends the game server the
-// store's payment notice (product, player, payment id) at the back URL of the purchase. Analytics,
-// share and the other calls do nothing.
+// unpaid (nothing) unless a test called EngineHost.SetPaid(true). Analytics, share and the other
+// calls do nothing.
 using System;
 
 namespace UnityEngine
@@ -33,8 +32,9 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The paid store's notice to the game server: a GET at the back URL (the last field of
-		/// "product,player,payment,back URL"), sent off the frame loop as a store's server would.</summary>
+		/// <summary>The paid store's payment notice to the game server: a GET at the back URL (the last field
+		/// of "product,player,payment,back URL") with the product, player and payment id, sent off the
+		/// frame loop as a store's server would.</summary>
 		static void PayNotice(string[] p)
 		{
 			string url = p[3] + "?product=" + Uri.EscapeDataString(p[0]) + "&player=" + Uri.EscapeDataString(p[1]) + "&payment=" + Uri.EscapeDataString(p[2]);
