@@ -661,8 +661,9 @@ namespace GameServer
 				{
 					int sid = r.Short();
 					int[] a = Achievements(role, true).Find(x => x[0] == sid);
+					if (a == null || a[2] != 1) return ERR_EVENT;
 					JsonElement row = server.Data.Rows("AchievementTemplate")[sid];
-					if (a == null || a[2] != 1 || server.Data.Int(row, "carnival", 0) > CarnivalDay(role)) return ERR_EVENT;
+					if (server.Data.Int(row, "carnival", 0) > CarnivalDay(role)) return ERR_EVENT;
 					role.AchievementsClaimed.Add(sid);
 					w.Byte(sub);
 					GivePrize(role, server.Data.Int(row, "prizeSid", 0), w);
