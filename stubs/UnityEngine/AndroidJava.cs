@@ -28,7 +28,7 @@ namespace UnityEngine
 					UnitySendMessage(EngineHost.SdkCallbackObject, "logoutSuccess", string.Empty);
 					break;
 				case "BuyThingsFromGooglePay":
-					if (EngineHost.IsPaid) UnitySendMessage(EngineHost.SdkCallbackObject, "paySuccess", arg);
+					if (EngineHost.IsPaid) PayNotice(arg.Split(','));
 					break;
 				case "showCenter":
 					Debug.Log("SDK user centre: " + arg);
@@ -41,6 +41,21 @@ namespace UnityEngine
 					UnitySendMessage("ActivityFaceBookShare", "FbShareSuccess", string.Empty);
 					break;
 			}
+		}
+
+		/// <summary>The paid store's payment notice to the game server: a GET at the back URL (the last field
+		/// of "product,player,payment,back URL") with the product, player and payment id, sent off the
+		/// frame loop as a store's server would.</summary>
+		static void PayNotice(string[] p)
+		{
+			string url = p[3] + "?product=" + Uri.EscapeDataString(p[0]) + "&player=" + Uri.EscapeDataString(p[1]) + "&payment=" + Uri.EscapeDataString(p[2]);
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				using (System.Net.Http.HttpClient http = new System.Net.Http.HttpClient())
+				{
+					Debug.Log("store: payment notice " + http.GetStringAsync(url).Result);
+				}
+			});
 		}
 
 		public T Call<T>(string methodName, params object[] args) { return default(T); }

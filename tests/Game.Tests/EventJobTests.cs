@@ -183,6 +183,75 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Empty(Exceptions());
 	}
 
+	/// <summary>
+	/// The paid path (jobs 39, 40), with the store set paid by the test: the month card bought from
+	/// its screen reaches the server as the store's payment notice, which credits diamonds, VIP and
+	/// the charge count; then the card's daily gift, the first top-up gift, a top-up milestone and
+	/// the growth plan.
+	/// </summary>
+	[Fact]
+	public void Job39_PaidTopUpCreditsAndPaysMonthCardFirstGiftAndMilestone()
+	{
+		EngineHost.SetPaid(true);
+		PlayerState role = InCity("Liu Zhang");
+		Tap("SanguoHome/YueKaButton");
+		Tap("SanguoHome/UI_camera/UiYueKa(Clone)/BtnBuyYueKa");
+		Until(() => Host.Find("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell3") != null);
+		Tap("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell3");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "400");
+		Until(() => SanguoPlayer.instance.chargeCount == 300 && Label("SanguoHome/topLeftWidget/VIPLabel") == "2");
+		Assert.Empty(role.Payments);
+		Assert.True(SanguoPlayer.isBuyedYueKa());
+
+		// The month card's gift, once a day.
+		Tap("SanguoHome/YueKaButton");
+		Tap("SanguoHome/UI_camera/UiYueKa(Clone)/BtnGetAward");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "500");
+		Assert.True(role.YuekaAward);
+
+		// The first top-up gift, then today's top-up milestone of 300.
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Tap("RunActivityPanel/tagRoot/RunActivityTag3");
+		Tap("RunActivityPanel/ActivityTopupWidget/btnGetAward");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "600");
+		Tap("RunActivityPanel/tagRoot/RunActivityTag13");
+		Tap("RunActivityPanel/ActivityTodayCZ/ContinueScrollRoot/ContinueItem(Clone)[1]/btn_lingqu");
+		Until(() => role.MilestonesTaken[47].Contains(1));
+
+		// A second top-up (980 and 120 more) pays for the growth plan, whose first tier is taken.
+		Tap("SanguoHome/RechargeButton");
+		Until(() => Host.Find("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell2") != null);
+		Tap("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell2");
+		Until(() => role.Diamond >= 1000 && SanguoPlayer.instance.diamond == role.Diamond);
+		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
+		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Host.Find("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu") != null && role.GrowthBought);
+		Tap("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu");
+		Until(() => role.GrowthTaken.Contains(1));
+		Assert.Equal(1280, role.ChargeCount);
+		Assert.Empty(Exceptions());
+	}
+
+	/// <summary>The month packs (activity 18) open from the city's top-left button once the activity
+	/// panel listed the timed activities; a pack is bought for its diamonds.</summary>
+	[Fact]
+	public void Job39_MonthPackIsBoughtForDiamonds()
+	{
+		PlayerState role = InCity("Liu Yan");
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Host.Find("SanguoHome/topLeftWidget/XGActivity/XGButtonSprite") != null);
+		Tap("RunActivityPanel/backButton");
+		Tap("SanguoHome/topLeftWidget/XGActivity/XGButtonSprite");
+		Until(() => Label("SanguoHome/LimitMonthBuyActivityScript/RootNode/ViewCell(Clone)/NameLabel") == "[94E134]Enchant Stone[-]");
+		Tap("SanguoHome/LimitMonthBuyActivityScript/RootNode/ViewCell(Clone)/BuyButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "40");
+		Assert.Equal(11, role.Items.Find(i => i.Sid == 105).Num);
+		Assert.Equal(1, role.Daily[DailyState.MONTH_LIMIT_GIFT_VALUE]);
+		Assert.Empty(Exceptions());
+	}
+
 	[Fact]
 	public void Job40_TopUpAndSpendingMilestonesGiveTheirTiers()
 	{
@@ -259,6 +328,29 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 0 }, role.SevenDayTaken.ToArray());
 		Assert.Equal(new[] { 0 }, role.StageGiftsTaken.ToArray());
 		Assert.Equal(new[] { 0 }, role.StarGiftsTaken.ToArray());
+		Assert.Empty(Exceptions());
+	}
+
+	/// <summary>The carnival of a role made today: day 1's goal (a hero led) pays, and the newcomer
+	/// pack (VIP 1) is bought.</summary>
+	[Fact]
+	public void Job41_CarnivalGoalIsClaimedAndNewcomerPackBought()
+	{
+		PlayerState role = InCity("Yuan Shu", r => r.Vip = 1);
+		Tap("SanguoHome/HuoDongButton");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
+		Until(() => Host.Find("RunActivityPanel/tagRoot/RunActivityTag16") != null && ActivityCarnival.instance.m_achievementList.Count > 0);
+		Tap("RunActivityPanel/tagRoot/RunActivityTag16");
+		Until(() => Label("RunActivityPanel/ActivityCarnival/CarnivalScrollRoot/CarnivalItem(Clone)/label_rwTitle") == "Lead your first hero");
+		Tap("RunActivityPanel/ActivityCarnival/CarnivalScrollRoot/CarnivalItem(Clone)/btn_lingqu");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,500");
+		Assert.Contains(801, role.AchievementsClaimed);
+
+		Tap("RunActivityPanel/ActivityCarnival/BtnNewPlayerAward");
+		Tap("RunActivityPanel/ActivityCarnival/obj_BuyLB/BtnBuyLb");
+		Tap("SanguoHome/popupLayerCode/button2");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "150" && Label("SanguoHome/topMiddleWidget/jinbiLabel") == "13,500");
+		Until(() => Host.Find("RunActivityPanel/ActivityCarnival/obj_BuyLB/LabelBuyed") != null);
 		Assert.Empty(Exceptions());
 	}
 
