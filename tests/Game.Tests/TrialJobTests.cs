@@ -87,8 +87,6 @@ public class TrialJobTests : EngineTest, IDisposable
 		PlayerState founder = FoundGuild("Zhou Yu");
 		Tap("UiGuildMainUiWidget/skillButton");
 		Until(() => OnScreen("UIGuildSkillWidget") && Label("UIGuildSkillWidget/rootNode/cellObject(Clone)/jinduValue") == "0/100");
-		// The gold popup's hint (text 40394) is two parts split by '*'; until the texts hold it, one stands here.
-		if (LocalizationLoader.getNS(40394).IndexOf('*') < 0) LocalizationLoader.manager[40394] = "*";
 		// 1000 gold (the popup's default) give the skill 10 experience.
 		Tap("UIGuildSkillWidget/rootNode/cellObject(Clone)/button1");
 		Tap("UIGuildSkillWidget/upPopup/upButton");
