@@ -284,6 +284,7 @@ public static class TrialScenes
 		UIGuildCleanMineWidget mine = Root<UIGuildCleanMineWidget>("UIGuildCleanMineWidget");
 		mine.cellObject = Prefab("mineCell", prefab => prefab.AddComponent<CleanMinePrefab>());
 		mine.cellObjectRank = Prefab("mineRank", prefab => prefab.AddComponent<CleanMineRankPrefab>());
+		Button(mine, "backButton", mine, "OnClickBack");
 		UIGuildStoreWidget store = Root<UIGuildStoreWidget>("UIGuildStoreWidget");
 		store.cellObject = Prefab("guildShopCell", prefab =>
 		{
@@ -299,5 +300,9 @@ public static class TrialScenes
 		Template(Root<UIGuildPlayerListWidget>("UIGuildPlayerListWidget"), "PlayerGridItem");
 		Template(Root<UIGuildJoinRequesListWidget>("UIGuildJoinRequesListWidget"), "PlayerGridItem");
 		Template(Root<UIGuildLogListWidget>("UIGuildLogListWidget"), "LogGridItem");
+		// The other guilds: a page (10 guilds) of slots that the screen fills.
+		UIGuildOtherGuildWidget other = Root<UIGuildOtherGuildWidget>("UIGuildOtherGuildWidget");
+		other.OtherGridRoot = Child(other, "OtherGridRoot");
+		Children<GuildJoinItemInfo>(other.OtherGridRoot.transform, "OtherGridItem", 10);
 	}
 }

@@ -438,17 +438,17 @@ public class UIGuildLevelWidget : MonoBehaviour {
 		if(m_currentBuildType == 0)
 		{
 		   	SanguoPlayer.instance.isGuildLevelBuildedSimple = true; 
-			UiGuildMainUiWidget.instance.m_guildInfo.m_contribution +=  (contribution0 +contribution) ;
+			UiGuildMainUiWidget.instance.m_guildInfo.m_contribution += contribution;
 		}
 		else if(m_currentBuildType == 1)
 		{
 			SanguoPlayer.instance.isGuildLevelBuildedSpecial = true; 
-			UiGuildMainUiWidget.instance.m_guildInfo.m_contribution +=  (contribution1 +contribution) ;
+			UiGuildMainUiWidget.instance.m_guildInfo.m_contribution += contribution;
 		}
 		else
 		{
 			SanguoPlayer.instance.isGuildLevelBuildedSuper = true;
-			UiGuildMainUiWidget.instance.m_guildInfo.m_contribution += (contribution2 + contribution);
+			UiGuildMainUiWidget.instance.m_guildInfo.m_contribution += contribution;
 		}
 			//刷新帮会界面
 		GuildInfo info = UiGuildMainUiWidget.instance.m_guildInfo;

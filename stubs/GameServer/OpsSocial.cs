@@ -28,7 +28,7 @@ namespace GameServer
 	public class SocialState
 	{
 		/// <summary>
-		/// Set once the welcome mail (and the server-held role's friend request) were given.
+		/// Set once the welcome mails (and the server-held role's friendship) were given.
 		/// </summary>
 		public bool Welcomed;
 		public List<Mail> Mails = new List<Mail>();
@@ -82,11 +82,12 @@ namespace GameServer
 	public partial class Ops
 	{
 		/// <summary>
-		/// The role the server holds itself (no client plays it): it greets every new role with a
-		/// friend request and takes every request made to it.
+		/// The role the server holds itself (no client plays it): a friend of every new role, it
+		/// takes every request made to it and leads a guild.
 		/// </summary>
 		public const string SocialBotUser = "server-friend";
 		public const string SocialBotName = "Sun Quan";
+		public const string SocialBotGuild = "Kingdom of Wu";
 
 		/// <summary>
 		/// Free recruits per kind (gold, diamond, super diamond) and the wait after each.
@@ -160,9 +161,9 @@ namespace GameServer
 		public const int ERR_SOCIAL = 40;
 
 		/// <summary>
-		/// After a sign-in reply with the role's state: a new role first gets its welcome mail and
-		/// the server-held role's friend request; then the mailbox and the waiting friend requests
-		/// come as pushes (kinds 6 and 7), once per connection.
+		/// After a sign-in reply with the role's state: a new role first gets its welcome mails and
+		/// the server-held role as a friend; then the mailbox, the waiting friend requests and the
+		/// server's notices come as pushes (kinds 6, 7, 9 and 10), once per connection.
 		/// </summary>
 		void SocialAfterSignIn(Session s, int port)
 		{
@@ -180,8 +181,18 @@ namespace GameServer
 						Title = "Welcome", Content = "Welcome to the Three Kingdoms! Here is a gift for the road.",
 						HasReward = true, Gold = 5000, Diamond = 50,
 					});
+					role.Social.Mails.Add(new Mail
+					{
+						Id = PlayerState.NewId(), Type = 1, From = SocialBotName, Time = SocialNow() - 1,
+						Title = "Guild news", Content = "My guild welcomes new members. Look for it in the guild list!",
+					});
+					// The server-held role is a friend from the day before, with its stamina gift waiting.
 					PlayerState bot = SocialBot();
-					if (bot != role && !role.Social.Friends.Contains(bot.Id) && !role.Social.Requests.Contains(bot.Id)) role.Social.Requests.Add(bot.Id);
+					if (bot != role && !role.Social.Friends.Contains(bot.Id))
+					{
+						SocialBefriend(role, bot);
+						role.Social.FriendSince[bot.Id] = bot.Social.FriendSince[role.Id] = SocialNow() - 86400;
+					}
 				}
 				foreach (Mail m in role.Social.Mails)
 				{
@@ -195,6 +206,13 @@ namespace GameServer
 					if (from == null) continue;
 					MsgWriter w = new MsgWriter().Short(7);
 					SocialWriteFriend(w, from, 0);
+					s.Send(Frame.Broadcast(w.ToArray()));
+				}
+				foreach (string[] texts in new[] { server.Marquee, server.DropDown })
+				{
+					if (texts.Length == 0) continue;
+					MsgWriter w = new MsgWriter().Short(texts == server.Marquee ? 9 : 10).Byte(texts.Length);
+					foreach (string t in texts) w.Str(t);
 					s.Send(Frame.Broadcast(w.ToArray()));
 				}
 			}
@@ -235,6 +253,9 @@ namespace GameServer
 				a.Role = PlayerState.Create(SocialBotName, server.Data, null);
 				a.Role.Level = 5;
 				a.Role.Social.Welcomed = true;
+				Guild g = new Guild { Id = PlayerState.NewId(), Name = SocialBotGuild, Notice = "Sun Quan's guild welcomes every lord." };
+				Guilds.Add(g);
+				AddMember(g, a.Role, 3);
 			}
 			return a.Role;
 		}

@@ -314,6 +314,7 @@ namespace GameServer
 					if (self == null || self.Contribution < cost) return ERR_GUILD;
 					self.Contribution -= cost;
 					role.Daily[22] = self.Contribution;
+					SocialPushDaily(role, 22);
 					shop = GuildShopOf(role, true);
 					WriteGuildShop(w, sub, shop);
 					return OK;
@@ -328,6 +329,7 @@ namespace GameServer
 					if (self.Contribution < good[3]) return ERR_GUILD;
 					self.Contribution -= good[3];
 					role.Daily[22] = self.Contribution;
+					SocialPushDaily(role, 22);
 					shop.Bought.Add(index);
 					PushItems(role, new List<Item> { Give(role, good[0], good[4], good[1]) });
 					w.Byte(sub);
@@ -1424,7 +1426,7 @@ namespace GameServer
 		/// <summary>
 		/// A guild build of the day (0 gold, 1 diamonds, 2 diamonds for VIPs), with the costs and
 		/// gains UIGuildLevelWidget shows: guild exp and the member's contribution. Reply: sub,
-		/// level, exp, exp of the level, exp added, cost, contribution added beyond the base.
+		/// level, exp, exp of the level, exp added, cost, contribution added.
 		/// </summary>
 		int GuildBuild(PlayerState role, int sub, int type, MsgWriter w)
 		{
@@ -1456,7 +1458,8 @@ namespace GameServer
 			self.TodayContribution += contribution[type];
 			role.Daily[22] = self.Contribution;
 			TrialPushNumbers(role);
-			w.Byte(sub).Int(g.Level).Long(g.Exp).Long(GuildLevelExp(g.Level)).Int(exp[type]).Int(cost[type]).Int(0);
+			SocialPushDaily(role, 22);
+			w.Byte(sub).Int(g.Level).Long(g.Exp).Long(GuildLevelExp(g.Level)).Int(exp[type]).Int(cost[type]).Int(contribution[type]);
 			return OK;
 		}
 
@@ -1562,6 +1565,7 @@ namespace GameServer
 		/// </summary>
 		void WriteGuildPage(MsgWriter w, int sub, PlayerState role, int page, string key = "")
 		{
+			SocialBot(); // its guild is there from the start
 			List<Guild> found = Guilds.FindAll(g => g.Name.Contains(key));
 			const int size = 10;
 			int pages = Math.Max(1, (found.Count + size - 1) / size);

@@ -44,7 +44,12 @@ namespace GameServer
 		public string ForceVersion = "1.0.0";
 		public int ServerId = 1;
 		public string ServerName = "127.0.0.1";
-		public string NoticeText = string.Empty;
+		public string NoticeText = "Welcome to the Three Kingdoms, lord! New heroes join the tavern this week.";
+		/// <summary>
+		/// Server notices pushed after each sign-in: the marquee (4444 kind 9) and the drop-down (kind 10).
+		/// </summary>
+		public string[] Marquee = { "The arena season ends on Sunday night." };
+		public string[] DropDown = { "Double gold in the gold mine today." };
 		/// <summary>
 		/// Hero sids a new role starts with; null: the first hero of HeroTemplate.
 		/// </summary>
@@ -85,6 +90,8 @@ namespace GameServer
 		readonly List<TcpClient> clients = new List<TcpClient>();
 		volatile bool running;
 		Ops ops;
+		/// <summary>The game port's state beyond the accounts (guilds).</summary>
+		public Ops Ops { get { return ops; } }
 
 		/// <summary>
 		/// Builds data.zip and hot.zip and opens both ports on 127.0.0.1 (0 picks a free port).

@@ -45,21 +45,13 @@ public class CityJobTests : ServerTest
 			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("CityScenes")).ToArray();
 	}
 
-	/// <summary>A 4444 push: its kind, then a byte count of texts.</summary>
-	static byte[] Texts(int kind, string text)
-	{
-		return new MsgWriter().Short(kind).Byte(1).Str(text).ToArray();
-	}
-
 	[Fact]
 	public void Job3_ServerNoticesScrollInTheMarqueeAndDropDown()
 	{
-		PlayerState role = InCity("Sima Yi");
-		server.Broadcast(role, Texts(9, "The arena season ends tonight."));
-		Until(() => Shown("The arena season ends tonight."));
+		InCity("Sima Yi");
+		Until(() => Shown(server.Marquee[0]));
 		Assert.Equal("Notice", Label("SanguoHome/UI_camera/UImarquee(Clone)/LabelTitle"));
-		server.Broadcast(role, Texts(10, "Double gold in the mine today."));
-		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Double gold in the mine today.");
+		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == server.DropDown[0]);
 		Assert.Empty(Exceptions());
 	}
 

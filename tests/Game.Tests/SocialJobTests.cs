@@ -78,48 +78,45 @@ public class SocialJobTests : ServerTest
 	}
 
 	[Fact]
-	public void Job22_WelcomeMailRewardIsClaimedFromTheMailbox()
+	public void Job22_WelcomeMailRewardIsClaimedAndALetterIsRead()
 	{
 		PlayerState role = InCity("Sun Ce");
 		Tap("SanguoHome/mailButton");
 		Until(() => Label("MailSystemPanel/rootNode/MailCellButton_0/titleLabel") == "Welcome");
-		Assert.Equal("1/50", Label("MailSystemPanel/numberLabel"));
+		Assert.Equal("2/50", Label("MailSystemPanel/numberLabel"));
 		Tap("MailSystemPanel/rootNode/MailCellButton_0");
-		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "15,000" && Label("MailSystemPanel/numberLabel") == "0/50");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "15,000" && Label("MailSystemPanel/numberLabel") == "1/50");
 		Assert.Equal("150", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
 		Assert.True(Shown("AwardPopupPanel/midNode/awardCellPrefab(Clone)/numberLabel: 5000"));
-		Assert.Empty(role.Social.Mails);
+		Assert.Single(role.Social.Mails);
+		// A mail without reward opens in the reading screen.
+		Tap("MailSystemPanel/rootNode/MailCellButton_0");
+		Until(() => Label("MailReadPanel/titleLabel") == "Guild news");
 		Assert.Empty(Exceptions());
 	}
 
 	[Fact]
 	public void Job23_FriendsSendAndClaimStaminaAndTakeARequest()
 	{
-		// An older friend (since yesterday, so stamina may go to him) and the server-held role's request.
-		PlayerState old = PlayerState.Create("Gan Ning", server.Data, null);
-		old.Social.Welcomed = true;
-		string oldUser = "social-old-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		server.Accounts[oldUser] = new Account { User = oldUser, Role = old };
-		int yesterday = (int)Server.Clock.ToUnixTimeSeconds() - 86400;
-		PlayerState role = InCity("Zhou Yu", r =>
-		{
-			r.Social.Friends.Add(old.Id);
-			r.Social.FriendSince[old.Id] = yesterday;
-			old.Social.Friends.Add(r.Id);
-			old.Social.FriendSince[r.Id] = yesterday;
-		});
+		// The server-held role is a friend since yesterday (so stamina may go to him); another role asks.
+		PlayerState asking = PlayerState.Create("Gan Ning", server.Data, null);
+		asking.Social.Welcomed = true;
+		string askingUser = "social-ask-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		server.Accounts[askingUser] = new Account { User = askingUser, Role = asking };
+		PlayerState role = InCity("Zhou Yu", r => r.Social.Requests.Add(asking.Id));
+		PlayerState bot = server.Accounts[Ops.SocialBotUser].Role;
 		Tap("SanguoHome/friendButton");
-		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == "Gan Ning" && Label("FriendSystemPanel/friendNumber") == "1/30");
+		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialBotName && Label("FriendSystemPanel/friendNumber") == "1/30");
 		Tap("FriendSystemPanel/yijianzsObj");
-		Until(() => old.Social.GiftsReceived.ContainsKey(role.Id) && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1") == null);
+		Until(() => bot.Social.GiftsReceived.ContainsKey(role.Id) && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1") == null);
 
 		Tap("FriendSystemPanel/page2Button");
-		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialBotName);
+		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == "Gan Ning");
 		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1");
 		Until(() => SanguoPlayer.instance.friendArray.Count == 2 && Label("FriendSystemPanel/friendNumber") == "0/30");
 		Tap("FriendSystemPanel/TopComPrefab/TopComBack");
 
-		// Reopened, the list comes from the server with the new friend's waiting gift.
+		// Reopened, the list comes from the server with the old friend's waiting gift.
 		Tap("SanguoHome/friendButton");
 		Until(() => Label("FriendSystemPanel/friendNumber") == "2/30" && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button2") != null);
 		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button2");

@@ -92,6 +92,9 @@ public class StartTests : ServerTest
 		server.Accounts[user] = new Account { User = user, Role = role };
 		Launch(user);
 		UpdateData();
+		// The server's welcome notice shows over the login screen.
+		Assert.Equal(Vector3.zero, Host.Find("ObjWelcome").transform.localPosition);
+		Assert.Equal(server.NoticeText, Label("ObjWelcome/LabelWIner"));
 
 		Tap("LoginPanel/loginButton");
 		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,345");

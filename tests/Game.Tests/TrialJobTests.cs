@@ -115,6 +115,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Tap(Host.PathOf(PopupLayer.instance.button2));
 		Until(() => Label("UIGuildLevelWidget/LabelLevelExpPercent") == "100/1000");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "30,000");
+		Until(() => PopupLayer.instance.contentLabel.text == "Guild exp +100, contribution +10, cost 20000.");
 		Assert.Equal(30000, role.Gold);
 		Assert.True(SanguoPlayer.instance.isGuildLevelBuildedSimple);
 		Tap("UIGuildLevelWidget/btnClose");
@@ -124,11 +125,12 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => OnScreen("UIGuildStoreWidget") && Host.Find("UIGuildStoreWidget/rootNode/guildShopCell(Clone)") != null);
 		Assert.Equal("Enchant Stone", Label("UIGuildStoreWidget/rootNode/guildShopCell(Clone)/nameLabel"));
 		Assert.Equal("10", Label("UIGuildStoreWidget/rootNode/guildShopCell(Clone)/moneyValue"));
+		Assert.Equal("10", Label("UIGuildStoreWidget/guildHonorLabel"));
 		Tap("UIGuildStoreWidget/rootNode/guildShopCell(Clone)");
 		Until(() => Label("ArenaShopPopup/nameLabel") == "Enchant Stone");
 		Tap("ArenaShopPopup/buyButton");
 		Until(() => SanguoPlayer.instance.getItemTotalOnSid(105) == stones + 5);
-		Until(() => Label("UiGuildMainUiWidget/LabelContributionMU") == "0");
+		Until(() => Label("UiGuildMainUiWidget/LabelContributionMU") == "0" && Label("UIGuildStoreWidget/guildHonorLabel") == "0");
 		Assert.Equal("Sold Out", Label("UIGuildStoreWidget/rootNode/guildShopCell(Clone)/nameLabel"));
 		Assert.Equal(stones + 5, role.Items.Find(i => i.Sid == 105).Num);
 		Tap("UIGuildStoreWidget/backButton");
@@ -418,17 +420,13 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job26_FoundAGuildAnotherJoinsSeesMembersAndLogThenLeaves()
+	public void Job26_JoinSunQuansGuildSeeMembersLogOtherGuildsLeaveAndARequestWaits()
 	{
-		PlayerState founder = FoundGuild("Sun Quan");
-		string guild = "Guild " + founder.Id;
-		Assert.Equal("Members  1/20", Label("UiGuildMainUiWidget/LabelGuildPlayerNumMU"));
-		Assert.Equal(founder.GuildId, SanguoPlayer.instance.guildID);
-
 		PlayerState member = InCity("Lu Meng");
-		JoinGuild(guild);
-		Assert.Equal("Members  2/20", Label("UiGuildMainUiWidget/LabelGuildPlayerNumMU"));
-		Assert.Equal(founder.GuildId, member.GuildId);
+		JoinGuild(Ops.SocialBotGuild);
+		PlayerState leader = server.Accounts[Ops.SocialBotUser].Role;
+		Assert.Equal(leader.GuildId, member.GuildId);
+		Assert.Equal(leader.GuildId, SanguoPlayer.instance.guildID);
 
 		Tap("UiGuildMainUiWidget/memberButton");
 		Until(() => OnScreen("UIGuildPlayerListWidget") && Host.Find("UIGuildPlayerListWidget/PlayerGridRoot/PlayerGridItem(Clone)") != null);
@@ -443,10 +441,31 @@ public class TrialJobTests : EngineTest, IDisposable
 		Tap("UIGuildLogListWidget/btnClose");
 
 		Until(() => OnScreen("UiGuildMainUiWidget"));
+		Tap("UiGuildMainUiWidget/otherGuildButton");
+		Until(() => OnScreen("UIGuildOtherGuildWidget") && Shown("OtherGridItem0/LabelGuildName: " + Ops.SocialBotGuild));
+		Tap("UIGuildOtherGuildWidget/BtnClose");
+
+		Until(() => OnScreen("UiGuildMainUiWidget"));
 		Tap("UiGuildMainUiWidget/exitButton");
 		Until(() => OnScreen("UiGuildObjJoinOrCreat"));
 		Assert.Equal(0, member.GuildId);
 		Assert.Equal(0, SanguoPlayer.instance.guildID);
+
+		// While requests wait for the leader, one shows on the leader's side.
+		Guild wu = server.Ops.Guilds.Find(g => g.Id == leader.GuildId);
+		wu.RequestType = 0;
+		Tap("UiGuildObjJoinOrCreat/searchButton");
+		Until(() => Label("UiGuildObjJoinOrCreat/GuildGridRoot/GuildGridItem(Clone)/LabelGuildName") == Ops.SocialBotGuild);
+		Tap("UiGuildObjJoinOrCreat/GuildGridRoot/GuildGridItem(Clone)/btnSureToJoin");
+		Until(() => wu.Requests.Contains(member));
+		SceneKit.InCity(server, "trial-", leader, Ops.SocialBotName, false, Until, Tap);
+		Tap("SanguoHome/guildButton");
+		Until(() => OnScreen("UiGuildMainUiWidget"));
+		Tap("UiGuildMainUiWidget/BtnRequestList");
+		Until(() => OnScreen("UIGuildJoinRequesListWidget") && Shown("/PlayerGridItem(Clone)/LabelPlayerName: Lu Meng"));
+		wu.RequestType = 1;
 		NoExceptions();
 	}
+
+	static bool Shown(string text) { return Host.Screen().Any(l => l.Contains(text)); }
 }
