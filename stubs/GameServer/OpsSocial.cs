@@ -333,7 +333,10 @@ namespace GameServer
 		/// <summary>
 		/// returnRankData: sub, whether this role gave its like today, a long more on the like
 		/// boards and one on the hero board, a long, byte n rows (name, icon hero sid, value, likes).
-		/// The stand-in ranks roles by level (1) and by likes (1024); other boards hold no rows.
+		/// The role boards rank every role: level (1), power (2), arena place (4, first place
+		/// first), arena power (8), stars (16), stages cleared (32), bandits killed (64), world boss
+		/// damage (128), likes (1024), quiz answers (8192); the guild boards every guild: level
+		/// (256), today's contribution (512), likes (2048). The hero board (4096) holds no rows.
 		/// </summary>
 		void SocialRank(PlayerState role, int sub, int type, MsgWriter w)
 		{
@@ -341,20 +344,73 @@ namespace GameServer
 			if (type == 1024 || type == 2048) w.Long(0);
 			if (type == 4096) w.Long(0);
 			w.Long(0);
-			List<PlayerState> roles = new List<PlayerState>();
-			if (type == 1 || type == 1024)
+			SocialBot();
+			EnsureArenaRanks();
+			// name, icon, value, likes, order among equals
+			List<Tuple<string, int, int, int, long>> rows = new List<Tuple<string, int, int, int, long>>();
+			if (type == 256 || type == 512 || type == 2048)
 			{
-				SocialBot();
-				foreach (Account a in server.Accounts.Values)
+				foreach (Guild g in Guilds)
 				{
-					if (a.Role != null) roles.Add(a.Role);
+					int value = type == 256 ? g.Level : 0;
+					foreach (GuildMember m in g.Members) value += type == 512 ? m.TodayContribution : type == 2048 ? m.Role.Social.Likes : 0;
+					PlayerState leader = (g.Members.Find(m => m.Position == 3) ?? g.Members[0]).Role;
+					rows.Add(Tuple.Create(g.Name, SocialCaptainSid(leader), value, 0, g.Id));
 				}
 			}
-			Func<PlayerState, int> value = p => type == 1 ? p.Level : p.Social.Likes;
-			roles.Sort((a, b) => a == b ? 0 : value(b) != value(a) ? value(b).CompareTo(value(a)) : a.Id.CompareTo(b.Id));
-			if (roles.Count > 50) roles.RemoveRange(50, roles.Count - 50);
-			w.Byte(roles.Count);
-			foreach (PlayerState p in roles) w.Str(p.Nickname).Int(SocialCaptainSid(p)).Int(value(p)).Int(p.Social.Likes);
+			else if (type != 4096)
+			{
+				foreach (Account a in server.Accounts.Values)
+				{
+					PlayerState p = a.Role;
+					if (p != null) rows.Add(Tuple.Create(p.Nickname, SocialCaptainSid(p), SocialRankValue(p, type), p.Social.Likes, p.Id));
+				}
+			}
+			int order = type == 4 ? -1 : 1;
+			rows.Sort((a, b) => a.Item3 != b.Item3 ? order * b.Item3.CompareTo(a.Item3) : a.Item5.CompareTo(b.Item5));
+			if (rows.Count > 50) rows.RemoveRange(50, rows.Count - 50);
+			w.Byte(rows.Count);
+			foreach (Tuple<string, int, int, int, long> row in rows) w.Str(row.Item1).Int(row.Item2).Int(row.Item3).Int(row.Item4);
+		}
+
+		int SocialRankValue(PlayerState p, int type)
+		{
+			switch (type)
+			{
+				case 1: return p.Level;
+				case 2:
+				{
+					List<long> ids = p.Teams.Count > p.DefaultTeam ? p.Teams[p.DefaultTeam] : new List<long>();
+					return TeamPower(p.Heroes.FindAll(h => ids.Contains(h.Id)));
+				}
+				case 4: return arenaRanks.IndexOf(p) + 1;
+				case 8: return TeamPower(ArenaTeam(p));
+				case 16:
+				{
+					int stars = 0;
+					foreach (StageState st in p.Stages) foreach (int star in st.Stars) stars += star;
+					return stars;
+				}
+				case 32: return p.Stages.FindAll(st => st.Played).Count;
+				case 64:
+				{
+					int killed = 0;
+					foreach (Invasion inv in invasions.Values) if (inv.Killed && inv.LastHurt == p.Nickname) killed++;
+					return killed;
+				}
+				case 128:
+				{
+					BossFighter f = TheBoss().Fighters.Find(x => x.Role == p);
+					return f == null ? 0 : f.Hurt;
+				}
+				case 8192:
+				{
+					int right;
+					p.Daily.TryGetValue(QuizTotalRight, out right);
+					return right;
+				}
+			}
+			return p.Social.Likes;
 		}
 		#endregion
 

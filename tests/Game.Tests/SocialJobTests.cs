@@ -156,6 +156,24 @@ public class SocialJobTests : ServerTest
 		Until(() => Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/zanLanel") == "1");
 		Assert.Equal(1, role.Social.Likes);
 		Assert.True(AllRankPanel.instance.IsPraise);
+
+		// Every other board lists rows from the server's state: each tab, then its sub-tabs.
+		const string tab = "AllRankPanel/rootNodePage/AllRankPagePrefab(Clone)", row = "/AllRankPrefab(Clone)/";
+		string[][] boards =
+		{
+			new[] { tab + "[0]", "Level", "valueLabel: Level:40" }, new[] { "AllRankPanel/rankPage2", "Power", "valueLabel: Power:" },
+			new[] { tab + "[1]", "Player Likes", "valueLabel: Likes:1" }, new[] { "AllRankPanel/rankPage2", "Guild Likes", "nameLabel: " + Ops.SocialBotGuild },
+			new[] { tab + "[2]", "Arena", "nameLabel: Ma Teng" }, new[] { "AllRankPanel/rankPage2", "Arena Power", "valueLabel: Power:" },
+			new[] { tab + "[3]", "Stars", "valueLabel: Stars:" }, new[] { "AllRankPanel/rankPage2", "Progress", "valueLabel: Progress:" },
+			new[] { "AllRankPanel/rankPage3", "Bandits", "valueLabel: Bandits:" },
+			new[] { tab + "[4]", "Quiz", "valueLabel: Score:" }, new[] { "AllRankPanel/rankPage2", "World Boss", "valueLabel: Damage:" },
+			new[] { tab + "[5]", "Guild Level", "valueLabel: Guild Level:" }, new[] { "AllRankPanel/rankPage2", "Contribution", "valueLabel: Today's Contribution:" },
+		};
+		foreach (string[] board in boards)
+		{
+			Tap(board[0]);
+			Until(() => Label("AllRankPanel/rankNameLabel") == board[1] + " Ranking" && Shown(row + board[2]));
+		}
 		Assert.Empty(Exceptions());
 	}
 
