@@ -480,7 +480,10 @@ public class SanguoPlayer
 				{
 					ArrayList outEquips;
 					SanguoHero hero = message.ReadHero(true, out outEquips);
-					heroList[hero.id] = hero;
+					// A hero already held keeps its object (the open screens show it): the new values are copied in.
+					SanguoHero held;
+					if (heroList.TryGetValue(hero.id, out held)) held.cloneBy(hero);
+					else heroList[hero.id] = hero;
 					ForceRegister.getForceForHeroByID(hero.id, true);
 				}
 				forceExecuteHeroCallbackList();

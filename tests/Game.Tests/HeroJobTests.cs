@@ -102,7 +102,11 @@ public class HeroJobTests : ServerTest
 		Tap("HeroFunctionWidget/upLvlWidget/uplvlButton");
 		// 2 books of 100 exp: 50 to level 2, 100 to level 3, 50 of 200 into level 3.
 		long liuBei = HeroOf(role, 1).Id;
+		string hp = Label("HeroFunctionWidget/hpValue");
 		Until(() => SanguoPlayer.instance.getHero(liuBei).level == 3);
+		// The open hero page shows the new level and HP at once.
+		Until(() => Label("HeroFunctionWidget/lvlNumber") == "Lv 3[-]");
+		Assert.NotEqual(hp, Label("HeroFunctionWidget/hpValue"));
 		Assert.Equal("Lv.3", Label("HeroFunctionWidget/upLvlWidget/lvlLabel"));
 		Assert.Equal("1", Label("HeroFunctionWidget/upLvlWidget/numberLabel"));
 		Assert.Equal(3, HeroOf(role, 1).Level);
