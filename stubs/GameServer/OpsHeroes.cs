@@ -402,12 +402,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Heroes out of every team, not the captain and wearing nothing are broken down for
-		/// gold (1000 a quality step).
+		/// Heroes out of every team, not the captain and wearing nothing are broken down for what
+		/// FenjiePanel's preview lists (those the data holds): gold (1000 a quality step), an
+		/// awakening stone (111) a star and an exp book (23001) a level.
 		/// </summary>
 		int HeroDecompose(PlayerState role, int sub, List<long> ids, MsgWriter w)
 		{
 			int gold = 0;
+			Dictionary<int, int> items = new Dictionary<int, int> { { 111, 0 }, { 23001, 0 } };
 			List<Hero> gone = new List<Hero>();
 			foreach (long id in ids)
 			{
@@ -415,22 +417,22 @@ namespace GameServer
 				if (h == null || h.Id == role.CaptainId || role.Teams.Any(t => t.Contains(id)) || h.Equip.Any(e => e != null)) return ERR_HERO;
 				gone.Add(h);
 				gold += 1000 * HeroInt("HeroTemplate", h.Sid, "quality", 1);
+				items[111] += h.Star;
+				items[23001] += h.Level;
 			}
 			foreach (Hero h in gone) role.Heroes.Remove(h);
-			role.Gold += gold;
-			HeroPushNumbers(role);
-			HeroPushRemoved(role, ids);
-			w.Byte(sub);
-			PlayerState.WriteReward(w, gold, 0);
+			HeroPayDecompose(role, sub, ids, gold, items, w);
 			return OK;
 		}
 
 		/// <summary>
-		/// Equipment nobody wears is broken down for its sell price in gold.
+		/// Equipment nobody wears is broken down for what the preview lists (those the data holds):
+		/// its sell price in gold and an enchant stone (105), one more each enhance level.
 		/// </summary>
 		int HeroDecomposeEquip(PlayerState role, int sub, List<long> ids, MsgWriter w)
 		{
 			int gold = 0;
+			Dictionary<int, int> items = new Dictionary<int, int> { { 110, 0 }, { 105, 0 } };
 			List<Item> gone = new List<Item>();
 			foreach (long id in ids)
 			{
@@ -438,14 +440,34 @@ namespace GameServer
 				if (e == null || e.RawType != 3 || role.Heroes.Any(h => h.Equip.Contains(e))) return ERR_HERO;
 				gone.Add(e);
 				gold += HeroInt("EquipTemplate", e.Sid, "sellPrice", 0);
+				items[105] += e.Level + 1;
 			}
 			foreach (Item e in gone) role.Items.Remove(e);
+			HeroPayDecompose(role, sub, ids, gold, items, w);
+			return OK;
+		}
+
+		/// <summary>
+		/// Pays the gold and the items (by sid) the data holds; the reply: sub, the reward.
+		/// </summary>
+		void HeroPayDecompose(PlayerState role, int sub, List<long> ids, int gold, Dictionary<int, int> items, MsgWriter w)
+		{
 			role.Gold += gold;
+			List<Item> changed = new List<Item>();
+			List<int> paid = new List<int>();
+			foreach (KeyValuePair<int, int> kv in items)
+			{
+				int kind = server.Data.Rows("MaterialTemplate").ContainsKey(kv.Key) ? 1 : server.Data.Rows("ExpMaterialTemplate").ContainsKey(kv.Key) ? 7 : 0;
+				if (kind == 0 || kv.Value <= 0) continue;
+				changed.Add(Give(role, kv.Key, kind, kv.Value));
+				paid.Add(kv.Key);
+				paid.Add(kv.Value);
+			}
 			HeroPushNumbers(role);
 			HeroPushRemoved(role, ids);
+			PushItems(role, changed);
 			w.Byte(sub);
-			PlayerState.WriteReward(w, gold, 0);
-			return OK;
+			PlayerState.WriteReward(w, gold, 0, paid);
 		}
 
 		/// <summary>

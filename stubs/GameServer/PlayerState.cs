@@ -431,13 +431,15 @@ namespace GameServer
 
 		/// <summary>
 		/// A reward in ReadReward's layout: an unused int, gold, diamonds, then the other amounts
-		/// at 0 and empty id lists.
+		/// at 0, the items (sid, count pairs) and empty id lists.
 		/// </summary>
-		public static void WriteReward(MsgWriter w, int gold, int diamond)
+		public static void WriteReward(MsgWriter w, int gold, int diamond, List<int> items = null)
 		{
 			w.Int(0).Int(gold).Int(diamond);
 			for (int i = 0; i < 8; i++) w.Int(0);
-			w.Byte(0).Int(0).Byte(0).Byte(0);
+			w.Byte(0).Int(items == null ? 0 : items.Count);
+			if (items != null) foreach (int v in items) w.Int(v);
+			w.Byte(0).Byte(0);
 		}
 	}
 }

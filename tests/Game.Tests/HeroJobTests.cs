@@ -201,6 +201,8 @@ public class HeroJobTests : ServerTest
 	public void Job16_DecomposeAHeroAndSynthesizeMaterial()
 	{
 		PlayerState role = InCity("Liu Bei");
+		ServerHero guanYu = HeroOf(role, 2);
+		int stones = Count(role, 111) + guanYu.Star, books = Count(role, 23001) + guanYu.Level;
 		Tap("SanguoHome/main_Fenjie");
 		Tap("SanguoHome/fenjiePanel/autoAddButton");
 		Until(() => Host.Find("SanguoHome/fenjiePanel/addBox0/squad_hero_2") != null);
@@ -208,6 +210,9 @@ public class HeroJobTests : ServerTest
 		Until(() => role.Heroes.Count == 1);
 		Until(() => !SanguoPlayer.instance.heroList.Values.Any(h => h.sid == 2));
 		Assert.Equal(12000, role.Gold);
+		// The previewed items come too: an awakening stone a star, an exp book a level.
+		Until(() => SanguoPlayer.instance.getItemTotalOnSid(111) == stones && SanguoPlayer.instance.getItemTotalOnSid(23001) == books);
+		Assert.Equal(stones, Count(role, 111));
 
 		Tap("SanguoHome/fenjiePanel/hechengPageButton");
 		Until(() => Host.Find("SanguoHome/fenjiePanel/objHeCheng/HCScrollRoot/HcItem(Clone)/btnOneClickHc") != null);
