@@ -51,7 +51,9 @@ public static class CityScenes
 		AddCampaign(home.gameObject, prefabs);
 		Root<PlayerDetailsPanel>("PlayerDetailsPanel");
 		Root<SystemLanguagePanel>("SystemLanguagePanel");
-		Root<AwardPopupPanel>("AwardPopupPanel");
+		// The reward popup closes with a tap on it.
+		AwardPopupPanel award = Root<AwardPopupPanel>("AwardPopupPanel");
+		award.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(award, "OnBackClicked"));
 		// Job 44: the city's music, muted and unmuted by the settings' music switch.
 		GameObject music = Child(home.gameObject, "bgMusic");
 		music.AddComponent<AudioSource>();

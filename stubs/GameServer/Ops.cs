@@ -236,17 +236,22 @@ namespace GameServer
 					w.Bool(false);
 					return OK;
 				}
-				case 200904: // getTaskSubmit(short sid) -> returnTaskSubmit: sub, no reward, quests now open
+				case 200904: // getTaskSubmit(short sid) -> returnTaskSubmit: sub, the reward (100 gold a role level), quests now open
 				{
 					int sid = r.Short();
 					if (role.Tasks.RemoveAll(t => t[0] == sid) == 0) return ERR_TASK;
+					int gold = 100 * role.Level;
+					role.Gold += gold;
+					SocialPushNumbers(role);
 					List<int> open = new List<int>();
 					foreach (int next in server.Data.Rows("TaskTemplate").Keys)
 					{
 						if (next > sid) { open.Add(next); break; }
 					}
 					role.WaitingTasks.AddRange(open);
-					w.Byte(sub).Bool(false).Byte(open.Count);
+					w.Byte(sub).Bool(true);
+					PlayerState.WriteReward(w, gold, 0);
+					w.Byte(open.Count);
 					foreach (int next in open) w.Short(next);
 					return OK;
 				}

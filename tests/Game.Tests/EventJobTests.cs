@@ -51,6 +51,7 @@ public class EventJobTests : EngineTest, IDisposable
 	public void Job36_FirstQuestIsTakenTalkedThroughFinishedAndTheNextOneTaken()
 	{
 		PlayerState role = InCity("Liu Bei");
+		int gold = role.Gold;
 
 		// The first quest is taken on entry and its talk opens; its lines follow each other.
 		UntilTalk("L", "The town needs help, Liu Bei.");
@@ -63,6 +64,12 @@ public class EventJobTests : EngineTest, IDisposable
 		UntilTalk("R", "Well done. Take this for your trouble.");
 		Host.Wait(3);
 		Tap("SanguoHome/taskWidget/talkPanel");
+
+		// It pays (100 gold a level): the reward popup, closed with a tap.
+		Until(() => Host.Screen().Contains("AwardPopupPanel/midNode/awardCellPrefab(Clone)/numberLabel: " + role.Level * 100));
+		Assert.Equal(gold + role.Level * 100, role.Gold);
+		Host.Wait(2);
+		Tap("AwardPopupPanel");
 
 		// The quest it opened is taken: its talk, then its row sends the player to the tavern.
 		UntilTalk("R", "Come and see me at the tavern.");
