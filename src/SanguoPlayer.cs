@@ -443,7 +443,8 @@ public class SanguoPlayer
 	/// 8 an event by name (string), whose monitor callbacks run;
 	/// 9 marquee texts: byte n strings, scrolled across the main city (SanguoHome.marqueeList);
 	/// 10 drop-down notices: byte n strings (SanguoHome.xialaList);
-	/// 11 a chat line of another player (ReadChat), filed by SystemChatPanel.receiveChat.
+	/// 11 a chat line of another player (ReadChat), filed by SystemChatPanel.receiveChat;
+	/// 12 the activity points (int) after a daily mission is claimed.
 	/// </summary>
 	public void boardcastHandler(NetMessageModel message)
 	{
@@ -531,6 +532,10 @@ public class SanguoPlayer
 				break;
 			case 11:
 				SystemChatPanel.receiveChat(message.ReadChat());
+				break;
+			case 12:
+				activityValue = message.ReadInt();
+				forceExecuteStateCallbackList();
 				break;
 		}
 	}

@@ -162,6 +162,7 @@ namespace GameServer
 					if (m == null || m[2] != 1 || !server.Data.Rows("DayTask").TryGetValue(sid, out row)) return ERR_EVENT;
 					m[2] = 2;
 					role.ActivityValue += server.Data.Int(row, "ActiveValue", 0);
+					server.Broadcast(role, new MsgWriter().Short(12).Int(role.ActivityValue).ToArray()); // before the reply, which redraws the chests
 					w.Byte(sub);
 					GivePrize(role, server.Data.Int(row, "prizeSid", 0), w);
 					return OK;

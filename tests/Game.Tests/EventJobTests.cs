@@ -84,18 +84,19 @@ public class EventJobTests : EngineTest, IDisposable
 	[Fact]
 	public void Job37_DailyMissionChestAndAchievementAreClaimedForTheirRewards()
 	{
-		PlayerState role = InCity("Sun Quan", r => r.ActivityValue = 30);
+		PlayerState role = InCity("Sun Quan");
 		Tap("SanguoHome/RenwuChengjiuButton");
 		Until(() => Label("RenwuChengjiuPanel/obj_renwu/scrollRoot/Item(Clone)/label_rwTitle") == "Log in today");
-		Assert.Equal("30", Label("RenwuChengjiuPanel/LabelCurAcNum"));
+		Assert.Equal("0", Label("RenwuChengjiuPanel/LabelCurAcNum"));
 
-		// The done mission (listed first) is claimed: its gold, and its activity points on the server.
+		// The done mission (listed first) is claimed: its gold, and its activity points, pushed at once.
 		Tap("RenwuChengjiuPanel/obj_renwu/scrollRoot/Item(Clone)/btn_lingqu");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "10,500");
 		Assert.Equal(2, role.DailyMissions.Find(m => m[0] == 701)[2]);
-		Assert.Equal(60, role.ActivityValue);
+		Assert.Equal(30, role.ActivityValue);
+		Until(() => Label("RenwuChengjiuPanel/LabelCurAcNum") == "30");
 
-		// The first chest (30 points, reached at login) gives its gold.
+		// The first chest (30 points, reached without a new login) gives its gold.
 		Tap("RenwuChengjiuPanel/obj_renwu/BoxRoot/ObjACBtn(Clone)/box_ani/boxNode/btnNode/btnBox");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,500");
 		Assert.Equal(new[] { 30 }, role.ChestsTaken.ToArray());
