@@ -136,7 +136,17 @@ namespace GameServer
 			{
 				lock (server.sync)
 				{
+					PlayerState role = session.Role;
+					int diamonds = role == null ? 0 : role.Diamond;
 					status = Answer(session, port, r, w);
+					// Every diamond spent counts toward the spending milestones (daily state 3).
+					if (status == OK && role != null && role == session.Role && role.Diamond < diamonds)
+					{
+						int spent;
+						role.Daily.TryGetValue(3, out spent);
+						role.Daily[3] = spent + diamonds - role.Diamond;
+						SocialPushDaily(role, 3);
+					}
 				}
 			}
 			catch (EndOfStreamException)

@@ -291,10 +291,6 @@ namespace GameServer
 					if (role.GrowthBought || role.Vip < 2 || role.Diamond < GrowthPrice) return ERR_EVENT;
 					role.GrowthBought = true;
 					role.Diamond -= GrowthPrice;
-					int spent;
-					role.Daily.TryGetValue(3, out spent);
-					role.Daily[3] = spent + GrowthPrice;
-					PushDaily(role);
 					PushEventNumbers(role);
 					w.Byte(sub);
 					return OK;

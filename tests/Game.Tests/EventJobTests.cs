@@ -194,14 +194,20 @@ public class EventJobTests : EngineTest, IDisposable
 	[Fact]
 	public void Job40_TopUpAndSpendingMilestonesGiveTheirTiers()
 	{
-		// 60 diamonds topped up today and 100 in all before; a VIP 2 role with diamonds to spend.
+		// 60 diamonds topped up today and 100 in all, 60 spent; a role with diamonds to spend.
 		PlayerState role = InCity("Sun Ce", r =>
 		{
 			r.Daily[4] = 60;
 			r.Daily[2] = 100;
-			r.Vip = 2;
+			r.Daily[3] = 60;
 			r.Diamond = 1200;
 		});
+		// Diamonds spent on stamina count as spending too; then the role is VIP 2 (for the growth plan).
+		Tap("SanguoHome/topMiddleWidget/tiliObj/addButton");
+		Tap("SanguoHome/UI_camera/UiTiliAdd(Clone)/btnBuyTili");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "1150");
+		Assert.Equal(110, role.Daily[3]);
+		role.Vip = 2;
 		Tap("SanguoHome/HuoDongButton");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
 
@@ -219,17 +225,17 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 0 }, role.MilestonesTaken[47].ToArray());
 		Assert.Equal(new[] { 0 }, role.MilestonesTaken[49].ToArray());
 
-		// Spending 1000 diamonds on the growth plan reaches both spending tiers.
+		// With 1000 diamonds more on the growth plan, both spending tiers are reached.
 		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
 		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
 		Tap("SanguoHome/popupLayerCode/button2");
-		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "200");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "150");
 		Tap("RunActivityPanel/tagRoot/RunActivityTag15");
 		Tap("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "21,000");
 		Until(() => Host.Find("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu") != null);
 		Tap("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
-		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "260");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "210");
 		Assert.Equal(new[] { 0, 1 }, role.MilestonesTaken[51].ToArray());
 		Assert.Empty(Exceptions());
 	}
