@@ -117,6 +117,9 @@ public static class Scenes
 	static void BuildHome()
 	{
 		SanguoHome home = Root<SanguoHome>("SanguoHome");
+		// One message box: the object and its PopupLayer (the one PopupLayer.instance answers too).
+		home.popupLayerCode = Child<PopupLayer>(home, "popupLayerCode");
+		home.popupLayer = home.popupLayerCode.gameObject;
 		SystemSetPanel settings = Root<SystemSetPanel>("SystemSetPanel");
 		Child<UIButton>(home, "settingButton").onClick.Add(new EventDelegate(settings, "initWidget"));
 		AudioSourcePrefab sounds = Root<AudioSourcePrefab>("AudioSourcePrefab");

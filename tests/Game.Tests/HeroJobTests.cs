@@ -99,10 +99,10 @@ public class HeroJobTests : ServerTest
 		Until(() => Label("HeroFunctionWidget/upLvlWidget/numberLabel") == "1");
 		Tap("HeroFunctionWidget/upLvlWidget/rightButton");
 		Assert.Equal("2", Label("HeroFunctionWidget/upLvlWidget/numberLabel"));
+		string hp = Label("HeroFunctionWidget/hpValue");
 		Tap("HeroFunctionWidget/upLvlWidget/uplvlButton");
 		// 2 books of 100 exp: 50 to level 2, 100 to level 3, 50 of 200 into level 3.
 		long liuBei = HeroOf(role, 1).Id;
-		string hp = Label("HeroFunctionWidget/hpValue");
 		Until(() => SanguoPlayer.instance.getHero(liuBei).level == 3);
 		// The open hero page shows the new level and HP at once.
 		Until(() => Label("HeroFunctionWidget/lvlNumber") == "Lv 3[-]");

@@ -23,6 +23,8 @@ public class ItemJobTests : ServerTest
 	{
 		PlayerState role = PlayerState.Create(name, server.Data, null);
 		role.Level = 10;
+		// No quest: its talk, closed by the first screen opened, would finish it and pay gold meanwhile.
+		role.WaitingTasks.Clear();
 		SceneKit.InCity(server, "items-", role, name, false, Until, Tap);
 		return role;
 	}

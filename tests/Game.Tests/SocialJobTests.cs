@@ -58,6 +58,10 @@ public class SocialJobTests : ServerTest
 		Assert.Matches(@"^00:(10:00|09:[0-5][0-9])$", Label("TavrenLayer/PTFreeTimeLabel2"));
 		Assert.Equal("10,000", Label("SanguoHome/topMiddleWidget/jinbiLabel"));
 		Assert.Equal(books + 1, role.Items.Where(i => i.Sid == 23000).Sum(i => i.Num));
+		// Without friendship points the city's message box says so (the box PopupLayer.instance is too).
+		Tap("TavrenLayer/YQZhaomuBut1");
+		Assert.Equal("Not enough friendship points.", Label("SanguoHome/popupLayerCode/contentLabel"));
+		Assert.Same(PopupLayer.instance, SanguoHome.instance.popupLayerCode);
 		Assert.Empty(Exceptions());
 	}
 
