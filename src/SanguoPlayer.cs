@@ -466,7 +466,8 @@ public class SanguoPlayer
 	/// 8 an event by name (string), whose monitor callbacks run;
 	/// 9 marquee texts: byte n strings, scrolled across the main city (SanguoHome.marqueeList);
 	/// 10 drop-down notices: byte n strings (SanguoHome.xialaList);
-	/// 11 a chat line of another player (ReadChat), filed by SystemChatPanel.receiveChat.
+	/// 11 a chat line of another player (ReadChat), filed by SystemChatPanel.receiveChat;
+	/// 12 the activity points (int) after a daily mission is claimed.
 	/// </summary>
 	public void boardcastHandler(NetMessageModel message)
 	{
@@ -503,7 +504,10 @@ public class SanguoPlayer
 				{
 					ArrayList outEquips;
 					SanguoHero hero = message.ReadHero(true, out outEquips);
-					heroList[hero.id] = hero;
+					// A hero already held keeps its object (the open screens show it): the new values are copied in.
+					SanguoHero held;
+					if (heroList.TryGetValue(hero.id, out held)) held.cloneBy(hero);
+					else heroList[hero.id] = hero;
 					ForceRegister.getForceForHeroByID(hero.id, true);
 				}
 				forceExecuteHeroCallbackList();
@@ -551,6 +555,10 @@ public class SanguoPlayer
 				break;
 			case 11:
 				SystemChatPanel.receiveChat(message.ReadChat());
+				break;
+			case 12:
+				activityValue = message.ReadInt();
+				forceExecuteStateCallbackList();
 				break;
 		}
 	}

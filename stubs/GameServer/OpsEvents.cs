@@ -234,6 +234,7 @@ namespace GameServer
 					if (m == null || m[2] != 1 || !server.Data.Rows("DayTask").TryGetValue(sid, out row)) return ERR_EVENT;
 					m[2] = 2;
 					role.ActivityValue += server.Data.Int(row, "ActiveValue", 0);
+					server.Broadcast(role, new MsgWriter().Short(12).Int(role.ActivityValue).ToArray()); // before the reply, which redraws the chests
 					w.Byte(sub);
 					GivePrize(role, server.Data.Int(row, "prizeSid", 0), w);
 					return OK;
@@ -362,10 +363,6 @@ namespace GameServer
 					if (role.GrowthBought || role.Vip < 2 || role.Diamond < GrowthPrice) return ERR_EVENT;
 					role.GrowthBought = true;
 					role.Diamond -= GrowthPrice;
-					int spent;
-					role.Daily.TryGetValue(3, out spent);
-					role.Daily[3] = spent + GrowthPrice;
-					PushDaily(role);
 					PushEventNumbers(role);
 					w.Byte(sub);
 					return OK;

@@ -51,6 +51,7 @@ public class EventJobTests : EngineTest, IDisposable
 	public void Job36_FirstQuestIsTakenTalkedThroughFinishedAndTheNextOneTaken()
 	{
 		PlayerState role = InCity("Liu Bei");
+		int gold = role.Gold;
 
 		// The first quest is taken on entry and its talk opens; its lines follow each other.
 		UntilTalk("L", "The town needs help, Liu Bei.");
@@ -63,6 +64,12 @@ public class EventJobTests : EngineTest, IDisposable
 		UntilTalk("R", "Well done. Take this for your trouble.");
 		Host.Wait(3);
 		Tap("SanguoHome/taskWidget/talkPanel");
+
+		// It pays (100 gold a level): the reward popup, closed with a tap.
+		Until(() => Host.Screen().Contains("AwardPopupPanel/midNode/awardCellPrefab(Clone)/numberLabel: " + role.Level * 100));
+		Assert.Equal(gold + role.Level * 100, role.Gold);
+		Host.Wait(2);
+		Tap("AwardPopupPanel");
 
 		// The quest it opened is taken: its talk, then its row sends the player to the tavern.
 		UntilTalk("R", "Come and see me at the tavern.");
@@ -77,18 +84,19 @@ public class EventJobTests : EngineTest, IDisposable
 	[Fact]
 	public void Job37_DailyMissionChestAndAchievementAreClaimedForTheirRewards()
 	{
-		PlayerState role = InCity("Sun Quan", r => r.ActivityValue = 30);
+		PlayerState role = InCity("Sun Quan");
 		Tap("SanguoHome/RenwuChengjiuButton");
 		Until(() => Label("RenwuChengjiuPanel/obj_renwu/scrollRoot/Item(Clone)/label_rwTitle") == "Log in today");
-		Assert.Equal("30", Label("RenwuChengjiuPanel/LabelCurAcNum"));
+		Assert.Equal("0", Label("RenwuChengjiuPanel/LabelCurAcNum"));
 
-		// The done mission (listed first) is claimed: its gold, and its activity points on the server.
+		// The done mission (listed first) is claimed: its gold, and its activity points, pushed at once.
 		Tap("RenwuChengjiuPanel/obj_renwu/scrollRoot/Item(Clone)/btn_lingqu");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "10,500");
 		Assert.Equal(2, role.DailyMissions.Find(m => m[0] == 701)[2]);
-		Assert.Equal(60, role.ActivityValue);
+		Assert.Equal(30, role.ActivityValue);
+		Until(() => Label("RenwuChengjiuPanel/LabelCurAcNum") == "30");
 
-		// The first chest (30 points, reached at login) gives its gold.
+		// The first chest (30 points, reached without a new login) gives its gold.
 		Tap("RenwuChengjiuPanel/obj_renwu/BoxRoot/ObjACBtn(Clone)/box_ani/boxNode/btnNode/btnBox");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,500");
 		Assert.Equal(new[] { 30 }, role.ChestsTaken.ToArray());
@@ -255,14 +263,20 @@ public class EventJobTests : EngineTest, IDisposable
 	[Fact]
 	public void Job40_TopUpAndSpendingMilestonesGiveTheirTiers()
 	{
-		// 60 diamonds topped up today and 100 in all before; a VIP 2 role with diamonds to spend.
+		// 60 diamonds topped up today and 100 in all, 60 spent; a role with diamonds to spend.
 		PlayerState role = InCity("Sun Ce", r =>
 		{
 			r.Daily[4] = 60;
 			r.Daily[2] = 100;
-			r.Vip = 2;
+			r.Daily[3] = 60;
 			r.Diamond = 1200;
 		});
+		// Diamonds spent on stamina count as spending too; then the role is VIP 2 (for the growth plan).
+		Tap("SanguoHome/topMiddleWidget/tiliObj/addButton");
+		Tap("SanguoHome/UI_camera/UiTiliAdd(Clone)/btnBuyTili");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "1150");
+		Assert.Equal(110, role.Daily[3]);
+		role.Vip = 2;
 		Tap("SanguoHome/HuoDongButton");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
 
@@ -280,17 +294,17 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 0 }, role.MilestonesTaken[47].ToArray());
 		Assert.Equal(new[] { 0 }, role.MilestonesTaken[49].ToArray());
 
-		// Spending 1000 diamonds on the growth plan reaches both spending tiers.
+		// With 1000 diamonds more on the growth plan, both spending tiers are reached.
 		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
 		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
 		Tap("SanguoHome/popupLayerCode/button2");
-		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "200");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "150");
 		Tap("RunActivityPanel/tagRoot/RunActivityTag15");
 		Tap("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "21,000");
 		Until(() => Host.Find("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu") != null);
 		Tap("RunActivityPanel/ActivityAllXF/ContinueScrollRoot/ContinueItem(Clone)/btn_lingqu");
-		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "260");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "210");
 		Assert.Equal(new[] { 0, 1 }, role.MilestonesTaken[51].ToArray());
 		Assert.Empty(Exceptions());
 	}

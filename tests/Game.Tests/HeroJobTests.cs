@@ -99,10 +99,14 @@ public class HeroJobTests : ServerTest
 		Until(() => Label("HeroFunctionWidget/upLvlWidget/numberLabel") == "1");
 		Tap("HeroFunctionWidget/upLvlWidget/rightButton");
 		Assert.Equal("2", Label("HeroFunctionWidget/upLvlWidget/numberLabel"));
+		string hp = Label("HeroFunctionWidget/hpValue");
 		Tap("HeroFunctionWidget/upLvlWidget/uplvlButton");
 		// 2 books of 100 exp: 50 to level 2, 100 to level 3, 50 of 200 into level 3.
 		long liuBei = HeroOf(role, 1).Id;
 		Until(() => SanguoPlayer.instance.getHero(liuBei).level == 3);
+		// The open hero page shows the new level and HP at once.
+		Until(() => Label("HeroFunctionWidget/lvlNumber") == "Lv 3[-]");
+		Assert.NotEqual(hp, Label("HeroFunctionWidget/hpValue"));
 		Assert.Equal("Lv.3", Label("HeroFunctionWidget/upLvlWidget/lvlLabel"));
 		Assert.Equal("1", Label("HeroFunctionWidget/upLvlWidget/numberLabel"));
 		Assert.Equal(3, HeroOf(role, 1).Level);
@@ -197,6 +201,8 @@ public class HeroJobTests : ServerTest
 	public void Job16_DecomposeAHeroAndSynthesizeMaterial()
 	{
 		PlayerState role = InCity("Liu Bei");
+		ServerHero guanYu = HeroOf(role, 2);
+		int stones = Count(role, 111) + guanYu.Star, books = Count(role, 23001) + guanYu.Level;
 		Tap("SanguoHome/main_Fenjie");
 		Tap("SanguoHome/fenjiePanel/autoAddButton");
 		Until(() => Host.Find("SanguoHome/fenjiePanel/addBox0/squad_hero_2") != null);
@@ -204,6 +210,9 @@ public class HeroJobTests : ServerTest
 		Until(() => role.Heroes.Count == 1);
 		Until(() => !SanguoPlayer.instance.heroList.Values.Any(h => h.sid == 2));
 		Assert.Equal(12000, role.Gold);
+		// The previewed items come too: an awakening stone a star, an exp book a level.
+		Until(() => SanguoPlayer.instance.getItemTotalOnSid(111) == stones && SanguoPlayer.instance.getItemTotalOnSid(23001) == books);
+		Assert.Equal(stones, Count(role, 111));
 
 		Tap("SanguoHome/fenjiePanel/hechengPageButton");
 		Until(() => Host.Find("SanguoHome/fenjiePanel/objHeCheng/HCScrollRoot/HcItem(Clone)/btnOneClickHc") != null);
