@@ -412,7 +412,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Tap("GameActivityPanel/rootNode/GameActivityLinkBtn");
 		Until(() => Label("GameActivityLink/batLbael1") == "5");
 		Tap("GameActivityLink/beginButton");
-		Until(() => Label("GameActivityLink/beginLabel") == "Go" && !GameActivityLink.instance.touchObj.activeSelf);
+		Until(() => Label("GameActivityLink/beginLabel") == "OK" && !GameActivityLink.instance.touchObj.activeSelf);
 		Vector3 first = Host.Find("GameActivityLink/hatWidget1").transform.localPosition;
 		Tap("GameActivityLink/hatWidget1");
 		Tap("GameActivityLink/hatWidget2");
