@@ -22,6 +22,16 @@ public static class Scenes
 		EngineHost.RegisterScene("sanguofx", BuildBattle);
 		EngineHost.RegisterScene("TitlesCartoonScene", BuildCartoon);
 		EngineHost.RegisterAssetKind("Sound/", typeof(AudioClip));
+		// The clips whose events the battle waits for: a fighter's attacks hit halfway, and the battle
+		// screen's closing clips tell when they are done (the next wave or cut scene opens then).
+		foreach (string attack in new[] { "battleattack01", "battleattack02", "battleattack03", "battleattack04", "battlecriticalattack01" })
+		{
+			EngineHost.RegisterClip(attack, 0.6f, new AnimationEvent { functionName = "skillHurt", time = 0.3f });
+		}
+		foreach (string close in new[] { "closeStage", "bossCloseStage", "closeCutScene" })
+		{
+			EngineHost.RegisterClip(close, 0.5f, new AnimationEvent { functionName = "closeFinished", time = 0.5f });
+		}
 		// Battle references set while fighting, empty in the scene and prefabs.
 		EngineHost.LeaveEmpty(typeof(BattleCardSlot), "c", "s");
 		EngineHost.LeaveEmpty(typeof(Skill), "provider");
@@ -158,6 +168,8 @@ public static class Scenes
 		field.mycamera = Child<MyCamera>(field, "mycamera");
 		field.mycamera.gameObject.AddComponent<Camera>().tag = "MainCamera";
 		field.uiRoot = Root<BattleUIRoot>("BattleUIRoot");
+		// The screen whose open and close clips pass from wave to wave.
+		field.uiRoot.screen = Child<BattleScreen>(field.uiRoot, "screen").gameObject;
 		// The avatar flash of a big skill: hidden (nothing in the battle shows it).
 		field.uiRoot.uiTouxiang = Child<BattleTouxiang>(field.uiRoot, "uiTouxiang");
 		field.uiRoot.uiTouxiang.gameObject.SetActive(false);

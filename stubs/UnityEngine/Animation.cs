@@ -1,7 +1,8 @@
 // Stand-ins for Unity's legacy Animation component, its clips, states and events, and for Animator.
 // Nothing is animated: a state only keeps time. A played state runs for its clip's length of scaled
-// game time (a blank clip is 0 long, so it stops on the next frame); a paused state (speed 0) keeps
-// playing until stopped. Clip events are kept but not sent.
+// game time (a blank clip is 0 long, so it stops on the next frame, unless the host registered a
+// length for clips of its name); a paused state (speed 0) keeps playing until stopped. Each frame,
+// after Update, the events a playing clip has passed are sent to its object, as Unity does.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -29,6 +30,19 @@ namespace UnityEngine
 		public void AddEvent(AnimationEvent evt) { eventList.Add(evt); }
 
 		public AnimationEvent[] events { get { return eventList.ToArray(); } }
+
+		/// <summary>A blank clip of that name, with the length and events the host registered for the name.</summary>
+		internal static AnimationClip Blank(string name)
+		{
+			AnimationClip clip = new AnimationClip { name = name };
+			EngineHost.ClipKind kind;
+			if (name != null && EngineHost.clipKinds.TryGetValue(name, out kind))
+			{
+				clip.length = kind.length;
+				foreach (AnimationEvent e in kind.events) clip.AddEvent(new AnimationEvent { functionName = e.functionName, time = e.time });
+			}
+			return clip;
+		}
 	}
 
 	public sealed class AnimationState
@@ -38,6 +52,8 @@ namespace UnityEngine
 		float stamp;
 		float rate = 1f;
 		internal bool enabled;
+		// The clip time up to which events were sent (events after it are still to come).
+		float sent = -1f;
 
 		public string name;
 		public AnimationClip clip;
@@ -75,6 +91,7 @@ namespace UnityEngine
 			{
 				baseTime = value;
 				stamp = Time.time;
+				sent = value - 0.0001f;
 			}
 		}
 
@@ -89,7 +106,9 @@ namespace UnityEngine
 			get { return rate; }
 			set
 			{
+				float keep = sent;
 				time = Raw();
+				sent = keep;
 				rate = value;
 			}
 		}
@@ -105,10 +124,26 @@ namespace UnityEngine
 			enabled = false;
 			time = 0f;
 		}
+
+		/// <summary>Sends the events of the clip passed since the last call; false once it has run out.</summary>
+		internal bool SendEvents(GameObject target)
+		{
+			if (!enabled) return false;
+			float t = Raw();
+			float upTo = Mathf.Min(t, clip.length);
+			foreach (AnimationEvent e in clip.events)
+			{
+				if (e.time > sent && e.time <= upTo && enabled) target.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+			}
+			if (upTo > sent) sent = upTo;
+			return t >= 0f && t <= clip.length;
+		}
 	}
 
 	public class Animation : Behaviour, IEnumerable
 	{
+		// Animations with a state started since they last had none running: the ones whose events are sent.
+		static readonly List<Animation> playing = new List<Animation>();
 		readonly List<AnimationState> states = new List<AnimationState>();
 		readonly Queue<string> queued = new Queue<string>();
 
@@ -125,7 +160,7 @@ namespace UnityEngine
 				// A model that is a placeholder has every clip its code names, blank.
 				if (name != null && gameObject != null && gameObject.m_placeholder)
 				{
-					AnimationState blank = new AnimationState(new AnimationClip { name = name }, name);
+					AnimationState blank = new AnimationState(AnimationClip.Blank(name), name);
 					states.Add(blank);
 					return blank;
 				}
@@ -157,8 +192,32 @@ namespace UnityEngine
 				if (other != s) other.Stop();
 			}
 			s.Start();
+			Playing();
 			return true;
 		}
+
+		void Playing()
+		{
+			if (!playing.Contains(this)) playing.Add(this);
+		}
+
+		/// <summary>Each frame: every playing clip sends the events it has passed to its (active) object.</summary>
+		internal static void SendEvents()
+		{
+			foreach (Animation a in playing.ToArray())
+			{
+				if (a == null) { playing.Remove(a); continue; }
+				if (!a.enabled || !a.gameObject.activeInHierarchy) continue;
+				bool running = false;
+				foreach (AnimationState s in new List<AnimationState>(a.states))
+				{
+					if (s.SendEvents(a.gameObject)) running = true;
+				}
+				if (!running && a.queued.Count == 0) playing.Remove(a);
+			}
+		}
+
+		internal static void ClearPlaying() { playing.Clear(); }
 
 		/// <summary>Same as Play: there is no blending here.</summary>
 		public void CrossFade(string animation, float fadeLength)
@@ -188,7 +247,7 @@ namespace UnityEngine
 			{
 				string next = queued.Dequeue();
 				AnimationState s = this[next];
-				if (s != null) s.Start();
+				if (s != null) { s.Start(); Playing(); }
 			}
 		}
 

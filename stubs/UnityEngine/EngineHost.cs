@@ -92,6 +92,21 @@ namespace UnityEngine
 			prefabBuilders[path] = build;
 		}
 
+		internal struct ClipKind
+		{
+			public float length;
+			public AnimationEvent[] events;
+		}
+
+		internal static readonly Dictionary<string, ClipKind> clipKinds = new Dictionary<string, ClipKind>();
+
+		/// <summary>What a blank clip of that name (a placeholder model's or bundle's) holds instead of being
+		/// 0 s long without events: the length its scene data would give it and its events.</summary>
+		public static void RegisterClip(string name, float length, params AnimationEvent[] events)
+		{
+			clipKinds[name] = new ClipKind { length = length, events = events };
+		}
+
 		internal static readonly HashSet<string> leftEmpty = new HashSet<string>();
 
 		/// <summary>Fields of a component type that its scenes and prefabs leave empty (None): references the
@@ -177,6 +192,7 @@ namespace UnityEngine
 
 			RunInvokes();
 			RunCoroutines(false);
+			Guard(Animation.SendEvents);
 
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.m_isEnabled && b.m_started) Call(b, "LateUpdate");
 
@@ -300,6 +316,8 @@ namespace UnityEngine
 			prefabBuilders.Clear();
 			leftEmpty.Clear();
 			assetKinds.Clear();
+			clipKinds.Clear();
+			Animation.ClearPlaying();
 			foreach (GameObject r in roots.ToArray()) if (!r.m_destroyed) Guard(() => DestroyNow(r));
 			roots.Clear();
 			behaviours.Clear();

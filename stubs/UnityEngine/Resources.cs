@@ -119,7 +119,7 @@ namespace UnityEngine
 				return prefab.GetOrAddComponent(type, 0);
 			}
 			if (type == typeof(TextAsset) || type.IsAbstract) return null;
-			Object blank = (Object)Serialization.Blank(type);
+			Object blank = type == typeof(AnimationClip) ? AnimationClip.Blank(name) : (Object)Serialization.Blank(type);
 			blank.name = name;
 			blank.m_asset = true;
 			return blank;
