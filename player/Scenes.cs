@@ -207,6 +207,8 @@ public static class Scenes
 		winPanel.retryButton = WinButton(winPanel, "retryButton", field.uiRoot, "retry");
 		winPanel.nextButton = WinButton(winPanel, "nextButton", field.uiRoot, "next");
 		winPanel.backButton = WinButton(winPanel, "backButton", field.uiRoot, "backToHomeWin");
+		// The star conditions met: a tap on them goes on to the rewards.
+		winPanel.starConditionRoot = SceneParts.Button(winPanel, "starConditionRoot", winPanel, "starConditionClicked");
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
 		BattleCardManager cards = Child<BattleCardManager>(field.uiRoot, "cards");
 		cards.slotList = new System.Collections.Generic.List<BattleCardSlot>();

@@ -42,10 +42,12 @@ namespace GameServer
 						int force = row.ValueKind == JsonValueKind.Object ? server.Data.Int(row, "decrForce", 0) : 0;
 						role.Gold += gold;
 						role.Stamina = System.Math.Max(0, role.Stamina - force);
+						PushCityNumbers(role); // the city shows the new gold and stamina
 						st.Played = true;
 						st.Attacks++;
+						// Stars are slots set to 1 (SanguoStage.getStageStar, BattleWinPanel), one per hero kept up to 3.
 						int stars = System.Math.Max(1, 3 - fallen);
-						if (stars > st.Stars[sub - 1]) st.Stars[sub - 1] = stars;
+						for (int i = 0; i < stars; i++) st.Stars[i] = 1;
 						if (st.Combo < combo) st.Combo = combo;
 						if (st.Time == 0 || seconds < st.Time) st.Time = seconds;
 						// A won stage opens the next one, as SanguoPlayer.updateStage does on the client.

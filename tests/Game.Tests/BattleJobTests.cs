@@ -172,6 +172,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
 
+		StarConditionsSeen();
 		Until(() => Host.Find("Field/popupLayer/button2") != null, 900);
 		Assert.Equal("Your helper Zhao Yun fought beside you. Send a friend request?", Label("Field/popupLayer/contentLabel"));
 		Assert.True(role.GetStage(2).Played);
@@ -187,12 +188,61 @@ public class BattleJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		Tap("BattleUIRoot/pauseButton");
 		Tap("BattleUIRoot/pausePanel/winObj");
+		StarConditionsSeen();
 		Until(() => Host.Find("Field/popupLayer/button1") != null, 900);
 		Tap("Field/popupLayer/button1");
 		Tap("BattleUIRoot/winPanel/backButton");
 		Until(() => Application.loadedLevelName == "sanguohome", 600);
 		Assert.True(role.GetStage(3).Played);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>
+	/// Jobs 7 and 8 fought out by the fighters alone: stage 1 (its opening cut scene, then its wave)
+	/// is won, the monsters hit and killed by clip events, with three stars, and the city shows the
+	/// gold won and the stamina spent; stage 3's first monster kills the lone hero: the lose panel.
+	/// </summary>
+	[Fact]
+	public void Job7_StageFightsEndOnTheirOwnInAWinAndALoss()
+	{
+		PlayerState role = PlayerState.Create("Ma Teng", server.Data, null);
+		role.Stages.Add(new StageState { Sid = 3 });
+		InCity(server, "job7s-", role, "Ma Teng", false, done => Until(done, 900), path => Tap(path));
+		Fight(1);
+		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null, 9000);
+		Assert.True(Field.instance.enemies.All(c => c.isDead));
+		Assert.NotNull(Host.Find("BattleUIRoot/winPanel/s3"));
+		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
+		StarConditionsSeen();
+		Host.Wait(5); // the rewards and buttons come in before back answers
+		Tap("BattleUIRoot/winPanel/backButton");
+		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topMiddleWidget/tiliLabel") != null, 900);
+		Assert.Equal("54/60 10,600", Label("SanguoHome/topMiddleWidget/tiliLabel") + " " + Label("SanguoHome/topMiddleWidget/jinbiLabel"));
+
+		Fight(3);
+		Until(() => Host.Find("BattleUIRoot/losePanel/backButton") != null, 9000);
+		Assert.True(Field.instance.mes.All(c => c.isDead));
+		Assert.False(role.GetStage(3).Played);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>The win panel's star conditions shown and tapped away.</summary>
+	static void StarConditionsSeen()
+	{
+		Until(() => Host.Find("BattleUIRoot/winPanel/starConditionRoot") != null, 300);
+		Tap("BattleUIRoot/winPanel/starConditionRoot");
+	}
+
+	/// <summary>From the city: the stage's detail, battle, no helper; the battle scene opens.</summary>
+	static void Fight(int stage)
+	{
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint" + stage);
+		Tap("SanguoHome/StageDetail/ChuangguanButton");
+		Until(() => Host.Find("SanguoHome/StageDetail/haoyouPopupPanel/zhijiejinruButton") != null, 300);
+		Tap("SanguoHome/StageDetail/haoyouPopupPanel/zhijiejinruButton");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null, 600);
 	}
 
 	/// <summary>A fresh device and account: the data download confirmed, up to the login screen.</summary>

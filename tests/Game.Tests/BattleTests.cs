@@ -285,7 +285,7 @@ public class BattleTests : EngineTest
 			Until(() => Host.Find("BattleUIRoot/winPanel") != null);
 			Assert.Null(Host.Find("BattleUIRoot/losePanel"));
 			Assert.True(role.GetStage(2).Played);
-			Assert.Equal(3, role.GetStage(2).Stars[0]); // no hero fell
+			Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(2).Stars); // no hero fell: three stars
 		}
 		finally
 		{
