@@ -226,6 +226,46 @@ public class BattleJobTests : EngineTest, IDisposable
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>
+	/// Job 6 with the stars a fight gives (one per hero kept): after a win with a hero fallen the
+	/// stage screen counts 2 stars and asks for 3 to sweep; after a win with none fallen the sweep
+	/// runs (stamina spent) and finds an invader (job 35).
+	/// </summary>
+	[Fact]
+	public void Job6_AStageWonWithThreeStarsSweepsAndFindsAnInvader()
+	{
+		PlayerState role = PlayerState.Create("Han Dang", server.Data, null);
+		InCity(server, "job6s-", role, "Han Dang", false, done => Until(done, 900), path => Tap(path));
+		foreach (int lost in new[] { -1, 300 })
+		{
+			// What the stage screen and Field do: start the battle, end it won, keep the stage read back.
+			bool ended = false;
+			new SanguoNetStage().getZhandou(false, 1, -1, SanguoPlayer.instance.morenIndex, m =>
+				new SanguoNetStage().battleEnd(1, true, 5, 40, new List<int> { 300, lost }, 0, 0, e =>
+				{
+					e.ReadByte();
+					if (e.ReadBool()) e.ReadReward();
+					SanguoPlayer.instance.updateStage(e.ReadStage(), false);
+					ended = true;
+				}));
+			Until(() => ended, 300);
+			Tap("SanguoHome/main_stage_open");
+			Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+			Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
+			Tap("SanguoHome/StageDetail/saodang1Button");
+			if (lost < 0)
+			{
+				Assert.Equal(2, SanguoPlayer.instance.stageList[1].getStageStar());
+				Assert.Equal("Clear the stage with 3 stars to sweep it.", PopupLayer.instance.contentLabel.text);
+				Tap(Host.PathOf(PopupLayer.instance.button1));
+				Tap("SanguoHome/StageDetail/BackButton");
+			}
+		}
+		Until(() => Host.Find("SanguoHome/UI_camera/UiInvasion(Clone)/ObjUI") != null, 300);
+		Assert.Equal("42/60", Label("SanguoHome/topMiddleWidget/tiliLabel"));
+		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
+	}
+
 	/// <summary>The win panel's star conditions shown and tapped away.</summary>
 	static void StarConditionsSeen()
 	{
