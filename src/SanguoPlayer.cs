@@ -930,23 +930,47 @@ public class SanguoPlayer
 	}
 
 	/// <summary>
+	/// The elite stage a normal stage opens: the checkpoint at the same place of the elite chapter
+	/// (citytype 2) of the same rank as the stage's normal chapter (citytype 1); -1 without one.
+	/// </summary>
+	public int getEliteStageSID(int stageSid)
+	{
+		List<WorldsTemplate> normal = new List<WorldsTemplate>(), elite = new List<WorldsTemplate>();
+		foreach (BaseTemplate b in WorldsTemplate.manager.Values)
+		{
+			WorldsTemplate w = (WorldsTemplate)b;
+			if (w.citytype == 1 || w.citytype == 2) (w.citytype == 1 ? normal : elite).Add(w);
+		}
+		normal.Sort((x, y) => x.sid.CompareTo(y.sid));
+		elite.Sort((x, y) => x.sid.CompareTo(y.sid));
+		for (int k = 0; k < normal.Count && k < elite.Count; k++)
+		{
+			int i = Array.IndexOf(normal[k].showWorldSid, stageSid);
+			if (i >= 0) return i < elite[k].showWorldSid.Length ? elite[k].showWorldSid[i] : -1;
+		}
+		return -1;
+	}
+
+	/// <summary>
 	/// Stores a stage's new state after a battle. A stage won for the first time opens the next
-	/// one. With isCallback the state callbacks run.
+	/// one and its elite stage. With isCallback the state callbacks run.
 	/// </summary>
 	public void updateStage(SanguoStage stage, bool isCallback)
 	{
 		stageList[stage.sid] = stage;
 		if (stage.getStageStar() > 0)
 		{
-			int next = getNextStageSID(stage.sid);
-			if (next > 0 && !stageList.ContainsKey(next) && StageTemplate.manager.ContainsKey(next))
+			foreach (int next in new int[] { getNextStageSID(stage.sid), getEliteStageSID(stage.sid) })
 			{
-				SanguoStage opened = new SanguoStage();
-				opened.sid = next;
-				opened.stars = new int[stage.stars.Length];
-				opened.myRankHit = new StageRankData();
-				opened.myRankTime = new StageRankData();
-				stageList[next] = opened;
+				if (next > 0 && !stageList.ContainsKey(next) && StageTemplate.manager.ContainsKey(next))
+				{
+					SanguoStage opened = new SanguoStage();
+					opened.sid = next;
+					opened.stars = new int[stage.stars.Length];
+					opened.myRankHit = new StageRankData();
+					opened.myRankTime = new StageRankData();
+					stageList[next] = opened;
+				}
 			}
 		}
 		setMaxStageSid();

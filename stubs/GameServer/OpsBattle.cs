@@ -50,9 +50,12 @@ namespace GameServer
 						for (int i = 0; i < stars; i++) st.Stars[i] = 1;
 						if (st.Combo < combo) st.Combo = combo;
 						if (st.Time == 0 || seconds < st.Time) st.Time = seconds;
-						// A won stage opens the next one, as SanguoPlayer.updateStage does on the client.
+						// A won stage opens the next one and its elite stage, as SanguoPlayer.updateStage does on the client.
 						int next = row.ValueKind == JsonValueKind.Object ? server.Data.Int(row, "nextSid", -1) : -1;
-						if (next > 0 && role.GetStage(next) == null && server.Data.Rows("StageTemplate").ContainsKey(next)) role.Stages.Add(new StageState { Sid = next });
+						foreach (int open in new[] { next, EliteStage(st.Sid) })
+						{
+							if (open > 0 && role.GetStage(open) == null && server.Data.Rows("StageTemplate").ContainsKey(open)) role.Stages.Add(new StageState { Sid = open });
+						}
 						PlayerState.WriteReward(w, gold, 0);
 					}
 					PlayerState.WriteStage(w, st, role.Nickname, role.Level, null, null);
@@ -60,6 +63,26 @@ namespace GameServer
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The elite stage a normal stage opens: the checkpoint at the same place of the elite chapter
+		/// (citytype 2) of the same rank as the stage's normal chapter (citytype 1); -1 without one.
+		/// </summary>
+		int EliteStage(int sid)
+		{
+			List<string[]> normal = new List<string[]>(), elite = new List<string[]>();
+			foreach (JsonElement world in server.Data.Rows("WorldsTemplate").Values)
+			{
+				int type = server.Data.Int(world, "citytype", 0);
+				if (type == 1 || type == 2) (type == 1 ? normal : elite).Add(world.GetProperty("checkpoints").ToString().Split(','));
+			}
+			for (int k = 0; k < normal.Count && k < elite.Count; k++)
+			{
+				int i = System.Array.IndexOf(normal[k], sid.ToString());
+				if (i >= 0) return i < elite[k].Length ? int.Parse(elite[k][i]) : -1;
+			}
+			return -1;
 		}
 	}
 }

@@ -229,10 +229,10 @@ public class BattleJobTests : EngineTest, IDisposable
 	/// <summary>
 	/// Job 6 with the stars a fight gives (one per hero kept): after a win with a hero fallen the
 	/// stage screen counts 2 stars and asks for 3 to sweep; after a win with none fallen the sweep
-	/// runs (stamina spent) and finds an invader (job 35).
+	/// runs (stamina spent) and finds an invader (job 35); the won stage opened its elite stage.
 	/// </summary>
 	[Fact]
-	public void Job6_AStageWonWithThreeStarsSweepsAndFindsAnInvader()
+	public void Job6_AStageWonWithThreeStarsSweepsFindsAnInvaderAndOpensItsEliteStage()
 	{
 		PlayerState role = PlayerState.Create("Han Dang", server.Data, null);
 		InCity(server, "job6s-", role, "Han Dang", false, done => Until(done, 900), path => Tap(path));
@@ -264,6 +264,9 @@ public class BattleJobTests : EngineTest, IDisposable
 		Until(() => Host.Find("SanguoHome/UI_camera/UiInvasion(Clone)/ObjUI") != null, 300);
 		Assert.Equal("42/60", Label("SanguoHome/topMiddleWidget/tiliLabel"));
 		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
+		// The won stage opened its elite stage, on the server and on the client.
+		Assert.NotNull(role.GetStage(100));
+		Assert.True(SanguoPlayer.instance.isStageOpened(100));
 	}
 
 	/// <summary>The win panel's star conditions shown and tapped away.</summary>
