@@ -83,7 +83,7 @@ public static class CityScenes
 		Child<FunctionHintPrefab>(left, "friendHint").m_fht = FunctionHintComn.FunctionHintType.FHT_Friend;
 	}
 
-	/// <summary>Job 6: the chapter list, the stage map and the stage detail with its helper popup.</summary>
+	/// <summary>Job 6: the chapter list, the stage map with its star gifts and the stage detail with its helper popup.</summary>
 	static void AddCampaign(GameObject home, GameObject prefabs)
 	{
 		WorldPanel world = Child<WorldPanel>(home, "WorldPanel");
@@ -100,6 +100,13 @@ public static class CityScenes
 		for (int i = 0; i < 3; i++) stage.starSprite[i] = Child<UISprite>(stage.gameObject, "star" + (i + 1));
 		stage.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(stage, "OnButtonClicked"));
 		select.stagePrefab = stage.gameObject;
+		// The chapter's star gifts, opened from the stage map.
+		StarGiftPanel gifts = Child<StarGiftPanel>(home, "StarGiftPanel");
+		gifts.transform.localPosition = new Vector3(5000, 5000, 0);
+		gifts.cellObject = Child<StarGiftPrefab>(prefabs, "starGiftCell").gameObject;
+		Button(gifts.gameObject, "BackButton", gifts, "OnBackClicked");
+		world.starGiftPanel = gifts;
+		Button(select.gameObject, "starGiftButton", world, "OnStarGiftClicked");
 
 		StageDetail detail = Child<StageDetail>(home, "StageDetail");
 		select.detailPanel = detail;

@@ -31,6 +31,7 @@ public class WorldPanel : SanguoPanel
 	public GameObject eliteHiSprite;
 	public GameObject NormalStageButton;
 	public GameObject EliteStageButton;
+	public StarGiftPanel starGiftPanel;
 
 	private int listType = 1;
 	private List<GameObject> cellArray = new List<GameObject>();
@@ -150,34 +151,70 @@ public class WorldPanel : SanguoPanel
 		foreach (BaseTemplate b in WorldsTemplate.manager.Values)
 		{
 			WorldsTemplate temp = (WorldsTemplate)b;
-			int stars = 0;
-			for (int i = 0; i < temp.showWorldSid.Length; i++)
-			{
-				if (SanguoPlayer.instance.stageList.ContainsKey(temp.showWorldSid[i]))
-				{
-					SanguoStage stage = SanguoPlayer.instance.stageList[temp.showWorldSid[i]];
-					if (stage.stars != null)
-					{
-						stars += stage.getStageStar();
-					}
-				}
-			}
-			List<int> got = new List<int>();
-			if (SanguoPlayer.instance.mapAwardList.ContainsKey(temp.sid))
-			{
-				got = SanguoPlayer.instance.mapAwardList[temp.sid].getStarAward;
-			}
 			MapGiftData data = new MapGiftData();
-			for (int i = 0; i < temp.starGiftDicts.Count; i++)
-			{
-				if (stars >= temp.starGiftDicts[i].Key && !got.Contains(temp.starGiftDicts[i].Key))
-				{
-					data.type = 1;
-					break;
-				}
-			}
+			data.type = readyStarGift(temp) > 0 ? 1 : 0;
 			mapGiftData[temp.sid] = data;
 		}
+	}
+
+	/// <summary>
+	/// The star count of the chapter's first star gift its stars reach and not yet taken; 0 without one.
+	/// </summary>
+	private int readyStarGift(WorldsTemplate temp)
+	{
+		int stars = 0;
+		for (int i = 0; i < temp.showWorldSid.Length; i++)
+		{
+			if (SanguoPlayer.instance.stageList.ContainsKey(temp.showWorldSid[i]))
+			{
+				SanguoStage stage = SanguoPlayer.instance.stageList[temp.showWorldSid[i]];
+				if (stage.stars != null)
+				{
+					stars += stage.getStageStar();
+				}
+			}
+		}
+		List<int> got = new List<int>();
+		if (SanguoPlayer.instance.mapAwardList.ContainsKey(temp.sid))
+		{
+			got = SanguoPlayer.instance.mapAwardList[temp.sid].getStarAward;
+		}
+		for (int i = 0; i < temp.starGiftDicts.Count; i++)
+		{
+			if (stars >= temp.starGiftDicts[i].Key && !got.Contains(temp.starGiftDicts[i].Key))
+			{
+				return temp.starGiftDicts[i].Key;
+			}
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// The star gifts of the chapter on the stage map: a gift its stars reach is taken first
+	/// (getStarGift, 2005/6) and shown in the award popup; then the list shows what is taken.
+	/// </summary>
+	public void OnStarGiftClicked()
+	{
+		WorldsTemplate temp = WorldsTemplate.getTemplate(showWorldSid < 0 ? 1 : showWorldSid);
+		int star = readyStarGift(temp);
+		if (star <= 0)
+		{
+			starGiftPanel.initWidget(temp.sid);
+			return;
+		}
+		new SanguoNetStage().getStarGift(temp.sid, star, delegate(NetMessageModel message)
+		{
+			if (!SanguoPlayer.instance.mapAwardList.ContainsKey(temp.sid))
+			{
+				SanguoPlayer.instance.mapAwardList[temp.sid] = new SanguoMapAward();
+			}
+			SanguoPlayer.instance.mapAwardList[temp.sid].getStarAward.Add(star);
+			starGiftPanel.initWidget(temp.sid);
+			int prize = temp.starGiftDicts.Find(kv => kv.Key == star).Value;
+			System.Collections.ArrayList array = new System.Collections.ArrayList();
+			array.Add(SanguoPlayer.getPrizeTemplateToReward(PrizeTemplate.getPrizeTemplate(prize)));
+			AwardPopupPanel.instance.initWidget(array, null, AwardPopupPanel.AwakePopupType.APT_Node);
+		});
 	}
 
 	private void OnWorldClicked(WorldsTemplate temp)

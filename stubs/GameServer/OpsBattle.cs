@@ -1,4 +1,4 @@
-// Stand-in game server: the requests of the battle ends (2011), cut scenes, the guide. Answers like Ops.Answer: the payload after
+// Stand-in game server: the requests of the battle ends (2011), chapter star gifts (2005/6), cut scenes, the guide. Answers like Ops.Answer: the payload after
 // the status, and the status; null where the request is not one of these.
 using System.Collections.Generic;
 using System.Text.Json;
@@ -17,6 +17,37 @@ namespace GameServer
 				case 200504:
 					role.BattleStage = r.Copy().Short();
 					return null;
+				case 200506: // getStarGift(short chapter, byte stars) -> WorldPanel.OnStarGiftClicked: sub; the chapter's
+				{            // gift for that many stars (WorldsTemplate.starGifts "stars,prize;..."), once
+					int map = r.Short();
+					int star = r.Byte();
+					JsonElement world;
+					if (!server.Data.Rows("WorldsTemplate").TryGetValue(map, out world)) return ERR_BATTLE_NO_STAGE;
+					int prize = -1, gathered = 0;
+					foreach (string gift in world.GetProperty("starGifts").ToString().Split(';'))
+					{
+						string[] kv = gift.Split(',');
+						if (kv.Length == 2 && int.Parse(kv[0]) == star) prize = int.Parse(kv[1]);
+					}
+					foreach (string sid in world.GetProperty("checkpoints").ToString().Split(','))
+					{
+						StageState cp = role.GetStage(int.Parse(sid));
+						if (cp != null) gathered += System.Array.FindAll(cp.Stars, x => x == 1).Length;
+					}
+					List<int> taken;
+					if (!role.MapAwards.TryGetValue(map, out taken)) role.MapAwards[map] = taken = new List<int>();
+					if (prize < 0 || gathered < star || taken.Contains(star)) return ERR_BATTLE_NO_STAGE;
+					taken.Add(star);
+					JsonElement row;
+					if (server.Data.Rows("PrizeTemplate").TryGetValue(prize, out row))
+					{
+						role.Gold += server.Data.Int(row, "money", 0); // PrizeTemplate: money is gold, gold is diamonds
+						role.Diamond += server.Data.Int(row, "gold", 0);
+					}
+					PushCityNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
 				case 201101: // SanguoNetStage.battleEnd of a stage (type 1 normal, 2 hard): name, win, combo, seconds,
 				case 201102: // byte n + n hp, aoyi, breaks -> Field.battleEndReturn: sub, win, [reward], the stage
 				{

@@ -269,6 +269,30 @@ public class BattleJobTests : EngineTest, IDisposable
 		Assert.True(SanguoPlayer.instance.isStageOpened(100));
 	}
 
+	/// <summary>
+	/// Job 6, the chapter's star gifts: from the stage map, a gift the chapter's stars reach is
+	/// taken (2005/6, its gold in the city) and the list marks it taken; a second tap only opens it.
+	/// </summary>
+	[Fact]
+	public void Job6_AChapterStarGiftIsTakenOnceItsStarsAreReached()
+	{
+		PlayerState role = PlayerState.Create("Jiang Qin", server.Data, null);
+		role.Stages[0].Stars = new[] { 1, 1, 1 };
+		InCity(server, "job6g-", role, "Jiang Qin", false, done => Until(done, 900), path => Tap(path));
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		for (int i = 0; i < 2; i++)
+		{
+			Tap("SanguoHome/SanguoStageSelect/starGiftButton");
+			Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,000", 300);
+			Assert.Equal(2, Host.Find("SanguoHome/StarGiftPanel/rootNode").transform.childCount);
+			Assert.True(Host.Find("SanguoHome/StarGiftPanel/rootNode").transform.GetChild(0).GetComponent<StarGiftPrefab>().lqSprite.activeSelf);
+			Tap("SanguoHome/StarGiftPanel/BackButton");
+		}
+		Assert.Equal(new[] { 3 }, role.MapAwards[1].ToArray());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	/// <summary>The win panel's star conditions shown and tapped away.</summary>
 	static void StarConditionsSeen()
 	{
