@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.GameObject: active state, layer and tag, its components, messages sent
 // by reflection, and GameObject.Find. On a placeholder (missing scene/prefab data) GetComponent<T>()
-// of a missing component adds it.
+// of a missing component adds it, and GetComponentInChildren<T>() adds it to the first placeholder of a tree with none.
 using System;
 using System.Collections.Generic;
 
@@ -136,10 +136,26 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() { return Convert<T>(GetComponents(typeof(T))); }
 
+		/// <summary>When the tree has none, the first active placeholder in it (a model from a bundle)
+		/// gets the component, as GetComponent does.</summary>
 		public Component GetComponentInChildren(Type type)
 		{
 			Component[] all = GetComponentsInChildren(type, false);
-			return all.Length > 0 ? all[0] : null;
+			if (all.Length > 0) return all[0];
+			GameObject holder = FirstPlaceholder(this);
+			return holder != null && CanAutoAdd(type) ? holder.GetComponent(type) : null;
+		}
+
+		static GameObject FirstPlaceholder(GameObject go)
+		{
+			if (!go.activeInHierarchy || go.m_destroyed) return null;
+			if (go.m_placeholder) return go;
+			foreach (Transform child in go.transform)
+			{
+				GameObject found = FirstPlaceholder(child.gameObject);
+				if (found != null) return found;
+			}
+			return null;
 		}
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }

@@ -35,12 +35,11 @@ public class HeroJobTests : ServerTest
 	static void Until(Func<bool> done) { SceneKit.Until(done, () => Failure() + "\nscreen:\n" + string.Join("\n", Host.Screen().Where(l => (l.StartsWith("Hero") && !l.StartsWith("HeroAttr")) || l.Contains("fenjie") || l.Contains("popup")))); }
 	static void Tap(string path) { SceneKit.Tap(path, Failure); }
 
-	/// <summary>The exceptions of the run, but those of the other areas' city screens being built
-	/// and of the new-hero show's model animation.</summary>
+	/// <summary>The exceptions of the run, but those of the other areas' city screens being built.</summary>
 	static string[] Exceptions()
 	{
 		return EngineHost.Exceptions.Select(e => e.ToString())
-			.Where(e => (!e.Contains("Scenes.BuildHome") || e.Contains("HeroScenes")) && !e.Contains("UIGetNewHero.ShowAniEffect")).ToArray();
+			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("HeroScenes")).ToArray();
 	}
 
 	static ServerHero HeroOf(PlayerState role, int sid)

@@ -32,13 +32,11 @@ public class SocialJobTests : ServerTest
 		return Host.Screen().Any(l => l.Contains(text));
 	}
 
-	/// <summary>The exceptions of the run, but those of the other areas' city screens being built
-	/// and the new-hero window's model animation (a blank model has no Animation: UIGetNewHero.ShowAniEffect).</summary>
+	/// <summary>The exceptions of the run, but those of the other areas' city screens being built.</summary>
 	static string[] Exceptions()
 	{
 		return EngineHost.Exceptions.Select(e => e.ToString())
-			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("SocialScenes"))
-			.Where(e => !e.Contains("UIGetNewHero.ShowAniEffect")).ToArray();
+			.Where(e => !e.Contains("Scenes.BuildHome") || e.Contains("SocialScenes")).ToArray();
 	}
 
 	[Fact]
@@ -58,6 +56,14 @@ public class SocialJobTests : ServerTest
 		Assert.Matches(@"^00:(10:00|09:[0-5][0-9])$", Label("TavrenLayer/PTFreeTimeLabel2"));
 		Assert.Equal("10,000", Label("SanguoHome/topMiddleWidget/jinbiLabel"));
 		Assert.Equal(books + 1, role.Items.Where(i => i.Sid == 23000).Sum(i => i.Num));
+		// The new hero's window: a tap ends its show, a later one closes it.
+		Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UIGetNewHero)).Length == 1);
+		string window = Host.PathOf(((UIGetNewHero)UnityEngine.Object.FindObjectsOfType(typeof(UIGetNewHero))[0]).gameObject);
+		Host.Wait(1);
+		Tap(window + "/objMB");
+		Host.Wait(1.5f);
+		Tap(window + "/objMB");
+		Until(() => UnityEngine.Object.FindObjectsOfType(typeof(UIGetNewHero)).Length == 0);
 		Assert.Empty(Exceptions());
 	}
 
