@@ -300,6 +300,25 @@ public class BattleJobTests : EngineTest, IDisposable
 		Tap("BattleUIRoot/winPanel/starConditionRoot");
 	}
 
+	/// <summary>
+	/// Job 9 in a stage: after stage 3's first wave falls its cut scene plays (a line of Liu Bei's),
+	/// then the second wave comes on and the three heroes win it.
+	/// </summary>
+	[Fact]
+	public void Job9_AStagesCutSceneBetweenWavesLeadsToItsSecondWave()
+	{
+		PlayerState role = PlayerState.Create("Sun Jian", server.Data, new[] { 1, 2, 3 });
+		role.Stages.Add(new StageState { Sid = 3 });
+		InCity(server, "job9w-", role, "Sun Jian", false, done => Until(done, 900), path => Tap(path));
+		Fight(3);
+		Until(() => Label("Field/dialogPanel/dialogPrefab(Clone)/contentLabel") == "More rebels are coming. Hold the line!", 3000);
+		Assert.Equal("WAVE: 1 / 2", Label("BattleUIRoot/waveLabel"));
+		Until(() => Label("BattleUIRoot/waveLabel") == "WAVE: 2 / 2", 3000);
+		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null, 9000);
+		Assert.True(role.GetStage(3).Played);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	/// <summary>From the city: the stage's detail, battle, no helper; the battle scene opens.</summary>
 	static void Fight(int stage)
 	{
