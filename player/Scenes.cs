@@ -22,12 +22,14 @@ public static class Scenes
 		EngineHost.RegisterScene("sanguofx", BuildBattle);
 		EngineHost.RegisterScene("TitlesCartoonScene", BuildCartoon);
 		EngineHost.RegisterAssetKind("Sound/", typeof(AudioClip));
-		// The clips whose events the battle waits for: a fighter's attacks hit halfway, and the battle
-		// screen's closing clips tell when they are done (the next wave or cut scene opens then).
+		// The clips whose events the battle waits for: a fighter's attacks hit halfway, a run has its
+		// steps, and the battle screen's closing clips tell when they are done (the next wave or cut
+		// scene opens then).
 		foreach (string attack in new[] { "battleattack01", "battleattack02", "battleattack03", "battleattack04", "battlecriticalattack01" })
 		{
 			EngineHost.RegisterClip(attack, 0.6f, new AnimationEvent { functionName = "skillHurt", time = 0.3f });
 		}
+		EngineHost.RegisterClip("run", 0.6f); // one stride: the step sounds Character adds to it come at 0.17 and 0.5 s
 		foreach (string close in new[] { "closeStage", "bossCloseStage", "closeCutScene" })
 		{
 			EngineHost.RegisterClip(close, 0.5f, new AnimationEvent { functionName = "closeFinished", time = 0.5f });
