@@ -22,6 +22,18 @@ public static class Scenes
 		EngineHost.RegisterScene("sanguofx", BuildBattle);
 		EngineHost.RegisterScene("TitlesCartoonScene", BuildCartoon);
 		EngineHost.RegisterAssetKind("Sound/", typeof(AudioClip));
+		// The clips whose events the battle waits for: a fighter's attacks hit halfway, a run has its
+		// steps, and the battle screen's closing clips tell when they are done (the next wave or cut
+		// scene opens then).
+		foreach (string attack in new[] { "battleattack01", "battleattack02", "battleattack03", "battleattack04", "battlecriticalattack01" })
+		{
+			EngineHost.RegisterClip(attack, 0.6f, new AnimationEvent { functionName = "skillHurt", time = 0.3f });
+		}
+		EngineHost.RegisterClip("run", 0.6f); // one stride: the step sounds Character adds to it come at 0.17 and 0.5 s
+		foreach (string close in new[] { "closeStage", "bossCloseStage", "closeCutScene" })
+		{
+			EngineHost.RegisterClip(close, 0.5f, new AnimationEvent { functionName = "closeFinished", time = 0.5f });
+		}
 		// Battle references set while fighting, empty in the scene and prefabs.
 		EngineHost.LeaveEmpty(typeof(BattleCardSlot), "c", "s");
 		EngineHost.LeaveEmpty(typeof(Skill), "provider");
@@ -161,6 +173,8 @@ public static class Scenes
 		field.mycamera = Child<MyCamera>(field, "mycamera");
 		field.mycamera.gameObject.AddComponent<Camera>().tag = "MainCamera";
 		field.uiRoot = Root<BattleUIRoot>("BattleUIRoot");
+		// The screen whose open and close clips pass from wave to wave.
+		field.uiRoot.screen = Child<BattleScreen>(field.uiRoot, "screen").gameObject;
 		// The avatar flash of a big skill: hidden (nothing in the battle shows it).
 		field.uiRoot.uiTouxiang = Child<BattleTouxiang>(field.uiRoot, "uiTouxiang");
 		field.uiRoot.uiTouxiang.gameObject.SetActive(false);
@@ -198,6 +212,8 @@ public static class Scenes
 		winPanel.retryButton = WinButton(winPanel, "retryButton", field.uiRoot, "retry");
 		winPanel.nextButton = WinButton(winPanel, "nextButton", field.uiRoot, "next");
 		winPanel.backButton = WinButton(winPanel, "backButton", field.uiRoot, "backToHomeWin");
+		// The star conditions met: a tap on them goes on to the rewards.
+		winPanel.starConditionRoot = SceneParts.Button(winPanel, "starConditionRoot", winPanel, "starConditionClicked");
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
 		BattleCardManager cards = Child<BattleCardManager>(field.uiRoot, "cards");
 		cards.slotList = new System.Collections.Generic.List<BattleCardSlot>();

@@ -172,6 +172,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
 
+		StarConditionsSeen();
 		Until(() => Host.Find("Field/popupLayer/button2") != null, 900);
 		Assert.Equal("Your helper Zhao Yun fought beside you. Send a friend request?", Label("Field/popupLayer/contentLabel"));
 		Assert.True(role.GetStage(2).Played);
@@ -187,12 +188,147 @@ public class BattleJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		Tap("BattleUIRoot/pauseButton");
 		Tap("BattleUIRoot/pausePanel/winObj");
+		StarConditionsSeen();
 		Until(() => Host.Find("Field/popupLayer/button1") != null, 900);
 		Tap("Field/popupLayer/button1");
 		Tap("BattleUIRoot/winPanel/backButton");
 		Until(() => Application.loadedLevelName == "sanguohome", 600);
 		Assert.True(role.GetStage(3).Played);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>
+	/// Jobs 7 and 8 fought out by the fighters alone: stage 1 (its opening cut scene, then its wave)
+	/// is won, the monsters hit and killed by clip events, with three stars, and the city shows the
+	/// gold won and the stamina spent; stage 3's first monster kills the lone hero: the lose panel.
+	/// </summary>
+	[Fact]
+	public void Job7_StageFightsEndOnTheirOwnInAWinAndALoss()
+	{
+		PlayerState role = PlayerState.Create("Ma Teng", server.Data, null);
+		role.Stages.Add(new StageState { Sid = 3 });
+		InCity(server, "job7s-", role, "Ma Teng", false, done => Until(done, 900), path => Tap(path));
+		Fight(1);
+		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null, 9000);
+		Assert.True(Field.instance.enemies.All(c => c.isDead));
+		Assert.NotNull(Host.Find("BattleUIRoot/winPanel/s3"));
+		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
+		StarConditionsSeen();
+		Host.Wait(5); // the rewards and buttons come in before back answers
+		Tap("BattleUIRoot/winPanel/backButton");
+		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topMiddleWidget/tiliLabel") != null, 900);
+		Assert.Equal("54/60 10,600", Label("SanguoHome/topMiddleWidget/tiliLabel") + " " + Label("SanguoHome/topMiddleWidget/jinbiLabel"));
+
+		Fight(3);
+		Until(() => Host.Find("BattleUIRoot/losePanel/backButton") != null, 9000);
+		Assert.True(Field.instance.mes.All(c => c.isDead));
+		Assert.False(role.GetStage(3).Played);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>
+	/// Job 6 with the stars a fight gives (one per hero kept): after a win with a hero fallen the
+	/// stage screen counts 2 stars and asks for 3 to sweep; after a win with none fallen the sweep
+	/// runs (stamina spent) and finds an invader (job 35); the won stage opened its elite stage.
+	/// </summary>
+	[Fact]
+	public void Job6_AStageWonWithThreeStarsSweepsFindsAnInvaderAndOpensItsEliteStage()
+	{
+		PlayerState role = PlayerState.Create("Han Dang", server.Data, null);
+		InCity(server, "job6s-", role, "Han Dang", false, done => Until(done, 900), path => Tap(path));
+		foreach (int lost in new[] { -1, 300 })
+		{
+			// What the stage screen and Field do: start the battle, end it won, keep the stage read back.
+			bool ended = false;
+			new SanguoNetStage().getZhandou(false, 1, -1, SanguoPlayer.instance.morenIndex, m =>
+				new SanguoNetStage().battleEnd(1, true, 5, 40, new List<int> { 300, lost }, 0, 0, e =>
+				{
+					e.ReadByte();
+					if (e.ReadBool()) e.ReadReward();
+					SanguoPlayer.instance.updateStage(e.ReadStage(), false);
+					ended = true;
+				}));
+			Until(() => ended, 300);
+			Tap("SanguoHome/main_stage_open");
+			Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+			Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
+			Tap("SanguoHome/StageDetail/saodang1Button");
+			if (lost < 0)
+			{
+				Assert.Equal(2, SanguoPlayer.instance.stageList[1].getStageStar());
+				Assert.Equal("Clear the stage with 3 stars to sweep it.", PopupLayer.instance.contentLabel.text);
+				Tap(Host.PathOf(PopupLayer.instance.button1));
+				Tap("SanguoHome/StageDetail/BackButton");
+			}
+		}
+		Until(() => Host.Find("SanguoHome/UI_camera/UiInvasion(Clone)/ObjUI") != null, 300);
+		Assert.Equal("42/60", Label("SanguoHome/topMiddleWidget/tiliLabel"));
+		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
+		// The won stage opened its elite stage, on the server and on the client.
+		Assert.NotNull(role.GetStage(100));
+		Assert.True(SanguoPlayer.instance.isStageOpened(100));
+	}
+
+	/// <summary>
+	/// Job 6, the chapter's star gifts: from the stage map, a gift the chapter's stars reach is
+	/// taken (2005/6, its gold in the city) and the list marks it taken; a second tap only opens it.
+	/// </summary>
+	[Fact]
+	public void Job6_AChapterStarGiftIsTakenOnceItsStarsAreReached()
+	{
+		PlayerState role = PlayerState.Create("Jiang Qin", server.Data, null);
+		role.Stages[0].Stars = new[] { 1, 1, 1 };
+		InCity(server, "job6g-", role, "Jiang Qin", false, done => Until(done, 900), path => Tap(path));
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		for (int i = 0; i < 2; i++)
+		{
+			Tap("SanguoHome/SanguoStageSelect/starGiftButton");
+			Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "12,000", 300);
+			Assert.Equal(2, Host.Find("SanguoHome/StarGiftPanel/rootNode").transform.childCount);
+			Assert.True(Host.Find("SanguoHome/StarGiftPanel/rootNode").transform.GetChild(0).GetComponent<StarGiftPrefab>().lqSprite.activeSelf);
+			Tap("SanguoHome/StarGiftPanel/BackButton");
+		}
+		Assert.Equal(new[] { 3 }, role.MapAwards[1].ToArray());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>The win panel's star conditions shown and tapped away.</summary>
+	static void StarConditionsSeen()
+	{
+		Until(() => Host.Find("BattleUIRoot/winPanel/starConditionRoot") != null, 300);
+		Tap("BattleUIRoot/winPanel/starConditionRoot");
+	}
+
+	/// <summary>
+	/// Job 9 in a stage: after stage 3's first wave falls its cut scene plays (a line of Liu Bei's),
+	/// then the second wave comes on and the three heroes win it.
+	/// </summary>
+	[Fact]
+	public void Job9_AStagesCutSceneBetweenWavesLeadsToItsSecondWave()
+	{
+		PlayerState role = PlayerState.Create("Sun Jian", server.Data, new[] { 1, 2, 3 });
+		role.Stages.Add(new StageState { Sid = 3 });
+		InCity(server, "job9w-", role, "Sun Jian", false, done => Until(done, 900), path => Tap(path));
+		Fight(3);
+		Until(() => Label("Field/dialogPanel/dialogPrefab(Clone)/contentLabel") == "More rebels are coming. Hold the line!", 3000);
+		Assert.Equal("WAVE: 1 / 2", Label("BattleUIRoot/waveLabel"));
+		Until(() => Label("BattleUIRoot/waveLabel") == "WAVE: 2 / 2", 3000);
+		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null, 9000);
+		Assert.True(role.GetStage(3).Played);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>From the city: the stage's detail, battle, no helper; the battle scene opens.</summary>
+	static void Fight(int stage)
+	{
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint" + stage);
+		Tap("SanguoHome/StageDetail/ChuangguanButton");
+		Until(() => Host.Find("SanguoHome/StageDetail/haoyouPopupPanel/zhijiejinruButton") != null, 300);
+		Tap("SanguoHome/StageDetail/haoyouPopupPanel/zhijiejinruButton");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null, 600);
 	}
 
 	/// <summary>A fresh device and account: the data download confirmed, up to the login screen.</summary>
