@@ -39,11 +39,8 @@ public static class HeroScenes
 		}
 		TeamTagWidget tags = Child<TeamTagWidget>(team, "TeamTagWidget");
 		tags.teamObjects = new GameObject[4];
-		for (int i = 0; i < 4; i++)
-		{
-			tags.teamObjects[i] = Child(tags, "team" + (i + 1));
-			tags.teamObjects[i].AddComponent<TeamButtonPrefab>();
-		}
+		for (int i = 0; i < 4; i++) tags.teamObjects[i] = TeamTab(tags, "team" + (i + 1));
+		tags.arenaButton = Button(tags, "arenaButton", tags, "OnTeamArenaButtonClicked").GetComponent<UIButton>();
 		HelperWidgetScript helpers = Root<HelperWidgetScript>("HelperWidgetScript");
 		UIEventListener.Get(Child(team, "helperButton")).onClick = go => helpers.initWidget(TeamTagWidget.instance.getTramIndex(), null);
 		SanguoEquipPanel equip = Root<SanguoEquipPanel>("SanguoEquipPanel");

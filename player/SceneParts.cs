@@ -37,6 +37,22 @@ public static class SceneParts
 		return go;
 	}
 
+	/// <summary>A team tab whose button reports its tap (TeamButtonPrefab.OnButtonClick), as in the prefab.</summary>
+	public static GameObject TeamTab(Component parent, string name)
+	{
+		TeamButtonPrefab tab = Child<TeamButtonPrefab>(parent, name);
+		tab.boxColloder = tab.gameObject.AddComponent<UIButton>();
+		tab.boxColloder.onClick.Add(new EventDelegate(tab, "OnButtonClick"));
+		return tab.gameObject;
+	}
+
+	/// <summary>A team picker's tab template (copied once per team under its rootNode).</summary>
+	public static FormationPrefab Teams(FormationPrefab teams)
+	{
+		teams.teamButtonObject = TeamTab(teams, "teamButton");
+		return teams;
+	}
+
 	public static GameObject[] Children(Component parent, string name, int count)
 	{
 		GameObject[] all = new GameObject[count];

@@ -203,7 +203,7 @@ public static class Scenes
 		Child<BattleEnergyManager>(field.uiRoot, "energy");
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
-		Root<BattleMaze>("BattleMaze");
+		TrialScenes.AddMaze();
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}
 }

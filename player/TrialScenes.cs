@@ -72,6 +72,7 @@ public static class TrialScenes
 			GameActivityLootFusePrefab fuseRow = prefab.AddComponent<GameActivityLootFusePrefab>();
 			prefab.AddComponent<UIButton>().onClick.Add(new EventDelegate(fuseRow, "OnClicked"));
 		});
+		loot.formationPre = Teams(Child<FormationPrefab>(loot, "formationPre"));
 		loot.attrLabel = new UILabel[6];
 		for (int i = 0; i < loot.attrLabel.Length; i++) loot.attrLabel[i] = Child(loot, "attrLabel" + i).AddComponent<UILabel>();
 		loot.fuseButton = Button(loot, "fuseButton", loot, "OnFuseClicked").GetComponent<UIButton>();
@@ -126,15 +127,44 @@ public static class TrialScenes
 		Button(look, "backButton", look, "OnBackClicked");
 	}
 
+	/// <summary>
+	/// Job 34: the maze map of the battle scene: its tiles (a tap goes to BattleMazeTile.onClicked),
+	/// the team picker and the chest dialog with its three chests (a tap picks one, by its tag 1-3).
+	/// </summary>
+	public static void AddMaze()
+	{
+		BattleMaze maze = Root<BattleMaze>("BattleMaze");
+		maze.tilePrefab = Prefab("tilePrefab", prefab =>
+		{
+			BattleMazeTile tile = prefab.AddComponent<BattleMazeTile>();
+			prefab.AddComponent<UIButton>().onClick.Add(new EventDelegate(tile, "onClicked"));
+		});
+		maze.formationPre = Teams(Child<FormationPrefab>(maze, "formationPre"));
+		maze.boxUI = Child(maze, "boxUI");
+		Transform chests = maze.boxUI.transform;
+		maze.boxNode = Children(chests, "boxNode", 3);
+		maze.boxModels = Children(chests, "boxModel", 3);
+		maze.rootNode = new GameObject[3];
+		maze.itemNameNode = new GameObject[3];
+		maze.itembox = new ItemBox[3];
+		maze.boxNameLabel = new UILabel[3];
+		for (int i = 0; i < 3; i++)
+		{
+			maze.boxModels[i].tag = (i + 1).ToString();
+			UIEventListener.Get(maze.boxModels[i]).onClick = maze.boxSelected;
+			maze.rootNode[i] = Child(maze.boxNode[i].transform, "rootNode");
+			maze.itemNameNode[i] = Child(maze.rootNode[i].transform, "itemNameNode");
+			maze.itembox[i] = Child<ItemBox>(maze.itemNameNode[i].transform, "itembox");
+			maze.boxNameLabel[i] = Child<UILabel>(maze.itemNameNode[i].transform, "boxNameLabel");
+		}
+	}
+
 	/// <summary>The invasion dialog: the invader (its model, level and blood), a team picker, the challenge button.</summary>
 	static void BuildInvasion(GameObject prefab)
 	{
 		UiInvasion inv = prefab.AddComponent<UiInvasion>();
 		TopCom(inv, "TopComPrefab");
-		FormationPrefab teams = Child(inv, "FormationPrefab").AddComponent<FormationPrefab>();
-		teams.rootNode = Child(teams, "rootNode");
-		teams.teamButtonObject = Child(teams, "teamButton");
-		teams.teamButtonObject.AddComponent<TeamButtonPrefab>();
+		Teams(Child<FormationPrefab>(inv, "FormationPrefab"));
 		inv.objLeft2 = Child(inv, "objLeft2");
 		Child(inv.objLeft2.transform, "BossModelRoot").AddComponent<HomeCharacter>();
 		foreach (string name in new[] { "l2_labelTitle", "l2_labelLevel", "l2_labelBlood" }) Child(inv.objLeft2.transform, name).AddComponent<UILabel>();
@@ -180,7 +210,7 @@ public static class TrialScenes
 	/// <summary>The team picker a trial screen copies: one tab per team.</summary>
 	static GameObject Formation(string name)
 	{
-		return Prefab(name, prefab => prefab.AddComponent<FormationPrefab>());
+		return Prefab(name, prefab => Teams(prefab.AddComponent<FormationPrefab>()));
 	}
 
 	/// <summary>Job 28: the arena with its opponents, reports, ranking rewards and honour shop.</summary>

@@ -248,7 +248,7 @@ public class BattleMazeTile : MonoBehaviour
             if ((x == BattleMaze.instance.playerPosx - 1 || x == BattleMaze.instance.playerPosx + 1) && y == BattleMaze.instance.playerPosy
                || (y == BattleMaze.instance.playerPosy - 1 || y == BattleMaze.instance.playerPosy + 1) && x == BattleMaze.instance.playerPosx)
             {
-                if (type == BattleMazeTileType.BMTT_Unknown)
+                if (type == BattleMazeTileType.BMTT_Box)
                 {
                     // Every action except moving onto an already open tile needs at least 5
                     // stamina; otherwise the buy-stamina prompt opens.
@@ -258,7 +258,7 @@ public class BattleMazeTile : MonoBehaviour
                         return;
                     }
 
-                    // Revealing turns the character toward the tile but does not move it there.
+                    // Opening the chest turns the character toward the tile but does not move it there.
                     BattleMaze.instance.turnCharacterTo(x, y);
 
                     initNormalTile(x, y);

@@ -17,6 +17,8 @@ namespace GameServer
 				case 200504:
 					role.BattleStage = r.Copy().Short();
 					return null;
+				case 201102 when ArenaFighting(role): // the arena's end has the hard stage's type: answered by the trials area
+					return null;
 				case 201101: // SanguoNetStage.battleEnd of a stage (type 1 normal, 2 hard): name, win, combo, seconds,
 				case 201102: // byte n + n hp, aoyi, breaks -> Field.battleEndReturn: sub, win, [reward], the stage
 				{

@@ -343,6 +343,7 @@ namespace GameServer
 					PlayerState enemy = arenaRanks.Find(p => p.Id == target);
 					if (enemy == null || enemy == role || a.DareNumber <= 0 || a.DareCD > Now() / 1000) return ERR_ARENA;
 					a.DareNumber--;
+					a.Target = enemy;
 					List<Hero> team = ArenaTeam(enemy);
 					w.Byte(sub).Byte(team.Count);
 					foreach (Hero h in team) PlayerState.WriteHero(w, h);
@@ -378,10 +379,10 @@ namespace GameServer
 					ArenaState a = ArenaOf(role);
 					if (!a.OneWinReady) return ERR_ARENA;
 					a.OneWinReady = false;
-					a.OneWinCD = OneWinSeconds;
+					a.OneWinEnd = Now() / 1000 + OneWinSeconds;
 					role.Gold += 5000;
 					TrialPushNumbers(role);
-					w.Byte(sub).Int(a.OneWinCD);
+					w.Byte(sub).Int(OneWinSeconds);
 					PlayerState.WriteReward(w, 5000, 0);
 					return OK;
 				}
@@ -435,6 +436,7 @@ namespace GameServer
 					int key = sub == 2 ? 1 : 10;
 					if (TrialUsed(role, key) >= 3) return ERR_TRIAL; // SanguoPlayer.getInitCountActivityGold/Exp
 					trialsUsed[role][key]++;
+					trialFights[role] = index;
 					w.Byte(sub);
 					return OK;
 				}
@@ -459,6 +461,7 @@ namespace GameServer
 					Drill d = DrillOf(role);
 					if (d.Won || team >= role.Teams.Count || role.Teams[team].Count == 0 || 1 + d.Bought - d.Used <= 0) return ERR_TRIAL;
 					d.Used++;
+					d.Fighting = true;
 					w.Byte(sub).Byte(1);
 					WriteDrill(w, d);
 					return OK;
@@ -523,6 +526,7 @@ namespace GameServer
 					PlayerState p = RoleById(id);
 					if (p == null || p == role || team >= role.Teams.Count || role.Teams[team].Count == 0 || 5 + l.Bought - l.Used <= 0) return ERR_TRIAL;
 					l.Used++;
+					l.Target = p;
 					List<Hero> heroes = ArenaTeam(p);
 					w.Byte(sub).Byte(heroes.Count);
 					foreach (Hero h in heroes) PlayerState.WriteHero(w, h);
@@ -649,8 +653,8 @@ namespace GameServer
 					}
 					System.Text.Json.JsonElement rule;
 					if (terrain == 0 || !server.Data.Rows("MazeMonsterTemplate").TryGetValue(difficulty, out rule) || server.Data.Int(rule, "openLv", 1) > role.Level) return ERR_TRIAL;
-					if (MazeUsed(role) >= 1) return ERR_TRIAL; // SanguoPlayer: one maze a day, plus those bought
-					mazesUsed[role] = MazeUsed(role) + 1;
+					if (role.MazeUsed >= 1 + role.MazeBought) return ERR_TRIAL; // MazePanel: one maze a day, plus those bought
+					role.MazeUsed++;
 					Maze m = new Maze { Terrain = terrain, Difficulty = difficulty };
 					mazes[role] = m;
 					w.Byte(sub);
@@ -698,15 +702,12 @@ namespace GameServer
 					w.Byte(sub);
 					return OK;
 				}
-				case 201506: // BuyOneChance -> returnBuyOneChance: another maze today (50 diamonds, doubling every two)
+				case 201506: // BuyOneChance -> returnBuyOneChance: another maze today (50 diamonds, doubling every two; as many as the VIP level allows)
 				{
-					int bought;
-					mazesBought.TryGetValue(role, out bought);
-					int cost = 50 << (bought / 2);
-					if (role.Diamond < cost) return ERR_TRIAL;
+					int cost = 50 << (role.MazeBought / 2);
+					if (role.Diamond < cost || role.MazeBought >= VipPrivilege(role, 9)) return ERR_TRIAL; // VipPriviType.VPT_mgCount
 					role.Diamond -= cost;
-					mazesBought[role] = bought + 1;
-					mazesUsed[role] = MazeUsed(role) - 1;
+					role.MazeBought++;
 					TrialPushNumbers(role);
 					w.Byte(sub);
 					return OK;
@@ -804,6 +805,108 @@ namespace GameServer
 					PlayerState.WriteReward(w, gold, 0);
 					return OK;
 				}
+				case 201102: // SanguoNetStage.battleEndPVPAreba(2, win, 1), passed on by Battle while a rival is fought -> Field.battleEndReturn: sub, win, the reward (honour)
+				{
+					r.Str();
+					bool win = r.Bool();
+					ArenaState a = ArenaOf(role);
+					PlayerState foe = a.Target;
+					if (foe == null) return ERR_ARENA;
+					a.Target = null;
+					int mine = arenaRanks.IndexOf(role), theirs = arenaRanks.IndexOf(foe);
+					if (win && theirs < mine)
+					{
+						arenaRanks[theirs] = role;
+						arenaRanks[mine] = foe;
+					}
+					arenaReports.Add(new ArenaReport { Attacker = role, Defender = foe, AttackerRank = arenaRanks.IndexOf(role) + 1, DefenderRank = arenaRanks.IndexOf(foe) + 1, Win = win, Time = Now() / 1000 });
+					int honour = win ? ArenaWinHonour : ArenaLoseHonour;
+					role.Honor += honour;
+					if (win && a.OneWinEnd <= Now() / 1000) a.OneWinReady = true;
+					if (!win) a.DareCD = Now() / 1000 + ArenaCdSeconds;
+					TrialPushNumbers(role);
+					w.Byte(sub).Bool(win);
+					if (win) PlayerState.WriteReward(w, 0, 0, honour);
+					return OK;
+				}
+				case 201103: // SanguoNetStage.battleEndActive(3 gold mine, 4 library; win) -> Field.battleEndReturn: sub, win, the reward
+				case 201104:
+				{
+					r.Str();
+					bool win = r.Bool();
+					int index;
+					if (!trialFights.TryGetValue(role, out index)) return ERR_TRIAL;
+					trialFights.Remove(role);
+					w.Byte(sub).Bool(win);
+					if (!win) return OK;
+					if (sub == 3)
+					{
+						int gold = 5000 * (index + 1);
+						role.Gold += gold;
+						TrialPushNumbers(role);
+						PlayerState.WriteReward(w, gold, 0);
+						return OK;
+					}
+					int book = 0;
+					foreach (int sid in server.Data.Rows("ExpMaterialTemplate").Keys) { book = sid; break; }
+					PushItems(role, new List<Item> { Give(role, book, ItemKind(book), 2 * (index + 1)) });
+					WriteItemReward(w, book, 2 * (index + 1));
+					return OK;
+				}
+				case 201105: // SanguoNetStage.battleEndPVPQiangduo(5, win) -> Field.battleEndReturn: sub, the fragments won
+				{
+					r.Str();
+					bool win = r.Bool();
+					Loot l = LootOf(role);
+					if (l.Target == null) return ERR_TRIAL;
+					l.Target = null;
+					int won = win ? LootFragments : 0;
+					role.Fragment += won;
+					TrialPushNumbers(role);
+					w.Byte(sub).Int(won);
+					return OK;
+				}
+				case 201106: // SanguoNetStage.battleEndShilian(win; lost: per monster its sid and blood left) -> Field.battleEndReturn: sub, the reward
+				{
+					r.Str();
+					bool win = r.Bool();
+					Drill d = DrillOf(role);
+					if (!d.Fighting) return ERR_TRIAL;
+					d.Fighting = false;
+					int gold = 0;
+					if (win)
+					{
+						// The master beaten, the next one waits at full blood; the last ends the chain.
+						gold = 3000 * (d.Boss + 1);
+						role.Gold += gold;
+						TrialPushNumbers(role);
+						if (d.Boss + 1 >= d.Chain.Count) d.Won = true;
+						else d.Blood = RobotPets(d.Chain[++d.Boss]);
+					}
+					else
+					{
+						// The blood left, in the unit the fight started from (ten-thousandths of the monster's hp).
+						int n = r.Byte();
+						d.Blood = new List<int[]>();
+						for (int i = 0; i < n; i++) d.Blood.Add(new int[] { r.Int(), Math.Max(0, r.Int()) });
+					}
+					w.Byte(sub);
+					PlayerState.WriteReward(w, gold, 0);
+					return OK;
+				}
+				case 202122: // SanguoNetGameActivity.getMianzhanpai -> GameActivityLoot.returnMianzhanpai: a protection token used
+				{
+					Item token = role.Items.Find(i => i.Sid == ProtectionToken);
+					if (token == null) return ERR_TRIAL;
+					Take(role, token, 1);
+					int end;
+					role.Daily.TryGetValue(19, out end); // DailyState.SNATCH_MZP_CD: the protection's end (seconds)
+					role.Daily[19] = (int)Math.Max(end, Now() / 1000) + ProtectionSeconds;
+					PushItems(role, new List<Item> { token });
+					PushDaily(role);
+					w.Byte(sub);
+					return OK;
+				}
 				case 202128: // SanguoNetGameActivity.getZhishiJS(byte right answers) -> returnZhishiJS: the quiz's reward
 				{
 					int right = r.Byte();
@@ -818,6 +921,7 @@ namespace GameServer
 					int gold = 1000 + 500 * right;
 					role.Gold += gold;
 					TrialPushNumbers(role);
+					PushDaily(role);
 					w.Byte(sub);
 					PlayerState.WriteReward(w, gold, 0);
 					return OK;
@@ -833,6 +937,7 @@ namespace GameServer
 					int gold = 1000 + 1000 * right;
 					role.Gold += gold;
 					TrialPushNumbers(role);
+					PushDaily(role);
 					w.Byte(sub);
 					PlayerState.WriteReward(w, gold, 0);
 					return OK;
@@ -842,10 +947,11 @@ namespace GameServer
 					int bought;
 					role.Daily.TryGetValue(LinkBought, out bought);
 					int cost = 50 << (bought / 2); // SanguoPlayer.getBuyCountLLK
-					if (role.Diamond < cost) return ERR_TRIAL;
+					if (role.Diamond < cost || bought >= VipPrivilege(role, 11)) return ERR_TRIAL; // VipPriviType.VPT_llkCount
 					role.Diamond -= cost;
 					role.Daily[LinkBought] = bought + 1;
 					TrialPushNumbers(role);
+					PushDaily(role);
 					w.Byte(sub);
 					return OK;
 				}
@@ -854,10 +960,11 @@ namespace GameServer
 					int bought;
 					role.Daily.TryGetValue(QuizBought, out bought);
 					int cost = 50 << (bought / 2); // SanguoPlayer.getBuyCountZSJS
-					if (role.Diamond < cost) return ERR_TRIAL;
+					if (role.Diamond < cost || bought >= VipPrivilege(role, 12)) return ERR_TRIAL; // VipPriviType.VPT_dtCount
 					role.Diamond -= cost;
 					role.Daily[QuizBought] = bought + 1;
 					TrialPushNumbers(role);
+					PushDaily(role);
 					w.Byte(sub);
 					return OK;
 				}
@@ -952,14 +1059,28 @@ namespace GameServer
 		}
 
 		readonly Dictionary<PlayerState, Maze> mazes = new Dictionary<PlayerState, Maze>();
-		readonly Dictionary<PlayerState, int> mazesUsed = new Dictionary<PlayerState, int>();
-		readonly Dictionary<PlayerState, int> mazesBought = new Dictionary<PlayerState, int>();
 
-		int MazeUsed(PlayerState role)
+		/// <summary>
+		/// A privilege's value at the role's VIP level (VipConfigTemplate: Privilege "id,value;..."); 0 when not listed.
+		/// </summary>
+		int VipPrivilege(PlayerState role, int id)
 		{
-			int n;
-			mazesUsed.TryGetValue(role, out n);
-			return n;
+			foreach (System.Text.Json.JsonElement row in server.Data.Rows("VipConfigTemplate").Values)
+			{
+				if (server.Data.Int(row, "level", 0) != role.Vip) continue;
+				foreach (string pair in row.GetProperty("Privilege").ToString().Split(';'))
+				{
+					string[] v = pair.Split(',');
+					if (v.Length == 2 && int.Parse(v[0]) == id) return int.Parse(v[1]);
+				}
+			}
+			return 0;
+		}
+
+		bool ArenaFighting(PlayerState role)
+		{
+			ArenaState a;
+			return arenas.TryGetValue(role, out a) && a.Target != null;
 		}
 
 		Maze MazeOf(long owner)
@@ -1088,12 +1209,18 @@ namespace GameServer
 		const int LootFragments = 2;
 
 		/// <summary>
-		/// Plunder attempts used and bought today.
+		/// Plunder attempts used and bought today, the role being plundered.
 		/// </summary>
 		public class Loot
 		{
 			public int Used, Bought;
+			public PlayerState Target;
 		}
+
+		/// <summary>
+		/// The protection token (an item) and the hours of protection from plunder it gives.
+		/// </summary>
+		const int ProtectionToken = 106, ProtectionSeconds = 7200;
 
 		readonly Dictionary<PlayerState, Loot> loots = new Dictionary<PlayerState, Loot>();
 
@@ -1154,13 +1281,14 @@ namespace GameServer
 
 		/// <summary>
 		/// A role's training ground: the chain of masters (MonsterRobotTemplate sids), the one to
-		/// beat, its monsters' blood left (monster sid, blood), resets, attempts used and bought.
+		/// beat, its monsters' blood left (monster sid, blood), resets, attempts used and bought,
+		/// whether a fight with it is going on.
 		/// </summary>
 		public class Drill
 		{
 			public List<int> Chain = new List<int>();
 			public int Boss, Resets, Used, Bought;
-			public bool Won;
+			public bool Won, Fighting;
 			public List<int[]> Blood = new List<int[]>();
 		}
 
@@ -1215,6 +1343,11 @@ namespace GameServer
 		/// </summary>
 		readonly Dictionary<PlayerState, Dictionary<int, int>> trialsUsed = new Dictionary<PlayerState, Dictionary<int, int>>();
 
+		/// <summary>
+		/// The stage index of each role's gold-mine or library fight going on.
+		/// </summary>
+		readonly Dictionary<PlayerState, int> trialFights = new Dictionary<PlayerState, int>();
+
 		int TrialUsed(PlayerState role, int key)
 		{
 			Dictionary<int, int> used;
@@ -1249,17 +1382,36 @@ namespace GameServer
 
 		/// <summary>
 		/// A role's arena day: challenges left, challenges bought, cooldown end (seconds), the
-		/// one-win gift, and its shop (sid, count, honour price, item kind; sids bought). The
-		/// arena battle's end (not answered here) is what would set the cooldown and the gift.
+		/// one-win gift (ready, the end of its cooldown in seconds), the rival being fought, and its
+		/// shop (sid, count, honour price, item kind; sids bought).
 		/// </summary>
 		public class ArenaState
 		{
-			public int DareNumber = 5, Bought5, OneWinCD;
-			public long DareCD;
+			public int DareNumber = 5, Bought5;
+			public long DareCD, OneWinEnd;
+			public PlayerState Target;
 			public bool OneWinReady;
 			public List<int[]> Goods = new List<int[]>();
 			public HashSet<int> Bought = new HashSet<int>();
 		}
+
+		/// <summary>
+		/// Honour a won and a lost challenge give; the wait after a lost one (seconds).
+		/// </summary>
+		const int ArenaWinHonour = 50, ArenaLoseHonour = 10, ArenaCdSeconds = 600;
+
+		/// <summary>
+		/// A challenge fought: who attacked whom, both ranks after it, whether the attacker won, when (seconds).
+		/// </summary>
+		public class ArenaReport
+		{
+			public PlayerState Attacker, Defender;
+			public int AttackerRank, DefenderRank;
+			public bool Win;
+			public long Time;
+		}
+
+		readonly List<ArenaReport> arenaReports = new List<ArenaReport>();
 
 		/// <summary>
 		/// The arena ranking, first place first: every role of the server, in the order they came.
@@ -1331,7 +1483,7 @@ namespace GameServer
 
 		/// <summary>
 		/// returnArenaInit: sub, an int, challenges bought, challenges left, cooldown seconds, the
-		/// role itself, its reports (none kept), up to three roles ranked just above it (below for
+		/// role itself, its last ten reports (readArenaReport), up to three roles ranked just above it (below for
 		/// the first), the one-win gift ready and its cooldown.
 		/// </summary>
 		void WriteArenaInit(MsgWriter w, int sub, PlayerState role)
@@ -1345,10 +1497,18 @@ namespace GameServer
 			int cd = (int)Math.Max(0, a.DareCD - Now() / 1000);
 			w.Byte(sub).Int(0).Int(a.Bought5).Int(a.DareNumber).Int(cd);
 			WriteArenaEnemy(w, role);
-			w.Byte(0);
+			List<ArenaReport> reports = arenaReports.FindAll(x => x.Attacker == role || x.Defender == role);
+			if (reports.Count > 10) reports.RemoveRange(0, reports.Count - 10);
+			w.Byte(reports.Count);
+			foreach (ArenaReport x in reports)
+			{
+				Hero captain = x.Attacker.Heroes.Find(h => h.Id == x.Attacker.CaptainId) ?? x.Attacker.Heroes[0];
+				w.Byte(0).Str(x.Attacker.Nickname).Str(x.Defender.Nickname).Long(x.Attacker.Id).Long(x.Defender.Id)
+					.Int(x.AttackerRank).Int(x.DefenderRank).Bool(x.Win).Long(x.Time).Str(string.Empty).Short(captain.Sid);
+			}
 			w.Byte(enemies.Count);
 			foreach (PlayerState e in enemies) WriteArenaEnemy(w, e);
-			w.Bool(a.OneWinReady).Int(a.OneWinCD);
+			w.Bool(a.OneWinReady).Int((int)Math.Max(0, a.OneWinEnd - Now() / 1000));
 		}
 
 		/// <summary>

@@ -154,6 +154,10 @@ namespace GameServer
 		public long GuildId;
 		public int BagCount = 100, EquipCount = 100;
 		public int SigninCount, ContinueLoginDays = 1, ActivityValue;
+		/// <summary>
+		/// Mazes opened and bought today.
+		/// </summary>
+		public int MazeUsed, MazeBought;
 		public bool TodaySignin, FirstChargeAward, YuekaAward;
 
 		public List<Hero> Heroes = new List<Hero>();
@@ -306,7 +310,7 @@ namespace GameServer
 			w.Int(10000).Int(90000).Int(280).Int(2500).Int(500).Int(4500).Int(200);
 			w.Int(5).Int(Social.FreeUsed[0]).Int(1).Int(Social.FreeUsed[1]).Int(1).Int(Social.FreeUsed[2]);
 			w.Int(SigninCount).Bool(TodaySignin).Bool(FirstChargeAward).Bool(YuekaAward).Int(ChargeCount).Int(ContinueLoginDays).Int(ActivityValue);
-			w.Int(0).Int(0).Int(0);
+			w.Int(MazeUsed).Int(MazeBought).Int(0);
 			w.Byte(DefaultTeam).Long(CaptainId);
 			w.Short(Heroes.Count);
 			foreach (Hero h in Heroes) WriteHero(w, h);
@@ -430,13 +434,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A reward in ReadReward's layout: an unused int, gold, diamonds, then the other amounts
-		/// at 0 and empty id lists.
+		/// A reward in ReadReward's layout: an unused int, gold, diamonds, honour, then the other
+		/// amounts at 0 and empty id lists.
 		/// </summary>
-		public static void WriteReward(MsgWriter w, int gold, int diamond)
+		public static void WriteReward(MsgWriter w, int gold, int diamond, int honor = 0)
 		{
-			w.Int(0).Int(gold).Int(diamond);
-			for (int i = 0; i < 8; i++) w.Int(0);
+			w.Int(0).Int(gold).Int(diamond).Int(0).Int(0).Int(honor);
+			for (int i = 0; i < 5; i++) w.Int(0);
 			w.Byte(0).Int(0).Byte(0).Byte(0);
 		}
 	}

@@ -144,39 +144,96 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job28_ArenaShowsTheRivalsAboveChallengeOneAndBuyWithHonour()
+	public void Job28_ArenaWithTheArenaTeamWinsAndLosesForHonourRankReportAndGiftThenBuys()
 	{
 		PlayerState rival = PlayerState.Create("Dian Wei", server.Data, null);
 		rival.Level = 7;
 		server.Accounts["rival-" + rival.Id] = new Account { User = "rival-" + rival.Id, Role = rival };
-		PlayerState role = InCity("Xu Chu", r => { r.Teams[4].Add(r.Heroes[0].Id); r.Honor = 500; });
+		PlayerState role = InCity("Xu Chu");
+		int gold = role.Gold;
+
+		// The arena team is chosen on the team screen's arena tab.
+		Tap("SanguoHome/main_Team");
+		Tap("SanguoHeroPanel/TeamTagWidget/arenaButton");
+		Tap("SanguoHeroPanel/squad_1");
+		Until(() => Host.Find("RENRELIOBagPanel/rootNode/squad_hero_2") != null);
+		Tap("RENRELIOBagPanel/rootNode/squad_hero_2");
+		Until(() => role.Teams[4].Count == 1);
+		Assert.Equal(role.Heroes.Find(h => h.Sid == 2).Id, role.Teams[4][0]);
+		Host.Wait(1); // the equipment screen it opened settles
 
 		Tap("SanguoHome/arenaButton");
-		Until(() => Host.Find("ArenaPanel/dareButton") != null);
 		Until(() => Label("ArenaPanel/dareNumberLabel") == "5");
-		EnemyHero card = UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().FirstOrDefault(e => e.nameLabel.text == "Dian Wei");
-		Assert.True(card != null, "no rival card");
-		Assert.Equal("Lv.7", card.levelLabel.text);
-		Assert.Equal((int.Parse(Label("ArenaPanel/myRankLabel")) - 1).ToString(), card.rankLabel.text);
+		int rank = int.Parse(Label("ArenaPanel/myRankLabel"));
+		Assert.Equal((rank - 1).ToString(), Rival("Dian Wei").rankLabel.text);
+		Assert.Equal("Lv.7", Rival("Dian Wei").levelLabel.text);
 
+		// A won challenge: the rival's place, honour, a report and the one-win gift.
+		Challenge("Dian Wei");
+		Assert.Equal(new[] { 2 }, Field.instance.mes.Select(c => c.sid));
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		BackToCity("winPanel");
+		Assert.Equal(50, role.Honor);
+		Tap("SanguoHome/arenaButton");
+		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString());
+		Assert.Equal(rank.ToString(), Rival("Dian Wei").rankLabel.text);
+		Tap("ArenaPanel/oneWinButton");
+		Until(() => role.Gold == gold + 5000);
+		Tap("ArenaPanel/combatLogButton");
+		Until(() => Label("ArenaReportPanel/rootNode/arenaReport(Clone)/nameLabel") == "Dian Wei");
+		Assert.Equal((rank - 1).ToString(), Label("ArenaReportPanel/rootNode/arenaReport(Clone)/rankLabel"));
+		Tap("ArenaReportPanel/backButton");
+
+		// A lost one: a little honour, the place kept, a second report, the wait before the next.
+		Challenge("Dian Wei");
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
+		Assert.Equal(60, role.Honor);
+		Tap("SanguoHome/arenaButton");
+		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString() && Host.Find("ArenaPanel/clearCdButton").activeSelf);
+		Tap("ArenaPanel/combatLogButton");
+		Until(() => UnityEngine.Object.FindObjectsOfType(typeof(ReportPrefab)).Length == 2);
+		Tap("ArenaReportPanel/backButton");
+
+		// The honour buys in the arena shop.
 		Tap("ArenaPanel/shopButton");
 		Until(() => Host.Find("ArenaShopPanel/rootNode/arenaShopCell(Clone)") != null);
-		Assert.Equal("500", Label("ArenaShopPanel/honorLabel"));
+		Assert.Equal("60", Label("ArenaShopPanel/honorLabel"));
 		Tap("ArenaShopPanel/rootNode/arenaShopCell(Clone)");
 		Tap("ArenaShopPopup/buyButton");
-		Until(() => Label("ArenaShopPanel/honorLabel") == "450");
-		Assert.Equal(450, role.Honor);
-		Tap("ArenaShopPanel/backButton");
-
-		card = UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First(e => e.nameLabel.text == "Dian Wei"); // the cards are drawn again when the numbers change
-		UICamera.Tap(card.gameObject);
-		Host.Frames(2);
-		Assert.Equal("Dian Wei", Label("ArenaPanel/duiwuNameLabel2"));
-		Tap("ArenaPanel/dareButton");
-		Until(() => Application.loadedLevelName == "sanguofx");
-		Assert.Equal(BattleInfo.BattleType.BT_竞技场, Field.battleInfo.battleType);
-		Assert.Equal(rival.Heroes[0].Sid, ((SanguoHero)Field.battleInfo.rightList[0]).sid);
+		Until(() => Label("ArenaShopPanel/honorLabel") == "10");
+		Assert.Equal(10, role.Honor);
 		NoExceptions();
+	}
+
+	static EnemyHero Rival(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First(e => e.nameLabel.text == name);
+	}
+
+	/// <summary>The result panel's back button to the city.</summary>
+	static void BackToCity(string panel)
+	{
+		SceneKit.Until(() =>
+		{
+			GameObject back = Host.Find("BattleUIRoot/" + panel + "/backButton");
+			if (back != null) UICamera.Tap(back); // answered once the panel's entry allows leaving
+			return Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/gameActivity") != null;
+		}, Failure);
+		Host.Wait(1);
+	}
+
+	/// <summary>The rival's card picked and challenged: the battle scene with its fighters.</summary>
+	static void Challenge(string name)
+	{
+		UICamera.Tap(Rival(name).gameObject);
+		Host.Frames(2);
+		Assert.Equal(name, Label("ArenaPanel/duiwuNameLabel2"));
+		Tap("ArenaPanel/dareButton");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+		Assert.Equal(BattleInfo.BattleType.BT_竞技场, Field.battleInfo.battleType);
+		Host.Wait(2);
 	}
 
 	[Fact]
