@@ -28,12 +28,7 @@ public static class EventScenes
 		TaskPrefab prefab = row.AddComponent<TaskPrefab>();
 		row.AddComponent<UIButton>().onClick.Add(new EventDelegate(prefab, "OnTaskClicked"));
 
-		TalkPanel talk = Child(tasks, "talkPanel").AddComponent<TalkPanel>();
-		tasks.talkPanel = talk;
-		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
-		Button(talk, "SkipSprite", talk, "OnSkipClicked");
-		Child(talk, "SkipButtonLabel").AddComponent<UILabel>();
-		talk.transform.localPosition = new Vector3(5000, 5000, 0);
+		tasks.talkPanel = Talk(tasks);
 
 		Root<NPCTalkRandPanel>("NPCTalkRandPanel");
 	}

@@ -37,6 +37,17 @@ public static class SceneParts
 		return go;
 	}
 
+	/// <summary>A talk panel (hidden away): a tap goes on (TalkPanel.OnTouchClicked), its skip button ends the talk.</summary>
+	public static TalkPanel Talk(Component parent)
+	{
+		TalkPanel talk = Child<TalkPanel>(parent, "talkPanel");
+		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
+		Button(talk, "SkipSprite", talk, "OnSkipClicked");
+		Child(talk, "SkipButtonLabel").AddComponent<UILabel>();
+		talk.transform.localPosition = new Vector3(5000, 5000, 0);
+		return talk;
+	}
+
 	/// <summary>A team tab whose button reports its tap (TeamButtonPrefab.OnButtonClick), as in the prefab.</summary>
 	public static GameObject TeamTab(Component parent, string name)
 	{

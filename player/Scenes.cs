@@ -195,6 +195,7 @@ public static class Scenes
 		winPanel.retryButton = WinButton(winPanel, "retryButton", field.uiRoot, "retry");
 		winPanel.nextButton = WinButton(winPanel, "nextButton", field.uiRoot, "next");
 		winPanel.backButton = WinButton(winPanel, "backButton", field.uiRoot, "backToHomeWin");
+		winPanel.dropItems = Children<ItemBox>(winPanel, "dropItem", 4); // the items won
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
 		BattleCardManager cards = Child<BattleCardManager>(field.uiRoot, "cards");
 		cards.slotList = new System.Collections.Generic.List<BattleCardSlot>();
@@ -203,7 +204,7 @@ public static class Scenes
 		Child<BattleEnergyManager>(field.uiRoot, "energy");
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
-		TrialScenes.AddMaze();
+		TrialScenes.AddMaze(field.uiRoot);
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}
 }

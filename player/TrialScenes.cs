@@ -129,10 +129,13 @@ public static class TrialScenes
 
 	/// <summary>
 	/// Job 34: the maze map of the battle scene: its tiles (a tap goes to BattleMazeTile.onClicked),
-	/// the team picker and the chest dialog with its three chests (a tap picks one, by its tag 1-3).
+	/// the team picker and the chest dialog with its three chests (a tap picks one, by its tag 1-3);
+	/// an event's talk and its reward.
 	/// </summary>
-	public static void AddMaze()
+	public static void AddMaze(BattleUIRoot ui)
 	{
+		ui.talkPanel = Talk(ui);
+		Root<AwardPopupPanel>("AwardPopupPanel");
 		BattleMaze maze = Root<BattleMaze>("BattleMaze");
 		maze.tilePrefab = Prefab("tilePrefab", prefab =>
 		{

@@ -198,7 +198,7 @@ public class GameActivityLoot : SanguoPanel{
             // The stored value is in seconds and the current timestamp is compared in
             // milliseconds, so it is scaled by 1000 before subtracting. A stored value of zero or
             // less means there is no protection and the countdown stays at 0.
-            long dot = SanguoPlayer.instance.getStageDictValue(DailyState.SNATCH_MZP_CD) * 1000;
+            long dot = (long)SanguoPlayer.instance.getStageDictValue(DailyState.SNATCH_MZP_CD) * 1000;
             if (dot <= 0) {
                 dot = 0;
             } else {

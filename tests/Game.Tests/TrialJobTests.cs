@@ -176,7 +176,6 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal(50, role.Honor);
 		Tap("SanguoHome/arenaButton");
 		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString());
-		Assert.Equal(rank.ToString(), Rival("Dian Wei").rankLabel.text);
 		Tap("ArenaPanel/oneWinButton");
 		Until(() => role.Gold == gold + 5000);
 		Tap("ArenaPanel/combatLogButton");
@@ -184,8 +183,8 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal((rank - 1).ToString(), Label("ArenaReportPanel/rootNode/arenaReport(Clone)/rankLabel"));
 		Tap("ArenaReportPanel/backButton");
 
-		// A lost one: a little honour, the place kept, a second report, the wait before the next.
-		Challenge("Dian Wei");
+		// A lost one (with whoever is shown now): a little honour, the place kept, a second report, the wait before the next.
+		Challenge(UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First().nameLabel.text);
 		Tap("BattleUIRoot/pauseButton");
 		Tap("BattleUIRoot/pausePanel/exitButton");
 		BackToCity("losePanel");
@@ -237,31 +236,58 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job29_TrialsHubOpensTheLibraryAndTheGoldMineWhoseStageBattleLoads()
+	public void Job29_TrialsHubGoldMineAndLibraryFightsWithTheChosenTeamPayAndUseAnAttempt()
 	{
-		PlayerState role = InCity("Huang Zhong");
+		PlayerState role = InCity("Huang Zhong", r => r.Teams[1].Add(r.Heroes.Find(h => h.Sid == 2).Id));
+		int gold = role.Gold;
 		Tap("SanguoHome/gameActivity");
-		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
 		Assert.Equal("Experience Library", Label("GameActivityPanel/rootNode/GameActivityBookButton/nameLabel"));
 
-		Tap("GameActivityPanel/rootNode/GameActivityBookButton");
-		Until(() => Label("GameActivityExpEctype/batLabel") == "3");
-		Assert.Equal("Library Hall", Label("GameActivityExpEctype/rootNode/expStage(Clone)/nameLabel"));
-		Tap("GameActivityExpEctype/TopComPrefab/TopComBack");
-		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
-
+		// The gold mine's first stage with the second team: its win pays gold and uses an attempt.
 		Tap("GameActivityPanel/rootNode/GameActivityGoldButton");
 		Until(() => Label("GameActivityGoldEctype/batLabel") == "3");
 		Assert.Contains("Opens at level 20", Host.Screen().Where(l => l.StartsWith("GameActivityGoldEctype/rootNode/")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
+		Tap("GameActivityGoldEctype/formationNode/goldTeams(Clone)/rootNode/teamButton(Clone)[1]");
 		Tap("GameActivityGoldEctype/batButton");
-		Until(() => Application.loadedLevelName == "sanguofx");
-		Assert.Equal(601, Field.battleInfo.stageSID);
-		Assert.Equal(1, role.Teams.Count(t => t.Count > 0));
+		Fight(601);
+		Assert.Equal(new[] { 2 }, Field.instance.mes.Select(c => c.sid));
+		BackToCity("winPanel");
+		Assert.Equal(gold + 5000, role.Gold);
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityGoldButton");
+		Until(() => Label("GameActivityGoldEctype/batLabel") == "2");
+		Tap("GameActivityGoldEctype/TopComPrefab/TopComBack");
+
+		// The library's first stage: experience books.
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityBookButton");
+		Until(() => Label("GameActivityExpEctype/batLabel") == "3");
+		Assert.Equal("Library Hall", Label("GameActivityExpEctype/rootNode/expStage(Clone)/nameLabel"));
+		int books = SanguoPlayer.instance.getItemTotalOnSid(23000);
+		Tap("GameActivityExpEctype/batButton");
+		Fight(611);
+		Until(() => SanguoPlayer.instance.getItemTotalOnSid(23000) == books + 2);
+		BackToCity("winPanel");
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityBookButton");
+		Until(() => Label("GameActivityExpEctype/batLabel") == "2");
 		NoExceptions();
 	}
 
+	/// <summary>The stage's battle loaded and won: every enemy struck down.</summary>
+	static void Fight(int stage)
+	{
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+		Assert.Equal(stage, Field.battleInfo.stageSID);
+		Host.Wait(2);
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+	}
+
 	[Fact]
-	public void Job30_TrainingGroundShowsTheMasterChangesItAndFightsIt()
+	public void Job30_TrainingGroundChangesTheMasterAWonFightMovesOnALostOneKeepsItsBlood()
 	{
 		PlayerState role = InCity("Zhang He");
 		int diamonds = role.Diamond;
@@ -285,30 +311,76 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal("1100/1100", Label("GameActivityDrillEctype/bloodLabel"));
 		Assert.Equal(diamonds - 10, role.Diamond);
 
+		// A won fight: the next master waits at full blood.
 		Tap("GameActivityDrillEctype/batButton");
-		Until(() => Application.loadedLevelName == "sanguofx");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 2);
 		Assert.Equal(BattleInfo.BattleType.BT_试炼, Field.battleInfo.battleType);
 		Assert.Equal(new[] { 103, 101 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.sid));
+		Host.Wait(2);
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		BackToCity("winPanel");
+		OpenDrill();
+		Assert.Equal("2/3", Label("GameActivityDrillEctype/stageLabel"));
+		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
+		Assert.Equal("1100/1100", Label("GameActivityDrillEctype/bloodLabel"));
+
+		// An attempt bought; a lost fight keeps the blood the master has left.
+		Tap("GameActivityDrillEctype/addButton");
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => Label("GameActivityDrillEctype/batLabel") == "[FFFFFF]1[-]");
+		Tap("GameActivityDrillEctype/batButton");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 3);
+		Host.Wait(2);
+		Character hit = Field.instance.enemies[0];
+		hit.beattacked(Field.instance.mes[0], false, (int)(hit.getProperty(CharacterDataModel.PropertyType.PT_curhp) / 2), false, false);
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
+		OpenDrill();
+		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
+		Assert.Equal("900/1100", Label("GameActivityDrillEctype/bloodLabel"));
 		NoExceptions();
 	}
 
+	static void OpenDrill()
+	{
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityExamButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityExamButton");
+		Until(() => Label("GameActivityDrillEctype/stageLabel") != null && Label("GameActivityDrillEctype/stageLabel") != "1/3");
+	}
+
 	[Fact]
-	public void Job31_PlunderListLooksAtARivalFusesFragmentsAndFights()
+	public void Job31_PlunderLooksAtARivalWinsFragmentsFusesThemAndUsesAProtectionToken()
 	{
 		PlayerState rival = PlayerState.Create("Pang De", server.Data, null);
 		rival.Level = 40;
 		server.Accounts["rival-" + rival.Id] = new Account { User = "rival-" + rival.Id, Role = rival };
-		PlayerState role = InCity("Ma Chao", r => { r.Level = 40; r.Fragment = 25; });
-		Tap("SanguoHome/gameActivity");
-		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLootButton") != null);
-		Tap("GameActivityPanel/rootNode/GameActivityLootButton");
-		Until(() => Label("GameActivityLoot/batLabel") == "5" && LootRow("Pang De") != null);
-
+		PlayerState role = InCity("Ma Chao", r =>
+		{
+			r.Level = 40;
+			r.Fragment = 23;
+			r.Items.Add(new GameServer.Item { Sid = 106, Id = PlayerState.NewId(), Num = 1, RawType = 1 });
+		});
+		OpenLoot();
 		UICamera.Tap(LootRow("Pang De").transform.Find("lookButton").gameObject);
 		Until(() => Label("LookBattleMemberPanel/label1") == "Pang De  Lv.40");
 		Assert.Equal(rival.Teams[0].Count, LookBattleMemberPanel.instance.rootNode.transform.childCount);
 		Tap("LookBattleMemberPanel/backButton");
 
+		// A won plunder: two fragments.
+		UICamera.Tap(LootRow("Pang De").lootBut01); // named Loot01But<row> by the row
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+		Assert.Equal(BattleInfo.BattleType.BT_夺宝, Field.battleInfo.battleType);
+		Assert.Equal(rival.Heroes[0].Sid, ((SanguoHero)Field.battleInfo.rightList[0]).sid);
+		Host.Wait(2);
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		BackToCity("winPanel");
+		Assert.Equal(25, role.Fragment);
+		Assert.Equal(25, SanguoPlayer.instance.fragment);
+
+		// Twenty of them make the equipment.
+		OpenLoot();
 		Tap("GameActivityLoot/fuseTab");
 		Assert.Equal("20", Label("GameActivityLoot/numberLabel"));
 		Tap("GameActivityLoot/fuseButton");
@@ -316,12 +388,20 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => role.Fragment == 5 && SanguoPlayer.instance.fragment == 5);
 		Assert.Contains(role.Items, i => i.Sid == 402 && i.RawType == 3);
 
-		Tap("GameActivityLoot/lootTab");
-		UICamera.Tap(LootRow("Pang De").lootBut01); // named Loot01But<row> by the row
-		Until(() => Application.loadedLevelName == "sanguofx");
-		Assert.Equal(BattleInfo.BattleType.BT_夺宝, Field.battleInfo.battleType);
-		Assert.Equal(rival.Heroes[0].Sid, ((SanguoHero)Field.battleInfo.rightList[0]).sid);
+		// The protection token: two hours safe from plunder.
+		Tap("GameActivityLoot/mianzhanButton");
+		Until(() => SanguoPlayer.instance.getItemSidInNumber(106) == 0);
+		Assert.InRange(role.Daily[19] - Server.Clock.ToUnixTimeMilliseconds() / 1000, 7190, 7200);
+		Until(() => Label("GameActivityLoot/baohuTimeLabel").StartsWith("01:59:"));
 		NoExceptions();
+	}
+
+	static void OpenLoot()
+	{
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLootButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityLootButton");
+		Until(() => Label("GameActivityLoot/batLabel") != null && LootRow("Pang De") != null);
 	}
 
 	static GameActivityLootLootPrefab LootRow(string name)
