@@ -447,7 +447,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job34_MazeOpensANewMazeEntersItsMapAndAWonFightPays()
+	public void Job34_MazeOpensANewMazeWhoseMapOpensAChestMeetsAnEventAndWinsItsFights()
 	{
 		PlayerState role = InCity("Zhou Yu");
 		Tap("SanguoHome/gameActivity");
@@ -466,14 +466,50 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal(601, Field.battleInfo.mazeSID);
 		Assert.Equal(role.Id, Field.battleInfo.mazeProviderID);
 
-		// A guard's tile asks for the fight and the won battle ends as Field ends it.
-		int gold = role.Gold;
-		bool fight = false, ended = false;
-		new SanguoNetMaze().enterBattle(role.Id, false, 0, m => fight = true);
-		Until(() => fight);
-		new SanguoNetStage().battleEndMaze(true, m => { m.ReadByte(); Assert.True(m.ReadBool()); Assert.Equal(2000, m.ReadReward().gold); ended = true; });
-		Until(() => ended);
-		Assert.Equal(gold + 2000, role.Gold);
+		// The map is a line from the start to the lord: each tile on the way is met as it comes.
+		Until(() => BattleMaze.instance != null && BattleMaze.instance.tileRoot.transform.childCount >= 6 && BattleMaze.instance.allowClick);
+		int stones = SanguoPlayer.instance.getItemTotalOnSid(105), gold = role.Gold;
+		for (int i = 1; i <= 4; i++)
+		{
+			string path = "BattleMaze/tileRoot/tilePrefab(Clone)[" + i + "]";
+			BattleMazeTile tile = Host.Find(path).GetComponent<BattleMazeTile>();
+			if (tile.type == BattleMazeTileType.BMTT_Box)
+			{
+				// A chest of three: the one picked holds the difficulty's item; a second tap closes them.
+				Tap(path);
+				Until(() => Host.Find("BattleMaze/boxUI/boxModel0") != null);
+				Tap("BattleMaze/boxUI/boxModel0");
+				Until(() => SanguoPlayer.instance.getItemTotalOnSid(105) == stones + 1);
+				Host.Wait(2);
+				Tap("BattleMaze/boxUI/boxModel0");
+				Until(() => Host.Find("BattleMaze/boxUI") == null);
+			}
+			else if (tile.type == BattleMazeTileType.BMTT_Monster)
+			{
+				// A guard: its fight (2015/5) won ends as Field ends it (2011/9), back on the map.
+				Tap(path);
+				Until(() => Field.battleInfo.battleType == BattleInfo.BattleType.BT_迷宫战斗 && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+				Host.Wait(2);
+				foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+				Until(() => role.Gold == gold + 2000);
+				gold = role.Gold;
+				Until(() => { GameObject back = Host.Find("BattleUIRoot/winPanel/backButton"); if (back != null) UICamera.Tap(back); return Host.Find("BattleMaze") != null; });
+			}
+			else if (tile.type == BattleMazeTileType.BMTT_Event)
+			{
+				// An event: its talk, then its gold.
+				Tap(path);
+				Until(() => { UICamera.Tap(Host.Find("BattleUIRoot/talkPanel")); return tile.type == BattleMazeTileType.BMTT_Normal; });
+				Assert.Equal(gold + 1000, role.Gold);
+				gold = role.Gold;
+			}
+			Assert.Equal(BattleMazeTileType.BMTT_Normal, tile.type);
+			Until(() => BattleMaze.instance.allowClick);
+			Tap(path);
+			Until(() => BattleMaze.instance.playerPosx == tile.x && BattleMaze.instance.playerPosy == tile.y && BattleMaze.instance.allowClick);
+		}
+		Assert.Equal(stones + 1, SanguoPlayer.instance.getItemTotalOnSid(105));
+		Assert.Equal("1/5", Label("BattleMaze/shijianNumber"));
 		NoExceptions();
 	}
 
@@ -526,6 +562,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => role.Daily.ContainsKey(14) && role.Daily[14] == 1);
 		Assert.Equal(gold + 1000 + 1000 * right, role.Gold);
 		Until(() => Label("GameActivityLink/beginLabel") == "Start");
+		Assert.Equal("4", Label("GameActivityLink/batLbael1")); // the daily state pushed
 
 		// The quiz: ten questions, each answered right.
 		Tap("GameActivityLink/topComPrefab/TopComBack");
@@ -551,6 +588,15 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => SanguoPlayer.instance.money == gold + 6000);
 		Assert.Equal(gold + 6000, role.Gold);
 		Assert.Equal(10, role.Daily[18]);
+		Until(() => SanguoPlayer.instance.getStageDictValue(DailyState.QUIZ_COUNT) == 1); // the daily state pushed
+
+		// One more quiz bought (as many as VIP 0 allows: one); the next buy is refused by the counter pushed.
+		Tap(quiz + "BuyAnswerNumButton");
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => SanguoPlayer.instance.getStageDictValue(DailyState.QUIZ_BUY_COUNT) == 1);
+		Assert.Equal("[C69E6B]Quizzes today: [D6C7A5]2 [-][-]", Label(quiz + "TodayAnswerNumberLabel"));
+		Tap(quiz + "BuyAnswerNumButton");
+		Assert.Equal(LocalizationLoader.getNS(30307), PopupLayer.instance.contentLabel.text);
 		NoExceptions();
 	}
 
