@@ -182,6 +182,10 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Label("ArenaReportPanel/rootNode/arenaReport(Clone)/nameLabel") == "Dian Wei");
 		Assert.Equal((rank - 1).ToString(), Label("ArenaReportPanel/rootNode/arenaReport(Clone)/rankLabel"));
 		Tap("ArenaReportPanel/backButton");
+		// The ranking and the daily gift of the place held (ArenaRankTemplate: less gold further down).
+		Tap("ArenaPanel/rankingsButton");
+		Until(() => Label("ArenaGiftPanel/giftValue0") == (rank - 1 <= 10 ? 10000 - 500 * (rank - 2) : 5000).ToString());
+		Tap("ArenaGiftPanel/backButton");
 
 		// A lost one (with whoever is shown now): a little honour, the place kept, a second report, the wait before the next.
 		Challenge(UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First().nameLabel.text);
