@@ -212,6 +212,7 @@ public static class Scenes
 		winPanel.retryButton = WinButton(winPanel, "retryButton", field.uiRoot, "retry");
 		winPanel.nextButton = WinButton(winPanel, "nextButton", field.uiRoot, "next");
 		winPanel.backButton = WinButton(winPanel, "backButton", field.uiRoot, "backToHomeWin");
+		winPanel.dropItems = Children<ItemBox>(winPanel, "dropItem", 4); // the items won
 		// The star conditions met: a tap on them goes on to the rewards.
 		winPanel.starConditionRoot = SceneParts.Button(winPanel, "starConditionRoot", winPanel, "starConditionClicked");
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.
@@ -222,7 +223,7 @@ public static class Scenes
 		Child<BattleEnergyManager>(field.uiRoot, "energy");
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
-		Root<BattleMaze>("BattleMaze");
+		TrialScenes.AddMaze(field.uiRoot);
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}
 }

@@ -48,6 +48,8 @@ namespace GameServer
 					w.Byte(sub);
 					return OK;
 				}
+				case 201102 when ArenaFighting(role): // the arena's end has the hard stage's type: answered by the trials area
+					return null;
 				case 201101: // SanguoNetStage.battleEnd of a stage (type 1 normal, 2 hard): name, win, combo, seconds,
 				case 201102: // byte n + n hp, aoyi, breaks -> Field.battleEndReturn: sub, win, [reward], the stage
 				{

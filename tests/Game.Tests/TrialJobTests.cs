@@ -24,6 +24,8 @@ public class TrialJobTests : EngineTest, IDisposable
 	PlayerState InCity(string name, Action<PlayerState> setUp = null)
 	{
 		PlayerState role = PlayerState.Create(name, server.Data, null);
+		// No quest: its talk, closed by the first screen opened, would finish it and pay gold meanwhile.
+		role.WaitingTasks.Clear();
 		if (setUp != null) setUp(role);
 		SceneKit.InCity(server, "trial-", role, name, false, Until, Tap);
 		return role;
@@ -179,67 +181,154 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job28_ArenaShowsTheRivalsAboveChallengeOneAndBuyWithHonour()
+	public void Job28_ArenaWithTheArenaTeamWinsAndLosesForHonourRankReportAndGiftThenBuys()
 	{
 		PlayerState rival = PlayerState.Create("Dian Wei", server.Data, null);
 		rival.Level = 7;
 		server.Accounts["rival-" + rival.Id] = new Account { User = "rival-" + rival.Id, Role = rival };
-		PlayerState role = InCity("Xu Chu", r => { r.Teams[4].Add(r.Heroes[0].Id); r.Honor = 500; });
+		PlayerState role = InCity("Xu Chu");
+		int gold = role.Gold;
+
+		// The arena team is chosen on the team screen's arena tab.
+		Tap("SanguoHome/main_Team");
+		Tap("SanguoHeroPanel/TeamTagWidget/arenaButton");
+		Tap("SanguoHeroPanel/squad_1");
+		Until(() => Host.Find("RENRELIOBagPanel/rootNode/squad_hero_2") != null);
+		Tap("RENRELIOBagPanel/rootNode/squad_hero_2");
+		Until(() => role.Teams[4].Count == 1);
+		Assert.Equal(role.Heroes.Find(h => h.Sid == 2).Id, role.Teams[4][0]);
+		Host.Wait(1); // the equipment screen it opened settles
 
 		Tap("SanguoHome/arenaButton");
-		Until(() => Host.Find("ArenaPanel/dareButton") != null);
 		Until(() => Label("ArenaPanel/dareNumberLabel") == "5");
-		EnemyHero card = UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().FirstOrDefault(e => e.nameLabel.text == "Dian Wei");
-		Assert.True(card != null, "no rival card");
-		Assert.Equal("Lv.7", card.levelLabel.text);
-		Assert.Equal((int.Parse(Label("ArenaPanel/myRankLabel")) - 1).ToString(), card.rankLabel.text);
+		int rank = int.Parse(Label("ArenaPanel/myRankLabel"));
+		Assert.Equal((rank - 1).ToString(), Rival("Dian Wei").rankLabel.text);
+		Assert.Equal("Lv.7", Rival("Dian Wei").levelLabel.text);
 
+		// A won challenge: the rival's place, honour, a report and the one-win gift.
+		Challenge("Dian Wei");
+		Assert.Equal(new[] { 2 }, Field.instance.mes.Select(c => c.sid));
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		BackToCity("winPanel");
+		Assert.Equal(50, role.Honor);
+		Tap("SanguoHome/arenaButton");
+		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString());
+		Tap("ArenaPanel/oneWinButton");
+		Until(() => role.Gold == gold + 5000);
+		Tap("ArenaPanel/combatLogButton");
+		Until(() => Label("ArenaReportPanel/rootNode/arenaReport(Clone)/nameLabel") == "Dian Wei");
+		Assert.Equal((rank - 1).ToString(), Label("ArenaReportPanel/rootNode/arenaReport(Clone)/rankLabel"));
+		Tap("ArenaReportPanel/backButton");
+		// The ranking and the daily gift of the place held (ArenaRankTemplate: less gold further down).
+		Tap("ArenaPanel/rankingsButton");
+		Until(() => Label("ArenaGiftPanel/giftValue0") == (rank - 1 <= 10 ? 10000 - 500 * (rank - 2) : 5000).ToString());
+		Tap("ArenaGiftPanel/backButton");
+
+		// A lost one (with whoever is shown now): a little honour, the place kept, a second report, the wait before the next.
+		Challenge(UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First().nameLabel.text);
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
+		Assert.Equal(60, role.Honor);
+		Tap("SanguoHome/arenaButton");
+		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString() && Host.Find("ArenaPanel/clearCdButton").activeSelf);
+		Tap("ArenaPanel/combatLogButton");
+		Until(() => UnityEngine.Object.FindObjectsOfType(typeof(ReportPrefab)).Length == 2);
+		Tap("ArenaReportPanel/backButton");
+
+		// The honour buys in the arena shop.
 		Tap("ArenaPanel/shopButton");
 		Until(() => Host.Find("ArenaShopPanel/rootNode/arenaShopCell(Clone)") != null);
-		Assert.Equal("500", Label("ArenaShopPanel/honorLabel"));
+		Assert.Equal("60", Label("ArenaShopPanel/honorLabel"));
 		Tap("ArenaShopPanel/rootNode/arenaShopCell(Clone)");
 		Tap("ArenaShopPopup/buyButton");
-		Until(() => Label("ArenaShopPanel/honorLabel") == "450");
-		Assert.Equal(450, role.Honor);
-		Tap("ArenaShopPanel/backButton");
-
-		card = UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First(e => e.nameLabel.text == "Dian Wei"); // the cards are drawn again when the numbers change
-		UICamera.Tap(card.gameObject);
-		Host.Frames(2);
-		Assert.Equal("Dian Wei", Label("ArenaPanel/duiwuNameLabel2"));
-		Tap("ArenaPanel/dareButton");
-		Until(() => Application.loadedLevelName == "sanguofx");
-		Assert.Equal(BattleInfo.BattleType.BT_竞技场, Field.battleInfo.battleType);
-		Assert.Equal(rival.Heroes[0].Sid, ((SanguoHero)Field.battleInfo.rightList[0]).sid);
+		Until(() => Label("ArenaShopPanel/honorLabel") == "10");
+		Assert.Equal(10, role.Honor);
 		NoExceptions();
 	}
 
-	[Fact]
-	public void Job29_TrialsHubOpensTheLibraryAndTheGoldMineWhoseStageBattleLoads()
+	static EnemyHero Rival(string name)
 	{
-		PlayerState role = InCity("Huang Zhong");
+		return UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First(e => e.nameLabel.text == name);
+	}
+
+	/// <summary>The result panel's back button to the city.</summary>
+	static void BackToCity(string panel)
+	{
+		SceneKit.Until(() =>
+		{
+			GameObject back = Host.Find("BattleUIRoot/" + panel + "/backButton");
+			if (back != null) UICamera.Tap(back); // answered once the panel's entry allows leaving
+			return Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/gameActivity") != null;
+		}, Failure);
+		Host.Wait(1);
+	}
+
+	/// <summary>The rival's card picked and challenged: the battle scene with its fighters.</summary>
+	static void Challenge(string name)
+	{
+		UICamera.Tap(Rival(name).gameObject);
+		Host.Frames(2);
+		Assert.Equal(name, Label("ArenaPanel/duiwuNameLabel2"));
+		Tap("ArenaPanel/dareButton");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+		Assert.Equal(BattleInfo.BattleType.BT_竞技场, Field.battleInfo.battleType);
+		Host.Wait(2);
+	}
+
+	[Fact]
+	public void Job29_TrialsHubGoldMineAndLibraryFightsWithTheChosenTeamPayAndUseAnAttempt()
+	{
+		PlayerState role = InCity("Huang Zhong", r => r.Teams[1].Add(r.Heroes.Find(h => h.Sid == 2).Id));
+		int gold = role.Gold;
 		Tap("SanguoHome/gameActivity");
-		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
 		Assert.Equal("Experience Library", Label("GameActivityPanel/rootNode/GameActivityBookButton/nameLabel"));
 
-		Tap("GameActivityPanel/rootNode/GameActivityBookButton");
-		Until(() => Label("GameActivityExpEctype/batLabel") == "3");
-		Assert.Equal("Library Hall", Label("GameActivityExpEctype/rootNode/expStage(Clone)/nameLabel"));
-		Tap("GameActivityExpEctype/TopComPrefab/TopComBack");
-		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
-
+		// The gold mine's first stage with the second team: its win pays gold and uses an attempt.
 		Tap("GameActivityPanel/rootNode/GameActivityGoldButton");
 		Until(() => Label("GameActivityGoldEctype/batLabel") == "3");
 		Assert.Contains("Opens at level 20", Host.Screen().Where(l => l.StartsWith("GameActivityGoldEctype/rootNode/")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
+		Tap("GameActivityGoldEctype/formationNode/goldTeams(Clone)/rootNode/teamButton(Clone)[1]");
 		Tap("GameActivityGoldEctype/batButton");
-		Until(() => Application.loadedLevelName == "sanguofx");
-		Assert.Equal(601, Field.battleInfo.stageSID);
-		Assert.Equal(1, role.Teams.Count(t => t.Count > 0));
+		Fight(601);
+		Assert.Equal(new[] { 2 }, Field.instance.mes.Select(c => c.sid));
+		BackToCity("winPanel");
+		Assert.Equal(gold + 5000, role.Gold);
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityGoldButton");
+		Until(() => Label("GameActivityGoldEctype/batLabel") == "2");
+		Tap("GameActivityGoldEctype/TopComPrefab/TopComBack");
+
+		// The library's first stage: experience books.
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityBookButton");
+		Until(() => Label("GameActivityExpEctype/batLabel") == "3");
+		Assert.Equal("Library Hall", Label("GameActivityExpEctype/rootNode/expStage(Clone)/nameLabel"));
+		int books = SanguoPlayer.instance.getItemTotalOnSid(23000);
+		Tap("GameActivityExpEctype/batButton");
+		Fight(611);
+		Until(() => SanguoPlayer.instance.getItemTotalOnSid(23000) == books + 2);
+		BackToCity("winPanel");
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityBookButton");
+		Until(() => Label("GameActivityExpEctype/batLabel") == "2");
 		NoExceptions();
 	}
 
+	/// <summary>The stage's battle loaded and won: every enemy struck down.</summary>
+	static void Fight(int stage)
+	{
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+		Assert.Equal(stage, Field.battleInfo.stageSID);
+		Host.Wait(2);
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+	}
+
 	[Fact]
-	public void Job30_TrainingGroundShowsTheMasterChangesItAndFightsIt()
+	public void Job30_TrainingGroundChangesTheMasterAWonFightMovesOnALostOneKeepsItsBlood()
 	{
 		PlayerState role = InCity("Zhang He");
 		int diamonds = role.Diamond;
@@ -263,30 +352,76 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal("1100/1100", Label("GameActivityDrillEctype/bloodLabel"));
 		Assert.Equal(diamonds - 10, role.Diamond);
 
+		// A won fight: the next master waits at full blood.
 		Tap("GameActivityDrillEctype/batButton");
-		Until(() => Application.loadedLevelName == "sanguofx");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 2);
 		Assert.Equal(BattleInfo.BattleType.BT_试炼, Field.battleInfo.battleType);
 		Assert.Equal(new[] { 103, 101 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.sid));
+		Host.Wait(2);
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		BackToCity("winPanel");
+		OpenDrill();
+		Assert.Equal("2/3", Label("GameActivityDrillEctype/stageLabel"));
+		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
+		Assert.Equal("1100/1100", Label("GameActivityDrillEctype/bloodLabel"));
+
+		// An attempt bought; a lost fight keeps the blood the master has left.
+		Tap("GameActivityDrillEctype/addButton");
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => Label("GameActivityDrillEctype/batLabel") == "[FFFFFF]1[-]");
+		Tap("GameActivityDrillEctype/batButton");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 3);
+		Host.Wait(2);
+		Character hit = Field.instance.enemies[0];
+		hit.beattacked(Field.instance.mes[0], false, (int)(hit.getProperty(CharacterDataModel.PropertyType.PT_curhp) / 2), false, false);
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
+		OpenDrill();
+		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
+		Assert.Equal("900/1100", Label("GameActivityDrillEctype/bloodLabel"));
 		NoExceptions();
 	}
 
+	static void OpenDrill()
+	{
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityExamButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityExamButton");
+		Until(() => Label("GameActivityDrillEctype/stageLabel") != null && Label("GameActivityDrillEctype/stageLabel") != "1/3");
+	}
+
 	[Fact]
-	public void Job31_PlunderListLooksAtARivalFusesFragmentsAndFights()
+	public void Job31_PlunderLooksAtARivalWinsFragmentsFusesThemAndUsesAProtectionToken()
 	{
 		PlayerState rival = PlayerState.Create("Pang De", server.Data, null);
 		rival.Level = 40;
 		server.Accounts["rival-" + rival.Id] = new Account { User = "rival-" + rival.Id, Role = rival };
-		PlayerState role = InCity("Ma Chao", r => { r.Level = 40; r.Fragment = 25; });
-		Tap("SanguoHome/gameActivity");
-		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLootButton") != null);
-		Tap("GameActivityPanel/rootNode/GameActivityLootButton");
-		Until(() => Label("GameActivityLoot/batLabel") == "5" && LootRow("Pang De") != null);
-
+		PlayerState role = InCity("Ma Chao", r =>
+		{
+			r.Level = 40;
+			r.Fragment = 23;
+			r.Items.Add(new GameServer.Item { Sid = 106, Id = PlayerState.NewId(), Num = 1, RawType = 1 });
+		});
+		OpenLoot();
 		UICamera.Tap(LootRow("Pang De").transform.Find("lookButton").gameObject);
 		Until(() => Label("LookBattleMemberPanel/label1") == "Pang De  Lv.40");
 		Assert.Equal(rival.Teams[0].Count, LookBattleMemberPanel.instance.rootNode.transform.childCount);
 		Tap("LookBattleMemberPanel/backButton");
 
+		// A won plunder: two fragments.
+		UICamera.Tap(LootRow("Pang De").lootBut01); // named Loot01But<row> by the row
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+		Assert.Equal(BattleInfo.BattleType.BT_夺宝, Field.battleInfo.battleType);
+		Assert.Equal(rival.Heroes[0].Sid, ((SanguoHero)Field.battleInfo.rightList[0]).sid);
+		Host.Wait(2);
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		BackToCity("winPanel");
+		Assert.Equal(25, role.Fragment);
+		Assert.Equal(25, SanguoPlayer.instance.fragment);
+
+		// Twenty of them make the equipment.
+		OpenLoot();
 		Tap("GameActivityLoot/fuseTab");
 		Assert.Equal("20", Label("GameActivityLoot/numberLabel"));
 		Tap("GameActivityLoot/fuseButton");
@@ -294,12 +429,20 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => role.Fragment == 5 && SanguoPlayer.instance.fragment == 5);
 		Assert.Contains(role.Items, i => i.Sid == 402 && i.RawType == 3);
 
-		Tap("GameActivityLoot/lootTab");
-		UICamera.Tap(LootRow("Pang De").lootBut01); // named Loot01But<row> by the row
-		Until(() => Application.loadedLevelName == "sanguofx");
-		Assert.Equal(BattleInfo.BattleType.BT_夺宝, Field.battleInfo.battleType);
-		Assert.Equal(rival.Heroes[0].Sid, ((SanguoHero)Field.battleInfo.rightList[0]).sid);
+		// The protection token: two hours safe from plunder.
+		Tap("GameActivityLoot/mianzhanButton");
+		Until(() => SanguoPlayer.instance.getItemSidInNumber(106) == 0);
+		Assert.InRange(role.Daily[19] - Server.Clock.ToUnixTimeMilliseconds() / 1000, 7190, 7200);
+		Until(() => Label("GameActivityLoot/baohuTimeLabel").StartsWith("01:59:"));
 		NoExceptions();
+	}
+
+	static void OpenLoot()
+	{
+		Tap("SanguoHome/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLootButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityLootButton");
+		Until(() => Label("GameActivityLoot/batLabel") != null && LootRow("Pang De") != null);
 	}
 
 	static GameActivityLootLootPrefab LootRow(string name)
@@ -345,7 +488,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	}
 
 	[Fact]
-	public void Job34_MazeOpensANewMazeEntersItsMapAndAWonFightPays()
+	public void Job34_MazeOpensANewMazeWhoseMapOpensAChestMeetsAnEventAndWinsItsFights()
 	{
 		PlayerState role = InCity("Zhou Yu");
 		Tap("SanguoHome/gameActivity");
@@ -364,14 +507,50 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal(601, Field.battleInfo.mazeSID);
 		Assert.Equal(role.Id, Field.battleInfo.mazeProviderID);
 
-		// A guard's tile asks for the fight and the won battle ends as Field ends it.
-		int gold = role.Gold;
-		bool fight = false, ended = false;
-		new SanguoNetMaze().enterBattle(role.Id, false, 0, m => fight = true);
-		Until(() => fight);
-		new SanguoNetStage().battleEndMaze(true, m => { m.ReadByte(); Assert.True(m.ReadBool()); Assert.Equal(2000, m.ReadReward().gold); ended = true; });
-		Until(() => ended);
-		Assert.Equal(gold + 2000, role.Gold);
+		// The map is a line from the start to the lord: each tile on the way is met as it comes.
+		Until(() => BattleMaze.instance != null && BattleMaze.instance.tileRoot.transform.childCount >= 6 && BattleMaze.instance.allowClick);
+		int stones = SanguoPlayer.instance.getItemTotalOnSid(105), gold = role.Gold;
+		for (int i = 1; i <= 4; i++)
+		{
+			string path = "BattleMaze/tileRoot/tilePrefab(Clone)[" + i + "]";
+			BattleMazeTile tile = Host.Find(path).GetComponent<BattleMazeTile>();
+			if (tile.type == BattleMazeTileType.BMTT_Box)
+			{
+				// A chest of three: the one picked holds the difficulty's item; a second tap closes them.
+				Tap(path);
+				Until(() => Host.Find("BattleMaze/boxUI/boxModel0") != null);
+				Tap("BattleMaze/boxUI/boxModel0");
+				Until(() => SanguoPlayer.instance.getItemTotalOnSid(105) == stones + 1);
+				Host.Wait(2);
+				Tap("BattleMaze/boxUI/boxModel0");
+				Until(() => Host.Find("BattleMaze/boxUI") == null);
+			}
+			else if (tile.type == BattleMazeTileType.BMTT_Monster)
+			{
+				// A guard: its fight (2015/5) won ends as Field ends it (2011/9), back on the map.
+				Tap(path);
+				Until(() => Field.battleInfo.battleType == BattleInfo.BattleType.BT_迷宫战斗 && Field.instance.enemies != null && Field.instance.enemies.Count > 0);
+				Host.Wait(2);
+				foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+				Until(() => role.Gold == gold + 2000);
+				gold = role.Gold;
+				Until(() => { GameObject back = Host.Find("BattleUIRoot/winPanel/backButton"); if (back != null) UICamera.Tap(back); return Host.Find("BattleMaze") != null; });
+			}
+			else if (tile.type == BattleMazeTileType.BMTT_Event)
+			{
+				// An event: its talk, then its gold.
+				Tap(path);
+				Until(() => { UICamera.Tap(Host.Find("BattleUIRoot/talkPanel")); return tile.type == BattleMazeTileType.BMTT_Normal; });
+				Assert.Equal(gold + 1000, role.Gold);
+				gold = role.Gold;
+			}
+			Assert.Equal(BattleMazeTileType.BMTT_Normal, tile.type);
+			Until(() => BattleMaze.instance.allowClick);
+			Tap(path);
+			Until(() => BattleMaze.instance.playerPosx == tile.x && BattleMaze.instance.playerPosy == tile.y && BattleMaze.instance.allowClick);
+		}
+		Assert.Equal(stones + 1, SanguoPlayer.instance.getItemTotalOnSid(105));
+		Assert.Equal("1/5", Label("BattleMaze/shijianNumber"));
 		NoExceptions();
 	}
 
@@ -424,6 +603,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => role.Daily.ContainsKey(14) && role.Daily[14] == 1);
 		Assert.Equal(gold + 1000 + 1000 * right, role.Gold);
 		Until(() => Label("GameActivityLink/beginLabel") == "Start");
+		Assert.Equal("4", Label("GameActivityLink/batLbael1")); // the daily state pushed
 
 		// The quiz: ten questions, each answered right.
 		Tap("GameActivityLink/topComPrefab/TopComBack");
@@ -449,6 +629,15 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => SanguoPlayer.instance.money == gold + 6000);
 		Assert.Equal(gold + 6000, role.Gold);
 		Assert.Equal(10, role.Daily[18]);
+		Until(() => SanguoPlayer.instance.getStageDictValue(DailyState.QUIZ_COUNT) == 1); // the daily state pushed
+
+		// One more quiz bought (as many as VIP 0 allows: one); the next buy is refused by the counter pushed.
+		Tap(quiz + "BuyAnswerNumButton");
+		Tap(Host.PathOf(PopupLayer.instance.button2));
+		Until(() => SanguoPlayer.instance.getStageDictValue(DailyState.QUIZ_BUY_COUNT) == 1);
+		Assert.Equal("[C69E6B]Quizzes today: [D6C7A5]2 [-][-]", Label(quiz + "TodayAnswerNumberLabel"));
+		Tap(quiz + "BuyAnswerNumButton");
+		Assert.Equal(LocalizationLoader.getNS(30307), PopupLayer.instance.contentLabel.text);
 		NoExceptions();
 	}
 
