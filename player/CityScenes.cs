@@ -76,7 +76,7 @@ public static class CityScenes
 	{
 		GameObject left = Child(home, BtnParentStr.bottomLeft);
 		GameObject right = Child(home, BtnParentStr.bottomRight);
-		BtnWeightAndSid trials = Child<BtnWeightAndSid>(right, "gameActivity");
+		BtnWeightAndSid trials = Child<BtnWeightAndSid>(right, "gameActivity"); // SanguoHome.Start binds it to the trials hub
 		trials.sid = 101;
 		trials.weight = 1;
 		Child<FunctionHintPrefab>(left, "mailHint").m_fht = FunctionHintComn.FunctionHintType.FHT_Mail;

@@ -30,7 +30,7 @@ public static class EventScenes
 
 		TalkPanel talk = Child(tasks, "talkPanel").AddComponent<TalkPanel>();
 		tasks.talkPanel = talk;
-		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
+		TapToTalk(talk);
 		Button(talk, "SkipSprite", talk, "OnSkipClicked");
 		Child(talk, "SkipButtonLabel").AddComponent<UILabel>();
 		talk.transform.localPosition = new Vector3(5000, 5000, 0);

@@ -37,6 +37,12 @@ public static class SceneParts
 		return go;
 	}
 
+	/// <summary>A talk box that a tap moves on (shows the whole line, then the next, then closes).</summary>
+	public static void TapToTalk(TalkPanel talk)
+	{
+		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
+	}
+
 	public static GameObject[] Children(Component parent, string name, int count)
 	{
 		GameObject[] all = new GameObject[count];

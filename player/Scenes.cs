@@ -124,7 +124,10 @@ public static class Scenes
 		for (int i = 0; i < sounds.audio.Length; i++) sounds.audio[i] = Child<AudioSource>(sounds, ((AudioSourcePrefab.AudioSourceIndex)i).ToString());
 		Root<OnLinePanel>("OnLinePanel");
 		Root<NPCTaskState>("NPCTaskState");
-		Root<GuideViewPanel>("GuideViewPanel");
+		GuideViewPanel guide = Root<GuideViewPanel>("GuideViewPanel");
+		guide.guideButton = Child<UIButton>(guide, "guideButton");
+		guide.guideButton.onClick.Add(new EventDelegate(guide, "OnGuideClicked"));
+		TapToTalk(guide.talkPanel = Child<TalkPanel>(guide, "talkPanel"));
 		TrialScenes.AddToHome(home);
 		CityScenes.AddToHome(home);
 		HeroScenes.AddToHome(home);
@@ -203,6 +206,7 @@ public static class Scenes
 		Child<BattleEnergyManager>(field.uiRoot, "energy");
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
+		TapToTalk(field.uiRoot.talkPanel = Child<TalkPanel>(field.uiRoot, "talkPanel")); // the battle guide's talk (BattleTutorial)
 		Root<BattleMaze>("BattleMaze");
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}

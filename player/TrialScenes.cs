@@ -32,7 +32,6 @@ public static class TrialScenes
 	/// <summary>Job 29: the trials hub (its tiles come from GameActivityTemplate), the gold mine and the experience library.</summary>
 	static void AddTrials(SanguoHome home)
 	{
-		Child(home, "gameActivity"); // SanguoHome.Start binds it to the hub
 		GameActivityPanel hub = Root<GameActivityPanel>("GameActivityPanel");
 		hub.cellObject = Prefab("gameActivityTile", prefab =>
 		{

@@ -270,6 +270,8 @@ public class SanguoPlayer
 	/// (ReadItem), byte n formations (ReadFormation), short n stages (ReadStage), short n map
 	/// awards (short map sid, byte k, k shorts), byte n daily states (short key, int value), short n
 	/// guide steps (short key, int value), byte n tasks (ReadTask), byte n open functions (short).
+	/// GuideManage.updateData then merges the guide steps with the device's and opens the functions
+	/// of the finished guides.
 	/// </summary>
 	public void setState(NetMessageModel message)
 	{
@@ -389,6 +391,7 @@ public class SanguoPlayer
 		{
 			openFunctionSids.Add(message.ReadShort());
 		}
+		GuideManage.getInstance.updateData();
 
 		ForceRegister.init();
 		forceExecuteStateCallbackList();

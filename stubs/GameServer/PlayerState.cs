@@ -254,7 +254,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A new role: the starting heroes (given sids, else the first hero of HeroTemplate, else
-		/// sid 1) in the first team as captain, and the first quest of TaskTemplate to take.
+		/// sid 1) in the first team as captain, the first quest of TaskTemplate to take, the first
+		/// stage and the guide's stages 102 and 103.
 		/// </summary>
 		public static PlayerState Create(string nickname, GameData data, int[] startHeroSids)
 		{
@@ -289,6 +290,8 @@ namespace GameServer
 			p.CaptainId = p.Heroes[0].Id;
 			foreach (int sid in data.Rows("TaskTemplate").Keys) { p.WaitingTasks.Add(sid); break; }
 			foreach (int sid in data.Rows("StageTemplate").Keys) { p.Stages.Add(new StageState { Sid = sid }); break; }
+			// The two fights the guide sends a new role to first (GuideManage.getTriggerGuideSid).
+			foreach (int sid in new int[] { 102, 103 }) if (data.Rows("StageTemplate").ContainsKey(sid)) p.Stages.Add(new StageState { Sid = sid });
 			Ops.GiveStartItems(p, data);
 			Ops.GiveHeroStart(p, data);
 			return p;

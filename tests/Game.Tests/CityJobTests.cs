@@ -13,19 +13,15 @@ using static SceneKit;
 public class CityJobTests : ServerTest
 {
 	/// <summary>A fresh device whose account already has this role, logged in to the main city
-	/// (the guide switched off, unless asked for: then every guide of the data is done).</summary>
-	PlayerState InCity(string name, Action<PlayerState> setUp = null, bool guide = false)
+	/// (the guide switched off).</summary>
+	PlayerState InCity(string name, Action<PlayerState> setUp = null)
 	{
 		PlayerState role = PlayerState.Create(name, server.Data, null);
-		if (guide)
-		{
-			foreach (int sid in server.Data.Rows("GuideTemplate").Keys) role.Guide[sid] = 1;
-		}
 		if (setUp != null) setUp(role);
 		// A new process counts today's purchases from 0.
 		UiGoldAdd.BuyCount = 0;
 		UiTiliAdd.BuyCount = 0;
-		SceneKit.InCity(server, "city-", role, name, guide, Until, Tap);
+		SceneKit.InCity(server, "city-", role, name, false, Until, Tap);
 		return role;
 	}
 
@@ -63,28 +59,16 @@ public class CityJobTests : ServerTest
 		Assert.Empty(Exceptions());
 	}
 
+	/// <summary>Job 4, the red dots (the unlocks are in GuideJobTests): a new mail lights the mail's.</summary>
 	[Fact]
-	public void Job4_ClosedFunctionOpensWithItsBannerAndRedDotFollowsMail()
+	public void Job4_RedDotFollowsMail()
 	{
-		PlayerState role = InCity("Xun Yu", null, true);
-		Assert.Null(Host.Find("SanguoHome/DownRightWidget/gameActivity"));
-		Assert.False(BtnFunManager.getInstance().CheckBtnIsOpenBySid(101));
-		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Trials open later in your journey.");
-
-		// A new mail arrives: its red dot lights up in the city.
+		PlayerState role = InCity("Xun Yu");
 		MsgWriter mail = new MsgWriter().Short(6).Long(77).Int(1).Byte(0).Str("System").Str(role.Nickname).Int(0)
 			.Str("Welcome").Str("Welcome to the city.").Bool(false);
 		server.Broadcast(role, mail.ToArray());
 		Until(() => SanguoPlayer.instance.mailArray.Cast<SanguoMail>().Any(m => m.id == 77));
 		Assert.NotNull(Host.Find("SanguoHome/DownLeftWidget/mailHint"));
-
-		// The guide's function step opens it (GuideViewPanel.setGuideClick): the banner, then the button.
-		UIDialogManager.getInstance().ShowNewFunOpenUI(101);
-		SanguoPlayer.instance.openFunctionSids.Add(101);
-		Until(() => Label("SanguoHome/UI_camera/UiNewFunOpen(Clone)/label_funName") == "Trials");
-		Until(() => Host.Find("SanguoHome/DownRightWidget/gameActivity") != null && Host.Find("SanguoHome/UI_camera/UiNewFunOpen(Clone)") == null);
-		Until(() => role.DoneAchievements.Contains(101));
-		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Achievement done: Trials Unlocked!");
 		Assert.Empty(Exceptions());
 	}
 

@@ -92,6 +92,7 @@ public class DataTests : EngineTest
 	[Fact]
 	public void LoginReplyReplacesThePlayersState()
 	{
+		GuideManage.isOpenGuide = false; // else the finished guides decide the open functions (GuideManage.updateData)
 		SanguoPlayer player = SanguoPlayer.instance = new SanguoPlayer();
 		player.heroList[99] = new SanguoHero(); // from before: replaced
 		int stateCalls = 0;

@@ -89,6 +89,9 @@ public class StartTests : ServerTest
 		role.Level = 3;
 		role.Gold = 12345;
 		role.Diamond = 678;
+		// The guide's two fights won and its first guide done, so the guide keeps the role in the city.
+		foreach (int sid in new[] { 102, 103 }) role.GetStage(sid).Stars[0] = 3;
+		role.Guide[GuideManage.stepOneGuideSid] = 1;
 		server.Accounts[user] = new Account { User = user, Role = role };
 		Launch(user);
 		UpdateData();

@@ -275,6 +275,7 @@ public static class SceneKit
 		Launch(server, user);
 		UpdateData(server, until, tap);
 		GuideManage.isOpenGuide = guide;
+		SanguoPlayer.isAllFunOpen = !guide; // as the login screen's guide switch sets them
 		tap("LoginPanel/loginButton");
 		until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
 		if (settle) Host.Wait(1);

@@ -183,7 +183,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	public void Job29_TrialsHubOpensTheLibraryAndTheGoldMineWhoseStageBattleLoads()
 	{
 		PlayerState role = InCity("Huang Zhong");
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
 		Assert.Equal("Experience Library", Label("GameActivityPanel/rootNode/GameActivityBookButton/nameLabel"));
 
@@ -208,7 +208,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	{
 		PlayerState role = InCity("Zhang He");
 		int diamonds = role.Diamond;
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityExamButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityExamButton");
 		Until(() => Label("GameActivityDrillEctype/stageLabel") == "1/3");
@@ -242,7 +242,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		rival.Level = 40;
 		server.Accounts["rival-" + rival.Id] = new Account { User = "rival-" + rival.Id, Role = rival };
 		PlayerState role = InCity("Ma Chao", r => { r.Level = 40; r.Fragment = 25; });
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLootButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityLootButton");
 		Until(() => Label("GameActivityLoot/batLabel") == "5" && LootRow("Pang De") != null);
@@ -277,7 +277,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	public void Job33_WorldBossFightLoadsAndItsEndCountsTheDamage()
 	{
 		PlayerState role = InCity("Guan Yu");
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/gameActivityTile(Clone)") != null);
 		Assert.Equal("World Boss", Label("GameActivityPanel/rootNode/gameActivityTile(Clone)/nameLabel"));
 		Tap("GameActivityPanel/rootNode/gameActivityTile(Clone)");
@@ -297,9 +297,9 @@ public class TrialJobTests : EngineTest, IDisposable
 		new SanguoNetStage().battleEndWorldBoss(false, -1234, m => { m.ReadByte(); answered = true; });
 		Until(() => answered);
 		Application.LoadLevel("sanguohome");
-		Until(() => Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/gameActivity") != null);
+		Until(() => Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/DownRightWidget/gameActivity") != null);
 		Host.Wait(1);
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/gameActivityTile(Clone)") != null);
 		Tap("GameActivityPanel/rootNode/gameActivityTile(Clone)");
 		Until(() => Label("UIBossBattlePanel/labelMyHurt") == "1234");
@@ -313,7 +313,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	public void Job34_MazeOpensANewMazeEntersItsMapAndAWonFightPays()
 	{
 		PlayerState role = InCity("Zhou Yu");
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityMazeBtn") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityMazeBtn");
 		Until(() => OnScreen("MazePanel") && Label("MazePanel/LabelRestNum") == "1");
@@ -372,7 +372,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	{
 		PlayerState role = InCity("Xu Shu");
 		int gold = role.Gold;
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLinkBtn") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityLinkBtn");
 		Until(() => Label("GameActivityLink/batLbael1") == "5");
