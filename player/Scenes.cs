@@ -219,6 +219,9 @@ public static class Scenes
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
 		TapToTalk(field.uiRoot.talkPanel = Child<TalkPanel>(field.uiRoot, "talkPanel")); // the battle guide's talk (BattleTutorial)
+		// The battle guide's pointer at the card to play, a hand that slides or taps.
+		cards.indicator = Child(cards, "indicator");
+		Child<Animation>(cards.indicator.transform, "hand");
 		Root<BattleMaze>("BattleMaze");
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}

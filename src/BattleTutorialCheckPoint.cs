@@ -4,7 +4,9 @@
 public enum BattleTutorialCheckPoint
 {
 	BTCP_BATTLE_START,
-	BTCP_INITIAL_CARD_ENTERED,
+	// The battle starts for the guide once the first cards have entered (Field's call); BattleTutorial
+	// waits for it under the first name.
+	BTCP_INITIAL_CARD_ENTERED = BTCP_BATTLE_START,
 	BTCP_SCREEN_OPEN_2,
 	BTCP_SMALL_SKILL_MOVE_BACK,
 	BTCP_BIG_SKILL_CARD_ARRIVED,

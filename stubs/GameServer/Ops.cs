@@ -294,7 +294,10 @@ namespace GameServer
 			{
 				if (other.Role != null && other.Role.Nickname == nickname) return ERR_NAME_TAKEN;
 			}
-			a.Role = PlayerState.Create(nickname, server.Data, server.StartHeroSids);
+			// The guide's first fights (BattleTutorial) play the cards of the team's first three heroes:
+			// a new role's three (the two start heroes and the second one given) all stand in its first team.
+			a.Role = PlayerState.Create(nickname, server.Data, server.StartHeroSids ?? new int[] { 1, 3 });
+			foreach (Hero h in a.Role.Heroes) if (!a.Role.Teams[0].Contains(h.Id)) a.Role.Teams[0].Add(h.Id);
 			s.Account = a;
 			a.Role.WriteState(w);
 			return OK;
