@@ -221,6 +221,16 @@ public static class Scenes
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
 		TapToTalk(field.uiRoot.talkPanel = Child<TalkPanel>(field.uiRoot, "talkPanel")); // the battle guide's talk (BattleTutorial)
+		// A card (a prefab the conveyor copies): pressed and released, a tap plays it.
+		EngineHost.RegisterPrefab("BattlePrefabs/battleCard", prefab =>
+		{
+			BattleCard card = prefab.AddComponent<BattleCard>();
+			UIEventTrigger trigger = prefab.AddComponent<UIEventTrigger>();
+			trigger.onPress.Add(new EventDelegate(card, "onPress"));
+			trigger.onRelease.Add(new EventDelegate(card, "onRelease"));
+		});
+		cards.battleCardPrefab = Resources.Load<GameObject>("BattlePrefabs/battleCard");
+		cards.poolMaxCardCount = 4; // cards waiting on the conveyor
 		// The battle guide's pointer at the card to play, a hand that slides or taps.
 		cards.indicator = Child(cards, "indicator");
 		Child<Animation>(cards.indicator.transform, "hand");

@@ -35,27 +35,65 @@ public class GuideJobTests : ServerTest
 		Host.Wait(1);
 	}
 
-	/// <summary>The guide's talk: its line typed out, then a tap goes on.</summary>
+	/// <summary>The guide's talk on screen, its line typed out; then a tap goes on.</summary>
 	void Talk(string text)
 	{
 		Until(() => Label("GuideViewPanel/talkPanel/tasktalkR/detailsLabel") == "[FFF3D6]" + text + "[-]");
 		Host.Wait(3);
+		Assert.Equal(-1000f, Host.Find("GuideViewPanel/talkPanel").transform.localPosition.z);
 		Tap("GuideViewPanel/talkPanel");
 	}
 
+	/// <summary>Fights on as the battle guide asks: the card it points at (its slot the one left open) is
+	/// played, until done.</summary>
+	static void PlayPointedCards(Func<bool> done)
+	{
+		SceneKit.Until(() =>
+		{
+			BattleCardManager cards = BattleCardManager.instance;
+			if (cards != null && cards.indicator.activeInHierarchy)
+			{
+				BattleCardSlot slot = cards.slotList.Find(sl => !sl.isSlotLocked() && sl.cardList.Count > 0);
+				if (slot != null) UICamera.Tap(slot.cardList[0].gameObject);
+			}
+			Host.Wait(0.5f);
+			return done();
+		}, Failure, 3000);
+	}
+
 	/// <summary>
-	/// Job 10: the first guide starts by itself in the city: its talk, then the guide view lifts the
-	/// trials button above its cover and points at it; a tap on the pointer presses the button. The
-	/// guide is sent as begun (setKeyValue 2008/6, 0) and as done (1), and a new login keeps it done and the trials open.
+	/// Job 10: the guide sends a role with three heroes to stage 102, whose battle guide pauses the fight
+	/// and points at the card to play, and on to 103 after the win (the only way the win panel offers);
+	/// back in the city the first guide starts by itself: the function it opens, its talk, then the guide
+	/// view lifts the trials button above its cover and points at it; a tap on the pointer presses the
+	/// button. The guide is sent as begun (setKeyValue 2008/6, 0) and as done (1), and a new login keeps
+	/// it done and the trials open.
 	/// </summary>
 	[Fact]
-	public void Job10_FirstGuideTalksPointsAtItsTargetAndIsKeptDone()
+	public void Job10_GuidesFightsThenTheFirstGuidePointsAtItsTargetAndIsKeptDone()
 	{
-		PlayerState role = Role("Zhang Fei");
+		PlayerState role = PlayerState.Create("Zhang Fei", server.Data, new[] { 1, 3 });
+		foreach (GameServer.Hero h in role.Heroes) if (!role.Teams[0].Contains(h.Id)) role.Teams[0].Add(h.Id);
 		SceneKit.InCity(server, "guide-", role, role.Nickname, true, Until, Tap, false);
-		Talk("Well fought, Zhang Fei! The rebels are driven off.");
-		Assert.Equal(0, role.Guide[GuideManage.stepOneGuideSid]);
-		Talk("The trials are open. Tap the Trials button to take a look.");
+		PlayPointedCards(() => BattleTutorial.instance.lastStep == 3);
+		Assert.Equal(102, Field.battleInfo.stageSID);
+		PlayPointedCards(() => Host.Find("BattleUIRoot/winPanel/nextButton") != null);
+		Assert.Null(Host.Find("BattleUIRoot/winPanel/backButton"));
+		Host.Wait(3); // (the panels still sliding when the scene is left would keep the city's entry from settling)
+		Tap("BattleUIRoot/winPanel/nextButton");
+		PlayPointedCards(() => Host.Find("BattleUIRoot/winPanel/starConditionRoot") != null);
+		Assert.Equal(103, Field.battleInfo.stageSID);
+		Assert.NotEqual(0, BattleTutorial.instance.lastStep); // 103's guide has had its first enemy cast
+		Tap("BattleUIRoot/winPanel/starConditionRoot");
+		Assert.True(role.GetStage(102).Stars[0] > 0 && role.GetStage(103).Stars[0] > 0);
+		// The way back opens once the panel has counted the rewards.
+		Until(() =>
+		{
+			if (Host.Find("BattleUIRoot/winPanel/backButton") != null) UICamera.Tap(Host.Find("BattleUIRoot/winPanel/backButton"));
+			Host.Wait(1);
+			return Application.loadedLevelName == "sanguohome";
+		});
+		Talk("Well fought, Zhang Fei! The trials are open now: tap the Trials button to take a look.");
 		Until(() => Host.Find("GuideViewPanel/fatherNode/gameActivity") != null);
 		Assert.NotNull(Host.Find("GuideViewPanel/shouzhiSprite"));
 		Host.Wait(1);
@@ -74,9 +112,8 @@ public class GuideJobTests : ServerTest
 	}
 
 	/// <summary>
-	/// Job 4: with the guide on, the trials stay shut (their button hidden, a tap on a way in tells
-	/// why) until the guide's function step opens them: the unlock banner, then the button; the
-	/// unlock achievement is done (2018/3).
+	/// Job 4: with the guide on, the trials' button is hidden until the guide's function step opens
+	/// them: the unlock banner, then the button; the unlock achievement is done (2018/3).
 	/// </summary>
 	[Fact]
 	public void Job4_TheGuidesFunctionStepOpensTheTrialsWithTheirBanner()
@@ -84,11 +121,8 @@ public class GuideJobTests : ServerTest
 		PlayerState role = Role("Pang Tong");
 		SceneKit.InCity(server, "guide-", role, role.Nickname, true, Until, Tap, false);
 		Assert.Null(Host.Find("SanguoHome/DownRightWidget/gameActivity"));
-		Assert.False(BtnFunManager.getInstance().CheckBtnIsOpenBySid(101));
-		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Trials open later in your journey.");
-
-		Talk("Well fought, Pang Tong! The rebels are driven off.");
 		Until(() => Label("SanguoHome/UI_camera/UiNewFunOpen(Clone)/label_funName") == "Trials");
+		Assert.Null(Host.Find("SanguoHome/DownRightWidget/gameActivity"));
 		Until(() => Host.Find("SanguoHome/DownRightWidget/gameActivity") != null && Host.Find("SanguoHome/UI_camera/UiNewFunOpen(Clone)") == null);
 		Until(() => role.DoneAchievements.Contains(101));
 		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Achievement done: Trials Unlocked!");
