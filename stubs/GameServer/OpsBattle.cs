@@ -1,4 +1,4 @@
-// Stand-in game server: the requests of the battle ends (2011), cut scenes, the guide. Answers like Ops.Answer: the payload after
+// Stand-in game server: the requests of the battle ends (2011), chapter star gifts (2005/6), cut scenes, the guide. Answers like Ops.Answer: the payload after
 // the status, and the status; null where the request is not one of these.
 using System.Collections.Generic;
 using System.Text.Json;
@@ -17,6 +17,37 @@ namespace GameServer
 				case 200504:
 					role.BattleStage = r.Copy().Short();
 					return null;
+				case 200506: // getStarGift(short chapter, byte stars) -> WorldPanel.OnStarGiftClicked: sub; the chapter's
+				{            // gift for that many stars (WorldsTemplate.starGifts "stars,prize;..."), once
+					int map = r.Short();
+					int star = r.Byte();
+					JsonElement world;
+					if (!server.Data.Rows("WorldsTemplate").TryGetValue(map, out world)) return ERR_BATTLE_NO_STAGE;
+					int prize = -1, gathered = 0;
+					foreach (string gift in world.GetProperty("starGifts").ToString().Split(';'))
+					{
+						string[] kv = gift.Split(',');
+						if (kv.Length == 2 && int.Parse(kv[0]) == star) prize = int.Parse(kv[1]);
+					}
+					foreach (string sid in world.GetProperty("checkpoints").ToString().Split(','))
+					{
+						StageState cp = role.GetStage(int.Parse(sid));
+						if (cp != null) gathered += System.Array.FindAll(cp.Stars, x => x == 1).Length;
+					}
+					List<int> taken;
+					if (!role.MapAwards.TryGetValue(map, out taken)) role.MapAwards[map] = taken = new List<int>();
+					if (prize < 0 || gathered < star || taken.Contains(star)) return ERR_BATTLE_NO_STAGE;
+					taken.Add(star);
+					JsonElement row;
+					if (server.Data.Rows("PrizeTemplate").TryGetValue(prize, out row))
+					{
+						role.Gold += server.Data.Int(row, "money", 0); // PrizeTemplate: money is gold, gold is diamonds
+						role.Diamond += server.Data.Int(row, "gold", 0);
+					}
+					PushCityNumbers(role);
+					w.Byte(sub);
+					return OK;
+				}
 				case 201101: // SanguoNetStage.battleEnd of a stage (type 1 normal, 2 hard): name, win, combo, seconds,
 				case 201102: // byte n + n hp, aoyi, breaks -> Field.battleEndReturn: sub, win, [reward], the stage
 				{
@@ -50,9 +81,12 @@ namespace GameServer
 						for (int i = 0; i < stars; i++) st.Stars[i] = 1;
 						if (st.Combo < combo) st.Combo = combo;
 						if (st.Time == 0 || seconds < st.Time) st.Time = seconds;
-						// A won stage opens the next one, as SanguoPlayer.updateStage does on the client.
+						// A won stage opens the next one and its elite stage, as SanguoPlayer.updateStage does on the client.
 						int next = row.ValueKind == JsonValueKind.Object ? server.Data.Int(row, "nextSid", -1) : -1;
-						if (next > 0 && role.GetStage(next) == null && server.Data.Rows("StageTemplate").ContainsKey(next)) role.Stages.Add(new StageState { Sid = next });
+						foreach (int open in new[] { next, EliteStage(st.Sid) })
+						{
+							if (open > 0 && role.GetStage(open) == null && server.Data.Rows("StageTemplate").ContainsKey(open)) role.Stages.Add(new StageState { Sid = open });
+						}
 						PlayerState.WriteReward(w, gold, 0);
 					}
 					PlayerState.WriteStage(w, st, role.Nickname, role.Level, null, null);
@@ -60,6 +94,26 @@ namespace GameServer
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The elite stage a normal stage opens: the checkpoint at the same place of the elite chapter
+		/// (citytype 2) of the same rank as the stage's normal chapter (citytype 1); -1 without one.
+		/// </summary>
+		int EliteStage(int sid)
+		{
+			List<string[]> normal = new List<string[]>(), elite = new List<string[]>();
+			foreach (JsonElement world in server.Data.Rows("WorldsTemplate").Values)
+			{
+				int type = server.Data.Int(world, "citytype", 0);
+				if (type == 1 || type == 2) (type == 1 ? normal : elite).Add(world.GetProperty("checkpoints").ToString().Split(','));
+			}
+			for (int k = 0; k < normal.Count && k < elite.Count; k++)
+			{
+				int i = System.Array.IndexOf(normal[k], sid.ToString());
+				if (i >= 0) return i < elite[k].Length ? int.Parse(elite[k][i]) : -1;
+			}
+			return -1;
 		}
 	}
 }
