@@ -6,23 +6,15 @@ using Xunit;
 using static SceneKit;
 
 /// <summary>
-/// Jobs 10 and 4 of JOBS.md through the player's scene table and the server stand-in: the first
-/// guide (GuideTemplate 1010) of a role back from the guide's two fights, its steps, the function it
-/// opens, and what a new login keeps of it.
+/// Jobs 10 and 4 of JOBS.md through the player's scene table and the server stand-in: the guide's two
+/// fights (stages 102 and 103, with BattleTutorial), then its first guide (GuideTemplate 1010), its steps,
+/// the function it opens, and what a new login keeps of it.
 /// </summary>
 public class GuideJobTests : ServerTest
 {
 	static string Failure() { return string.Join("\n", EngineHost.Exceptions); }
 	static void Until(Func<bool> done) { SceneKit.Until(done, Failure); }
 	static void Tap(string path) { SceneKit.Tap(path, Failure); }
-
-	/// <summary>A role that has won the guide's fights (stages 102 and 103), in the city with the guide on.</summary>
-	PlayerState Role(string name)
-	{
-		PlayerState role = PlayerState.Create(name, server.Data, null);
-		foreach (int sid in new[] { 102, 103 }) role.GetStage(sid).Stars[0] = 3;
-		return role;
-	}
 
 	/// <summary>Logout from the settings and the same account's login again on its device.</summary>
 	void Relogin(PlayerState role)
@@ -118,7 +110,8 @@ public class GuideJobTests : ServerTest
 	[Fact]
 	public void Job4_TheGuidesFunctionStepOpensTheTrialsWithTheirBanner()
 	{
-		PlayerState role = Role("Pang Tong");
+		PlayerState role = PlayerState.Create("Pang Tong", server.Data, null);
+		foreach (int sid in new[] { 102, 103 }) role.GetStage(sid).Stars[0] = 3; // the guide's fights won
 		SceneKit.InCity(server, "guide-", role, role.Nickname, true, Until, Tap, false);
 		Assert.Null(Host.Find("SanguoHome/DownRightWidget/gameActivity"));
 		Until(() => Label("SanguoHome/UI_camera/UiNewFunOpen(Clone)/label_funName") == "Trials");
