@@ -41,7 +41,7 @@ public static class SceneParts
 	public static TalkPanel Talk(Component parent)
 	{
 		TalkPanel talk = Child<TalkPanel>(parent, "talkPanel");
-		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
+		TapToTalk(talk);
 		Button(talk, "SkipSprite", talk, "OnSkipClicked");
 		Child(talk, "SkipButtonLabel").AddComponent<UILabel>();
 		talk.transform.localPosition = new Vector3(5000, 5000, 0);
@@ -62,6 +62,12 @@ public static class SceneParts
 	{
 		teams.teamButtonObject = TeamTab(teams, "teamButton");
 		return teams;
+	}
+
+	/// <summary>A talk box that a tap moves on (shows the whole line, then the next, then closes).</summary>
+	public static void TapToTalk(TalkPanel talk)
+	{
+		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
 	}
 
 	public static GameObject[] Children(Component parent, string name, int count)

@@ -139,7 +139,10 @@ public static class Scenes
 		for (int i = 0; i < sounds.audio.Length; i++) sounds.audio[i] = Child<AudioSource>(sounds, ((AudioSourcePrefab.AudioSourceIndex)i).ToString());
 		Root<OnLinePanel>("OnLinePanel");
 		Root<NPCTaskState>("NPCTaskState");
-		Root<GuideViewPanel>("GuideViewPanel");
+		GuideViewPanel guide = Root<GuideViewPanel>("GuideViewPanel");
+		guide.guideButton = Child<UIButton>(guide, "guideButton");
+		guide.guideButton.onClick.Add(new EventDelegate(guide, "OnGuideClicked"));
+		TapToTalk(guide.talkPanel = Child<TalkPanel>(guide, "talkPanel"));
 		TrialScenes.AddToHome(home);
 		CityScenes.AddToHome(home);
 		HeroScenes.AddToHome(home);
@@ -223,7 +226,20 @@ public static class Scenes
 		Child<BattleEnergyManager>(field.uiRoot, "energy");
 		Child<BattleUIHand>(field.uiRoot, "hand");
 		Child<BloodLabelManage>(field.uiRoot, "bloodLabels");
-		TrialScenes.AddMaze(field.uiRoot);
+		// A card (a prefab the conveyor copies): pressed and released, a tap plays it.
+		EngineHost.RegisterPrefab("BattlePrefabs/battleCard", prefab =>
+		{
+			BattleCard card = prefab.AddComponent<BattleCard>();
+			UIEventTrigger trigger = prefab.AddComponent<UIEventTrigger>();
+			trigger.onPress.Add(new EventDelegate(card, "onPress"));
+			trigger.onRelease.Add(new EventDelegate(card, "onRelease"));
+		});
+		cards.battleCardPrefab = Resources.Load<GameObject>("BattlePrefabs/battleCard");
+		cards.poolMaxCardCount = 4; // cards waiting on the conveyor
+		// The battle guide's pointer at the card to play, a hand that slides or taps.
+		cards.indicator = Child(cards, "indicator");
+		Child<Animation>(cards.indicator.transform, "hand");
+		TrialScenes.AddMaze(field.uiRoot); // with the talk box of the maze's events and of the battle guide (BattleTutorial)
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");
 	}
 }

@@ -259,7 +259,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		{
 			GameObject back = Host.Find("BattleUIRoot/" + panel + "/backButton");
 			if (back != null) UICamera.Tap(back); // answered once the panel's entry allows leaving
-			return Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/gameActivity") != null;
+			return Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/DownRightWidget/gameActivity") != null;
 		}, Failure);
 		Host.Wait(1);
 	}
@@ -281,7 +281,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	{
 		PlayerState role = InCity("Huang Zhong", r => r.Teams[1].Add(r.Heroes.Find(h => h.Sid == 2).Id));
 		int gold = role.Gold;
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
 		Assert.Equal("Experience Library", Label("GameActivityPanel/rootNode/GameActivityBookButton/nameLabel"));
 
@@ -295,7 +295,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 2 }, Field.instance.mes.Select(c => c.sid));
 		BackToCity("winPanel");
 		Assert.Equal(gold + 5000, role.Gold);
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityGoldButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityGoldButton");
 		Until(() => Label("GameActivityGoldEctype/batLabel") == "2");
@@ -311,7 +311,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Fight(611);
 		Until(() => SanguoPlayer.instance.getItemTotalOnSid(23000) == books + 2);
 		BackToCity("winPanel");
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityBookButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityBookButton");
 		Until(() => Label("GameActivityExpEctype/batLabel") == "2");
@@ -332,7 +332,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	{
 		PlayerState role = InCity("Zhang He");
 		int diamonds = role.Diamond;
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityExamButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityExamButton");
 		Until(() => Label("GameActivityDrillEctype/stageLabel") == "1/3");
@@ -385,7 +385,7 @@ public class TrialJobTests : EngineTest, IDisposable
 
 	static void OpenDrill()
 	{
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityExamButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityExamButton");
 		Until(() => Label("GameActivityDrillEctype/stageLabel") != null && Label("GameActivityDrillEctype/stageLabel") != "1/3");
@@ -439,7 +439,7 @@ public class TrialJobTests : EngineTest, IDisposable
 
 	static void OpenLoot()
 	{
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLootButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityLootButton");
 		Until(() => Label("GameActivityLoot/batLabel") != null && LootRow("Pang De") != null);
@@ -455,7 +455,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	public void Job33_WorldBossFightLoadsAndItsEndCountsTheDamage()
 	{
 		PlayerState role = InCity("Guan Yu");
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/gameActivityTile(Clone)") != null);
 		Assert.Equal("World Boss", Label("GameActivityPanel/rootNode/gameActivityTile(Clone)/nameLabel"));
 		Tap("GameActivityPanel/rootNode/gameActivityTile(Clone)");
@@ -475,9 +475,9 @@ public class TrialJobTests : EngineTest, IDisposable
 		new SanguoNetStage().battleEndWorldBoss(false, -1234, m => { m.ReadByte(); answered = true; });
 		Until(() => answered);
 		Application.LoadLevel("sanguohome");
-		Until(() => Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/gameActivity") != null);
+		Until(() => Application.loadedLevelName == "sanguohome" && Host.Find("SanguoHome/DownRightWidget/gameActivity") != null);
 		Host.Wait(1);
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/gameActivityTile(Clone)") != null);
 		Tap("GameActivityPanel/rootNode/gameActivityTile(Clone)");
 		Until(() => Label("UIBossBattlePanel/labelMyHurt") == "1234");
@@ -491,7 +491,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	public void Job34_MazeOpensANewMazeWhoseMapOpensAChestMeetsAnEventAndWinsItsFights()
 	{
 		PlayerState role = InCity("Zhou Yu");
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityMazeBtn") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityMazeBtn");
 		Until(() => OnScreen("MazePanel") && Label("MazePanel/LabelRestNum") == "1");
@@ -586,7 +586,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	{
 		PlayerState role = InCity("Xu Shu");
 		int gold = role.Gold;
-		Tap("SanguoHome/gameActivity");
+		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLinkBtn") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityLinkBtn");
 		Until(() => Label("GameActivityLink/batLbael1") == "5");
