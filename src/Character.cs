@@ -1685,6 +1685,11 @@ public class Character : MonoBehaviour
         else
         {
             willdie = dataModel.beattacked(-damage);
+            // What the enemy side takes is the fight's damage (win panel, world boss).
+            if (side == Side.SIDE_RIGHT)
+            {
+                Field.instance.addToEnemyDamage(-damage);
+            }
         }
 
         if (isMiss)

@@ -215,6 +215,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
 		StarConditionsSeen();
 		Host.Wait(5); // the rewards and buttons come in before back answers
+		Assert.True(int.Parse(Label("BattleUIRoot/winPanel/damage")) > 0, "no damage dealt on the win panel");
 		Tap("BattleUIRoot/winPanel/backButton");
 		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topMiddleWidget/tiliLabel") != null, 900);
 		Assert.Equal("54/60 10,600", Label("SanguoHome/topMiddleWidget/tiliLabel") + " " + Label("SanguoHome/topMiddleWidget/jinbiLabel"));
