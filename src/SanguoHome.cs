@@ -146,10 +146,8 @@ public class SanguoHome : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (instance == this)
-		{
-			instance = null;
-		}
+		// instance stays: a destroyed city compares equal to null, and what is destroyed with it may
+		// still set its fields (UImarquee.OnDestroy).
 		if (SanguoPlayer.instance != null)
 		{
 			SanguoPlayer.instance.stateCallbackList.Remove(refreshFunctionHint);

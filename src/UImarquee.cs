@@ -87,9 +87,7 @@ public class UImarquee : MonoBehaviour {
 	void OnDestroy()
 	{
 		// OnDestroy calls hideMarquee, which asks the dialog manager to close the marquee UI again
-		// while this object is being destroyed; when the city itself goes (a new scene), there is
-		// no city left to tell.
-		if (SanguoHome.instance == null) return;
+		// while this object is being destroyed.
 		SanguoHome.instance.isMarqueeShowing = false;
 		hideMarquee();
 	}
