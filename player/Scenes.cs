@@ -238,6 +238,7 @@ public static class Scenes
 		cards.poolMaxCardCount = 4; // cards waiting on the conveyor
 		// The battle guide's pointer at the card to play, a hand that slides or taps.
 		cards.indicator = Child(cards, "indicator");
+		cards.indicator.SetActive(false); // shown by the guide only
 		Child<Animation>(cards.indicator.transform, "hand");
 		TrialScenes.AddMaze(field.uiRoot); // with the talk box of the maze's events and of the battle guide (BattleTutorial)
 		Root<CreatePlayerNamePrefab>("CreatePlayerNamePrefab");

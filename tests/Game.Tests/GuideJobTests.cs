@@ -55,7 +55,8 @@ public class GuideJobTests : ServerTest
 
 	/// <summary>
 	/// Job 10: the guide sends a role with three heroes to stage 102, whose battle guide pauses the fight
-	/// and points at the card to play, and on to 103 after the win (the only way the win panel offers);
+	/// and points at the card to play, its second wave too, and on to 103 after the win (the only way the win
+	/// panel offers), whose guide has the card played while the enemy winds up its opening skill;
 	/// back in the city the first guide starts by itself: the function it opens, its talk, then the guide
 	/// view lifts the trials button above its cover and points at it; a tap on the pointer presses the
 	/// button. The guide is sent as begun (setKeyValue 2008/6, 0) and as done (1), and a new login keeps
@@ -70,12 +71,16 @@ public class GuideJobTests : ServerTest
 		PlayPointedCards(() => BattleTutorial.instance.lastStep == 3);
 		Assert.Equal(102, Field.battleInfo.stageSID);
 		PlayPointedCards(() => Host.Find("BattleUIRoot/winPanel/nextButton") != null);
+		Assert.Equal(203, BattleTutorial.instance.lastStep); // the second wave opened on its guided card
 		Assert.Null(Host.Find("BattleUIRoot/winPanel/backButton"));
 		Host.Wait(3); // (the panels still sliding when the scene is left would keep the city's entry from settling)
 		Tap("BattleUIRoot/winPanel/nextButton");
 		PlayPointedCards(() => Host.Find("BattleUIRoot/winPanel/starConditionRoot") != null);
 		Assert.Equal(103, Field.battleInfo.stageSID);
-		Assert.NotEqual(0, BattleTutorial.instance.lastStep); // 103's guide has had its first enemy cast
+		// 103's guide: the enemy's opening cast, the card played halfway through its wind-up, control back
+		// once the cast is over.
+		Assert.Equal(8, BattleTutorial.instance.lastStep);
+		Assert.Equal(1, PlayerPrefs.GetInt(SanguoPlayer.instance.id + "103Passed", 0));
 		Tap("BattleUIRoot/winPanel/starConditionRoot");
 		Assert.True(role.GetStage(102).Stars[0] > 0 && role.GetStage(103).Stars[0] > 0);
 		// The way back opens once the panel has counted the rewards.
