@@ -210,9 +210,14 @@ namespace GameServer
 					w.Str(name);
 					return OK;
 				}
-				case 212: // heartbeat (team strengths) and the 10 s "echo" ping: HeartbeatFPort.heartbeatRead
+				case 212: // heartbeat (team strengths, an int a team) and the 10 s "echo" ping: HeartbeatFPort.heartbeatRead
 				{
 					PlayerState p = s.Role;
+					if (p != null && r.Remaining % 4 == 0)
+					{
+						p.Powers = new int[r.Remaining / 4];
+						for (int i = 0; i < p.Powers.Length; i++) p.Powers[i] = r.Int();
+					}
 					w.Int(p == null ? 0 : p.Diamond).Int(p == null ? 0 : p.Vip).Int(p == null ? 0 : p.ChargeCount);
 					return OK;
 				}

@@ -132,6 +132,14 @@ namespace GameServer
 					else role.Teams[team] = ids;
 					return OK;
 				}
+				case 200812: // getChangeName(byte team, name) -> ChangeTeamName.returnChangeName: status only
+				{
+					int team = r.Byte();
+					string name = r.Str().Trim();
+					if (team >= role.TeamNames.Count || name.Length == 0) return ERR_HERO;
+					role.TeamNames[team] = name;
+					return OK;
+				}
 				case 200004: // setHeroFenjie(int n, n hero ids) -> FenjiePanel.returnEquipFenjie: sub, reward
 				case 200208: // SanguoNetQianghua.getFenjie(int n, n equipment ids): the same reply
 				{

@@ -3,6 +3,7 @@
 // numbers, heroes and bag reach the client as pushes on port 4444 (SanguoPlayer.boardcastHandler).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 
 namespace GameServer
@@ -88,6 +89,11 @@ namespace GameServer
 		public const string SocialBotUser = "server-friend";
 		public const string SocialBotName = "Sun Quan";
 		public const string SocialBotGuild = "Kingdom of Wu";
+		/// <summary>
+		/// A second role the server holds, whose friend request waits for every new role.
+		/// </summary>
+		public const string SocialAskerUser = "server-asker";
+		public const string SocialAskerName = "Ling Tong";
 
 		/// <summary>
 		/// Free recruits per kind (gold, diamond, super diamond) and the wait after each.
@@ -97,6 +103,10 @@ namespace GameServer
 		const int RecruitYQ = 200;
 
 		readonly HashSet<Session> socialGreeted = new HashSet<Session>();
+		/// <summary>
+		/// Likes given to each hero (by sid) on the hero board.
+		/// </summary>
+		readonly Dictionary<int, int> heroLikes = new Dictionary<int, int>();
 
 		static int SocialNow() { return (int)Server.Clock.ToUnixTimeSeconds(); }
 
@@ -137,14 +147,20 @@ namespace GameServer
 				case 200701: // SanguoNetAllRank.getAllRank(int type) -> AllRankPanel.returnRankData
 					SocialRank(role, sub, r.Int(), w);
 					return OK;
-				case 200702: // getDianzan(int type, name, int sid) -> returnRankPrefab: sub, no award
+				case 200702: // getDianzan(int type, name, int sid) -> returnRankPrefab: sub, no award; a hero by sid, a guild or a role by name
 				{
-					r.Int();
+					int type = r.Int();
 					string name = r.Str();
+					int sid = r.Int();
 					PlayerState target = SocialRoleByName(name);
-					if (target == null || role.Social.LikedDay == SocialToday()) return ERR_SOCIAL;
+					Guild guild = Guilds.Find(g => g.Name == name);
+					bool ofGuild = type == 256 || type == 512 || type == 2048;
+					bool known = type == 4096 ? server.Data.Rows("HeroTemplate").ContainsKey(sid) : ofGuild ? guild != null : target != null;
+					if (!known || role.Social.LikedDay == SocialToday()) return ERR_SOCIAL;
 					role.Social.LikedDay = SocialToday();
-					target.Social.Likes++;
+					if (type == 4096) heroLikes[sid] = SocialHeroLikes(sid) + 1;
+					else if (ofGuild) guild.Likes++;
+					else target.Social.Likes++;
 					w.Byte(sub).Bool(false);
 					return OK;
 				}
@@ -161,8 +177,8 @@ namespace GameServer
 		public const int ERR_SOCIAL = 40;
 
 		/// <summary>
-		/// After a sign-in reply with the role's state: a new role first gets its welcome mails and
-		/// the server-held role as a friend; then the mailbox, the waiting friend requests and the
+		/// After a sign-in reply with the role's state: a new role first gets its welcome mails,
+		/// the server-held role as a friend and the other server-held role's request; then the mailbox, the waiting friend requests and the
 		/// server's notices come as pushes (kinds 6, 7, 9 and 10), once per connection.
 		/// </summary>
 		void SocialAfterSignIn(Session s, int port)
@@ -193,6 +209,8 @@ namespace GameServer
 						SocialBefriend(role, bot);
 						role.Social.FriendSince[bot.Id] = bot.Social.FriendSince[role.Id] = SocialNow() - 86400;
 					}
+					PlayerState asker = SocialAsker();
+					if (asker != role && !role.Social.Requests.Contains(asker.Id)) role.Social.Requests.Add(asker.Id);
 				}
 				foreach (Mail m in role.Social.Mails)
 				{
@@ -256,6 +274,20 @@ namespace GameServer
 				Guild g = new Guild { Id = PlayerState.NewId(), Name = SocialBotGuild, Notice = "Sun Quan's guild welcomes every lord." };
 				Guilds.Add(g);
 				AddMember(g, a.Role, 3);
+			}
+			return a.Role;
+		}
+
+		/// <summary>
+		/// The server-held role that asks every new role to be friends, made on first need.
+		/// </summary>
+		PlayerState SocialAsker()
+		{
+			Account a = server.Accounts.GetOrAdd(SocialAskerUser, u => new Account { User = u });
+			if (a.Role == null)
+			{
+				a.Role = PlayerState.Create(SocialAskerName, server.Data, null);
+				a.Role.Social.Welcomed = true;
 			}
 			return a.Role;
 		}
@@ -336,7 +368,8 @@ namespace GameServer
 		/// The role boards rank every role: level (1), power (2), arena place (4, first place
 		/// first), arena power (8), stars (16), stages cleared (32), bandits killed (64), world boss
 		/// damage (128), likes (1024), quiz answers (8192); the guild boards every guild: level
-		/// (256), today's contribution (512), likes (2048). The hero board (4096) holds no rows.
+		/// (256), today's contribution (512), likes (2048); the hero board (4096) the heroes of
+		/// PlayerTemplate 3005 by their likes.
 		/// </summary>
 		void SocialRank(PlayerState role, int sub, int type, MsgWriter w)
 		{
@@ -352,13 +385,20 @@ namespace GameServer
 			{
 				foreach (Guild g in Guilds)
 				{
-					int value = type == 256 ? g.Level : 0;
+					int value = type == 256 ? g.Level : type == 2048 ? g.Likes : 0;
 					foreach (GuildMember m in g.Members) value += type == 512 ? m.TodayContribution : type == 2048 ? m.Role.Social.Likes : 0;
 					PlayerState leader = (g.Members.Find(m => m.Position == 3) ?? g.Members[0]).Role;
-					rows.Add(Tuple.Create(g.Name, SocialCaptainSid(leader), value, 0, g.Id));
+					rows.Add(Tuple.Create(g.Name, SocialCaptainSid(leader), value, g.Likes, g.Id));
 				}
 			}
-			else if (type != 4096)
+			else if (type == 4096)
+			{
+				foreach (int sid in Ints(Text(server.Data.Rows("PlayerTemplate")[3005], "levelUpExps")))
+				{
+					rows.Add(Tuple.Create(SocialHeroName(sid), sid, SocialHeroLikes(sid), SocialHeroLikes(sid), (long)sid));
+				}
+			}
+			else
 			{
 				foreach (Account a in server.Accounts.Values)
 				{
@@ -379,12 +419,15 @@ namespace GameServer
 			{
 				case 1: return p.Level;
 				case 2:
+				case 8:
 				{
-					List<long> ids = p.Teams.Count > p.DefaultTeam ? p.Teams[p.DefaultTeam] : new List<long>();
-					return TeamPower(p.Heroes.FindAll(h => ids.Contains(h.Id)));
+					// The strength the game sent for the team (the default one, or the arena one as
+					// ArenaTeam picks it), else the stand-in's own (a role no game plays).
+					int team = type == 2 ? p.DefaultTeam : p.Teams[p.Teams.Count - 1].Count > 0 ? p.Teams.Count - 1 : 0;
+					if (team < p.Powers.Length && p.Powers[team] >= 0) return p.Powers[team];
+					return TeamPower(type == 2 ? p.Heroes.FindAll(h => p.Teams[team].Contains(h.Id)) : ArenaTeam(p));
 				}
 				case 4: return arenaRanks.IndexOf(p) + 1;
-				case 8: return TeamPower(ArenaTeam(p));
 				case 16:
 				{
 					int stars = 0;
@@ -411,6 +454,25 @@ namespace GameServer
 				}
 			}
 			return p.Social.Likes;
+		}
+		int SocialHeroLikes(int sid)
+		{
+			int likes;
+			heroLikes.TryGetValue(sid, out likes);
+			return likes;
+		}
+
+		/// <summary>
+		/// A hero's name: the text of its HeroTemplate name in the texts beside the data (lang1.txt).
+		/// </summary>
+		string SocialHeroName(int sid)
+		{
+			JsonElement row;
+			string file = Path.Combine(server.DataDir, "..", "Localization", "lang1.txt");
+			if (!server.Data.Rows("HeroTemplate").TryGetValue(sid, out row) || !File.Exists(file)) return string.Empty;
+			string id = server.Data.Int(row, "name", 0) + "\t";
+			foreach (string line in File.ReadLines(file)) if (line.StartsWith(id)) return line.Substring(id.Length);
+			return string.Empty;
 		}
 		#endregion
 

@@ -22,6 +22,10 @@ namespace GameServer
 		/// </summary>
 		public int RequestType = 1;
 		public int MemberMax = 20;
+		/// <summary>
+		/// Likes given to the guild on the leaderboards.
+		/// </summary>
+		public int Likes;
 		public List<GuildMember> Members = new List<GuildMember>();
 		public List<PlayerState> Requests = new List<PlayerState>();
 		public List<KeyValuePair<string, long>> Log = new List<KeyValuePair<string, long>>();
@@ -47,6 +51,8 @@ namespace GameServer
 	public partial class Ops
 	{
 		public const int ERR_GUILD = 30;
+		/// <summary>Too little guild contribution ("You do not have enough for that.").</summary>
+		public const int ERR_GUILD_CONTRIBUTION = 32;
 
 		/// <summary>
 		/// Every guild of the server.
@@ -82,7 +88,8 @@ namespace GameServer
 				{
 					string name = r.Str().Trim();
 					string notice = r.Str();
-					if (name.Length == 0 || role.GuildId != 0 || Guilds.Exists(x => x.Name == name)) return ERR_GUILD;
+					if (Guilds.Exists(x => x.Name == name)) return ERR_NAME_TAKEN;
+					if (name.Length == 0 || role.GuildId != 0) return ERR_GUILD;
 					Guild g = new Guild { Id = PlayerState.NewId(), Name = name, Notice = notice };
 					Guilds.Add(g);
 					AddMember(g, role, 3);
@@ -187,7 +194,8 @@ namespace GameServer
 					else
 					{
 						text = text.Trim();
-						if (text.Length == 0 || Guilds.Exists(x => x != g && x.Name == text)) return ERR_GUILD;
+						if (Guilds.Exists(x => x != g && x.Name == text)) return ERR_NAME_TAKEN;
+						if (text.Length == 0) return ERR_GUILD;
 						g.Name = text;
 					}
 					w.Byte(sub);
@@ -359,7 +367,8 @@ namespace GameServer
 					int level;
 					if (g == null || self == null || !GuildCardsOf(role, g).Levels.TryGetValue(sid, out level) || level >= 20) return ERR_GUILD;
 					int[] need = Ints(Text(server.Data.Rows("GuildCardTemplate")[sid], "needExp"));
-					if (level > need.Length || self.Contribution < need[level - 1]) return ERR_GUILD;
+					if (level > need.Length) return ERR_GUILD;
+					if (self.Contribution < need[level - 1]) return ERR_GUILD_CONTRIBUTION;
 					self.Contribution -= need[level - 1];
 					role.Daily[22] = self.Contribution;
 					GuildCardsOf(role, g).Levels[sid] = level + 1;
@@ -386,7 +395,8 @@ namespace GameServer
 					GuildMember self = MemberOf(role);
 					GuildShop shop = GuildShopOf(role, false);
 					int cost = 50 << (shop.Refreshed / 2);
-					if (self == null || self.Contribution < cost) return ERR_GUILD;
+					if (self == null) return ERR_GUILD;
+					if (self.Contribution < cost) return ERR_GUILD_CONTRIBUTION;
 					self.Contribution -= cost;
 					role.Daily[22] = self.Contribution;
 					SocialPushDaily(role, 22);
@@ -401,7 +411,7 @@ namespace GameServer
 					GuildShop shop = GuildShopOf(role, false);
 					if (self == null || index >= shop.Goods.Count || shop.Bought.Contains(index)) return ERR_GUILD;
 					int[] good = shop.Goods[index];
-					if (self.Contribution < good[3]) return ERR_GUILD;
+					if (self.Contribution < good[3]) return ERR_GUILD_CONTRIBUTION;
 					self.Contribution -= good[3];
 					role.Daily[22] = self.Contribution;
 					SocialPushDaily(role, 22);
@@ -841,10 +851,11 @@ namespace GameServer
 					foreach (int[] m in inv.Blood) w.Int(m[0]).Int(m[1]);
 					return OK;
 				}
-				case 201403: // getClearInvasionCdTime -> HandleMsgOfClearInvasionCdTime: 10 diamonds
+				case 201403: // getClearInvasionCdTime -> HandleMsgOfClearInvasionCdTime: the price UiInvasion asks (a diamond a started 4 minutes, 15 an hour; none with no cooldown running)
 				{
-					if (InvasionCd(role) <= 0 || role.Diamond < 10) return ERR_TRIAL;
-					role.Diamond -= 10;
+					int cd = InvasionCd(role), cost = (cd % 3600 + 239) / 240 + cd / 3600 * 15;
+					if (role.Diamond < cost) return ERR_NO_DIAMOND;
+					role.Diamond -= cost;
 					invasionCd.Remove(role);
 					TrialPushNumbers(role);
 					w.Byte(sub);
@@ -1674,12 +1685,12 @@ namespace GameServer
 			if ((done & (1 << type)) != 0) return ERR_GUILD;
 			if (type == 0)
 			{
-				if (role.Gold < cost[0]) return ERR_GUILD;
+				if (role.Gold < cost[0]) return ERR_NO_GOLD;
 				role.Gold -= cost[0];
 			}
 			else
 			{
-				if (role.Diamond < cost[type]) return ERR_GUILD;
+				if (role.Diamond < cost[type]) return ERR_NO_DIAMOND;
 				role.Diamond -= cost[type];
 			}
 			guildBuilds[role] = done | (1 << type);

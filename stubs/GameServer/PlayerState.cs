@@ -166,7 +166,15 @@ namespace GameServer
 		/// The normal teams and the arena team last (the client keeps 4 + 1); hero ids.
 		/// </summary>
 		public List<List<long>> Teams = new List<List<long>>();
+		/// <summary>
+		/// The teams' names, by team index (ChangeTeamName renames them).
+		/// </summary>
+		public List<string> TeamNames = new List<string>();
 		public int DefaultTeam;
+		/// <summary>
+		/// The teams' strengths as the game last sent them with its heartbeat (-1 an empty slot).
+		/// </summary>
+		public int[] Powers = new int[0];
 		/// <summary>
 		/// The helpers (hbList) set for a team, by team index.
 		/// </summary>
@@ -267,7 +275,11 @@ namespace GameServer
 			p.Id = NewId();
 			p.Nickname = nickname;
 			p.CreateTime = (int)Server.Clock.ToUnixTimeSeconds();
-			for (int i = 0; i < 5; i++) p.Teams.Add(new List<long>());
+			for (int i = 0; i < 5; i++)
+			{
+				p.Teams.Add(new List<long>());
+				p.TeamNames.Add(i < 4 ? "Team " + (i + 1) : "Arena Team");
+			}
 			SortedDictionary<int, JsonElement> heroRows = data.Rows("HeroTemplate");
 			int[] sids = startHeroSids;
 			if (sids == null || sids.Length == 0)
@@ -323,7 +335,7 @@ namespace GameServer
 			for (int i = 0; i < Teams.Count; i++)
 			{
 				// The client keeps four slots a team and four helper slots (-1 an empty one).
-				w.Str(string.Empty).Byte(Math.Max(4, Teams[i].Count));
+				w.Str(TeamNames[i]).Byte(Math.Max(4, Teams[i].Count));
 				foreach (long id in Teams[i]) w.Long(id);
 				for (int k = Teams[i].Count; k < 4; k++) w.Long(-1);
 				List<long> helpers;

@@ -108,20 +108,18 @@ public class SocialJobTests : ServerTest
 	[Fact]
 	public void Job23_FriendsSendAndClaimStaminaAndTakeARequest()
 	{
-		// The server-held role is a friend since yesterday (so stamina may go to him); another role asks.
-		PlayerState asking = PlayerState.Create("Gan Ning", server.Data, null);
-		asking.Social.Welcomed = true;
-		string askingUser = "social-ask-" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		server.Accounts[askingUser] = new Account { User = askingUser, Role = asking };
-		PlayerState role = InCity("Zhou Yu", r => r.Social.Requests.Add(asking.Id));
+		// The server-held role is a friend since yesterday (so stamina may go to him); the other one's
+		// request waits for the new role, with the friend button's red dot.
+		PlayerState role = InCity("Zhou Yu");
 		PlayerState bot = server.Accounts[Ops.SocialBotUser].Role;
+		Until(() => Host.Find("SanguoHome/DownLeftWidget/friendHint") != null);
 		Tap("SanguoHome/friendButton");
 		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialBotName && Label("FriendSystemPanel/friendNumber") == "1/30");
 		Tap("FriendSystemPanel/yijianzsObj");
 		Until(() => bot.Social.GiftsReceived.ContainsKey(role.Id) && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1") == null);
 
 		Tap("FriendSystemPanel/page2Button");
-		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == "Gan Ning");
+		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialAskerName);
 		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1");
 		Until(() => SanguoPlayer.instance.friendArray.Count == 2 && Label("FriendSystemPanel/friendNumber") == "0/30");
 		Tap("FriendSystemPanel/TopComPrefab/TopComBack");
