@@ -72,6 +72,7 @@ public class CityJobTests : ServerTest
 		Assert.Equal("Cao Ren", Label("PlayerDetailsPanel/NameLabel"));
 		Assert.Equal(role.Id.ToString(), Label("PlayerDetailsPanel/IDNumberLabel"));
 		Assert.Equal("1000", Label("PlayerDetailsPanel/JinbiNumberLabel"));
+		Assert.Equal("Team 1", Label("PlayerDetailsPanel/Duiwu1Name"));
 		Tap("PlayerDetailsPanel/BackButton");
 		Tap("SanguoHome/topLeftWidget/powerLabel");
 		Assert.Equal("Team Power", Label("SanguoHome/UI_camera/UITeamPowerDesc(Clone)/Label01"));

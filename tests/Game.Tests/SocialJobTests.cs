@@ -185,6 +185,24 @@ public class SocialJobTests : ServerTest
 		Assert.Empty(Exceptions());
 	}
 
+	[Fact]
+	public void Job25_PowerBoardShowsTheGamesTeamStrengthAndAHeroTakesALike()
+	{
+		PlayerState role = InCity("Han Sui");
+		Until(() => role.Powers.Length > 0); // the city's heartbeat (212) every 10 s
+		Tap("SanguoHome/rankButton");
+		Tap("AllRankPanel/rankPage2");
+		Until(() => Shown("/AllRankPrefab(Clone)/valueLabel: Power:" + ForceRegister.getForceForTeam(0)));
+		// The hero board lists PlayerTemplate 3005's heroes; a like on Guan Yu counts for him.
+		Tap("AllRankPanel/rootNodePage/AllRankPagePrefab(Clone)[4]");
+		Tap("AllRankPanel/rankPage3");
+		Until(() => Label("AllRankPanel/rankNameLabel") == "Hero Likes Ranking" && Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)[1]/nameLabel") == "Guan Yu");
+		Tap("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)[1]/zanBut");
+		Until(() => Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/nameLabel") == "Guan Yu" && Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/zanLanel") == "1");
+		Assert.Equal(0, role.Social.Likes);
+		Assert.Empty(Exceptions());
+	}
+
 	/// <summary>A second player's connection in the client's wire format: signs in with its own
 	/// role and says lines in the world chat.</summary>
 	class RawClient : IDisposable

@@ -71,6 +71,19 @@ public class TrialJobTests : EngineTest, IDisposable
 		return role;
 	}
 
+	[Fact]
+	public void Job26_AGuildIsNotFoundedUnderATakenName()
+	{
+		InCity("Yan Liang");
+		Tap("SanguoHome/guildButton");
+		Until(() => OnScreen("UiGuildObjJoinOrCreat"));
+		Tap("UiGuildObjJoinOrCreat/creatButton");
+		Type("UiGuildObjJoinOrCreat/ObjCreat/InputGuildName", Ops.SocialBotGuild);
+		Tap("UiGuildObjJoinOrCreat/ObjCreat/sureButton");
+		Until(() => Label("SanguoHome/popupLayerCode/contentLabel") == "That name is already taken.");
+		NoExceptions();
+	}
+
 	/// <summary>From the city: the guild screen, a search for the guild by name, its join button, its main screen.</summary>
 	static void JoinGuild(string guild)
 	{
@@ -578,6 +591,14 @@ public class TrialJobTests : EngineTest, IDisposable
 		bool ended = false;
 		new SanguoNetStage().battleEndShenmiruqin(false, new System.Collections.Generic.List<int> { 103, 500, 101, 0 }, m => { m.ReadByte(); Assert.False(m.ReadBool()); ended = true; });
 		Until(() => ended);
+		// The loss's 5-minute wait is cleared for UiInvasion's price (2 diamonds); with none running, for nothing.
+		int diamonds = role.Diamond, cleared = 0;
+		new SanguoNetGameInvasion().getClearInvasionCdTime(m => cleared++);
+		Until(() => cleared == 1);
+		Assert.Equal(diamonds - 2, role.Diamond);
+		new SanguoNetGameInvasion().getClearInvasionCdTime(m => cleared++);
+		Until(() => cleared == 2);
+		Assert.Equal(diamonds - 2, role.Diamond);
 		NoExceptions();
 	}
 
