@@ -470,7 +470,8 @@ public class SanguoPlayer
 	/// 9 marquee texts: byte n strings, scrolled across the main city (SanguoHome.marqueeList);
 	/// 10 drop-down notices: byte n strings (SanguoHome.xialaList);
 	/// 11 a chat line of another player (ReadChat), filed by SystemChatPanel.receiveChat;
-	/// 12 the activity points (int) after a daily mission is claimed.
+	/// 12 the activity points (int) after a daily mission is claimed;
+	/// 13 the mazes opened and bought today (int, int), before the maze's reply reads them.
 	/// </summary>
 	public void boardcastHandler(NetMessageModel message)
 	{
@@ -562,6 +563,10 @@ public class SanguoPlayer
 			case 12:
 				activityValue = message.ReadInt();
 				forceExecuteStateCallbackList();
+				break;
+			case 13:
+				MazeUsedNum = message.ReadInt();
+				MazeBuyedNum = message.ReadInt();
 				break;
 		}
 	}

@@ -742,6 +742,7 @@ namespace GameServer
 					if (terrain == 0 || !server.Data.Rows("MazeMonsterTemplate").TryGetValue(difficulty, out rule) || server.Data.Int(rule, "openLv", 1) > role.Level) return ERR_TRIAL;
 					if (role.MazeUsed >= 1 + role.MazeBought) return ERR_TRIAL; // MazePanel: one maze a day, plus those bought
 					role.MazeUsed++;
+					PushMazeCounts(role);
 					Maze m = new Maze { Terrain = terrain, Difficulty = difficulty };
 					mazes[role] = m;
 					w.Byte(sub);
@@ -796,6 +797,7 @@ namespace GameServer
 					role.Diamond -= cost;
 					role.MazeBought++;
 					TrialPushNumbers(role);
+					PushMazeCounts(role);
 					w.Byte(sub);
 					return OK;
 				}
@@ -1822,6 +1824,12 @@ namespace GameServer
 			MsgWriter p = new MsgWriter().Short(1);
 			role.WriteNumbers(p);
 			server.Broadcast(role, p.ToArray());
+		}
+
+		/// <summary>The day's maze counts, before the reply that shows them (MazePanel's explorations left).</summary>
+		void PushMazeCounts(PlayerState role)
+		{
+			server.Broadcast(role, new MsgWriter().Short(13).Int(role.MazeUsed).Int(role.MazeBought).ToArray());
 		}
 
 		static long Now() { return Server.Clock.ToUnixTimeMilliseconds(); }

@@ -513,6 +513,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Tap(Host.PathOf(PopupLayer.instance.button2));
 		Until(() => Label("MazePanel/detailMaxEvent") == "5");
 		Assert.Equal("5", Label("MazePanel/detailCurrentEvent")); // what is left: chest, event, two guards and the lord
+		Assert.Equal("0", Label("MazePanel/LabelRestNum")); // the day's maze is used
 
 		Tap("MazePanel/BtnEnter");
 		Until(() => Application.loadedLevelName == "sanguofx");
