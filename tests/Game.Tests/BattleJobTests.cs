@@ -52,7 +52,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		Assert.True(NameBoxOpen(), "the demo battle did not end; exceptions: " + string.Join("\n", System.Linq.Enumerable.TakeLast(EngineHost.Exceptions.Select(e => e.ToString().Substring(0, Math.Min(700, e.ToString().Length))), 2)));
 		Assert.Equal(BattleInfo.BattleType.BT_演示战斗, Field.battleInfo.battleType);
 		Assert.Contains("Field/dialogPanel/dialogPrefab(Clone)/contentLabel: Brothers, we fight for the people!", lines);
-		Assert.Contains("Field/dialogPanel/dialogPrefab(Clone)/contentLabel: The rebels are beaten. Now tell us your name!", lines);
+		Assert.Contains("Field/dialogPanel/dialogPrefab(Clone)/contentLabel: Those were only their scouts. On to the camp!", lines);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

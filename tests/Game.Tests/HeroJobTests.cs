@@ -28,7 +28,7 @@ public class HeroJobTests : ServerTest
 		Tap("SanguoHome/main_HeroBag");
 		Until(() => Host.Find("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_" + sid + "/XXX") != null);
 		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_" + sid + "/XXX");
-		Until(() => (Label("HeroFunctionWidget/heroName") ?? string.Empty).Contains(LocalizationLoader.getNS(50000 + sid)));
+		Until(() => (Label("HeroFunctionWidget/heroName") ?? string.Empty).Contains(LocalizationLoader.getNS(50500 + sid)));
 	}
 
 	static string Failure() { return string.Join("\n", Exceptions()); }

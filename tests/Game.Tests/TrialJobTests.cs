@@ -468,6 +468,9 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Application.loadedLevelName == "sanguofx");
 		Assert.Equal(BattleInfo.BattleType.BT_世界BOSS, Field.battleInfo.battleType);
 		Assert.Equal(blood, Field.battleInfo.rightList.Cast<SanguoHero>().First().blood);
+		Tap("BattleUIRoot/pauseButton");
+		Assert.Equal("World Boss", Label("BattleUIRoot/pausePanel/stageNameLabel"));
+		Tap("BattleUIRoot/pausePanel/resumeButton");
 		NoExceptions();
 
 		// The battle ends as Field ends it: a loss with the damage dealt (negative, as Field counts it).
