@@ -133,6 +133,7 @@ public class CityJobTests : ServerTest
 		Assert.Equal("Village Gate", Label("SanguoHome/SanguoStageSelect/stageRoot/checkpoint2/nameLabel1"));
 		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
 		Until(() => Label("SanguoHome/StageDetail/guankeNameLabel") == "Yellow Turban Camp");
+		Assert.Equal("[FFFFFF]Yellow Turban Rebel[-]", Label("SanguoHome/StageDetail/direnPoint/cellObject(Clone)/nameLabel"));
 
 		// Ranks: the server's list of those who played the stage.
 		Tap("SanguoHome/StageDetail/HitRankButton");

@@ -203,6 +203,13 @@ public class ItemJobTests : ServerTest
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "9,900" && SanguoPlayer.instance.getItemSidInNumber(421) == 1);
 		Assert.Equal(2, Count(role, 420));
 		Assert.Equal(1, Count(role, 421));
+
+		// The sword with its ruby, not worn, is not sold while it holds a gem.
+		Tap("SanguoHome/main_bag");
+		Tap("RENRELIOBagPanel/EquipPag");
+		TapCell("RENRELIOBagPanel/rootNode", 402);
+		Tap("RENRELIOBagDetailsPanel/squad_button1");
+		Assert.Equal("Equipment set with gems cannot be sold. Take its gems out first.", PopupLayer.instance.contentLabel.text);
 		Assert.True(Exceptions().Length == 0, string.Join("\n", Exceptions()));
 	}
 }
