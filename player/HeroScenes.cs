@@ -21,8 +21,8 @@ public static class HeroScenes
 	}
 
 	/// <summary>
-	/// The team screen: four hero slots (tapping one opens its equipment), the team tabs, the
-	/// team's bonds and its helpers; the equipment screen it opens.
+	/// The team screen: four hero slots (tapping one opens its equipment), the team tabs (a second
+	/// tap renames the team), the team's bonds and its helpers; the equipment screen it opens.
 	/// </summary>
 	static void AddTeam(SanguoHome home)
 	{
@@ -40,6 +40,9 @@ public static class HeroScenes
 		TeamTagWidget tags = Child<TeamTagWidget>(team, "TeamTagWidget");
 		tags.teamObjects = new GameObject[4];
 		for (int i = 0; i < 4; i++) tags.teamObjects[i] = TeamTab(tags, "team" + (i + 1));
+		ChangeTeamName rename = Root<ChangeTeamName>("ChangeTeamName");
+		Button(rename, "sureButton", rename, "OnSureClicked");
+		Button(rename, "backButton", rename, "OnBackClicked");
 		tags.arenaButton = Button(tags, "arenaButton", tags, "OnTeamArenaButtonClicked").GetComponent<UIButton>();
 		HelperWidgetScript helpers = Root<HelperWidgetScript>("HelperWidgetScript");
 		UIEventListener.Get(Child(team, "helperButton")).onClick = go => helpers.initWidget(TeamTagWidget.instance.getTramIndex(), null);

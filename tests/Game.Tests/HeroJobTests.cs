@@ -193,6 +193,13 @@ public class HeroJobTests : ServerTest
 		Until(() => role.Helpers.ContainsKey(0));
 		Assert.Equal(new long[] { guanYu }, role.Helpers[0]);
 		Until(() => ((SanguoFormation)SanguoPlayer.instance.formatioList[0]).hbList[0] == guanYu);
+
+		// A second tap on the team's tab renames it (2008/12).
+		Tap("SanguoHeroPanel/TeamTagWidget/team1");
+		Type("ChangeTeamName/nameInput", "Vanguard");
+		Tap("ChangeTeamName/sureButton");
+		Until(() => Label("SanguoHeroPanel/TeamTagWidget/team1/nameLabel") == "Vanguard");
+		Assert.Equal("Vanguard", role.TeamNames[0]);
 		Assert.Empty(Exceptions());
 	}
 
