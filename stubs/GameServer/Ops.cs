@@ -137,14 +137,14 @@ namespace GameServer
 				lock (server.sync)
 				{
 					PlayerState role = session.Role;
-					int diamonds = role == null ? 0 : role.Diamond;
+					int before = role == null ? 0 : role.Spent;
 					status = Answer(session, port, r, w);
-					// Every diamond spent counts toward the spending milestones (daily state 3).
-					if (status == OK && role != null && role == session.Role && role.Diamond < diamonds)
+					// Every diamond a request costs counts toward the spending milestones (daily state 3), whatever it pays back.
+					if (status == OK && role != null && role == session.Role && role.Spent > before)
 					{
 						int spent;
 						role.Daily.TryGetValue(3, out spent);
-						role.Daily[3] = spent + diamonds - role.Diamond;
+						role.Daily[3] = spent + role.Spent - before;
 						SocialPushDaily(role, 3);
 					}
 				}
@@ -294,7 +294,7 @@ namespace GameServer
 			Account a = server.Accounts.GetOrAdd(user, u => new Account { User = u });
 			s.Account = a;
 			if (a.Role == null) return ERR_NO_ROLE;
-			a.Role.WriteState(w);
+			a.Role.WriteState(w, server.Accounts.Values);
 			return OK;
 		}
 
@@ -314,7 +314,7 @@ namespace GameServer
 			a.Role = PlayerState.Create(nickname, server.Data, server.StartHeroSids ?? new int[] { 1, 3 });
 			foreach (Hero h in a.Role.Heroes) if (!a.Role.Teams[0].Contains(h.Id)) a.Role.Teams[0].Add(h.Id);
 			s.Account = a;
-			a.Role.WriteState(w);
+			a.Role.WriteState(w, server.Accounts.Values);
 			return OK;
 		}
 

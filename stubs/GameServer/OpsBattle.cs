@@ -15,8 +15,13 @@ namespace GameServer
 			{
 				case 200502: // getZhandou starts a stage battle (answered by the city area): the stage the battle end reports on
 				case 200504:
-					role.BattleStage = r.Copy().Short();
+				{
+					MsgReader q = r.Copy();
+					role.BattleStage = q.Short();
+					q.Long();
+					role.BattleTeam = q.Byte();
 					return null;
+				}
 				case 200506: // getStarGift(short chapter, byte stars) -> WorldPanel.OnStarGiftClicked: sub; the chapter's
 				{            // gift for that many stars (WorldsTemplate.starGifts "stars,prize;..."), once
 					int map = r.Short();
@@ -38,13 +43,7 @@ namespace GameServer
 					if (!role.MapAwards.TryGetValue(map, out taken)) role.MapAwards[map] = taken = new List<int>();
 					if (prize < 0 || gathered < star || taken.Contains(star)) return ERR_BATTLE_NO_STAGE;
 					taken.Add(star);
-					JsonElement row;
-					if (server.Data.Rows("PrizeTemplate").TryGetValue(prize, out row))
-					{
-						role.Gold += server.Data.Int(row, "money", 0); // PrizeTemplate: money is gold, gold is diamonds
-						role.Diamond += server.Data.Int(row, "gold", 0);
-					}
-					PushCityNumbers(role);
+					GivePrize(role, prize, null);
 					w.Byte(sub);
 					return OK;
 				}
@@ -75,7 +74,9 @@ namespace GameServer
 						int force = row.ValueKind == JsonValueKind.Object ? server.Data.Int(row, "decrForce", 0) : 0;
 						role.Gold += gold;
 						role.Stamina = System.Math.Max(0, role.Stamina - force);
-						PushCityNumbers(role); // the city shows the new gold and stamina
+						List<int> drops = new List<int>();
+						int exp = PayStage(role, StageRow(st.Sid), role.BattleTeam, 1, drops);
+						PushCityNumbers(role); // the city shows the new gold, exp and stamina
 						st.Played = true;
 						st.Attacks++;
 						// Stars are slots set to 1 (SanguoStage.getStageStar, BattleWinPanel), one per hero kept up to 3.
@@ -89,13 +90,39 @@ namespace GameServer
 						{
 							if (open > 0 && role.GetStage(open) == null && server.Data.Rows("StageTemplate").ContainsKey(open)) role.Stages.Add(new StageState { Sid = open });
 						}
-						PlayerState.WriteReward(w, gold, 0);
+						PlayerState.WriteReward(w, new int[] { gold, 0, exp }, drops);
 					}
-					PlayerState.WriteStage(w, st, role.Nickname, role.Level, null, null);
+					role.WriteRankedStage(w, st, server.Accounts.Values);
 					return OK;
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// Pays a stage won times over: the role and each hero of the team 10 exp a run for each stamina the stage costs
+		/// (levels along PlayerTemplate 1 and 2, a hero up to the role's level) and one of each item its showAward lists
+		/// (type, sid pairs; type 1 sids up to 9 are currencies, not items) a run, put into the bag. Pushes the heroes and
+		/// items; returns the exp of one run and fills drops with the items of one run (sid, count pairs).
+		/// </summary>
+		int PayStage(PlayerState role, JsonElement row, int team, int times, List<int> drops)
+		{
+			int exp = 10 * server.Data.Int(row, "decrForce", 0);
+			AddExp(ref role.Level, ref role.Exp, LevelExps(1), exp * times, int.MaxValue);
+			List<Hero> heroes = role.Heroes.FindAll(h => team < role.Teams.Count && role.Teams[team].Contains(h.Id));
+			foreach (Hero h in heroes) AddExp(ref h.Level, ref h.Exp, LevelExps(2), exp * times, role.Level);
+			if (heroes.Count > 0) HeroPushHeroes(role, heroes.ToArray());
+			int[] award = Ints(row, "showAward");
+			List<Item> given = new List<Item>();
+			for (int i = 0; i + 1 < award.Length; i += 2)
+			{
+				if (award[i] == 1 && award[i + 1] <= 9) continue;
+				given.Add(Give(role, award[i + 1], ItemKind(award[i + 1]), times));
+				drops.Add(award[i + 1]);
+				drops.Add(1);
+			}
+			PushItems(role, given);
+			return exp;
 		}
 
 		/// <summary>

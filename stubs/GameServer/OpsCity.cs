@@ -89,7 +89,7 @@ namespace GameServer
 				{
 					int sid = r.Short();
 					int count = r.Short();
-					r.Byte();
+					int team = r.Byte();
 					StageState st = role.GetStage(sid);
 					if (st == null || count <= 0 || Stars(st) < 3) return ERR_CITY_STAGE;
 					JsonElement row = StageRow(sid);
@@ -101,12 +101,14 @@ namespace GameServer
 					role.Stamina -= force * count;
 					role.Gold += gold * count;
 					st.Attacks += count;
+					List<int> drops = new List<int>();
+					int exp = PayStage(role, row, team, count, drops);
 					PushCityNumbers(role);
 					w.Byte(sub).Byte(count);
 					for (int i = 0; i < count; i++)
 					{
 						w.Bool(true);
-						PlayerState.WriteReward(w, gold, 0);
+						PlayerState.WriteReward(w, new int[] { gold, 0, exp }, drops);
 					}
 					WriteSweepInvasion(role, w);
 					return OK;
@@ -116,20 +118,8 @@ namespace GameServer
 					int sid = r.Short();
 					StageState st = role.GetStage(sid);
 					if (st == null) return ERR_CITY_STAGE;
-					List<PlayerState> played = new List<PlayerState>();
-					foreach (Account a in server.Accounts.Values)
-					{
-						StageState other = a.Role == null ? null : a.Role.GetStage(sid);
-						if (other != null && other.Played) played.Add(a.Role);
-					}
-					List<PlayerState> byCombo = new List<PlayerState>(played);
-					byCombo.Sort((a, b) => b.GetStage(sid).Combo.CompareTo(a.GetStage(sid).Combo));
-					List<PlayerState> byTime = new List<PlayerState>(played);
-					byTime.Sort((a, b) => a.GetStage(sid).Time.CompareTo(b.GetStage(sid).Time));
-					if (byCombo.Count > 10) byCombo.RemoveRange(10, byCombo.Count - 10);
-					if (byTime.Count > 10) byTime.RemoveRange(10, byTime.Count - 10);
 					w.Byte(sub);
-					PlayerState.WriteStage(w, st, role.Nickname, role.Level, byCombo, byTime);
+					role.WriteRankedStage(w, st, server.Accounts.Values);
 					return OK;
 				}
 				case 200509: // getStageReset(sid) -> StageDetail.returnBuy: sub; attacks cleared for diamonds
@@ -153,14 +143,7 @@ namespace GameServer
 					JsonElement row = StageRow(sid);
 					if (st == null || st.BossGift || Stars(st) == 0 || server.Data.Int(row, "bossGiftSid", 0) <= 0) return ERR_CITY_STAGE;
 					st.BossGift = true;
-					JsonElement prize;
-					if (server.Data.Rows("PrizeTemplate").TryGetValue(server.Data.Int(row, "bossGiftSid", 0), out prize))
-					{
-						// PrizeTemplate: money is gold, gold is diamonds (SanguoPlayer.getPrizeTemplateToReward).
-						role.Gold += server.Data.Int(prize, "money", 0);
-						role.Diamond += server.Data.Int(prize, "gold", 0);
-					}
-					PushCityNumbers(role);
+					GivePrize(role, server.Data.Int(row, "bossGiftSid", 0), null);
 					w.Byte(sub);
 					return OK;
 				}

@@ -60,10 +60,7 @@ namespace GameServer
 					role.Daily[key] = value + diamonds;
 				}
 				if ((int)offer[0] == MonthCardOffer) role.Daily[9] = (int)Server.Clock.ToUnixTimeSeconds();
-				foreach (JsonElement row in server.Data.Rows("VipConfigTemplate").Values)
-				{
-					if (server.Data.Int(row, "DiamondNum", 0) <= role.ChargeCount) role.Vip = System.Math.Max(role.Vip, server.Data.Int(row, "level", 0));
-				}
+				VipUp(role);
 				PushEventNumbers(role);
 				PushDaily(role);
 				return "ok";
@@ -553,7 +550,8 @@ namespace GameServer
 					int cost = SpinCosts[role.Spins];
 					int won = SpinWins[role.Spins];
 					role.Spins++;
-					role.Diamond += won - cost;
+					role.Diamond -= cost;
+					role.Diamond += won;
 					SpinLog.Insert(0, "[u*" + System.Text.RegularExpressions.Regex.Replace(role.Nickname, @"\W", string.Empty) + "*1*]: spent [n*" + cost + "*] won [n*" + won + "*] diamonds");
 					if (SpinLog.Count > 5) SpinLog.RemoveAt(5);
 					PushEventNumbers(role);
@@ -606,7 +604,7 @@ namespace GameServer
 					w.Byte(sub);
 					return OK;
 				}
-				case 200814: // SanguoNetFormations.setAcFacebookValue(int key, int value) -> sub: the follow (11) and share (12, 13) states only, forward only
+				case 200814: // SanguoNetFormations.setAcFacebookValue(int key, int value) -> sub: the follow (11) and share (12, 13) states only, never back (the claim has set 11 to the 2 the game writes after it)
 				{
 					int key = r.Int();
 					int value = r.Int();
@@ -614,7 +612,7 @@ namespace GameServer
 					role.Daily.TryGetValue(key, out now);
 					int today;
 					role.Daily.TryGetValue(13, out today);
-					bool ok = (key == 11 && value > now && value <= 2) || (key == 12 && value == now + 1 && today == 0) || (key == 13 && value == 1);
+					bool ok = (key == 11 && value >= now && value <= 2) || (key == 12 && value == now + 1 && today == 0) || (key == 13 && value == 1);
 					if (!ok) return ERR_EVENT;
 					role.Daily[key] = value;
 					PushDaily(role);
@@ -743,22 +741,47 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Gives a PrizeTemplate's gold (money) and diamonds (gold) to the role, writes them as the
-		/// reply's reward (unless w is null) and pushes the new numbers.
+		/// Gives every amount of a PrizeTemplate row to the role, as SanguoPlayer.getPrizeTemplateToReward reads it (money is
+		/// gold, gold diamonds, then exp, stamina, honour, fragments, friendship points, guild contribution, VIP exp, the pets
+		/// and the props "sid,count;..."), writes them as the reply's reward (unless w is null) and pushes what changed.
 		/// </summary>
 		void GivePrize(PlayerState role, int prizeSid, MsgWriter w)
 		{
 			JsonElement row;
-			int gold = 0, diamond = 0;
-			if (server.Data.Rows("PrizeTemplate").TryGetValue(prizeSid, out row))
-			{
-				gold = server.Data.Int(row, "money", 0);
-				diamond = server.Data.Int(row, "gold", 0);
-			}
-			role.Gold += gold;
-			role.Diamond += diamond;
-			if (w != null) PlayerState.WriteReward(w, gold, diamond);
+			if (!server.Data.Rows("PrizeTemplate").TryGetValue(prizeSid, out row)) row = JsonDocument.Parse("{}").RootElement;
+			string[] fields = { "money", "gold", "exp", "force", "honor", "", "jewelryPieces", "friendPoints", "contribute", "vipExp" };
+			int[] a = System.Array.ConvertAll(fields, f => server.Data.Int(row, f, 0));
+			role.Gold += a[0];
+			role.Diamond += a[1];
+			AddExp(ref role.Level, ref role.Exp, LevelExps(1), a[2], int.MaxValue);
+			role.Stamina += a[3];
+			role.Honor += a[4];
+			role.Fragment += a[6];
+			role.FriendshipDot += a[7];
+			GuildMember member = MemberOf(role);
+			if (member != null) member.Contribution += a[8];
+			role.ChargeCount += a[9];
+			VipUp(role);
+			List<int> props = new List<int>(Ints(Text(row, "props"))), pets = new List<int>(Ints(Text(row, "pets")));
+			List<Item> given = new List<Item>();
+			for (int i = 0; i + 1 < props.Count; i += 2) given.Add(Give(role, props[i], ItemKind(props[i]), props[i + 1]));
+			Hero[] heroes = pets.ConvertAll(HeroNew).ToArray();
+			role.Heroes.AddRange(heroes);
+			if (w != null) PlayerState.WriteReward(w, a, props, pets);
 			PushEventNumbers(role);
+			PushItems(role, given);
+			if (heroes.Length > 0) HeroPushHeroes(role, heroes);
+		}
+
+		/// <summary>
+		/// The VIP level the role's charged diamonds and VIP exp reach (VipConfigTemplate DiamondNum).
+		/// </summary>
+		void VipUp(PlayerState role)
+		{
+			foreach (JsonElement row in server.Data.Rows("VipConfigTemplate").Values)
+			{
+				if (server.Data.Int(row, "DiamondNum", 0) <= role.ChargeCount) role.Vip = System.Math.Max(role.Vip, server.Data.Int(row, "level", 0));
+			}
 		}
 
 		/// <summary>

@@ -295,34 +295,40 @@ namespace GameServer
 			if (h == null || count <= 0) return ERR_HERO;
 			if (h.Level >= role.Level) return ERR_HERO_MAX;
 			if (HeroCount(role, bookSid) < count) return ERR_HERO_COST;
-			int[][] levels = HeroTable("PlayerTemplate", 2, "levelUpExps");
-			int[] needs = levels.Length > 0 ? levels[0] : new int[0];
-			int add = count * HeroInt("ExpMaterialTemplate", bookSid, "value", 0);
 			List<Item> changed = HeroTake(role, bookSid, count);
-			while (add > 0 && h.Level - 1 < needs.Length)
-			{
-				int need = needs[h.Level - 1] - h.Exp;
-				if (add > need)
-				{
-					add -= need;
-					h.Exp = 0;
-					h.Level++;
-					if (h.Level >= role.Level)
-					{
-						h.Level = role.Level;
-						break;
-					}
-				}
-				else
-				{
-					h.Exp += add;
-					add = 0;
-				}
-			}
+			AddExp(ref h.Level, ref h.Exp, LevelExps(2), count * HeroInt("ExpMaterialTemplate", bookSid, "value", 0), role.Level);
 			HeroPushItems(role, changed);
 			HeroPushHeroes(role, h);
 			w.Byte(sub);
 			return OK;
+		}
+
+		/// <summary>
+		/// The exp each level needs (a PlayerTemplate row: 1 the role's, 2 the heroes').
+		/// </summary>
+		int[] LevelExps(int sid)
+		{
+			int[][] levels = HeroTable("PlayerTemplate", sid, "levelUpExps");
+			return levels.Length > 0 ? levels[0] : new int[0];
+		}
+
+		/// <summary>
+		/// Raises a level and its exp by add along needs (the exp of each level), up to the level cap; the rest is lost.
+		/// </summary>
+		static void AddExp(ref int level, ref int exp, int[] needs, int add, int cap)
+		{
+			while (add > 0 && level < cap && level - 1 < needs.Length)
+			{
+				int need = needs[level - 1] - exp;
+				if (add <= need)
+				{
+					exp += add;
+					return;
+				}
+				add -= need;
+				exp = 0;
+				level++;
+			}
 		}
 
 		/// <summary>

@@ -20,8 +20,8 @@ namespace GameServer
 		/// <summary>
 		/// The starting stock of a new role: a gift to open, two pieces of equipment (one with
 		/// two gem sockets and random attributes), a treasure and its food, a gem stack, enchant
-		/// and reroll stones and equipment fragments. Sids are in the items' range (400-499)
-		/// except the stones, whose sids the client names (105, 107).
+		/// and reroll stones, equipment fragments and a protection token from plunder. Sids are in the items' range (400-499)
+		/// except the stones and the token, whose sids the client names (105, 107, 106).
 		/// </summary>
 		public static void GiveStartItems(PlayerState p, GameData data)
 		{
@@ -35,6 +35,7 @@ namespace GameServer
 			p.Items.Add(new Item { Sid = 105, Id = PlayerState.NewId(), Num = 10, RawType = 1 });
 			p.Items.Add(new Item { Sid = 107, Id = PlayerState.NewId(), Num = 10, RawType = 1 });
 			p.Items.Add(new Item { Sid = 430, Id = PlayerState.NewId(), Num = 5, RawType = 6 });
+			p.Items.Add(new Item { Sid = 106, Id = PlayerState.NewId(), Num = 1, RawType = 1 });
 		}
 
 		int? Items(Session s, PlayerState role, int port, int sub, MsgReader r, MsgWriter w)
@@ -193,7 +194,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Opens num gifts of the sid: each gives its prize (PrizeTemplate gold and diamonds).
+		/// Opens num gifts of the sid: each gives its prize (GivePrize).
 		/// </summary>
 		int UseItem(PlayerState role, int sub, MsgReader r, MsgWriter w)
 		{
@@ -202,21 +203,14 @@ namespace GameServer
 			int num = r.Short();
 			Item stack = role.Items.FirstOrDefault(it => it.Sid == sid && it.RawType == 4);
 			if (stack == null || num <= 0 || stack.Num < num) return ERR_NO_ITEM;
-			JsonElement prize;
 			int prizeSid = Field(ItemRow(sid, 4), "prize", -1);
-			server.Data.Rows("PrizeTemplate").TryGetValue(prizeSid, out prize);
-			int gold = prize.ValueKind == JsonValueKind.Object ? server.Data.Int(prize, "money", 0) : 0;
-			int diamond = prize.ValueKind == JsonValueKind.Object ? server.Data.Int(prize, "gold", 0) : 0;
 			Take(role, stack, num);
-			role.Gold += gold * num;
-			role.Diamond += diamond * num;
-			PushNumbers(role);
 			PushItems(role, new Item[] { stack });
 			w.Byte(sub).Short(num);
 			for (int i = 0; i < num; i++)
 			{
 				w.Bool(true);
-				PlayerState.WriteReward(w, gold, diamond);
+				GivePrize(role, prizeSid, w);
 			}
 			return OK;
 		}

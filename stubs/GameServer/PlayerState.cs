@@ -148,7 +148,17 @@ namespace GameServer
 
 		public long Id;
 		public string Nickname;
-		public int Level = 1, Exp, Gold = 10000, Diamond = 100, Stamina = 60, TiliMax = 60, TiliMaxMax = 999;
+		public int Level = 1, Exp, Gold = 10000, Stamina = 60, TiliMax = 60, TiliMaxMax = 999;
+		/// <summary>
+		/// Diamonds; every fall of them adds to Spent (what requests cost, for the spending milestones).
+		/// </summary>
+		public int Diamond
+		{
+			get { return diamond; }
+			set { if (value < diamond) Spent += diamond - value; diamond = value; }
+		}
+		int diamond = 100;
+		public int Spent;
 		public int Vip, Honor, Fragment, FriendshipDot, SkillDot, ChargeCount;
 		public int CreateTime;
 		public long GuildId;
@@ -187,8 +197,8 @@ namespace GameServer
 		/// Opened campaign stages, and per chapter the star counts whose gift is taken.
 		/// </summary>
 		public List<StageState> Stages = new List<StageState>();
-		/// <summary>The stage of the battle started last (getZhandou), which the battle end (2011) reports on.</summary>
-		public int BattleStage = -1;
+		/// <summary>The stage of the battle started last (getZhandou) and its team, which the battle end (2011) reports on.</summary>
+		public int BattleStage = -1, BattleTeam;
 		public Dictionary<int, List<int>> MapAwards = new Dictionary<int, List<int>>();
 		/// <summary>
 		/// Gold and stamina bought with diamonds today (the price doubles every two buys).
@@ -304,7 +314,7 @@ namespace GameServer
 		/// <summary>
 		/// The login reply after its status int, as SanguoPlayer.setState reads it.
 		/// </summary>
-		public void WriteState(MsgWriter w)
+		public void WriteState(MsgWriter w, IEnumerable<Account> accounts)
 		{
 			w.Byte(0);
 			WriteNumbers(w);
@@ -333,7 +343,7 @@ namespace GameServer
 				for (int k = helpers.Count; k < 4; k++) w.Long(-1);
 			}
 			w.Short(Stages.Count);
-			foreach (StageState st in Stages) WriteStage(w, st, Nickname, Level, null, null);
+			foreach (StageState st in Stages) WriteRankedStage(w, st, accounts);
 			w.Short(MapAwards.Count);
 			foreach (KeyValuePair<int, List<int>> kv in MapAwards)
 			{
@@ -408,6 +418,27 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// One of this role's stages with its rank holders: the ten best of the roles that played it by combo and by time.
+		/// </summary>
+		public void WriteRankedStage(MsgWriter w, StageState st, IEnumerable<Account> accounts)
+		{
+			int sid = st.Sid;
+			List<PlayerState> played = new List<PlayerState>();
+			foreach (Account a in accounts)
+			{
+				StageState other = a.Role == null ? null : a.Role.GetStage(sid);
+				if (other != null && other.Played) played.Add(a.Role);
+			}
+			List<PlayerState> byCombo = new List<PlayerState>(played);
+			byCombo.Sort((a, b) => b.GetStage(sid).Combo.CompareTo(a.GetStage(sid).Combo));
+			List<PlayerState> byTime = new List<PlayerState>(played);
+			byTime.Sort((a, b) => a.GetStage(sid).Time.CompareTo(b.GetStage(sid).Time));
+			if (byCombo.Count > 10) byCombo.RemoveRange(10, byCombo.Count - 10);
+			if (byTime.Count > 10) byTime.RemoveRange(10, byTime.Count - 10);
+			WriteStage(w, st, Nickname, Level, byCombo, byTime);
+		}
+
+		/// <summary>
 		/// ReadStageRank of this role on a stage: name, level, best combo or time, captain sid and
 		/// the sids of the first team.
 		/// </summary>
@@ -442,11 +473,21 @@ namespace GameServer
 		/// </summary>
 		public static void WriteReward(MsgWriter w, int gold, int diamond, List<int> items = null, int honor = 0)
 		{
-			w.Int(0).Int(gold).Int(diamond).Int(0).Int(0).Int(honor);
-			for (int i = 0; i < 5; i++) w.Int(0);
+			WriteReward(w, new int[] { gold, diamond, 0, 0, honor }, items);
+		}
+
+		/// <summary>
+		/// A reward of amounts in ReadReward's order (gold, diamonds, exp, stamina, honour, starchen points,
+		/// fragments, friendship, contribution, VIP exp; missing ones 0), the items (sid, count pairs) and heroes (sids).
+		/// </summary>
+		public static void WriteReward(MsgWriter w, int[] amounts, List<int> items, List<int> heroes = null)
+		{
+			w.Int(0);
+			for (int i = 0; i < 10; i++) w.Int(i < amounts.Length ? amounts[i] : 0);
 			w.Byte(0).Int(items == null ? 0 : items.Count);
 			if (items != null) foreach (int v in items) w.Int(v);
-			w.Byte(0).Byte(0);
+			w.Byte(0).Byte(heroes == null ? 0 : heroes.Count);
+			if (heroes != null) foreach (int sid in heroes) w.Short(sid);
 		}
 	}
 }

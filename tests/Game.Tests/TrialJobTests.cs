@@ -401,7 +401,6 @@ public class TrialJobTests : EngineTest, IDisposable
 		{
 			r.Level = 40;
 			r.Fragment = 23;
-			r.Items.Add(new GameServer.Item { Sid = 106, Id = PlayerState.NewId(), Num = 1, RawType = 1 });
 		});
 		OpenLoot();
 		UICamera.Tap(LootRow("Pang De").transform.Find("lookButton").gameObject);
@@ -420,16 +419,16 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal(25, role.Fragment);
 		Assert.Equal(25, SanguoPlayer.instance.fragment);
 
-		// Twenty of them make the equipment.
+		// Ten of them (five wins, a day's free attempts) make the equipment.
 		OpenLoot();
 		Tap("GameActivityLoot/fuseTab");
-		Assert.Equal("20", Label("GameActivityLoot/numberLabel"));
+		Assert.Equal("10", Label("GameActivityLoot/numberLabel"));
 		Tap("GameActivityLoot/fuseButton");
 		Tap(Host.PathOf(PopupLayer.instance.button2));
-		Until(() => role.Fragment == 5 && SanguoPlayer.instance.fragment == 5);
+		Until(() => role.Fragment == 15 && SanguoPlayer.instance.fragment == 15);
 		Assert.Contains(role.Items, i => i.Sid == 402 && i.RawType == 3);
 
-		// The protection token: two hours safe from plunder.
+		// The protection token a new role starts with: two hours safe from plunder.
 		Tap("GameActivityLoot/mianzhanButton");
 		Until(() => SanguoPlayer.instance.getItemSidInNumber(106) == 0);
 		Assert.InRange(role.Daily[19] - Server.Clock.ToUnixTimeMilliseconds() / 1000, 7190, 7200);
