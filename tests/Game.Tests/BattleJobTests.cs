@@ -216,6 +216,11 @@ public class BattleJobTests : EngineTest, IDisposable
 		StarConditionsSeen();
 		Host.Wait(5); // the rewards and buttons come in before back answers
 		Assert.True(int.Parse(Label("BattleUIRoot/winPanel/damage")) > 0, "no damage dealt on the win panel");
+		// The win pays exp (10 a stamina) to the role and its team, and the stage's item into the bag.
+		Assert.Equal("+60", Label("BattleUIRoot/winPanel/playerExpBar/expLabel"));
+		Assert.Equal(2, SanguoPlayer.instance.getHero(role.Heroes[0].Id).level);
+		Assert.Equal("[FFFFFF]Iron Shard[-]", Label("BattleUIRoot/winPanel/dropItem0/nameLabel"));
+		Assert.Contains(role.Items, i => i.Sid == 201);
 		Tap("BattleUIRoot/winPanel/backButton");
 		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topMiddleWidget/tiliLabel") != null, 900);
 		Assert.Equal("54/60 10,600", Label("SanguoHome/topMiddleWidget/tiliLabel") + " " + Label("SanguoHome/topMiddleWidget/jinbiLabel"));

@@ -133,6 +133,7 @@ public class CityJobTests : ServerTest
 		Assert.Equal("Village Gate", Label("SanguoHome/SanguoStageSelect/stageRoot/checkpoint2/nameLabel1"));
 		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
 		Until(() => Label("SanguoHome/StageDetail/guankeNameLabel") == "Yellow Turban Camp");
+		Assert.Equal("Lu Meng", Label("SanguoHome/StageDetail/comboChampName")); // the holders came with the stage list
 
 		// Ranks: the server's list of those who played the stage.
 		Tap("SanguoHome/StageDetail/HitRankButton");

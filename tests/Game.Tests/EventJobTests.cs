@@ -92,6 +92,7 @@ public class EventJobTests : EngineTest, IDisposable
 		// The done mission (listed first) is claimed: its gold, and its activity points, pushed at once.
 		Tap("RenwuChengjiuPanel/obj_renwu/scrollRoot/Item(Clone)/btn_lingqu");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "10,500");
+		Until(() => Label("SanguoHome/topMiddleWidget/youqingLabel") == "200"); // a friendship recruit's worth
 		Assert.Equal(2, role.DailyMissions.Find(m => m[0] == 701)[2]);
 		Assert.Equal(30, role.ActivityValue);
 		Until(() => Label("RenwuChengjiuPanel/LabelCurAcNum") == "30");
@@ -397,6 +398,7 @@ public class EventJobTests : EngineTest, IDisposable
 		Until(() => Label("RunActivityPanel/ActivityZCJBWidget/LabelRestNum") == "Spins left  2/3");
 		Assert.Contains("CaoPi", Label("RunActivityPanel/ActivityZCJBWidget/ObjLogRoot/ZCLogItem(Clone)/LabelLogTitle"));
 		Assert.Equal(1, role.Spins);
+		Assert.Equal(20, role.Daily[3]); // the spin's cost is spending, whatever it won
 		Assert.Empty(Exceptions());
 	}
 
@@ -451,5 +453,10 @@ public class EventJobTests : EngineTest, IDisposable
 		Until(() => answered);
 		Assert.False(role.Daily.ContainsKey(DailyState.CUMULATIVE_CHARGE_VALUE));
 		Assert.Equal(1, role.Daily[DailyState.FACEBOOK_GZ]);
+		// The claim sets the state to 2; the 2 the game then writes itself is taken, not refused.
+		answered = false;
+		new SanguoNetGameActivity().getFacebookGzAward(m =>
+			new SanguoNetFormations().setAcFacebookValue(DailyState.FACEBOOK_GZ, 2, w => answered = true));
+		Until(() => answered);
 	}
 }
