@@ -57,7 +57,7 @@ public class HeroJobTests : ServerTest
 	{
 		PlayerState role = InCity("Liu Bei");
 		Tap("SanguoHome/main_HeroBag");
-		Until(() => Label("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/JinduLabel") == "10/10");
+		Until(() => Label("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/obj2/JinduLabel") == "10/10");
 		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/XXX");
 		Assert.Equal("Make [94E134]Zhang Fei[-] from fragments?", Label("SanguoHome/popupLayerCode/contentLabel"));
 		Tap("SanguoHome/popupLayerCode/button2");
@@ -72,6 +72,11 @@ public class HeroJobTests : ServerTest
 		ServerHero guanYu = HeroOf(role, 2);
 		Until(() => SanguoPlayer.instance.duizhangId == guanYu.Id);
 		Assert.Equal(guanYu.Id, role.CaptainId);
+		// Only the captain's box shows "Captain"; the composed hero's cell no longer shows its fragments.
+		string cell = "RENRELIOHeroBagPanel/HeroRootNode/squad_hero_";
+		Until(() => Label(cell + "2/XXX/duizhangSprite/DuizhangLabel") == "Captain");
+		Assert.Null(Label(cell + "1/XXX/duizhangSprite/DuizhangLabel"));
+		Assert.Null(Label(cell + "3/obj2/JinduLabel"));
 
 		Tap("HeroFunctionWidget/yijianCDButton");
 		Until(() => Label("HeroFunctionWidget/weaponButton/weaponObject/nameLabel") != null);
