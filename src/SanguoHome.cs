@@ -155,11 +155,13 @@ public class SanguoHome : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The red-dot hints of the city follow the player's state (a new mail or friend request);
-	/// the bag's hint lists are worked out by the bag screens (initBagData).
+	/// The red-dot hints of the city follow the player's state (a new mail or friend request, the
+	/// bag's hint lists worked out again).
 	/// </summary>
 	private void refreshFunctionHint()
 	{
+		FunctionHintComn.getInstance.setIsUpdateData();
+		FunctionHintComn.getInstance.initBagData();
 		FunctionHintComn.getInstance.updateUI();
 	}
 

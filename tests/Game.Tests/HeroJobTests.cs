@@ -99,6 +99,9 @@ public class HeroJobTests : ServerTest
 	{
 		PlayerState role = InCity("Liu Bei");
 		OpenHero(1);
+		// 25 of the 20 shards his next star needs: his card and his page hint at it from the city's start.
+		Assert.NotNull(Host.Find("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_1/RedSprite"));
+		Assert.NotNull(Host.Find("HeroFunctionWidget/starTishiObject"));
 		Tap("HeroFunctionWidget/uplvlButton");
 		Until(() => Label("HeroFunctionWidget/upLvlWidget/numberLabel") == "1");
 		Tap("HeroFunctionWidget/upLvlWidget/rightButton");
