@@ -67,6 +67,9 @@ public static class CityScenes
 		GameObject topLeft = Child(home, "topLeftWidget");
 		Button(topLeft, "heroButton", () => TopLeftWidget.instance.OnHeroClicked());
 		Child<RefreshPower>(topLeft, "powerLabel").IsCanClick = true;
+		// The timed offers' buttons are off until TopLeftWidget.updateActivity has read the activity list.
+		Child(topLeft, "XSActivity").SetActive(false);
+		Child(topLeft, "XGActivity").SetActive(false);
 		GameObject topMiddle = Child(home, "topMiddleWidget");
 		Button(Child(topMiddle, "jinbiObj"), "addButton", () => SanguoPlayer.instance.ShowBuyGold());
 		Button(Child(topMiddle, "tiliObj"), "addButton", () => SanguoPlayer.instance.ShowBuyTili());

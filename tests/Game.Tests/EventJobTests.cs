@@ -248,6 +248,7 @@ public class EventJobTests : EngineTest, IDisposable
 	public void Job39_MonthPackIsBoughtForDiamonds()
 	{
 		PlayerState role = InCity("Liu Yan");
+		Assert.Null(Host.Find("SanguoHome/topLeftWidget/XGActivity"));
 		Tap("SanguoHome/HuoDongButton");
 		Until(() => Host.Find("SanguoHome/topLeftWidget/XGActivity/XGButtonSprite") != null);
 		Tap("RunActivityPanel/backButton");
