@@ -164,6 +164,7 @@ public class EventJobTests : EngineTest, IDisposable
 		// the store, which does not pay: no diamonds arrive.
 		Tap("SanguoHome/RechargeButton");
 		Until(() => Label("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell1/DiamondLabel") == "300");
+		Assert.StartsWith("VIP 2: ", Label("SanguoHome/UI_camera/ChongZhiPanel(Clone)/vipDesLabel"));
 		Tap("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell1");
 		Until(() => ChongZhiPanel.m_curPaymentID != string.Empty);
 		Assert.Equal(new[] { ChongZhiPanel.m_curPaymentID }, role.Payments.ToArray());

@@ -231,7 +231,9 @@ public class TrialJobTests : EngineTest, IDisposable
 		BackToCity("losePanel");
 		Assert.Equal(60, role.Honor);
 		Tap("SanguoHome/arenaButton");
-		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString() && Host.Find("ArenaPanel/clearCdButton").activeSelf);
+		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString() && Host.Find("ArenaPanel/dareCdTimeLabel") != null);
+		Host.Wait(2); // once the timer runs, VIP privilege 5 offers to clear the wait
+		Assert.NotNull(Host.Find("ArenaPanel/clearCdButton"));
 		Tap("ArenaPanel/combatLogButton");
 		Until(() => UnityEngine.Object.FindObjectsOfType(typeof(ReportPrefab)).Length == 2);
 		Tap("ArenaReportPanel/backButton");
