@@ -184,6 +184,9 @@ public static class Scenes
 		// The gold picked up in the battle: its label holds the running total, 0 at the start.
 		field.uiRoot.goldLabel = Child<UILabel>(field.uiRoot, "goldLabel");
 		field.uiRoot.goldLabel.text = "0";
+		// The cut scenes' skip button: shown while one plays, a tap fast-forwards it.
+		field.uiRoot.ffButton = SceneParts.Button(field.uiRoot, "ffButton", field.uiRoot, "fastforwardCutScene");
+		field.uiRoot.ffButton.SetActive(false);
 		// The pause menu: resume, give up (a loss), and the win button it shows with the guide off.
 		Child<UIButton>(field.uiRoot, "pauseButton").onClick.Add(new EventDelegate(field, "pauseInMenuClicked"));
 		field.pausePanel = Child<BattlePausePanel>(field.uiRoot, "pausePanel");

@@ -314,6 +314,8 @@ public class BattleJobTests : EngineTest, IDisposable
 		Fight(3);
 		Until(() => Label("Field/dialogPanel/dialogPrefab(Clone)/contentLabel") == "More rebels are coming. Hold the line!", 3000);
 		Assert.Equal("WAVE: 1 / 2", Label("BattleUIRoot/waveLabel"));
+		Tap("BattleUIRoot/ffButton"); // the skip button fast-forwards the cut scene
+		Assert.Equal(5f, Time.timeScale);
 		Until(() => Label("BattleUIRoot/waveLabel") == "WAVE: 2 / 2", 3000);
 		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null, 9000);
 		Assert.True(role.GetStage(3).Played);
