@@ -126,4 +126,27 @@ public class GuideJobTests : ServerTest
 		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Achievement done: Trials Unlocked!");
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	/// <summary>
+	/// Job 4: with the guide on, a function opens by its own guide once the role's level reaches its
+	/// condition (online rewards at 11: the banner), while one still closed answers with its tip.
+	/// </summary>
+	[Fact]
+	public void Job4_AFunctionOpensAtItsLevelAndAClosedOneShowsItsTip()
+	{
+		PlayerState role = PlayerState.Create("Xu Shu", server.Data, null);
+		role.Level = 11;
+		foreach (int sid in new[] { 102, 103 }) role.GetStage(sid).Stars[0] = 3;
+		role.Guide[GuideManage.stepOneGuideSid] = 1; // the guide's fights won, the trials opened
+		SceneKit.InCity(server, "guide-", role, role.Nickname, true, Until, Tap, false);
+		Until(() => Label("SanguoHome/UI_camera/UiNewFunOpen(Clone)/label_funName") == "Online Rewards");
+		// the other three of level 11 follow (shop, tavern, level-up), then the trials' loot is still shut
+		Until(() => SanguoPlayer.instance.openFunctionSids.Contains(10019) && Host.Find("SanguoHome/UI_camera/UiNewFunOpen(Clone)") == null);
+		Assert.Equal(new[] { 101, 10004, 10017, 10018, 10019 }, SanguoPlayer.instance.openFunctionSids.OrderBy(f => f));
+		Tap("SanguoHome/DownRightWidget/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityLootButton") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityLootButton");
+		Until(() => Label("SanguoHome/UI_camera/UIxiala(Clone)/labelTitle") == "Loot opens at level 18.");
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
