@@ -186,6 +186,7 @@ public static class Scenes
 		field.uiRoot.goldLabel.text = "0";
 		// The cut scenes' skip button: shown while one plays, a tap fast-forwards it.
 		field.uiRoot.ffButton = SceneParts.Button(field.uiRoot, "ffButton", field.uiRoot, "fastforwardCutScene");
+		field.uiRoot.ffLabel = SceneParts.Child<UILabel>(field.uiRoot.ffButton.transform, "ffLabel");
 		field.uiRoot.ffButton.SetActive(false);
 		// The pause menu: resume, give up (a loss), and the win button it shows with the guide off.
 		Child<UIButton>(field.uiRoot, "pauseButton").onClick.Add(new EventDelegate(field, "pauseInMenuClicked"));
