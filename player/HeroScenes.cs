@@ -86,28 +86,6 @@ public static class HeroScenes
 		Child(hc.transform, "HcItem").SetActive(false);
 	}
 
-	/// <summary>
-	/// The item box prefab answers a tap with ItemBox.isClicked (its button in the prefab), which
-	/// the hero cells, exp books and fragments rely on. Copies keep the wiring. Its captain and
-	/// in-team labels sit on their badges, which ItemBox shows only where they apply; a hero card's
-	/// fragment count sits on its part for an unowned hero (obj2).
-	/// </summary>
-	static void WireItemBox()
-	{
-		GameObject box = Resources.Load("UI/Prefab/itembox") as GameObject;
-		foreach (Component c in box.GetComponents<Component>())
-		{
-			if (c is UIButton) return;
-		}
-		ItemBox item = box.GetComponent<ItemBox>();
-		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
-		if (item.StarSprites == null || item.StarSprites.Length == 0) item.StarSprites = Children<UISprite>(item, "star", 5);
-		Child<UILabel>(item.duizhangSprite, "DuizhangLabel");
-		item.shangzhengLabel.transform.parent = item.shangzhengSprite.transform;
-		GameObject card = Resources.Load("UI/Prefab/HeroBagPrefab") as GameObject;
-		Child<UILabel>(Child(card.transform, "obj2").transform, "JinduLabel");
-	}
-
 	/// <summary>The hero bag (the city's main_HeroBag): its function tabs and class filters.</summary>
 	static void AddHeroBag()
 	{

@@ -18,21 +18,6 @@ public static class ItemScenes
 		AddGems();
 	}
 
-	/// <summary>
-	/// The item box prefab answers a tap with ItemBox.isClicked (its button in the prefab), which
-	/// the bag and smith cells rely on. Copies keep the wiring.
-	/// </summary>
-	static void WireItemBox()
-	{
-		GameObject box = Resources.Load("UI/Prefab/itembox") as GameObject;
-		foreach (Component c in box.GetComponents<Component>())
-		{
-			if (c is UIButton) return;
-		}
-		ItemBox item = box.GetComponent<ItemBox>();
-		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
-	}
-
 	/// <summary>Job 17: the bag (tabs, batch sell), the item detail with its three actions, the item source list.</summary>
 	static void AddBag(SanguoHome home)
 	{

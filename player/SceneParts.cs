@@ -70,6 +70,43 @@ public static class SceneParts
 		talk.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(talk, "OnTouchClicked"));
 	}
 
+	/// <summary>
+	/// The item box prefab answers a tap with ItemBox.isClicked (its button in the prefab), which
+	/// the hero cells, exp books, fragments and the bag and smith cells rely on. Copies keep the
+	/// wiring. Its captain and in-team labels sit on their badges, which ItemBox shows only where
+	/// they apply; a hero card's fragment count sits on its part for an unowned hero (obj2).
+	/// </summary>
+	public static void WireItemBox()
+	{
+		GameObject box = Resources.Load("UI/Prefab/itembox") as GameObject;
+		foreach (Component c in box.GetComponents<Component>())
+		{
+			if (c is UIButton) return;
+		}
+		ItemBox item = box.GetComponent<ItemBox>();
+		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
+		if (item.StarSprites == null || item.StarSprites.Length == 0) item.StarSprites = Children<UISprite>(item, "star", 5);
+		Child<UILabel>(item.duizhangSprite, "DuizhangLabel");
+		item.shangzhengLabel.transform.parent = item.shangzhengSprite.transform;
+		GameObject card = Resources.Load("UI/Prefab/HeroBagPrefab") as GameObject;
+		Child<UILabel>(Child(card.transform, "obj2").transform, "JinduLabel");
+	}
+
+	/// <summary>Copies of the item box prefab under the parent, numbered (the panels' item slots).</summary>
+	public static ItemBox[] ItemBoxes(Component parent, string name, int count)
+	{
+		WireItemBox();
+		ItemBox[] all = new ItemBox[count];
+		for (int i = 0; i < count; i++)
+		{
+			GameObject box = Object.Instantiate(Resources.Load("UI/Prefab/itembox")) as GameObject;
+			box.name = name + i;
+			box.transform.parent = parent.transform;
+			all[i] = box.GetComponent<ItemBox>();
+		}
+		return all;
+	}
+
 	public static GameObject[] Children(Component parent, string name, int count)
 	{
 		GameObject[] all = new GameObject[count];

@@ -219,7 +219,9 @@ public static class Scenes
 		winPanel.retryButton = WinButton(winPanel, "retryButton", field.uiRoot, "retry");
 		winPanel.nextButton = WinButton(winPanel, "nextButton", field.uiRoot, "next");
 		winPanel.backButton = WinButton(winPanel, "backButton", field.uiRoot, "backToHomeWin");
-		winPanel.dropItems = Children<ItemBox>(winPanel, "dropItem", 4); // the items won
+		winPanel.dropItems = ItemBoxes(winPanel, "dropItem", 4); // the items won
+		winPanel.teamMembers = Children<BattleWinHero>(winPanel, "teamMember", 4); // the team's heroes and their exp bars
+		foreach (BattleWinHero hero in winPanel.teamMembers) hero.itembox = ItemBoxes(hero, "itembox", 1)[0];
 		// The star conditions met: a tap on them goes on to the rewards.
 		winPanel.starConditionRoot = SceneParts.Button(winPanel, "starConditionRoot", winPanel, "starConditionClicked");
 		// The card conveyor with a fixed slot per hero of a full team, and the battle's helpers.

@@ -52,7 +52,8 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			string key = path + "|" + systemTypeInstance.FullName;
+			// Unity finds a resource whatever the case of its path.
+			string key = path.ToLowerInvariant() + "|" + systemTypeInstance.FullName;
 			Object o;
 			if (cache.TryGetValue(key, out o) && o != null) return o;
 			o = FromFile(path, systemTypeInstance);
