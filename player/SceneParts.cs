@@ -73,8 +73,7 @@ public static class SceneParts
 	/// <summary>
 	/// The item box prefab answers a tap with ItemBox.isClicked (its button in the prefab), which
 	/// the hero cells, exp books, fragments and the bag and smith cells rely on. Copies keep the
-	/// wiring. Its captain and in-team labels sit on their badges, which ItemBox shows only where
-	/// they apply; a hero card's fragment count sits on its part for an unowned hero (obj2).
+	/// wiring. A hero card's fragment count sits on its part for an unowned hero (obj2).
 	/// </summary>
 	public static void WireItemBox()
 	{
@@ -86,8 +85,6 @@ public static class SceneParts
 		ItemBox item = box.GetComponent<ItemBox>();
 		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
 		if (item.StarSprites == null || item.StarSprites.Length == 0) item.StarSprites = Children<UISprite>(item, "star", 5);
-		Child<UILabel>(item.duizhangSprite, "DuizhangLabel");
-		item.shangzhengLabel.transform.parent = item.shangzhengSprite.transform;
 		GameObject card = Resources.Load("UI/Prefab/HeroBagPrefab") as GameObject;
 		Child<UILabel>(Child(card.transform, "obj2").transform, "JinduLabel");
 	}

@@ -43,6 +43,14 @@ public static class Scenes
 		EngineHost.LeaveEmpty(typeof(AI), "character");
 		EngineHost.LeaveEmpty(typeof(AnimationCallbackOnCharacter), "character");
 		EngineHost.LeaveEmpty(typeof(CharacterDataModel), "character");
+		// Every item box is the item box prefab: its captain and in-team labels sit on their badges,
+		// which ItemBox shows only where they apply (Find makes the label on the placeholder badge).
+		EngineHost.RegisterComponent(typeof(ItemBox), c =>
+		{
+			ItemBox box = (ItemBox)c;
+			box.duizhangSprite.transform.Find("DuizhangLabel");
+			box.shangzhengLabel.transform.parent = box.shangzhengSprite.transform;
+		});
 
 		// A fighter: voice, skill and hurt sounds are its first three AudioSources.
 		EngineHost.RegisterPrefab("3D/Character/BattlePrefab/characterPrefab", prefab =>

@@ -107,6 +107,15 @@ namespace UnityEngine
 			clipKinds[name] = new ClipKind { length = length, events = events };
 		}
 
+		internal static readonly Dictionary<Type, Action<Component>> componentBuilders = new Dictionary<Type, Action<Component>>();
+
+		/// <summary>What every placeholder component of a type holds beyond its filled fields (the layout of the
+		/// prefab it comes from, which each copy of it shares): the builder runs once the fields are filled.</summary>
+		public static void RegisterComponent(Type type, Action<Component> build)
+		{
+			componentBuilders[type] = build;
+		}
+
 		internal static readonly HashSet<string> leftEmpty = new HashSet<string>();
 
 		/// <summary>Fields of a component type that its scenes and prefabs leave empty (None): references the
@@ -315,6 +324,7 @@ namespace UnityEngine
 			imports.Clear();
 			prefabBuilders.Clear();
 			leftEmpty.Clear();
+			componentBuilders.Clear();
 			assetKinds.Clear();
 			clipKinds.Clear();
 			Animation.ClearPlaying();
@@ -591,6 +601,8 @@ namespace UnityEngine
 					if (isGo) f.SetValue(c, child.gameObject);
 					else f.SetValue(c, child.m_go.GetOrAddComponent(ft, depth + 1));
 				}
+				Action<Component> build;
+				if (componentBuilders.TryGetValue(type, out build) && !c.m_destroyed) build(c);
 			}
 			finally
 			{

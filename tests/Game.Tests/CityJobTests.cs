@@ -135,6 +135,7 @@ public class CityJobTests : ServerTest
 		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
 		Until(() => Label("SanguoHome/StageDetail/guankeNameLabel") == "Yellow Turban Camp");
 		Assert.Equal("[FFFFFF]Yellow Turban Rebel[-]", Label("SanguoHome/StageDetail/direnPoint/cellObject(Clone)/nameLabel"));
+		Assert.Null(Label("SanguoHome/StageDetail/direnPoint/cellObject(Clone)/DuizhangLabel")); // no captain's label on an enemy's box
 		Assert.Equal("Lu Meng", Label("SanguoHome/StageDetail/comboChampName")); // the holders came with the stage list
 
 		// Ranks: the server's list of those who played the stage.
