@@ -179,7 +179,8 @@ public static class TrialScenes
 		inv.scrollRoot = Child(inv.ObjUI.transform, "scrollRoot");
 		inv.scrollRoot.AddComponent<UIGrid>();
 		inv.BtnChallenge = Child(inv.ObjUI.transform, "BtnChallenge");
-		inv.btn_clearCdTime = Child(inv.ObjUI.transform, "btn_clearCdTime");
+		// The clear button sits on the wait's countdown, which UiInvasion shows only while a wait runs.
+		inv.btn_clearCdTime = Child(Child<UILabel>(inv.ObjUI.transform, "labelCdTime").transform, "btn_clearCdTime");
 		inv.BtnBack = Child(inv.ObjUI.transform, "BtnBack");
 	}
 

@@ -585,6 +585,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Host.Find(dialog + "/ObjUI") != null);
 		Assert.Equal("Lv." + role.Level, Label(dialog + "/objLeft2/l2_labelLevel"));
 		Assert.EndsWith("1100/1100[-]", Label(dialog + "/objLeft2/l2_labelBlood"));
+		Assert.False(Host.Find(dialog).GetComponent<UiInvasion>().btn_clearCdTime.activeInHierarchy); // no wait to clear
 
 		Tap(dialog + "/ObjUI/BtnChallenge");
 		Until(() => Application.loadedLevelName == "sanguofx");
