@@ -418,15 +418,8 @@ namespace GameServer
 			switch (type)
 			{
 				case 1: return p.Level;
-				case 2:
-				case 8:
-				{
-					// The strength the game sent for the team (the default one, or the arena one as
-					// ArenaTeam picks it), else the stand-in's own (a role no game plays).
-					int team = type == 2 ? p.DefaultTeam : p.Teams[p.Teams.Count - 1].Count > 0 ? p.Teams.Count - 1 : 0;
-					if (team < p.Powers.Length && p.Powers[team] >= 0) return p.Powers[team];
-					return TeamPower(type == 2 ? p.Heroes.FindAll(h => p.Teams[team].Contains(h.Id)) : ArenaTeam(p));
-				}
+				case 2: return RolePower(p, false);
+				case 8: return RolePower(p, true);
 				case 4: return arenaRanks.IndexOf(p) + 1;
 				case 16:
 				{

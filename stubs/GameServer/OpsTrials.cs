@@ -591,7 +591,7 @@ namespace GameServer
 					foreach (PlayerState p in foes)
 					{
 						Hero captain = p.Heroes.Find(h => h.Id == p.CaptainId) ?? (p.Heroes.Count > 0 ? p.Heroes[0] : null);
-						w.Long(p.Id).Str(p.Nickname).Int(captain == null ? 0 : captain.Sid).Int(p.Level).Int(TeamPower(ArenaTeam(p)));
+						w.Long(p.Id).Str(p.Nickname).Int(captain == null ? 0 : captain.Sid).Int(p.Level).Int(RolePower(p, true));
 					}
 					return OK;
 				}
@@ -1353,6 +1353,17 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// A role's power: the strength the game sent for the team (the default one, or the arena one as
+		/// ArenaTeam picks it), else the stand-in's own (a role no game plays).
+		/// </summary>
+		static int RolePower(PlayerState p, bool arena)
+		{
+			int team = !arena ? p.DefaultTeam : p.Teams[p.Teams.Count - 1].Count > 0 ? p.Teams.Count - 1 : 0;
+			if (team < p.Powers.Length && p.Powers[team] >= 0) return p.Powers[team];
+			return TeamPower(!arena ? p.Heroes.FindAll(h => p.Teams[team].Contains(h.Id)) : ArenaTeam(p));
+		}
+
+		/// <summary>
 		/// The fragments an equipment of the fuse list (PlayerTemplate 3002: sid, cost pairs) costs; 0 when not on it.
 		/// </summary>
 		int FuseCost(int sid)
@@ -1567,7 +1578,7 @@ namespace GameServer
 			List<Hero> team = ArenaTeam(p);
 			Hero captain = p.Heroes.Find(h => h.Id == p.CaptainId) ?? (team.Count > 0 ? team[0] : null);
 			w.Long(p.Id).Str(p.Nickname).Int(arenaRanks.IndexOf(p) + 1).Int(0).Short(captain == null ? 0 : captain.Sid)
-				.Int(p.Level).Int(TeamPower(team)).Byte(team.Count);
+				.Int(p.Level).Int(RolePower(p, true)).Byte(team.Count);
 			foreach (Hero h in team) w.Short(h.Sid).Short(0).Int(h.Level); // no hat worn
 		}
 
