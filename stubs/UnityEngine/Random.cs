@@ -5,6 +5,12 @@ namespace UnityEngine
 	{
 		static System.Random generator = new System.Random();
 
+		/// <summary>Starts the sequence again from this seed (a test's fight then goes the same way each run).</summary>
+		public static int seed
+		{
+			set { generator = new System.Random(value); }
+		}
+
 		/// <summary>A float in [0, 1], both ends included.</summary>
 		public static float value
 		{

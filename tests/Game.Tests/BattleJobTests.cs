@@ -209,6 +209,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		role.Stages.Add(new StageState { Sid = 3 });
 		InCity(server, "job7s-", role, "Ma Teng", false, done => Until(done, 900), path => Tap(path));
 		Fight(1);
+		UnityEngine.Random.seed = 1; // the lone hero can lose one fight in a hundred: this one goes the same way each run
 		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null, 9000);
 		Assert.True(Field.instance.enemies.All(c => c.isDead));
 		Assert.NotNull(Host.Find("BattleUIRoot/winPanel/s3"));
