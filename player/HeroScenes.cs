@@ -90,6 +90,9 @@ public static class HeroScenes
 	static void AddHeroBag()
 	{
 		RENRELIOHeroBagPanel bag = Root<RENRELIOHeroBagPanel>("RENRELIOHeroBagPanel");
+		// A hero card's fragment count sits on its part for an unowned hero (obj2).
+		GameObject card = Resources.Load("UI/Prefab/HeroBagPrefab") as GameObject;
+		Child<UILabel>(Child(card.transform, "obj2").transform, "JinduLabel");
 		Button(bag, "HeroDescButton", bag, "OnDescClicked");
 		Button(bag, "HeroWakeButton", bag, "OnWakeClicked");
 		Button(bag, "HeroUpstarButton", bag, "OnUpstarClicked");

@@ -73,7 +73,7 @@ public static class SceneParts
 	/// <summary>
 	/// The item box prefab answers a tap with ItemBox.isClicked (its button in the prefab), which
 	/// the hero cells, exp books, fragments and the bag and smith cells rely on. Copies keep the
-	/// wiring. A hero card's fragment count sits on its part for an unowned hero (obj2).
+	/// wiring.
 	/// </summary>
 	public static void WireItemBox()
 	{
@@ -85,8 +85,6 @@ public static class SceneParts
 		ItemBox item = box.GetComponent<ItemBox>();
 		box.AddComponent<UIButton>().onClick.Add(new EventDelegate(item, "isClicked"));
 		if (item.StarSprites == null || item.StarSprites.Length == 0) item.StarSprites = Children<UISprite>(item, "star", 5);
-		GameObject card = Resources.Load("UI/Prefab/HeroBagPrefab") as GameObject;
-		Child<UILabel>(Child(card.transform, "obj2").transform, "JinduLabel");
 	}
 
 	/// <summary>Copies of the item box prefab under the parent, numbered (the panels' item slots).</summary>
