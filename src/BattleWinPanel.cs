@@ -180,6 +180,7 @@ public class BattleWinPanel : SanguoPanel
         }
         if (SanguoPlayer.instance != null)
         {
+            SanguoPlayer.instance.DelayUpdatePlayerExp();
             int j = 0;
             SanguoFormation f = null;
             if (Field.battleInfo.battleType == BattleInfo.BattleType.BT_竞技场)

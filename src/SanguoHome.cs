@@ -195,11 +195,11 @@ public class SanguoHome : MonoBehaviour
 		BtnFunManager.getInstance().ReSortOpenBtn(-1);
 		SanguoPlayer.instance.stateCallbackList.Add(refreshFunctionHint);
 		refreshFunctionHint();
-		InvokeRepeating("heartbeat", 10f, 10f);
+		InvokeRepeating("heartbeat", 0f, 10f);
 	}
 
 	/// <summary>
-	/// The team-strength heartbeat (212) every 10 s in the city; it goes out once login enabled it.
+	/// The team-strength heartbeat (212) on entering the city and every 10 s there; it goes out once login enabled it.
 	/// </summary>
 	private void heartbeat()
 	{

@@ -70,7 +70,7 @@ namespace GameServer
 		/// <summary>
 		/// The growth plan: its diamond price and its tiers (level reached, prize sid).
 		/// </summary>
-		const int GrowthPrice = 1000;
+		const int GrowthPrice = 5000;
 		static readonly int[] GrowthTiers = { 1, 707, 10, 708 };
 
 		/// <summary>

@@ -328,7 +328,7 @@ namespace GameServer
 			while (add > 0 && level < cap && level - 1 < needs.Length)
 			{
 				int need = needs[level - 1] - exp;
-				if (add <= need)
+				if (add < need)
 				{
 					exp += add;
 					return;

@@ -386,7 +386,7 @@ namespace GameServer
 				foreach (Guild g in Guilds)
 				{
 					int value = type == 256 ? g.Level : type == 2048 ? g.Likes : 0;
-					foreach (GuildMember m in g.Members) value += type == 512 ? m.TodayContribution : type == 2048 ? m.Role.Social.Likes : 0;
+					foreach (GuildMember m in g.Members) value += type == 512 ? m.TodayContribution : 0;
 					PlayerState leader = (g.Members.Find(m => m.Position == 3) ?? g.Members[0]).Role;
 					rows.Add(Tuple.Create(g.Name, SocialCaptainSid(leader), value, g.Likes, g.Id));
 				}

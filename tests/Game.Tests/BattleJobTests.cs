@@ -206,6 +206,7 @@ public class BattleJobTests : EngineTest, IDisposable
 	public void Job7_StageFightsEndOnTheirOwnInAWinAndALoss()
 	{
 		PlayerState role = PlayerState.Create("Ma Teng", server.Data, null);
+		role.Exp = 240; // the win's 60 fill level 10 (300)
 		role.Stages.Add(new StageState { Sid = 3 });
 		InCity(server, "job7s-", role, "Ma Teng", false, done => Until(done, 900), path => Tap(path));
 		Fight(1);
@@ -215,16 +216,16 @@ public class BattleJobTests : EngineTest, IDisposable
 		Assert.NotNull(Host.Find("BattleUIRoot/winPanel/s3"));
 		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
 		StarConditionsSeen();
-		Host.Wait(5); // the rewards and buttons come in before back answers
+		Host.Wait(8); // the rewards and buttons come in before back answers
 		Assert.True(int.Parse(Label("BattleUIRoot/winPanel/damage")) > 0, "no damage dealt on the win panel");
-		// The win pays exp (10 a stamina) to the role and its team, and the stage's item into the bag.
-		Assert.Equal("+60", Label("BattleUIRoot/winPanel/playerExpBar/expLabel"));
+		// The win pays exp (10 a stamina) to the role, levelling it, and its team, and the stage's item into the bag.
+		Assert.Equal("+60 11", Label("BattleUIRoot/winPanel/playerExpBar/expLabel") + " " + Label("BattleUIRoot/winPanel/playerLevel"));
 		Assert.Equal(2, SanguoPlayer.instance.getHero(role.Heroes[0].Id).level);
 		Assert.Equal("[FFFFFF]Copper Ore[-]", Label("BattleUIRoot/winPanel/dropItem0/nameLabel"));
 		Assert.Contains(role.Items, i => i.Sid == 201);
 		Tap("BattleUIRoot/winPanel/backButton");
 		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topMiddleWidget/tiliLabel") != null, 900);
-		Assert.Equal("54/60 10,600", Label("SanguoHome/topMiddleWidget/tiliLabel") + " " + Label("SanguoHome/topMiddleWidget/jinbiLabel"));
+		Assert.Equal("54/60 10,600 11", Label("SanguoHome/topMiddleWidget/tiliLabel") + " " + Label("SanguoHome/topMiddleWidget/jinbiLabel") + " " + Label("SanguoHome/topLeftWidget/lvlLabel"));
 
 		Fight(3);
 		Until(() => Host.Find("BattleUIRoot/losePanel/backButton") != null, 9000);

@@ -158,7 +158,7 @@ public class EventJobTests : EngineTest, IDisposable
 		{
 			r.ChargeCount = 60;
 			r.Vip = 2;
-			r.Diamond = 1200;
+			r.Diamond = 5200;
 		});
 
 		// The recharge screen lists the store's offers; picking one gets a payment id and goes to
@@ -170,18 +170,18 @@ public class EventJobTests : EngineTest, IDisposable
 		Until(() => ChongZhiPanel.m_curPaymentID != string.Empty);
 		Assert.Equal(new[] { ChongZhiPanel.m_curPaymentID }, role.Payments.ToArray());
 		Host.Wait(1);
-		Assert.Equal(1200, role.Diamond);
-		Assert.Equal("1200", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
+		Assert.Equal(5200, role.Diamond);
+		Assert.Equal("5200", Label("SanguoHome/topMiddleWidget/zhuanshiLabel"));
 
 		// The first-top-up page gives its gift (PrizeTemplate 220). Opening the panel signs in (+1000 gold).
 		Tap("SanguoHome/HuoDongButton");
 		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "11,000");
 		Tap("RunActivityPanel/tagRoot/RunActivityTag3");
 		Tap("RunActivityPanel/ActivityTopupWidget/btnGetAward");
-		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "16,000" && Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "1300");
+		Until(() => Label("SanguoHome/topMiddleWidget/jinbiLabel") == "16,000" && Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "5300");
 		Assert.True(role.FirstChargeAward);
 
-		// The growth plan is bought for 1000 diamonds, then its level-1 tier gives 200 back.
+		// The growth plan is bought for 5000 diamonds, then its level-1 tier gives 200 back.
 		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
 		Until(() => Host.Find("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu") != null);
 		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
@@ -197,7 +197,7 @@ public class EventJobTests : EngineTest, IDisposable
 	/// The paid path (jobs 39, 40), with the store set paid by the test: the month card bought from
 	/// its screen reaches the server as the store's payment notice, which credits diamonds, VIP and
 	/// the charge count; then the card's daily gift, the first top-up gift, a top-up milestone and
-	/// the growth plan.
+	/// a second top-up.
 	/// </summary>
 	[Fact]
 	public void Job39_PaidTopUpCreditsAndPaysMonthCardFirstGiftAndMilestone()
@@ -229,17 +229,11 @@ public class EventJobTests : EngineTest, IDisposable
 		Tap("RunActivityPanel/ActivityTodayCZ/ContinueScrollRoot/ContinueItem(Clone)[1]/btn_lingqu");
 		Until(() => role.MilestonesTaken[47].Contains(1));
 
-		// A second top-up (980 and 120 more) pays for the growth plan, whose first tier is taken.
+		// A second top-up (980 and 120 more) counts in the charges.
 		Tap("SanguoHome/RechargeButton");
 		Until(() => Host.Find("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell2") != null);
 		Tap("SanguoHome/UI_camera/ChongZhiPanel(Clone)/rootNode/ChongZhiCell2");
 		Until(() => role.Diamond >= 1000 && SanguoPlayer.instance.diamond == role.Diamond);
-		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
-		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
-		Tap("SanguoHome/popupLayerCode/button2");
-		Until(() => Host.Find("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu") != null && role.GrowthBought);
-		Tap("RunActivityPanel/ActivityGrowupWidget/GrowScrollRoot/0/btn_lingqu");
-		Until(() => role.GrowthTaken.Contains(1));
 		Assert.Equal(1280, role.ChargeCount);
 		Assert.Empty(Exceptions());
 	}
@@ -272,12 +266,12 @@ public class EventJobTests : EngineTest, IDisposable
 			r.Daily[4] = 60;
 			r.Daily[2] = 100;
 			r.Daily[3] = 60;
-			r.Diamond = 1200;
+			r.Diamond = 5200;
 		});
 		// Diamonds spent on stamina count as spending too; then the role is VIP 2 (for the growth plan).
 		Tap("SanguoHome/topMiddleWidget/tiliObj/addButton");
 		Tap("SanguoHome/UI_camera/UiTiliAdd(Clone)/btnBuyTili");
-		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "1150");
+		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "5150");
 		Assert.Equal(110, role.Daily[3]);
 		role.Vip = 2;
 		Tap("SanguoHome/HuoDongButton");
@@ -297,7 +291,7 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Equal(new[] { 0 }, role.MilestonesTaken[47].ToArray());
 		Assert.Equal(new[] { 0 }, role.MilestonesTaken[49].ToArray());
 
-		// With 1000 diamonds more on the growth plan, both spending tiers are reached.
+		// With 5000 diamonds more on the growth plan, both spending tiers are reached.
 		Tap("RunActivityPanel/tagRoot/RunActivityTag4");
 		Tap("RunActivityPanel/ActivityGrowupWidget/btnBuyGrowthPlan");
 		Tap("SanguoHome/popupLayerCode/button2");
