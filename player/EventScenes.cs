@@ -68,13 +68,19 @@ public static class EventScenes
 	/// <summary>A mission or achievement row: its progress (shown while running) and its claim button.</summary>
 	static void MissionRow(GameObject row)
 	{
+		Progress(row);
+		GameObject claim = Child(row.transform, "btn_lingqu");
+		claim.AddComponent<UISprite>();
+		Child(claim.transform, "labelCjLq").AddComponent<UILabel>();
+	}
+
+	/// <summary>A row's progress (obj_jindu: its bar and its counts), which the row hides once its goal is reached.</summary>
+	static void Progress(GameObject row)
+	{
 		GameObject progress = Child(row.transform, "obj_jindu");
 		Child(progress.transform, "sprite_jindu").AddComponent<UISprite>();
 		Child(progress.transform, "label_left").AddComponent<UILabel>();
 		Child(progress.transform, "label_right").AddComponent<UILabel>();
-		GameObject claim = Child(row.transform, "btn_lingqu");
-		claim.AddComponent<UISprite>();
-		Child(claim.transform, "labelCjLq").AddComponent<UILabel>();
 	}
 
 	/// <summary>Job 38: the city's online-reward button with its countdown, and the reward list
@@ -149,7 +155,7 @@ public static class EventScenes
 		UIInput input = Child(code, "InputACode").AddComponent<UIInput>();
 		input.label = Child(input, "Label").AddComponent<UILabel>();
 		Part<ActivityFaceBookGZ>(panel);
-		Part<ActivityFaceBookShare>(panel);
+		Progress(Template(Part<ActivityFaceBookShare>(panel), "FbShareItem")); // the share row, whose copies are FaceBookShareItems
 		Part<ActivityShopWidget>(panel);
 		Part<ActivityDoubleDes>(panel);
 	}

@@ -111,6 +111,9 @@ public static class HeroScenes
 	{
 		HeroFunctionWidget hero = Root<HeroFunctionWidget>("HeroFunctionWidget");
 		hero.captainButton = Button(hero, "captainButton", hero, "OnCaptainSetClicked").AddComponent<UISprite>();
+		// The captain's lock, shown on the captain alone, carries its "Captain" label.
+		hero.captainLock = Child<UISprite>(hero, "captainLock");
+		hero.duizhangLockLabel = Child<UILabel>(hero.captainLock, "duizhangLockLabel");
 		hero.yijianCDButton = Button(hero, "yijianCDButton", hero, "OnLoadClicked").AddComponent<UISprite>();
 		hero.yijianXXButton = Button(hero, "yijianXXButton", hero, "OnUnloadClicked").AddComponent<UISprite>();
 		hero.uplvlButton = Button(hero, "uplvlButton", hero, "OnUpexpClicked").GetComponent<UIButton>();
@@ -138,6 +141,9 @@ public static class HeroScenes
 		hero.upSatrWidget = star;
 		GameObject starButton = Button(star, "starButton", star, "OnUpStarClicked");
 		star.starButton = starButton.AddComponent<BoxCollider>();
+		// The most-stars hint sits on the view shown for a hero at the top star.
+		star.maxstarWidget = Child<UIWidget>(star, "maxstarWidget");
+		Child<UILabel>(star.maxstarWidget, "UpstarMaxHintLabel");
 		Button(star, "backButton", star, "OnBackClicked");
 
 		UpWakePanel wake = Child<UpWakePanel>(hero, "upWakeWidget");

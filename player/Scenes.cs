@@ -192,8 +192,10 @@ public static class Scenes
 		// The gold picked up in the battle: its label holds the running total, 0 at the start.
 		field.uiRoot.goldLabel = Child<UILabel>(field.uiRoot, "goldLabel");
 		field.uiRoot.goldLabel.text = "0";
-		// The cut scenes' skip button: shown while one plays, a tap fast-forwards it.
-		field.uiRoot.ffButton = SceneParts.Button(field.uiRoot, "ffButton", field.uiRoot, "fastforwardCutScene");
+		// The cut scenes' skip button: shown while one plays, a tap fast-forwards it. It sits on the
+		// letterbox, which goes when the cut scene has played out.
+		field.uiRoot.mengcengXia = Child<UISprite>(field.uiRoot, "mengcengXia");
+		field.uiRoot.ffButton = SceneParts.Button(field.uiRoot.mengcengXia, "ffButton", field.uiRoot, "fastforwardCutScene");
 		field.uiRoot.ffLabel = SceneParts.Child<UILabel>(field.uiRoot.ffButton.transform, "ffLabel");
 		field.uiRoot.ffButton.SetActive(false);
 		// The pause menu: resume, give up (a loss), and the win button it shows with the guide off.

@@ -97,6 +97,8 @@ public static class SocialScenes
 			friends.hiSprites[i] = Child(page.transform, "hiSprite");
 			friends.pageHiLabel[i] = Child<UILabel>(friends.hiSprites[i].transform, "hiLabel");
 		}
+		// The requests tab's red dot, lit while requests wait.
+		Child<FunctionHintPrefab>(friends.transform.Find("page2Button"), "requestHint").m_fht = FunctionHintComn.FunctionHintType.FHT_Friend_Page2;
 		friends.cellObject = Prefab<FriendPrefab>("FriendPrefab").gameObject;
 		friends.findWidget = Child<UIWidget>(friends, "findWidget");
 		friends.findLabel = Child<UILabel>(friends.findWidget, "findLabel");

@@ -116,8 +116,9 @@ public static class TrialScenes
 			foreach (GameObject piece in column) UIEventListener.Get(piece).onClick = link.OnTouchClicked;
 		}
 
-		// Job 33: the world boss.
-		Root<UIBossBattlePanel>("UIBossBattlePanel");
+		// Job 33: the world boss. Its clear button sits on the wait's countdown, which
+		// UIBossBattlePanel shows only while a wait runs.
+		Child(Child<UILabel>(Root<UIBossBattlePanel>("UIBossBattlePanel"), "labelTiemRest"), "btnBossBattleClearCdTime");
 		// Job 35: the invasion screen, a dialog the sweep opens.
 		EngineHost.RegisterPrefab("UI/Prefab/UiInvasion", BuildInvasion);
 

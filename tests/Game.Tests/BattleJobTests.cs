@@ -214,6 +214,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		Assert.True(Field.instance.enemies.All(c => c.isDead));
 		Assert.NotNull(Host.Find("BattleUIRoot/winPanel/s3"));
 		Assert.Equal(new[] { 1, 1, 1 }, role.GetStage(1).Stars);
+		Assert.False(Field.instance.uiRoot.ffButton.activeInHierarchy); // the opening cut scene played out took its skip button
 		StarConditionsSeen();
 		Host.Wait(5); // the rewards and buttons come in before back answers
 		Assert.True(int.Parse(Label("BattleUIRoot/winPanel/damage")) > 0, "no damage dealt on the win panel");
@@ -320,7 +321,7 @@ public class BattleJobTests : EngineTest, IDisposable
 		Fight(3);
 		Until(() => Label("Field/dialogPanel/dialogPrefab(Clone)/contentLabel") == "More rebels are coming. Hold the line!", 3000);
 		Assert.Equal("WAVE: 1 / 2", Label("BattleUIRoot/waveLabel"));
-		Tap("BattleUIRoot/ffButton"); // the skip button fast-forwards the cut scene
+		Tap("BattleUIRoot/mengcengXia/ffButton"); // the skip button fast-forwards the cut scene
 		Assert.Equal(5f, Time.timeScale);
 		Until(() => Label("BattleUIRoot/waveLabel") == "WAVE: 2 / 2", 3000);
 		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null, 9000);

@@ -435,6 +435,8 @@ public class EventJobTests : EngineTest, IDisposable
 		// One share made: the first share gift.
 		Tap("RunActivityPanel/tagRoot/RunActivityTag19");
 		Assert.Equal("Shares: 1", Label("RunActivityPanel/ActivityFaceBookShare/LabelDes02"));
+		// The reached tier shows no progress.
+		Assert.False(SanguoPlayer.getObjByName(Host.Find("RunActivityPanel/ActivityFaceBookShare/ObjAwardScroll/FbShareItem(Clone)[0]"), "label_left").activeInHierarchy);
 		Tap("RunActivityPanel/ActivityFaceBookShare/ObjAwardScroll/FbShareItem(Clone)/btn_lingqu");
 		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "160");
 		Assert.Equal(new[] { 0 }, role.ShareTaken.ToArray());

@@ -67,6 +67,7 @@ public class HeroJobTests : ServerTest
 
 		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_2/XXX");
 		Until(() => Label("HeroFunctionWidget/heroName") == "[FFFFFF]Guan Yu[-]");
+		Assert.False(HeroFunctionWidget.instance.duizhangLockLabel.gameObject.activeInHierarchy); // not the captain yet
 		Tap("HeroFunctionWidget/captainButton");
 		Tap("SanguoHome/popupLayerCode/button2");
 		ServerHero guanYu = HeroOf(role, 2);
@@ -123,6 +124,7 @@ public class HeroJobTests : ServerTest
 
 		Tap("HeroFunctionWidget/upstarButton");
 		Until(() => Label("HeroFunctionWidget/upSatrWidget/expendNumber") == "[C69E6B]25[-][C69E6B]/20");
+		Assert.False(SanguoPlayer.getObjByName(Host.Find("HeroFunctionWidget/upSatrWidget"), "UpstarMaxHintLabel").activeInHierarchy);
 		Tap("HeroFunctionWidget/upSatrWidget/starButton");
 		Until(() => Label("HeroFunctionWidget/upSatrWidget/expendNumber") == "[F4471C]5[-][C69E6B]/30");
 		Assert.Equal(2, HeroOf(role, 1).Star);

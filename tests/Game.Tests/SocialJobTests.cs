@@ -118,10 +118,12 @@ public class SocialJobTests : ServerTest
 		Tap("FriendSystemPanel/yijianzsObj");
 		Until(() => bot.Social.GiftsReceived.ContainsKey(role.Id) && Host.Find("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1") == null);
 
+		Assert.NotNull(Host.Find("FriendSystemPanel/page2Button/requestHint"));
 		Tap("FriendSystemPanel/page2Button");
 		Until(() => Label("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/nameLabel") == Ops.SocialAskerName);
 		Tap("FriendSystemPanel/nodeRoot/FriendPrefab(Clone)/button1");
 		Until(() => SanguoPlayer.instance.friendArray.Count == 2 && Label("FriendSystemPanel/friendNumber") == "0/30");
+		Assert.Null(Host.Find("FriendSystemPanel/page2Button/requestHint"));
 		Tap("FriendSystemPanel/TopComPrefab/TopComBack");
 
 		// Reopened, the list comes from the server with the old friend's waiting gift.

@@ -477,6 +477,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		int blood = int.Parse(Label("UIBossBattlePanel/labelBloodLeft"));
 		Assert.Equal("20000", Label("UIBossBattlePanel/labelBloodRight"));
 		Assert.Equal("-", Label("UIBossBattlePanel/labelMyRank"));
+		Assert.False(SanguoPlayer.getObjByName(Host.Find("UIBossBattlePanel"), "btnBossBattleClearCdTime").activeInHierarchy); // no wait to clear
 
 		Tap("UIBossBattlePanel/benFight");
 		Until(() => Application.loadedLevelName == "sanguofx");
@@ -501,6 +502,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal((blood - 1234).ToString(), Label("UIBossBattlePanel/labelBloodLeft"));
 		Assert.NotEqual("-", Label("UIBossBattlePanel/labelMyRank"));
 		Assert.True(Label("UIBossBattlePanel/labelTiemRest").Contains(":"));
+		Assert.NotNull(Host.Find("UIBossBattlePanel/labelTiemRest/btnBossBattleClearCdTime"));
 		NoExceptions();
 	}
 
