@@ -49,7 +49,7 @@ namespace GameServer
 					return OK;
 				}
 				case 200502: // SanguoNetStage.getZhandou (first try 2, retry/next 4): sid, helper, team
-				case 200504: // -> StageDetail/HaoyouPopup.readBattleMessage: sub, no invasion, the reward; retry/next
+				case 200504: // -> StageDetail/HaoyouPopup.readBattleMessage: sub, the invasion flag (WriteStageInvasion), the reward; retry/next
 				             // -> BattleUIRoot.retryReturn: sub, the reward (no invasion flag)
 				{
 					int sid = r.Short();
@@ -60,7 +60,7 @@ namespace GameServer
 					JsonElement row = StageRow(sid);
 					if (role.Stamina < server.Data.Int(row, "decrForce", 0)) return ERR_CITY_STAMINA;
 					w.Byte(sub);
-					if (sub == 2) w.Bool(false);
+					if (sub == 2 && WriteStageInvasion(role, w)) return OK;
 					w.Bool(true);
 					PlayerState.WriteReward(w, StageGold(row), 0);
 					return OK;
@@ -85,7 +85,7 @@ namespace GameServer
 					PlayerState.WriteHero(w, Captain(helper));
 					return OK;
 				}
-				case 200503: // getErgodic(sid, count, team) -> StageDetail.returnSaodang: sub, n runs with rewards, no invasion
+				case 200503: // getErgodic(sid, count, team) -> StageDetail.returnSaodang: sub, n runs with rewards, the invasion (WriteSweepInvasion)
 				{
 					int sid = r.Short();
 					int count = r.Short();

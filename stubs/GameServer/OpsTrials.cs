@@ -884,6 +884,7 @@ namespace GameServer
 							List<int[]> left = new List<int[]>();
 							for (int i = 0; i < n; i++) left.Add(new int[] { r.Int(), Math.Max(0, r.Int()) });
 							inv.Blood = left;
+							inv.Due = true;
 							invasionCd[role] = Now() / 1000 + InvasionCdSeconds;
 						}
 					}
@@ -1082,7 +1083,7 @@ namespace GameServer
 			public PlayerState Finder;
 			public int Type = 1, Level = 1, Robot, Head, Fights, FindTime;
 			public string LastHurt = string.Empty;
-			public bool Killed;
+			public bool Killed, Due;
 			public List<int[]> Blood = new List<int[]>();
 		}
 
@@ -1099,30 +1100,48 @@ namespace GameServer
 
 		/// <summary>
 		/// The end of a stage sweep reply (StageDetail.returnSaodang): whether an invader shows
-		/// up, then the cooldown and the invader (showDaozhe's layout). One shows up when the role
-		/// has none running; it is the last master of the data, at the role's level.
+		/// up, then the cooldown and the invader (showDaozhe's layout). The role's living invader
+		/// shows up again; with none, a new one: the last master of the data, at the role's level.
 		/// </summary>
 		public void WriteSweepInvasion(PlayerState role, MsgWriter w)
 		{
 			Invasion inv;
-			if (invasions.TryGetValue(role, out inv) && !inv.Killed)
+			if (!invasions.TryGetValue(role, out inv) || inv.Killed)
+			{
+				int robot = 0;
+				foreach (int sid in server.Data.Rows("MonsterRobotTemplate").Keys) robot = sid;
+				if (robot == 0)
+				{
+					w.Bool(false);
+					return;
+				}
+				inv = new Invasion { Id = PlayerState.NewId(), Finder = role, Level = role.Level, Robot = robot, FindTime = (int)(Now() / 1000), Blood = RobotPets(robot) };
+				System.Text.Json.JsonElement row;
+				if (server.Data.Rows("MonsterRobotTemplate").TryGetValue(robot, out row)) inv.Head = server.Data.Int(row, "head", 0);
+				invasions[role] = inv;
+			}
+			inv.Due = true;
+			WriteStageInvasion(role, w);
+		}
+
+		/// <summary>
+		/// The invasion flag of a stage start (StageDetail/HaoyouPopup.readBattleMessage) and, when
+		/// set, the cooldown and the invader (showDaozhe's layout) in place of the stage's fight. The
+		/// role's living invader shows so once after each fight lost to it, at a stage start or a
+		/// sweep. True when it shows.
+		/// </summary>
+		public bool WriteStageInvasion(PlayerState role, MsgWriter w)
+		{
+			Invasion inv;
+			if (!invasions.TryGetValue(role, out inv) || inv.Killed || !inv.Due)
 			{
 				w.Bool(false);
-				return;
+				return false;
 			}
-			int robot = 0;
-			foreach (int sid in server.Data.Rows("MonsterRobotTemplate").Keys) robot = sid;
-			if (robot == 0)
-			{
-				w.Bool(false);
-				return;
-			}
-			inv = new Invasion { Id = PlayerState.NewId(), Finder = role, Level = role.Level, Robot = robot, FindTime = (int)(Now() / 1000), Blood = RobotPets(robot) };
-			System.Text.Json.JsonElement row;
-			if (server.Data.Rows("MonsterRobotTemplate").TryGetValue(robot, out row)) inv.Head = server.Data.Int(row, "head", 0);
-			invasions[role] = inv;
+			inv.Due = false;
 			w.Bool(true).Int(InvasionCd(role));
 			WriteInvasion(w, inv);
+			return true;
 		}
 
 		/// <summary>

@@ -605,6 +605,24 @@ public class TrialJobTests : EngineTest, IDisposable
 		new SanguoNetGameInvasion().getClearInvasionCdTime(m => cleared++);
 		Until(() => cleared == 2);
 		Assert.Equal(diamonds - 2, role.Diamond);
+
+		// The wounded invader shows again at the next stage start, in place of its fight; its second
+		// fight starts from the blood it kept, and the heroes kill it.
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
+		Tap("SanguoHome/StageDetail/ChuangguanButton");
+		Until(() => Host.Find("SanguoHome/StageDetail/haoyouPopupPanel/zhijiejinruButton") != null);
+		Tap("SanguoHome/StageDetail/haoyouPopupPanel/zhijiejinruButton");
+		Until(() => Host.Find(dialog + "/ObjUI") != null);
+		Assert.EndsWith("500/1100[-]", Label(dialog + "/objLeft2/l2_labelBlood"));
+		Tap(dialog + "/ObjUI/BtnChallenge");
+		Until(() => Application.loadedLevelName == "sanguofx");
+		Assert.Equal(new[] { 500, 0 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.blood));
+		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null);
 		NoExceptions();
 	}
 
