@@ -191,8 +191,7 @@ public class SocialJobTests : ServerTest
 	public void Job25_PowerBoardShowsTheGamesTeamStrengthAndAHeroTakesALike()
 	{
 		PlayerState role = InCity("Han Sui");
-		Until(() => role.Powers.Length > 0); // the city's heartbeat (212) every 10 s
-		Tap("SanguoHome/rankButton");
+		Tap("SanguoHome/rankButton"); // after the heartbeat (212) that entering the city sends
 		Tap("AllRankPanel/rankPage2");
 		Until(() => Shown("/AllRankPrefab(Clone)/valueLabel: Power:" + ForceRegister.getForceForTeam(0)));
 		// The hero board lists PlayerTemplate 3005's heroes; a like on Guan Yu counts for him.
