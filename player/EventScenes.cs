@@ -155,7 +155,9 @@ public static class EventScenes
 		UIInput input = Child(code, "InputACode").AddComponent<UIInput>();
 		input.label = Child(input, "Label").AddComponent<UILabel>();
 		Part<ActivityFaceBookGZ>(panel);
-		Progress(Template(Part<ActivityFaceBookShare>(panel), "FbShareItem")); // the share row, whose copies are FaceBookShareItems
+		GameObject share = Template(Part<ActivityFaceBookShare>(panel), "FbShareItem"); // the share row, whose copies are FaceBookShareItems
+		Progress(share);
+		Child(Child(share.transform, "btn_lingqu").transform, "LabelBtnLq").AddComponent<UILabel>(); // its claim label, on its button
 		Part<ActivityShopWidget>(panel);
 		Part<ActivityDoubleDes>(panel);
 	}

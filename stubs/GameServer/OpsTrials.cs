@@ -529,7 +529,7 @@ namespace GameServer
 				}
 				case 202107: // getDrillInit -> GameActivityDrillEctype.returnDrillInit
 					w.Byte(sub).Byte(1);
-					WriteDrill(w, DrillOf(role));
+					WriteDrill(w, DrillOf(role), false);
 					return OK;
 				case 202108: // getDrillBuy -> returnDrillBuy: one more attempt for diamonds (50, doubling every two)
 				{
@@ -550,7 +550,7 @@ namespace GameServer
 					d.Used++;
 					d.Fighting = true;
 					w.Byte(sub).Byte(1);
-					WriteDrill(w, d);
+					WriteDrill(w, d, true);
 					return OK;
 				}
 				case 202132: // requestResetMonster -> returnDrillInit: the chain from the first master (50, doubling every two)
@@ -567,7 +567,7 @@ namespace GameServer
 					d.Bought = bought;
 					TrialPushNumbers(role);
 					w.Byte(sub).Byte(1);
-					WriteDrill(w, d);
+					WriteDrill(w, d, false);
 					return OK;
 				}
 				case 202137: // getUpdateHero -> returnUpdateHero: another master in the current place (10 diamonds)
@@ -850,7 +850,7 @@ namespace GameServer
 						if (h != null) heroBlood += h.Level * 100;
 					}
 					w.Byte(sub).Short(Math.Min(heroBlood, short.MaxValue)).Short(inv.Blood.Count);
-					foreach (int[] m in inv.Blood) w.Int(m[0]).Int(m[1]);
+					foreach (int[] m in inv.Blood) w.Int(m[0]).Int(FightBlood(m[0], m[1], false));
 					return OK;
 				}
 				case 201403: // getClearInvasionCdTime -> HandleMsgOfClearInvasionCdTime: the price UiInvasion asks (a diamond a started 4 minutes, 15 an hour; none with no cooldown running)
@@ -873,17 +873,16 @@ namespace GameServer
 					if (inv != null)
 					{
 						inv.LastHurt = role.Nickname;
-						if (win)
+						// A loss sends the living monsters' hp left; an invader with none left is killed,
+						// unpaid.
+						List<int[]> left = new List<int[]>();
+						int n = win ? 0 : r.Byte(), blood = 0;
+						for (int i = 0; i < n; i++) left.Add(new int[] { r.Int(), Math.Max(0, r.Int()) });
+						foreach (int[] m in left) blood += m[1];
+						inv.Blood = left;
+						inv.Killed = blood == 0;
+						if (!inv.Killed)
 						{
-							inv.Killed = true;
-							inv.Blood.Clear();
-						}
-						else
-						{
-							int n = r.Byte();
-							List<int[]> left = new List<int[]>();
-							for (int i = 0; i < n; i++) left.Add(new int[] { r.Int(), Math.Max(0, r.Int()) });
-							inv.Blood = left;
 							inv.Due = true;
 							invasionCd[role] = Now() / 1000 + InvasionCdSeconds;
 						}
@@ -976,10 +975,14 @@ namespace GameServer
 					}
 					else
 					{
-						// The blood left, in the unit the fight started from (ten-thousandths of the monster's hp).
+						// The blood left, sent in ten-thousandths of each monster's hp.
 						int n = r.Byte();
 						d.Blood = new List<int[]>();
-						for (int i = 0; i < n; i++) d.Blood.Add(new int[] { r.Int(), Math.Max(0, r.Int()) });
+						for (int i = 0; i < n; i++)
+						{
+							int sid = r.Int();
+							d.Blood.Add(new int[] { sid, FightBlood(sid, Math.Max(0, r.Int()), true) });
+						}
 					}
 					w.Byte(sub);
 					PlayerState.WriteReward(w, gold, 0);
@@ -1446,14 +1449,27 @@ namespace GameServer
 
 		/// <summary>
 		/// returnDrillInit's block: won, master index, masters, resets, used, bought, the master's
-		/// monsters (int sid, int blood).
+		/// monsters (int sid, int blood: its hp, or for a fight (returnDrillBat) as FightBlood gives it).
 		/// </summary>
-		static void WriteDrill(MsgWriter w, Drill d)
+		void WriteDrill(MsgWriter w, Drill d, bool fight)
 		{
 			w.Bool(d.Won).Byte(d.Boss).Byte(d.Chain.Count);
 			foreach (int sid in d.Chain) w.Short(sid);
 			w.Int(d.Resets).Int(d.Used).Int(d.Bought).Byte(d.Blood.Count);
-			foreach (int[] m in d.Blood) w.Int(m[0]).Int(m[1]);
+			foreach (int[] m in d.Blood) w.Int(m[0]).Int(fight ? FightBlood(m[0], m[1], false) : m[1]);
+		}
+
+		/// <summary>
+		/// Blood as the fights read and send it (Character.init, Field.playLose's trial branch): in
+		/// ten-thousandths of the monster's hp (MonsterTemplate), from the plain hp that the stand-in
+		/// keeps and the screens show against the master's pets, or back to hp (toHp).
+		/// </summary>
+		int FightBlood(int sid, int blood, bool toHp)
+		{
+			System.Text.Json.JsonElement row;
+			int hp = server.Data.Rows("MonsterTemplate").TryGetValue(sid, out row) ? server.Data.Int(row, "hp", 0) : 0;
+			if (hp <= 0) return blood;
+			return (int)(toHp ? ((long)blood * hp + 5000) / 10000 : ((long)blood * 10000 + hp / 2) / hp);
 		}
 
 		public const int ERR_TRIAL = 32;

@@ -431,6 +431,7 @@ public class EventJobTests : EngineTest, IDisposable
 		Assert.Equal("Shares: 1", Label("RunActivityPanel/ActivityFaceBookShare/LabelDes02"));
 		// The reached tier shows no progress.
 		Assert.False(SanguoPlayer.getObjByName(Host.Find("RunActivityPanel/ActivityFaceBookShare/ObjAwardScroll/FbShareItem(Clone)[0]"), "label_left").activeInHierarchy);
+		Assert.False(SanguoPlayer.getObjByName(Host.Find("RunActivityPanel/ActivityFaceBookShare/ObjAwardScroll/FbShareItem(Clone)[1]"), "LabelBtnLq").activeInHierarchy); // an unreached tier has no claim
 		Tap("RunActivityPanel/ActivityFaceBookShare/ObjAwardScroll/FbShareItem(Clone)/btn_lingqu");
 		Until(() => Label("SanguoHome/topMiddleWidget/zhuanshiLabel") == "160");
 		Assert.Equal(new[] { 0 }, role.ShareTaken.ToArray());

@@ -58,6 +58,7 @@ public class HeroJobTests : ServerTest
 		PlayerState role = InCity("Liu Bei");
 		Tap("SanguoHome/main_HeroBag");
 		Until(() => Label("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/obj2/JinduLabel") == "10/10");
+		Assert.Equal("0/10", Label("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_10405/obj2/JinduLabel")); // Zhao Yun, to collect too
 		Tap("RENRELIOHeroBagPanel/HeroRootNode/squad_hero_3/XXX");
 		Assert.Equal("Make [94E134]Zhang Fei[-] from fragments?", Label("SanguoHome/popupLayerCode/contentLabel"));
 		Tap("SanguoHome/popupLayerCode/button2");

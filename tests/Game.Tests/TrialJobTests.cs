@@ -372,13 +372,14 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 2);
 		Assert.Equal(BattleInfo.BattleType.BT_试炼, Field.battleInfo.battleType);
 		Assert.Equal(new[] { 103, 101 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.sid));
+		EnemiesHp(800, 300); // a full master's monsters at their full hp
 		Host.Wait(2);
 		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
 		BackToCity("winPanel");
 		OpenDrill();
 		Assert.Equal("2/3", Label("GameActivityDrillEctype/stageLabel"));
 		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
-		Assert.Equal("1100/1100", Label("GameActivityDrillEctype/bloodLabel"));
+		Assert.Equal("1500/1500", Label("GameActivityDrillEctype/bloodLabel"));
 
 		// An attempt bought; a lost fight keeps the blood the master has left.
 		Tap("GameActivityDrillEctype/addButton");
@@ -386,6 +387,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Label("GameActivityDrillEctype/batLabel") == "[FFFFFF]1[-]");
 		Tap("GameActivityDrillEctype/batButton");
 		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 3);
+		EnemiesHp(400, 800, 300);
 		Host.Wait(2);
 		Character hit = Field.instance.enemies[0];
 		hit.beattacked(Field.instance.mes[0], false, (int)(hit.getProperty(CharacterDataModel.PropertyType.PT_curhp) / 2), false, false);
@@ -394,8 +396,14 @@ public class TrialJobTests : EngineTest, IDisposable
 		BackToCity("losePanel");
 		OpenDrill();
 		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
-		Assert.Equal("900/1100", Label("GameActivityDrillEctype/bloodLabel"));
+		Assert.Equal("1300/1500", Label("GameActivityDrillEctype/bloodLabel"));
 		NoExceptions();
+	}
+
+	/// <summary>The current hp of the fight's enemies, in order.</summary>
+	static void EnemiesHp(params int[] hp)
+	{
+		Assert.Equal(hp, Field.instance.enemies.Select(c => (int)Math.Round(c.getProperty(CharacterDataModel.PropertyType.PT_curhp))));
 	}
 
 	static void OpenDrill()
@@ -590,9 +598,9 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.False(Host.Find(dialog).GetComponent<UiInvasion>().btn_clearCdTime.activeInHierarchy); // no wait to clear
 
 		Tap(dialog + "/ObjUI/BtnChallenge");
-		Until(() => Application.loadedLevelName == "sanguofx");
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 2);
 		Assert.Equal(BattleInfo.BattleType.BT_神秘入侵, Field.battleInfo.battleType);
-		Assert.Equal(new[] { 800, 300 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.blood));
+		EnemiesHp(800, 300);
 		NoExceptions();
 
 		// The lost battle ends as Field ends it: the monsters' blood left (2011/8), answered as a loss.
@@ -609,7 +617,8 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal(diamonds - 2, role.Diamond);
 
 		// The wounded invader shows again at the next stage start, in place of its fight; its second
-		// fight starts from the blood it kept, and the heroes kill it.
+		// fight starts from the blood it kept. Given up after its last monster fell, it is killed
+		// unpaid, and the next sweep finds a new one.
 		Tap("BattleUIRoot/pauseButton");
 		Tap("BattleUIRoot/pausePanel/exitButton");
 		BackToCity("losePanel");
@@ -622,9 +631,21 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Host.Find(dialog + "/ObjUI") != null);
 		Assert.EndsWith("500/1100[-]", Label(dialog + "/objLeft2/l2_labelBlood"));
 		Tap(dialog + "/ObjUI/BtnChallenge");
-		Until(() => Application.loadedLevelName == "sanguofx");
-		Assert.Equal(new[] { 500, 0 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.blood));
-		Until(() => Host.Find("BattleUIRoot/winPanel/backButton") != null);
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 1);
+		EnemiesHp(500);
+		Host.Wait(2);
+		int gold = role.Gold;
+		Field.instance.enemies[0].beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
+		Assert.Equal(gold, role.Gold);
+		Tap("SanguoHome/main_stage_open");
+		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
+		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
+		Tap("SanguoHome/StageDetail/saodang1Button");
+		Until(() => Host.Find(dialog + "/ObjUI") != null);
+		Assert.EndsWith("1100/1100[-]", Label(dialog + "/objLeft2/l2_labelBlood"));
 		NoExceptions();
 	}
 
