@@ -369,10 +369,9 @@ public class TrialJobTests : EngineTest, IDisposable
 
 		// A won fight: the next master waits at full blood.
 		Tap("GameActivityDrillEctype/batButton");
-		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 2);
+		FightLoadsWith(800, 300); // a full master's monsters at their full hp
 		Assert.Equal(BattleInfo.BattleType.BT_试炼, Field.battleInfo.battleType);
 		Assert.Equal(new[] { 103, 101 }, Field.battleInfo.rightList.Cast<SanguoHero>().Select(h => h.sid));
-		EnemiesHp(800, 300); // a full master's monsters at their full hp
 		Host.Wait(2);
 		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
 		BackToCity("winPanel");
@@ -386,8 +385,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Tap(Host.PathOf(PopupLayer.instance.button2));
 		Until(() => Label("GameActivityDrillEctype/batLabel") == "[FFFFFF]1[-]");
 		Tap("GameActivityDrillEctype/batButton");
-		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 3);
-		EnemiesHp(400, 800, 300);
+		FightLoadsWith(400, 800, 300);
 		Host.Wait(2);
 		Character hit = Field.instance.enemies[0];
 		hit.beattacked(Field.instance.mes[0], false, (int)(hit.getProperty(CharacterDataModel.PropertyType.PT_curhp) / 2), false, false);
@@ -400,9 +398,10 @@ public class TrialJobTests : EngineTest, IDisposable
 		NoExceptions();
 	}
 
-	/// <summary>The current hp of the fight's enemies, in order.</summary>
-	static void EnemiesHp(params int[] hp)
+	/// <summary>The battle scene loaded with as many enemies as given, each at that hp, in order.</summary>
+	static void FightLoadsWith(params int[] hp)
 	{
+		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == hp.Length);
 		Assert.Equal(hp, Field.instance.enemies.Select(c => (int)Math.Round(c.getProperty(CharacterDataModel.PropertyType.PT_curhp))));
 	}
 
@@ -598,9 +597,8 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.False(Host.Find(dialog).GetComponent<UiInvasion>().btn_clearCdTime.activeInHierarchy); // no wait to clear
 
 		Tap(dialog + "/ObjUI/BtnChallenge");
-		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 2);
+		FightLoadsWith(800, 300);
 		Assert.Equal(BattleInfo.BattleType.BT_神秘入侵, Field.battleInfo.battleType);
-		EnemiesHp(800, 300);
 		NoExceptions();
 
 		// The lost battle ends as Field ends it: the monsters' blood left (2011/8), answered as a loss.
@@ -631,8 +629,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Until(() => Host.Find(dialog + "/ObjUI") != null);
 		Assert.EndsWith("500/1100[-]", Label(dialog + "/objLeft2/l2_labelBlood"));
 		Tap(dialog + "/ObjUI/BtnChallenge");
-		Until(() => Application.loadedLevelName == "sanguofx" && Field.instance != null && Field.instance.enemies != null && Field.instance.enemies.Count == 1);
-		EnemiesHp(500);
+		FightLoadsWith(500);
 		Host.Wait(2);
 		int gold = role.Gold;
 		Field.instance.enemies[0].beattacked(Field.instance.mes[0], false, 1000000, false, false);
