@@ -605,8 +605,9 @@ public class AllRankPanel : MonoBehaviour
 	private void callRankData()
 	{
 		SanguoNetAllRank netAll = new SanguoNetAllRank();
-		
-		netAll.getAllRank(getServerRankType(), returnRankData);
+		// A reply is read with its board's layout, so one that comes after its board was left is dropped.
+		AllRankType type = allRankList[showPage1Index].childDatas[showPage2Index].type;
+		netAll.getAllRank(getServerRankType(), m => { if (type == allRankList[showPage1Index].childDatas[showPage2Index].type) returnRankData(m); });
 	}
 	
 	/// <summary>

@@ -963,15 +963,12 @@ namespace GameServer
 					Drill d = DrillOf(role);
 					if (!d.Fighting) return ERR_TRIAL;
 					d.Fighting = false;
-					int gold = 0;
+					int gold = 0, blood = 0;
 					if (win)
 					{
-						// The master beaten, the next one waits at full blood; the last ends the chain.
 						gold = 3000 * (d.Boss + 1);
 						role.Gold += gold;
 						TrialPushNumbers(role);
-						if (d.Boss + 1 >= d.Chain.Count) d.Won = true;
-						else d.Blood = RobotPets(d.Chain[++d.Boss]);
 					}
 					else
 					{
@@ -982,7 +979,15 @@ namespace GameServer
 						{
 							int sid = r.Int();
 							d.Blood.Add(new int[] { sid, FightBlood(sid, Math.Max(0, r.Int()), true) });
+							blood += d.Blood[i][1];
 						}
+					}
+					// The master beaten (a loss that leaves it no blood beats it unpaid), the next one
+					// waits at full blood; the last ends the chain.
+					if (win || blood == 0)
+					{
+						if (d.Boss + 1 >= d.Chain.Count) d.Won = true;
+						else d.Blood = RobotPets(d.Chain[++d.Boss]);
 					}
 					w.Byte(sub);
 					PlayerState.WriteReward(w, gold, 0);

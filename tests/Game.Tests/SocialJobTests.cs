@@ -194,10 +194,12 @@ public class SocialJobTests : ServerTest
 		Tap("SanguoHome/rankButton"); // after the heartbeat (212) that entering the city sends
 		Tap("AllRankPanel/rankPage2");
 		Until(() => Shown("/AllRankPrefab(Clone)/valueLabel: Power:" + ForceRegister.getForceForTeam(0)));
-		// The hero board lists PlayerTemplate 3005's heroes; a like on Guan Yu counts for him.
-		Tap("AllRankPanel/rootNodePage/AllRankPagePrefab(Clone)[4]");
+		// The hero board, chosen before the quiz board's reply comes, lists PlayerTemplate 3005's
+		// heroes; a like on Guan Yu counts for him.
+		UICamera.Tap(Host.Find("AllRankPanel/rootNodePage/AllRankPagePrefab(Clone)[4]"));
 		Tap("AllRankPanel/rankPage3");
 		Until(() => Label("AllRankPanel/rankNameLabel") == "Hero Likes Ranking" && Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)[1]/nameLabel") == "Guan Yu");
+		Assert.Equal("Zhao Yun", Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)[3]/nameLabel"));
 		Tap("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)[1]/zanBut");
 		Until(() => Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/nameLabel") == "Guan Yu" && Label("AllRankPanel/rootNodeRank/AllRankPrefab(Clone)/zanLanel") == "1");
 		Assert.Equal(0, role.Social.Likes);

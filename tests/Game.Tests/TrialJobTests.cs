@@ -347,10 +347,7 @@ public class TrialJobTests : EngineTest, IDisposable
 	{
 		PlayerState role = InCity("Zhang He");
 		int diamonds = role.Diamond;
-		Tap("SanguoHome/DownRightWidget/gameActivity");
-		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityExamButton") != null);
-		Tap("GameActivityPanel/rootNode/GameActivityExamButton");
-		Until(() => Label("GameActivityDrillEctype/stageLabel") == "1/3");
+		OpenDrill("1/3");
 		Assert.Equal("Boar Master", Label("GameActivityDrillEctype/nameLabel"));
 		Assert.Equal("700/700", Label("GameActivityDrillEctype/bloodLabel"));
 		Assert.Equal("[FFFFFF]1[-]", Label("GameActivityDrillEctype/batLabel"));
@@ -375,8 +372,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
 		BackToCity("winPanel");
-		OpenDrill();
-		Assert.Equal("2/3", Label("GameActivityDrillEctype/stageLabel"));
+		OpenDrill("2/3");
 		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
 		Assert.Equal("1500/1500", Label("GameActivityDrillEctype/bloodLabel"));
 
@@ -392,9 +388,29 @@ public class TrialJobTests : EngineTest, IDisposable
 		Tap("BattleUIRoot/pauseButton");
 		Tap("BattleUIRoot/pausePanel/exitButton");
 		BackToCity("losePanel");
-		OpenDrill();
+		OpenDrill("2/3");
 		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
 		Assert.Equal("1300/1500", Label("GameActivityDrillEctype/bloodLabel"));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TrainingGroundMasterGivenUpAfterAllItsMonstersFellIsBeatenUnpaid()
+	{
+		PlayerState role = InCity("Xu Huang");
+		OpenDrill("1/3");
+		Tap("GameActivityDrillEctype/batButton");
+		FightLoadsWith(300, 400);
+		Host.Wait(2);
+		int gold = role.Gold;
+		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
+		Assert.Equal(gold, role.Gold);
+		OpenDrill("2/3");
+		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
+		Assert.Equal("1500/1500", Label("GameActivityDrillEctype/bloodLabel"));
 		NoExceptions();
 	}
 
@@ -405,12 +421,12 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal(hp, Field.instance.enemies.Select(c => (int)Math.Round(c.getProperty(CharacterDataModel.PropertyType.PT_curhp))));
 	}
 
-	static void OpenDrill()
+	static void OpenDrill(string stage)
 	{
 		Tap("SanguoHome/DownRightWidget/gameActivity");
 		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityExamButton") != null);
 		Tap("GameActivityPanel/rootNode/GameActivityExamButton");
-		Until(() => Label("GameActivityDrillEctype/stageLabel") != null && Label("GameActivityDrillEctype/stageLabel") != "1/3");
+		Until(() => Label("GameActivityDrillEctype/stageLabel") == stage);
 	}
 
 	[Fact]
