@@ -606,8 +606,8 @@ public class AllRankPanel : MonoBehaviour
 	{
 		SanguoNetAllRank netAll = new SanguoNetAllRank();
 		// A reply is read with its board's layout, so one that comes after its board was left is dropped.
-		AllRankType type = allRankList[showPage1Index].childDatas[showPage2Index].type;
-		netAll.getAllRank(getServerRankType(), m => { if (type == allRankList[showPage1Index].childDatas[showPage2Index].type) returnRankData(m); });
+		int type = getServerRankType();
+		netAll.getAllRank(type, m => { if (type == getServerRankType()) returnRankData(m); });
 	}
 	
 	/// <summary>

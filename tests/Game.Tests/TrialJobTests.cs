@@ -239,9 +239,7 @@ public class TrialJobTests : EngineTest, IDisposable
 
 		// A lost one (with whoever is shown now): a little honour, the place kept, a second report, the wait before the next.
 		Challenge(UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First().nameLabel.text);
-		Tap("BattleUIRoot/pauseButton");
-		Tap("BattleUIRoot/pausePanel/exitButton");
-		BackToCity("losePanel");
+		GiveUp();
 		Assert.Equal(60, role.Honor);
 		Tap("SanguoHome/arenaButton");
 		Until(() => Label("ArenaPanel/myRankLabel") == (rank - 1).ToString() && Host.Find("ArenaPanel/dareCdTimeLabel") != null);
@@ -385,9 +383,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		Character hit = Field.instance.enemies[0];
 		hit.beattacked(Field.instance.mes[0], false, (int)(hit.getProperty(CharacterDataModel.PropertyType.PT_curhp) / 2), false, false);
-		Tap("BattleUIRoot/pauseButton");
-		Tap("BattleUIRoot/pausePanel/exitButton");
-		BackToCity("losePanel");
+		GiveUp();
 		OpenDrill("2/3");
 		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
 		Assert.Equal("1300/1500", Label("GameActivityDrillEctype/bloodLabel"));
@@ -404,14 +400,20 @@ public class TrialJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		int gold = role.Gold;
 		foreach (Character c in Field.instance.enemies.ToArray()) c.beattacked(Field.instance.mes[0], false, 1000000, false, false);
-		Tap("BattleUIRoot/pauseButton");
-		Tap("BattleUIRoot/pausePanel/exitButton");
-		BackToCity("losePanel");
+		GiveUp();
 		Assert.Equal(gold, role.Gold);
 		OpenDrill("2/3");
 		Assert.Equal("Treant Master", Label("GameActivityDrillEctype/nameLabel"));
 		Assert.Equal("1500/1500", Label("GameActivityDrillEctype/bloodLabel"));
 		NoExceptions();
+	}
+
+	/// <summary>The fight given up from the pause menu (a loss), back in the city.</summary>
+	static void GiveUp()
+	{
+		Tap("BattleUIRoot/pauseButton");
+		Tap("BattleUIRoot/pausePanel/exitButton");
+		BackToCity("losePanel");
 	}
 
 	/// <summary>The battle scene loaded with as many enemies as given, each at that hp, in order.</summary>
@@ -633,9 +635,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		// The wounded invader shows again at the next stage start, in place of its fight; its second
 		// fight starts from the blood it kept. Given up after its last monster fell, it is killed
 		// unpaid, and the next sweep finds a new one.
-		Tap("BattleUIRoot/pauseButton");
-		Tap("BattleUIRoot/pausePanel/exitButton");
-		BackToCity("losePanel");
+		GiveUp();
 		Tap("SanguoHome/main_stage_open");
 		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
 		Tap("SanguoHome/SanguoStageSelect/stageRoot/checkpoint1");
@@ -649,9 +649,7 @@ public class TrialJobTests : EngineTest, IDisposable
 		Host.Wait(2);
 		int gold = role.Gold;
 		Field.instance.enemies[0].beattacked(Field.instance.mes[0], false, 1000000, false, false);
-		Tap("BattleUIRoot/pauseButton");
-		Tap("BattleUIRoot/pausePanel/exitButton");
-		BackToCity("losePanel");
+		GiveUp();
 		Assert.Equal(gold, role.Gold);
 		Tap("SanguoHome/main_stage_open");
 		Tap("SanguoHome/WorldPanel/rootNode/cellObject(Clone)/guide_map_1");
