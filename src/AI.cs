@@ -14,7 +14,7 @@ public abstract class AI : MonoBehaviour
 	/// <summary>
 	/// Overwritten in Start; the field initialiser only gives a value before Start runs.
 	/// </summary>
-	private float changeAIStateTimeACC = UnityEngine.Random.value;
+	private float changeAIStateTimeACC = 0.0f;
 
 	/// <summary>
 	/// Signals are double-buffered: sendSignal appends to the next-frame list, and Update moves
@@ -178,8 +178,8 @@ public abstract class AI : MonoBehaviour
 		}
 
 		/// <summary>
-		/// The timeout check does not return, so a step may call end here and then run its movement
-		/// logic in the same frame.
+		/// The timeout check returns after end, so a timed-out step runs no movement logic in the
+		/// same frame.
 		/// </summary>
 		public void update()
 		{
@@ -187,6 +187,7 @@ public abstract class AI : MonoBehaviour
 			if (timeAcc > duration)
 			{
 				end();
+				return;
 			}
 
 			if (type == AICommandElementType.AICT_MoveToPos || type == AICommandElementType.AICT_MoveToPosUntilHasTarget)
