@@ -71,8 +71,6 @@ public class AIMelee : AI
 							{
 								castSkill(target, 1);
 							}
-							// Uses a small-skill card a second time whichever branch ran above.
-							BattleCardManager.instance.useACardByAI(character, 1);
 							return;
 						}
 					}
