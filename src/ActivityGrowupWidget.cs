@@ -184,6 +184,8 @@ public class ActivityGrowupWidget : MonoBehaviour
 				if (i < _list.Count)
 				{
 					statues[i].m_reward = _list[i];
+					int _index = m_totalList.FindIndex(r => r.level == _list[i].level);
+					statues[i].gameObject.name = (_index >= 0 ? _index : i) + "";
 					
 					if ( m_getedList.Contains(_list[i].level) )
 					{
