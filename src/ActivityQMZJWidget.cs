@@ -47,7 +47,14 @@ public class ActivityQMZJWidget : MonoBehaviour
 					bufferTime --;
 					timeNumber --;
 				}
-				updateTime();
+				if (timeNumber > 0)
+				{
+					updateTime();
+				}
+				else
+				{
+					updateUI();
+				}
 			}
 		}
 	}
@@ -172,8 +179,8 @@ public class ActivityQMZJWidget : MonoBehaviour
 		{
 			timeLabel.text = string.Empty;
 			timeBg.SetActive(false);
-			// When the countdown reaches zero the button is shown again without re-checking the
-			// conditions.
+			// When the countdown reaches zero, Update re-runs updateUI, which re-checks the
+			// conditions before the button is shown here.
 			lqButton.SetActive(true);
 			tiliBg.SetActive(true);
 			lqLabel.text = LocalizationLoader.getNS(30032);//30032	领取
