@@ -230,6 +230,7 @@ public class AnimationCallbackOnCharacter : MonoBehaviour
         if (currentAnimName == Character.idleAnimationName && animation[Character.vertigoAnimationName] != null)
         {
             thisAnimation.Play(Character.vertigoAnimationName);
+            currentAnimName = Character.vertigoAnimationName;
         }
     }
 
@@ -241,6 +242,7 @@ public class AnimationCallbackOnCharacter : MonoBehaviour
         if (currentAnimName == Character.vertigoAnimationName)
         {
             thisAnimation.Play(Character.idleAnimationName);
+            currentAnimName = Character.idleAnimationName;
         }
     }
 }
