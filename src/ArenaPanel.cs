@@ -612,6 +612,10 @@ public class ArenaPanel : SanguoPanel
 		{
 			enemyTeamIndex = -1;
 		}
+		else if (enemyTeamIndex >= num3)
+		{
+			enemyTeamIndex = 0;
+		}
 		isGetOneWin = message.ReadBool();
 		oneWinCD = message.ReadInt();
 		updateUI();
