@@ -79,6 +79,7 @@ public class AwardPopupPanel : MonoBehaviour
 		}
 		else
 		{
+			SanguoPlayer.ShowUIFX();
 			if (callBack != null)
 			{
 				callBack();
