@@ -749,7 +749,7 @@ public class BattleCardManager : MonoBehaviour
         {
             // The small epsilon keeps a card that was snapped exactly onto the root from counting
             // as a gap.
-            return poolZoneCards[0].transform.localPosition.x > (poolRoot.transform.localPosition.x + 0.000001f);
+            return Mathf.Abs(poolZoneCards[0].transform.localPosition.x - poolRoot.transform.localPosition.x) > 0.000001f;
         }
         return true;
     }
@@ -983,10 +983,10 @@ public class BattleCardManager : MonoBehaviour
     //计算大招卡牌 是否应该 替换为 默认 今天要替换由于 还显示着没使用的大招
     public bool hasSunshangxiangXiaozhao()
     {
-        // True if any normal card is on the board, or any card belongs to hero sid 10308.
+        // True if a normal card belonging to hero sid 10308 is on the board.
         for (int i = 0; i < opZoneCards.Count; i++)
         {
-            if (opZoneCards[i].type == BattleCardType.BCT_NORMAL ||
+            if (opZoneCards[i].type == BattleCardType.BCT_NORMAL &&
                 opZoneCards[i].hero.sid == 10308)
             {
                 return true;
