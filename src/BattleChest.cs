@@ -41,9 +41,8 @@ public class BattleChest : MonoBehaviour
         // negative. The initial fallVelocity of 20 is not counted.
         float fallTime = Mathf.Sqrt(this.transform.position.y * 2 / -Field.instance.gravityDown);
 
-        // Sign is (x - target), so the chest moves away from targetX unless gravity's sign
-        // reverses it.
-        hVelocity = (transform.position.x - targetX) / fallTime;
+        // Sign is (target - x), so the chest moves toward targetX.
+        hVelocity = (targetX - transform.position.x) / fallTime;
     }
 
     /// <summary>
