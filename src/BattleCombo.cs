@@ -54,7 +54,7 @@ public class BattleCombo : MonoBehaviour {
 			if (lastCombo >= 100) {
 				fantastic.show();
 			}
-			if (lastCombo >= 70) {
+			else if (lastCombo >= 70) {
 				perfect.show();
 			} else if (lastCombo >= 40) {
 				excellent.show();
