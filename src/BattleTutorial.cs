@@ -150,7 +150,9 @@ public class BattleTutorial {
 				// Runs on every round-1 finish in stage 102 without a lastStep check.
 				tutorial101_13();
 			}else if(cp == BattleTutorialCheckPoint.BTCP_BIG_SKILL_CARD_ARRIVED){
-				tutorial102_6();
+				if(lastStep == 205){
+					tutorial102_6();
+				}
 			}else if(cp == BattleTutorialCheckPoint.BTCP_SCREEN_OPEN_2){
 				tutorial102_1();
 			}
@@ -319,6 +321,7 @@ public class BattleTutorial {
 		// Characters stay paused after the talk; the guide continues only when the big-skill card
 		// checkpoint arrives.
 		Field.instance.makeEnergy(Field.instance.enemies[0],5,5);
+		lastStep = 205;
 	}
 	private void tutorial102_6(){
 		tutorial102_7();
