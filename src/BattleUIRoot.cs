@@ -79,7 +79,7 @@ public class BattleUIRoot : MonoBehaviour {
 	}
 	
 	private void updateUI(){
-		if(isInCutScene){
+		if(isInCutScene || isInBigSkill){
 			cutscenePanel.onEnter(true);
 		}else{
 			cutscenePanel.onExit();
