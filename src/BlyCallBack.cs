@@ -24,6 +24,11 @@ public class BlyCallBack : MonoBehaviour
 			isParentInited = true;
 			DontDestroyOnLoad(gameObject);
 		}
+		else
+		{
+			enabled = false;
+			Destroy(gameObject);
+		}
 	}
 	void Update()
 	{
