@@ -165,11 +165,11 @@ public class Buff : MonoBehaviour
             if (bt.propertytype == 27)
             {
                 // For type 27 the sum is in ten-thousandths and is scaled by current patk and
-                // matk; the int cast runs before that scaling.
-                valueChangedFor3001 = (int)(((bt.value + bt.coefvalue * level + bt.coefcoefvalue * level * level) / 10000.0f) * factor);
-                valueChangedFor3001 = (int)(valueChangedFor3001 * provider.getValue(CharacterDataModel.PropertyType.PT_patk));
+                // matk; the int cast runs after that scaling.
+                float ratio27 = ((bt.value + bt.coefvalue * level + bt.coefcoefvalue * level * level) / 10000.0f) * factor;
+                valueChangedFor3001 = (int)(ratio27 * provider.getValue(CharacterDataModel.PropertyType.PT_patk));
                 // Both amounts are stored so internalDie can subtract exactly what was added.
-                valueChangedFor3002 = (int)(valueChangedFor3001 * provider.getValue(CharacterDataModel.PropertyType.PT_matk));
+                valueChangedFor3002 = (int)(ratio27 * provider.getValue(CharacterDataModel.PropertyType.PT_matk));
 
                 provider.setProperty(CharacterDataModel.PropertyType.PT_patk, provider.getValue(CharacterDataModel.PropertyType.PT_patk) + valueChangedFor3001);
                 provider.setProperty(CharacterDataModel.PropertyType.PT_matk, provider.getValue(CharacterDataModel.PropertyType.PT_matk) + valueChangedFor3002);
