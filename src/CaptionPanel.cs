@@ -10,6 +10,7 @@ public class CaptionPanel : MonoBehaviour
     {
         label.text = text;
         call1 = cal;
+        call2 = null;
 
         this.gameObject.transform.localPosition = new Vector3(0, 0, 0);
     }
