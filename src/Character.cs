@@ -664,7 +664,7 @@ public class Character : MonoBehaviour
                 skills.Add(skill);
             }
             // For helpers, the second skill's maxCD is set to -1.
-            if (isHelper)
+            if (isHelper && skill != null)
             {
                 skill.maxCD = -1 ;
             }
