@@ -64,6 +64,7 @@ public class ComLabelManage : MonoBehaviour {
 		// Tweens still running from the last use are cancelled, so an old delayed call cannot
 		// recycle this object a second time.
 		LeanTween.cancel(this.gameObject);
+		comLabelSetAlpha(1f);
 		this.gameObject.transform.localPosition = m_begin;
 		this.gameObject.transform.localScale = new Vector3(1, 1, 1);
 		label.fontSize = 40;
