@@ -30,8 +30,8 @@ public class CompoundWidget : MonoBehaviour
 	private ArrayList cellArray = new ArrayList();
 	public GameObject animObject;
 	/// <summary>
-	/// Set while a merge request or its effect is running; cleared only in endFx, so a second click
-	/// before then is ignored.
+	/// Set while a merge request or its effect is running; cleared in endFx, or in OnBackClicked
+	/// when that cancels endFx, so a second click before then is ignored.
 	/// </summary>
 	private bool CompLock = false;
 	private bool isComp10 = false;
@@ -68,6 +68,10 @@ public class CompoundWidget : MonoBehaviour
 		LeanTween.cancel (gameObject);
 		if (animObject) {
 			LeanTween.cancel (animObject);
+		}
+		if (fxGame != null) {
+			clearFx ();
+			CompLock = false;
 		}
 		gameObject.transform.localPosition = new Vector3 (5000, 5000, 0);
 		gameObject.SetActive (false);
