@@ -15,6 +15,7 @@ public class Disactive : MonoBehaviour
         this.acc += Time.deltaTime;
         if (this.acc > this.time)
         {
+            this.acc = 0f;
             base.gameObject.SetActive(false);
         }
     }
