@@ -556,9 +556,9 @@ public class EquipDetailWidget : MonoBehaviour
             XiLianGoldCast = templates3.goldList[xilianItem.Length - 1] - templates3.goldvalue * lockedNum;
         }
         else { XiLianGoldCast = 0; }
-        // With no rows the shard cost is not reset, so it keeps its previous value.
         if (xilianItem.Length > 0)
         { XiLianShiCast = templates3.suipianList[xilianItem.Length - 1]; }
+        else { XiLianShiCast = 0; }
         if (lockedNum > 0)
         { XiLiandiamondCast = templates3.diamondList[lockedNum - 1]; }
         else { XiLiandiamondCast = 0; }
@@ -607,6 +607,7 @@ public class EquipDetailWidget : MonoBehaviour
         else { FuMoGoldCast = 0; }
         if (fumoItem.Length > 0)
         { FuMoShiCast = templates3.suipianList[fumoItem.Length - 1]; }
+        else { FuMoShiCast = 0; }
         if (lockedNum > 0)
         { FuModiamondCast = templates3.diamondList[lockedNum - 1]; }
         else { FuModiamondCast = 0; }
@@ -720,7 +721,8 @@ public class EquipDetailWidget : MonoBehaviour
 			attrValue1[i].text = value1;
 		}
 		// A first entry of -1 in intensifyMoneyInts means no upgrade cost. In that case
-		// moneyNumber keeps its last value.
+		// moneyNumber is zero.
+		moneyNumber = 0;
 		if (curLevel < equipTemplate.intensifyMoneyInts.Length
 			&& equipTemplate.intensifyMoneyInts[0] != -1)
 		{
