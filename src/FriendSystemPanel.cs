@@ -459,8 +459,8 @@ public class FriendSystemPanel : SanguoPanel{
     public void OnFindClicked(){
         // A search runs only when the text is not empty and contains no spaces. Anything else
         // falls back to recommendations.
-        if(findLabel.text != String.Empty && findLabel.text.Replace(" ",String.Empty).Length == findLabel.text.Length){
-            callFriendSelList(findLabel.text);
+        if(findInput.value != String.Empty && findInput.value.Replace(" ",String.Empty).Length == findInput.value.Length){
+            callFriendSelList(findInput.value);
         } else {
             updateRecommend();
         }
