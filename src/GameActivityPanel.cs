@@ -168,6 +168,7 @@ public class GameActivityPanel : SanguoPanel {
 				temp.isOpen = false;
 			} else {
 				temp.isOpen = true;
+				temp.isEnter = true;
 				if (temp.isOpen) {
 					// 是否满足时间条件
 					for (int i=0; i<temp.timeconditionsInt.Length; i++) {
@@ -287,8 +288,8 @@ public class GameActivityPanel : SanguoPanel {
 		UIBossBattlePanel.myRank = message.ReadInt();  ///< int：数自己排名
 		UIBossBattlePanel.myHurt = message.ReadInt();  ///< int：数自己伤害
 		byte num = message.ReadByte();   ///< byte：特色兵种数量
-		// Entries are appended without clearing the list first, so sids from earlier replies
-		// remain in m_specialHeroSid.
+		// The list is cleared first, so only sids from this reply remain in m_specialHeroSid.
+		UIBossBattlePanel.m_specialHeroSid.Clear();
 		for (int i = 0; i < num; i++) {
 			UIBossBattlePanel.m_specialHeroSid.Add( message.ReadShort());  ///< int：特色兵种
 		}
