@@ -239,9 +239,8 @@ public class GuideManage {
 	/// <returns></returns>
 	public static bool IsNumeric(string value)
 	{
-		// The pattern also matches an empty string, so "" counts as numeric and int.Parse on it
-		// would throw.
-		return Regex.IsMatch(value, @"^\d*$");
+		// An empty string is not numeric, so int.Parse after this check does not throw on it.
+		return Regex.IsMatch(value, @"^\d+$");
 	}
 
 	//是否有引导
@@ -534,8 +533,8 @@ public class GuideManage {
 	{
 		saveGuide();
 		isGuideRun = false;
-		isGuide();
 		endGuide();
+		isGuide();
 		//引导卡顿上报错误引导
 		string strings = "[重要日志][引导卡死]" + "[玩家账号：“" + SanguoPlayer.instance.id + "”]" + "[玩家昵称：“" + SanguoPlayer.instance.nickname + "”]" + "[问题ID：“"+ strGotoErrorGuide + "”]";
 		SaveDataeye(strings);
