@@ -55,6 +55,7 @@ public class GuideViewPanel :  MonoBehaviour
 	private static bool IsReset = false;
 
 	private int bufferSort;
+	private Dictionary<SetRenderSort,int> bufferSorts = new Dictionary<SetRenderSort,int>();
 
 	public static GuideViewPanel instance = null;
 	private void Awake()
@@ -234,11 +235,13 @@ public class GuideViewPanel :  MonoBehaviour
 				sortHead1.isRefresh = true;
 
 				SetRenderSort[] sortHead = m_childNode.GetComponentsInChildren<SetRenderSort>();
+				bufferSorts.Clear();
 				for(int i = 0;i < sortHead.Length;i++)
 				{
-					// Only the last child's OrderId survives here, and that one value is written
-					// back to every child when the step ends.
+					// Each child's OrderId is saved here and written back to that child when
+					// the step ends.
 					bufferSort = sortHead[i].OrderId;
+					bufferSorts[sortHead[i]] = sortHead[i].OrderId;
 					sortHead[i].OrderId = 6;
 					sortHead[i].isRefresh = true;
 				}
@@ -329,7 +332,8 @@ public class GuideViewPanel :  MonoBehaviour
 			SetRenderSort[] sortHead = m_childNode.GetComponentsInChildren<SetRenderSort>();
 			for(int i = 0;i < sortHead.Length;i++)
 			{
-				sortHead[i].OrderId = bufferSort;
+				int savedSort;
+				sortHead[i].OrderId = bufferSorts.TryGetValue(sortHead[i], out savedSort) ? savedSort : bufferSort;
 				sortHead[i].isRefresh = true;
 			}
 
