@@ -165,6 +165,9 @@ public class HaoyouPopup : SanguoPanel
 	
 	public void OnBattleClicked()
 	{
+		helperHero = null;
+		helperEquipList = null;
+		selectedPlayerID = -1;
 		SanguoNetStage netStage = new SanguoNetStage();
 		netStage.getZhandou(false, m_guankaSid, -1, m_duiwuIndex, returnZhuzhengHaoyou);
 	}
