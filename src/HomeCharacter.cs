@@ -389,7 +389,7 @@ public class HomeCharacter : MonoBehaviour {
 				if (hc == null) {
 					hc = internalCharGO.AddComponent<HatContainer>();
 				}
-				hc.changeHat(tempe.resources, true, go.transform.lossyScale.x);
+				hc.changeHat(tempe.resources, true, oldScale.x);
 			}
 		}
 		
