@@ -100,9 +100,10 @@ public class HttpDownLoad
         HttpWebRequest httpWebRequest = WebRequest.Create(url) as HttpWebRequest;
         httpWebRequest.Method = "HEAD";
         HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse;
+        long contentLength = httpWebResponse.ContentLength;
+        httpWebResponse.Close();
 
-
-        return httpWebResponse.ContentLength;
+        return contentLength;
     }
     public void Close()
     {
