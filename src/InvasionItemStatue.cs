@@ -9,10 +9,14 @@ public class InvasionItemStatue : MonoBehaviour
 {
 		private DateTime findtime;
 		/// <summary>
-		/// Escape window in seconds. It is static, so every entry shares whatever value the last
-		/// RefreshItemInfo call set from its own type. 5400 is 1h30m and 7200 is 2h.
+		/// Escape window in seconds that RefreshItemInfo sets from the entry's type and copies into
+		/// the entry's own escapeLimit. 5400 is 1h30m and 7200 is 2h.
 		/// </summary>
 		public static int EscapeLimit = 7200;
+		/// <summary>
+		/// Escape window in seconds for this entry only, taken from EscapeLimit on each refresh.
+		/// </summary>
+		private int escapeLimit = EscapeLimit;
 		public InvasionInfo m_invasionInfo;
 		private bool CanTimeCountDown = false;
 		private UILabel labelTitle;
@@ -59,6 +63,7 @@ public class InvasionItemStatue : MonoBehaviour
 				} else if (m_invasionInfo.m_type == 2) {
 						EscapeLimit = 7200;
 				}
+				escapeLimit = EscapeLimit;
 				if (m_invasionInfo != null) {
 						spriteKilled = SanguoPlayer.getObjByName (gameObject, "spriteKilled");
 						spriteRunAway = SanguoPlayer.getObjByName (gameObject, "spriteRunAway");
@@ -109,7 +114,7 @@ public class InvasionItemStatue : MonoBehaviour
 								// against local DateTime.Now.
 								findtime = SanguoPlayer.getConvertFromUnixTimestamp (m_invasionInfo.m_findTime * 1000L);
 								TimeSpan difT = System.DateTime.Now - findtime;
-								if (difT.TotalSeconds < EscapeLimit) {
+								if (difT.TotalSeconds < escapeLimit) {
 										spriteKilled.SetActive (false);
 										spriteRunAway.SetActive (false);
 										labelTime.gameObject.SetActive (true);
@@ -118,7 +123,7 @@ public class InvasionItemStatue : MonoBehaviour
 										// EscapeLimit of 7200 with 1830.6 s elapsed gives 5369 s,
 										// shown as 01:29:29. Hours stay below a day because the
 										// limit is under 24h.
-										TimeSpan sTime = new TimeSpan (0, 0, (int)(EscapeLimit - difT.TotalSeconds));
+										TimeSpan sTime = new TimeSpan (0, 0, (int)(escapeLimit - difT.TotalSeconds));
 										labelTime.text = sTime.Hours.ToString ("D2") + ":" + sTime.Minutes.ToString ("D2") + ":" + sTime.Seconds.ToString ("D2");
 										BG.spriteName = "ruqinghuakuai";
 
@@ -180,8 +185,8 @@ public class InvasionItemStatue : MonoBehaviour
 										// decremented, so the shown time does not drift.
 										findtime = SanguoPlayer.getConvertFromUnixTimestamp (m_invasionInfo.m_findTime * 1000L);
 										TimeSpan difT = System.DateTime.Now - findtime;
-										if (difT.TotalSeconds < EscapeLimit) {
-												TimeSpan sTime = new TimeSpan (0, 0, (int)(EscapeLimit - difT.TotalSeconds));
+										if (difT.TotalSeconds < escapeLimit) {
+												TimeSpan sTime = new TimeSpan (0, 0, (int)(escapeLimit - difT.TotalSeconds));
 												labelTime.text = sTime.Hours.ToString ("D2") + ":" + sTime.Minutes.ToString ("D2") + ":" + sTime.Seconds.ToString ("D2");
 										} else {
 												m_invasionInfo.isRunAway = true;
