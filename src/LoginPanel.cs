@@ -451,6 +451,7 @@ public class LoginPanel : MonoBehaviour {
         if (getData.error != null)
         {
             Debug.Log(getData.error);
+            LoginInterceptPanel.instance.hideLoginPanel1();
         }
         else
         {
