@@ -108,9 +108,8 @@ public class MailSystemPanel : SanguoPanel
 		else
 		{
 			SanguoNetMail sanguoNetMail = new SanguoNetMail();
-			// The same handler is passed for both callbacks, so failure also runs the removal
-			// path.
-			sanguoNetMail.getMailGet(mail.id, new Callback<NetMessageModel>(this.returnMailGet), new Callback<NetMessageModel>(this.returnMailGet));
+			// Failure has no handler, so the mail stays in the list when nothing was granted.
+			sanguoNetMail.getMailGet(mail.id, new Callback<NetMessageModel>(this.returnMailGet), null);
 			// The id is kept so the reply, which carries no id that is read, can find the mail.
 			this.bufferMailId = mail.id;
 		}
@@ -189,7 +188,7 @@ public class MailSystemPanel : SanguoPanel
 		if (flag)
 		{
 			SanguoNetMail sanguoNetMail = new SanguoNetMail();
-			sanguoNetMail.getMailAllGet(new Callback<NetMessageModel>(this.returnMailAllGet), new Callback<NetMessageModel>(this.returnMailAllGet));
+			sanguoNetMail.getMailAllGet(new Callback<NetMessageModel>(this.returnMailAllGet), null);
 		}
 		else
 		{
