@@ -262,6 +262,10 @@ public class MyCamera : MonoBehaviour
     public void makeCameraStandard(float cx)
     {
         LeanTween.cancel(gameObject);
+        if (currentFocusCharacter == null)
+        {
+            focusOn = false;
+        }
 
         centerX = cx;
         transform.position = Field.instance.getCameraStandardPosition() + new Vector3(cx, 0, 0);
@@ -526,6 +530,7 @@ public class MyCamera : MonoBehaviour
     /// </summary>
     public void forceUnfocusImmediate()
     {
+        LeanTween.cancel(gameObject);
         Time.timeScale = Field.instance.getBaseTimeScale();
         
         Vector3 stand = Field.instance.getCameraStandardPosition();
