@@ -185,7 +185,7 @@ public class NetConnect : IDisposable
             UnityEngine.Debug.Log("发送失败, connect is not active");
             return;
         }
-        if (len > MESSAGE_MAX_NUM)
+        if (MESSAGE_MAX_NUM > 0 && len > MESSAGE_MAX_NUM)
         {
             UnityEngine.Debug.Log("发送失败, 消息太长");
         }
