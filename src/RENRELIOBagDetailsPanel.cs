@@ -128,6 +128,7 @@ public class RENRELIOBagDetailsPanel : MonoBehaviour
 						Debug.LogError("不能是英雄... sid = "+item.sid);
 				} else if (item.type == 3) {
 						//装备
+						RENRELIOBagTypeLabel.gameObject.SetActive(true);
 						RENRELIOBagTishiLabel.gameObject.SetActive(true);
 						SanguoEquip tmpEquip = (SanguoEquip)item;
 					
