@@ -2053,7 +2053,7 @@ public class RENRELIOBagPanel : SanguoPanel
 
         SanguoHero bufferHero = SanguoPlayer.instance.getHero(HeroFunctionWidget.instance.getHeroID());
         long bufferEquipId = -1;
-        if (bufferHero != null)
+        if (bufferHero != null && m_renrelioBagType == RENRELIOBagOpenType.WQPBOT_EquipDress)
         {
             bufferEquipId = (long)bufferHero.equipList[m_renrelioBagTag];
         }
