@@ -1038,7 +1038,7 @@ public class RENRELIOHeroBagPanel : SanguoPanel
 	//主线指引相关
 	public GameObject getFragmentAndMaxQua()
 	{
-		if(m_listHero.Count > 1)
+		if(m_listHero.Count > 0)
 		{
 			bool b = SanguoPlayer.instance.getHeroOnFormatio(m_listHero[0].Key);
 			if(b)
@@ -1047,7 +1047,7 @@ public class RENRELIOHeroBagPanel : SanguoPanel
 			}
 			else
 			{
-				if(m_listHero.Count > 2)
+				if(m_listHero.Count > 1)
 				{
 					for(int i = 1; i < m_listHero.Count; i ++)
 					{
