@@ -48,8 +48,11 @@ public class RENRELIOTimeScript : MonoBehaviour
 		isFocus = false;
 	}
 	//锁屏调用这个
-	void OnApplicationPause(){
+	void OnApplicationPause(bool pauseStatus){
 		Debug.Log("OnApplicationPause  " + isPause + "  "+ isFocus);
+		if(!pauseStatus){
+			return;
+		}
 		// The first pause records the tick stamp; a repeated pause without focus in between leaves
 		// it untouched and arms the focus handler instead.
 		if(!isPause){
