@@ -159,13 +159,15 @@ public class RefreshPower : MonoBehaviour
             labelPower.text = ForceRegister.getForceForHeroByID(m_id, isForceCalculate).ToString();
         }
 
-        // Runs in every branch, so the team-number label and title sprite end up hidden even after
-        // being shown above.
-        labelTeam.gameObject.SetActive(false);
-
-        if (SpritePowerTitle != null)
+        // Outside the formation view, the team-number label and title sprite are hidden.
+        if (m_type != PowerType.FORMATION)
         {
-            SpritePowerTitle.gameObject.SetActive(false);
+            labelTeam.gameObject.SetActive(false);
+
+            if (SpritePowerTitle != null)
+            {
+                SpritePowerTitle.gameObject.SetActive(false);
+            }
         }
     }
 
