@@ -83,6 +83,7 @@ public class SanguoHomeChamber : MonoBehaviour {
 		} else {
 			LeanTween.cancel(SanguoHome.instance.thisCamera.gameObject);
 			SanguoHome.instance.thisCamera.gameObject.transform.position = cameraPos.position;
+			SanguoHome.instance.thisCamera.gameObject.transform.rotation = cameraPos.rotation;
 			// The direct path calls the finish handler at once so the same follow-up runs in both
 			// modes.
 			cameramoveFinished();
