@@ -107,10 +107,12 @@ public class SanguoPanel : MonoBehaviour {
 			// An interrupted exit is finished first so the state is clean before the entry is
 			// counted.
 			onExitFinished();
+			gameObject.SetActive(true);
 			increaseBegin();
 		} else if (state == PanelState.PS_ExitingDirect) {
 			LeanTween.cancel(gameObject);
 			onExitFinished();
+			gameObject.SetActive(true);
 			increaseBegin();
 		} else {
 			increaseBegin();
