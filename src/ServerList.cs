@@ -108,9 +108,10 @@ public class ServerList : MonoBehaviour  {
 		int serIndex = int.Parse(LoginPanel.defaultServerIndex);
 		for (int i = 0; i < LoginPanel.serverList.Count; ++i)
         {
-			sst = LoginPanel.serverList[i];
-			if (sst.serverId == serIndex)
+			SanguoServerTemplate cur = LoginPanel.serverList[i];
+			if (cur.serverId == serIndex)
 			{
+				sst = cur;
 				quLabel.text = "[94E134]" + sst.regionIndex + "S[-]";
 				quNameLabel.text = "[94E134]" + sst.serverName  + "[-]";
                 break;
