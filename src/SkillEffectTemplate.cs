@@ -333,11 +333,10 @@ public class SkillEffectTemplate : BaseTemplate
                     string[] split = bombprefab.Split(',');
                     GameObject bomb = Resources.Load("FX/" + split[0]) as GameObject;
                     int bombDuration = int.Parse(split[1]);
-                    // Targets are selected again for each listed target, and the bomb always lands
-                    // on the first one, so several targets stack bombs on the same character.
-                    ArrayList selectedBombTargets = selectTarget(attacker);
+                    // Each listed target gets its own bomb.
+                    ArrayList selectedBombTargets = bombTargets;
                     if (selectedBombTargets.Count > 0) {
-                        GameObject b = Field.instance.createBomb(bomb, selectedBombTargets[0] as Character, attacker, skillLevel, sid, bt, bombDuration, factor);
+                        GameObject b = Field.instance.createBomb(bomb, bombTargets[i] as Character, attacker, skillLevel, sid, bt, bombDuration, factor);
                         attacker.scalePSByVolumeFactor(b);
                         attacker.playingBombFXList.Add(b);
                     } else {
@@ -450,9 +449,9 @@ public class SkillEffectTemplate : BaseTemplate
                         GameObject bomb = Resources.Load("FX/" + split[0]) as GameObject;
                         int bombDuration = int.Parse(split[1]);
 
-                        ArrayList selectedBombTargets = selectTarget(attacker);
+                        ArrayList selectedBombTargets = noproj_nofollow_bombs;
                         if (selectedBombTargets.Count > 0) {
-                            GameObject b = Field.instance.createBomb(bomb, selectedBombTargets[0] as Character, attacker, skillLevel, sid, bt, bombDuration, factor);
+                            GameObject b = Field.instance.createBomb(bomb, noproj_nofollow_bombs[i] as Character, attacker, skillLevel, sid, bt, bombDuration, factor);
                             attacker.playingBombFXList.Add(b);
                             attacker.scalePSByVolumeFactor(b);
                         }
