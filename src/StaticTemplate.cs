@@ -398,7 +398,7 @@ public class EStrengthenConditionTemplate : TaskConditionTemplate,TaskCondittion
 	}
 	
 	public int getConditionValue() {
-		return 1;
+		return count;
 	}
 	
 	public static EStrengthenConditionTemplate getTemplate(int sid)
