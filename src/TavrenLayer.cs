@@ -774,15 +774,15 @@ public class TavrenLayer : SanguoPanel
 
         if (m_recruitType == RecruitListType.RT_Gold)
         {
-            CurIsFree = SanguoPlayer.instance.freeBuyPTCount > 0 && this.freeBuyPTTime <= 0 ? true : false;
+            CurIsFree = SanguoPlayer.instance.freeMaxPTCount - SanguoPlayer.instance.freeBuyPTCount > 0 && this.freeBuyPTTime <= 0 ? true : false;
         }
         else if (m_recruitType == RecruitListType.RT_Diamond)
         {
-            CurIsFree = SanguoPlayer.instance.freeBuyGJCount > 0 && this.freeBuyGJTime <= 0 ? true : false;
+            CurIsFree = SanguoPlayer.instance.freeMaxGJCount - SanguoPlayer.instance.freeBuyGJCount > 0 && this.freeBuyGJTime <= 0 ? true : false;
         }
         else if (m_recruitType == RecruitListType.RT_Chaoji)
         {
-            CurIsFree = SanguoPlayer.instance.freeBuyCJCount > 0 && this.freeBuyCJTime <= 0 ? true : false;
+            CurIsFree = SanguoPlayer.instance.freeMaxCJCount - SanguoPlayer.instance.freeBuyCJCount > 0 && this.freeBuyCJTime <= 0 ? true : false;
         }
 
         // A friendship recruit reply has no free-count or countdown fields. Reading them for
