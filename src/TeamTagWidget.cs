@@ -80,6 +80,7 @@ public class TeamTagWidget : MonoBehaviour
             arenaLabel.text = SanguoPlayer.getFormationName(SanguoPlayer.instance.formatioList.Count-1);
             arenaHiLabel.text = SanguoPlayer.getFormationName(SanguoPlayer.instance.formatioList.Count - 1);
 
+            arenaButton.gameObject.SetActive(true);
             arenaButton.enabled = true;
             arenaLockSprite.gameObject.SetActive(false);
             arenaLabel.gameObject.SetActive(true);
