@@ -154,9 +154,9 @@ public class TitlesCartoonPanel : MonoBehaviour
 	private void hideDelayedCall()
 	{
 		if (hideText != null) {
-			// Uses all-zero RGB as well as zero alpha, so this picture's tint is lost if it is
+			// Keeps the RGB and sets zero alpha, so this picture's tint survives if it is
 			// shown again later.
-			hideText.color = new Color(0, 0, 0, 0);
+			hideText.color = new Color(hideText.color.r, hideText.color.g, hideText.color.b, 0f);
 		}
 
 		isAnim = false;
