@@ -53,8 +53,8 @@ public class UIxiala : MonoBehaviour {
     
     
     /// <summary>
-    /// Calling with no argument uses type 1, and the delayed calls pass no argument either, so
-    /// after the first item every later item uses type 1 regardless of the type passed in.
+    /// Calling with no argument uses type 1; each delayed call passes on the type of the item
+    /// it follows, so later items keep the type passed in.
     /// </summary>
     public void showAni(int _type=1)
     {
@@ -114,7 +114,7 @@ public class UIxiala : MonoBehaviour {
                 LeanTween.value(labelTitle.gameObject, labelShow, 1, 0, 0.2f ).setDelay(1.7f);
                 
                 
-                LeanTween.delayedCall(this.gameObject, 1.7f+0.2f, () => showAni());
+                LeanTween.delayedCall(this.gameObject, 1.7f+0.2f, () => showAni(2));
                 
                
             
