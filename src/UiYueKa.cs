@@ -156,12 +156,14 @@ public class UiYueKa : MonoBehaviour {
                 GameObject itemBoxOne = Instantiate(Resources.Load(ITEMBOX_PATH)) as GameObject;
                 itemBoxOne.transform.parent = this.gameObject.transform;
                 itemBoxOne.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
-                // The second box gets the same scale and position as the first.
-                itemBoxOne.transform.localPosition = new Vector3(-210, -71, 0);
+                // The second box gets the same scale as the first, shifted by the offset between the two gift labels.
+                itemBoxOne.transform.localPosition = itemBox.transform.localPosition
+                    + this.gameObject.transform.InverseTransformPoint(LabelLeftRight.transform.position)
+                    - this.gameObject.transform.InverseTransformPoint(LabelLeftGift.transform.position);
                 Gift02 = itemBoxOne.GetComponent<ItemBox>();
                 Gift02.setItem(sanguoitems[1], -1);
                 LabelLeftRight.text = LocalizationLoader.getNS(int.Parse(SanguoPlayer.getSidOnBaseEquipTemplate(sanguoitems[1].sid).name));
-                itemBox.SetActive(true);
+                itemBoxOne.SetActive(true);
                 LabelLeftRight.gameObject.SetActive(true);
             }
             else
