@@ -125,6 +125,10 @@ public class ItemJobTests : ServerTest
 		Tap("RENRELIOBagDetailsPanel/squad_button1");
 		Until(() => Label("HeroFunctionWidget/weaponButton/weaponObject/nameLabel") == "[3FA9F5]Iron Sword[-]");
 		Assert.Equal(402, role.Heroes[0].Equip[0].Sid);
+
+		// The bag opened from the city after a hero's page builds its hats page too.
+		Tap("SanguoHome/main_bag");
+		Tap("RENRELIOBagPanel/CapPag");
 		Assert.True(Exceptions().Length == 0, string.Join("\n", Exceptions()));
 	}
 
@@ -211,5 +215,24 @@ public class ItemJobTests : ServerTest
 		Tap("RENRELIOBagDetailsPanel/squad_button1");
 		Assert.Equal("Equipment set with gems cannot be sold. Take its gems out first.", PopupLayer.instance.contentLabel.text);
 		Assert.True(Exceptions().Length == 0, string.Join("\n", Exceptions()));
+	}
+
+	[Fact]
+	public void GemMergeLeftWhileItsEffectPlaysMergesAgainOnReturn()
+	{
+		PlayerState role = InCity("Ma Chao");
+		Tap("SanguoHome/QianghuaAndFumoPanel/checkNPC_FumoButton");
+		Tap("FumoWidget/compoundButton");
+		TapCell("FumoWidget/CompoundWidget/rootNode", 420);
+		Tap("FumoWidget/CompoundWidget/comp1Button");
+		Until(() => SanguoPlayer.instance.getItemSidInNumber(421) == 1);
+
+		// The inlay tab and back before the merge's effect ends: the next merge runs.
+		Tap("FumoWidget/inlayButton");
+		Tap("FumoWidget/compoundButton");
+		TapCell("FumoWidget/CompoundWidget/rootNode", 420);
+		Tap("FumoWidget/CompoundWidget/comp1Button");
+		Until(() => SanguoPlayer.instance.getItemSidInNumber(421) == 2);
+		Assert.Equal(0, Count(role, 420));
 	}
 }

@@ -260,6 +260,33 @@ public class TrialJobTests : EngineTest, IDisposable
 		NoExceptions();
 	}
 
+	[Fact]
+	public void ArenaRefreshAfterTheRoleLostFirstPlaceShowsTheRivalAbove()
+	{
+		PlayerState role = InCity("Pang De");
+		foreach (string name in new[] { "Yu Jin", "Yue Jin" })
+		{
+			PlayerState rival = PlayerState.Create(name, server.Data, null);
+			server.Accounts["rival-" + rival.Id] = new Account { User = "rival-" + rival.Id, Role = rival };
+		}
+		server.Ops.arenaRanks.Insert(0, role);
+		Tap("SanguoHome/arenaButton");
+		Until(() => Label("ArenaPanel/myRankLabel") == "1");
+		// The third of the rivals below is chosen.
+		string third = server.Ops.arenaRanks[3].Nickname;
+		UICamera.Tap(Rival(third).gameObject);
+		Host.Frames(2);
+		Assert.Equal(third, Label("ArenaPanel/duiwuNameLabel2"));
+
+		// The second takes the first place meanwhile; the refresh shows the one rival now above.
+		PlayerState first = server.Ops.arenaRanks[1];
+		server.Ops.arenaRanks[1] = role;
+		server.Ops.arenaRanks[0] = first;
+		Tap("ArenaPanel/updateButton");
+		Until(() => Label("ArenaPanel/myRankLabel") == "2");
+		Assert.Equal(first.Nickname, Label("ArenaPanel/duiwuNameLabel2"));
+	}
+
 	static EnemyHero Rival(string name)
 	{
 		return UnityEngine.Object.FindObjectsOfType(typeof(EnemyHero)).Cast<EnemyHero>().First(e => e.nameLabel.text == name);
