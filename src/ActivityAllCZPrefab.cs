@@ -134,9 +134,9 @@ public class ActivityAllCZPrefab : MonoBehaviour {
 	private void HandleNetMsg(NetMessageModel message)
 	{
 		Debug.Log("奖励返回");
-		// The status byte is read but not checked; the reward popup and the claimed flag follow
-		// whatever it is.
-		byte errno = message.ReadByte();
+		// The leading byte echoes the request's sub-operation. A refused claim comes as an error
+		// code, which SanguoNetGameActivity.read handles without calling this.
+		message.ReadByte();
 		
 		
 		
