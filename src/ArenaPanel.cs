@@ -176,13 +176,13 @@ public class ArenaPanel : SanguoPanel
 		{
 			// Starting offset that centres the row of enemy cards on enemyHeroNode. With 3 enemies
 			// and width 146: start at -146, so cards sit at -146, 0 and 146.
-			float num = -0.5f * (float)(arenaEnemy.Length - 1) * enemyHeroSize.x;
+			float startX = -0.5f * (float)(arenaEnemy.Length - 1) * enemyHeroSize.x;
 			for (int j = 0; j < arenaEnemy.Length; j++)
 			{
 				GameObject gameObject = Object.Instantiate(enemyHero) as GameObject;
 				gameObject.transform.parent = enemyHeroNode.transform;
 				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObject.transform.localPosition = new Vector3(num + (float)j * enemyHeroSize.x, 0f, 0f);
+				gameObject.transform.localPosition = new Vector3(startX + (float)j * enemyHeroSize.x, 0f, 0f);
 				EnemyHero component = gameObject.GetComponent<EnemyHero>();
 				component.initWidget(arenaEnemy[j], j, OnEnemyClicked);
 				enemyHeroArray.Add(gameObject);
@@ -259,14 +259,14 @@ public class ArenaPanel : SanguoPanel
 		}
 		for (int j = 0; j < sanguoArenaEnemy.heroSid.Length; j++)
 		{
-			long num = sanguoArenaEnemy.heroSid[j];
-			if (num > 0)
+			long sid = sanguoArenaEnemy.heroSid[j];
+			if (sid > 0)
 			{
 				SanguoHero sanguoHero = new SanguoHero();
 				sanguoHero.id = -1L;
 				sanguoHero.sid = sanguoArenaEnemy.heroSid[j];
-				float num2 = 0.65f;
-				float num3 = 0.5f;
+				float bigScale = 0.65f;
+				float smallScale = 0.5f;
 				HomeCharacter component = my3dModel[j].GetComponent<HomeCharacter>();
 				component.setCharacterBySID(sanguoArenaEnemy.heroSid[j], -1, sanguoArenaEnemy.capSid[j]);
 				component.getCharGO().transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -274,7 +274,7 @@ public class ArenaPanel : SanguoPanel
 				component.getCharGO().transform.localRotation = Quaternion.Euler(0f, 145f, 0f);
 				my3dModelBg[j].SetActive(true);
 				// j / 3 is integer division, so slots 0 to 2 get scale 0.65 and slot 3 gets 0.5.
-				my3dModelBg[j].transform.localScale = new Vector3(num2 - (num2 - num3) * (j / 3), num2 - (num2 - num3) * (j / 3), 1f);
+				my3dModelBg[j].transform.localScale = new Vector3(bigScale - (bigScale - smallScale) * (j / 3), bigScale - (bigScale - smallScale) * (j / 3), 1f);
 			}
 		}
 		UIDialogManager.getInstance().setRefreshPowerID(base.gameObject, SanguoPlayer.instance.formMaxCount);
@@ -311,15 +311,15 @@ public class ArenaPanel : SanguoPanel
 				SanguoHero sanguoHero = new SanguoHero();
 				sanguoHero.id = -1L;
 				sanguoHero.sid = sanguoArenaEnemy.heroSid[j];
-				float num = 0.65f;
-				float num2 = 0.5f;
+				float bigScale = 0.65f;
+				float smallScale = 0.5f;
 				HomeCharacter component2 = enemy3dModel[j].GetComponent<HomeCharacter>();
 				component2.setCharacterBySID(sanguoArenaEnemy.heroSid[j], -1, sanguoArenaEnemy.capSid[j]);
 				component2.getCharGO().transform.localPosition = new Vector3(0f, 0f, 0f);
 				component2.getCharGO().transform.localScale = new Vector3(55f, 55f, 55f);
 				component2.getCharGO().transform.localRotation = Quaternion.Euler(0f, -145f, 0f);
 				enemy3dModelBg[j].SetActive(true);
-				enemy3dModelBg[j].transform.localScale = new Vector3(num - (num - num2) * (j / 3), num - (num - num2) * (j / 3), 1f);
+				enemy3dModelBg[j].transform.localScale = new Vector3(bigScale - (bigScale - smallScale) * (j / 3), bigScale - (bigScale - smallScale) * (j / 3), 1f);
 			}
 			else
 			{
@@ -563,56 +563,56 @@ public class ArenaPanel : SanguoPanel
 		// The leading byte is read and ignored. The reads below must follow the server's field
 		// order exactly.
 		message.ReadByte();
-		int num = message.ReadInt();
+		message.ReadInt();
 		goumaiCount = message.ReadInt();
 		dareNumber = message.ReadInt();
 		dareCDTime = message.ReadInt();
 		self = message.readArenaEnemy();
-		int num2 = message.ReadByte();
-		Debug.Log(num2);
+		int reportCount = message.ReadByte();
+		Debug.Log(reportCount);
 		// With zero reports the array is not replaced, so arenaReport keeps its previous value, or
 		// null on the first load.
-		if (num2 > 0)
+		if (reportCount > 0)
 		{
-			arenaReport = new SanguoArenaReport[num2];
-			for (int i = 0; i < num2; i++)
+			arenaReport = new SanguoArenaReport[reportCount];
+			for (int i = 0; i < reportCount; i++)
 			{
 				arenaReport[i] = message.readArenaReport();
 			}
 		}
-		int num3 = message.ReadByte();
-		arenaEnemy = new SanguoArenaEnemy[num3];
-		for (int j = 0; j < num3; j++)
+		int enemyCount = message.ReadByte();
+		arenaEnemy = new SanguoArenaEnemy[enemyCount];
+		for (int j = 0; j < enemyCount; j++)
 		{
 			arenaEnemy[j] = message.readArenaEnemy();
 		}
 		// Selection sort by rank, lowest rank first. For ranks 30, 12, 25 the order becomes 12,
 		// 25, 30. Equal ranks keep the first one found.
-		for (int k = 0; k < num3 - 1; k++)
+		for (int k = 0; k < enemyCount - 1; k++)
 		{
-			int num4 = k + 1;
-			int num5 = k;
-			for (; num4 < num3; num4++)
+			int next = k + 1;
+			int lowest = k;
+			for (; next < enemyCount; next++)
 			{
-				if (arenaEnemy[num5].rank > arenaEnemy[num4].rank)
+				if (arenaEnemy[lowest].rank > arenaEnemy[next].rank)
 				{
-					num5 = num4;
+					lowest = next;
 				}
 			}
-			if (num5 != k)
+			if (lowest != k)
 			{
 				SanguoArenaEnemy sanguoArenaEnemy = arenaEnemy[k];
-				arenaEnemy[k] = arenaEnemy[num5];
-				arenaEnemy[num5] = sanguoArenaEnemy;
+				arenaEnemy[k] = arenaEnemy[lowest];
+				arenaEnemy[lowest] = sanguoArenaEnemy;
 			}
 		}
 		// With no enemies the selection becomes -1, so updateEnemyTeam skips drawing and
 		// OnDareClicked shows a prompt instead.
-		if (num3 <= 0)
+		if (enemyCount <= 0)
 		{
 			enemyTeamIndex = -1;
 		}
-		else if (enemyTeamIndex >= num3)
+		else if (enemyTeamIndex >= enemyCount)
 		{
 			enemyTeamIndex = 0;
 		}
@@ -630,28 +630,28 @@ public class ArenaPanel : SanguoPanel
 	public void returnCombat(NetMessageModel message)
 	{
 		message.ReadByte();
-		ArrayList arrayList = new ArrayList();
-		ArrayList arrayList2 = new ArrayList();
+		ArrayList myHeroes = new ArrayList();
+		ArrayList myHeroBuffs = new ArrayList();
 		// Hero counts are single bytes, so each side holds at most 255 heroes.
-		int num = message.ReadByte();
-		for (int i = 0; i < num; i++)
+		int count = message.ReadByte();
+		for (int i = 0; i < count; i++)
 		{
 			ArrayList herho_Skill_Label_BuffList;
-			SanguoHero item = message.ReadHero(false, out herho_Skill_Label_BuffList);
-			arrayList.Add(item);
-			arrayList2.Add(herho_Skill_Label_BuffList);
+			SanguoHero hero = message.ReadHero(false, out herho_Skill_Label_BuffList);
+			myHeroes.Add(hero);
+			myHeroBuffs.Add(herho_Skill_Label_BuffList);
 		}
-		List<SanguoHero> list = new List<SanguoHero>();
-		num = message.ReadByte();
-		for (int j = 0; j < num; j++)
+		List<SanguoHero> enemyHeroes = new List<SanguoHero>();
+		count = message.ReadByte();
+		for (int j = 0; j < count; j++)
 		{
 			ArrayList herho_Skill_Label_BuffList2;
-			SanguoHero item2 = message.ReadHero(false, out herho_Skill_Label_BuffList2);
-			list.Add(item2);
+			SanguoHero enemyHero = message.ReadHero(false, out herho_Skill_Label_BuffList2);
+			enemyHeroes.Add(enemyHero);
 		}
 		// The battle is handed over through static fields, because the scene load below tears down
 		// this panel.
-		Field.battleInfo = BattleInfo.createJINGJICHANG(arrayList, arrayList2, list);
+		Field.battleInfo = BattleInfo.createJINGJICHANG(myHeroes, myHeroBuffs, enemyHeroes);
 		LoadSceneData.loadSceneName = "sanguofx";
 		LoadScene.setNoteTypeAndStageID(NoteType.Type_jinji);
 		Application.LoadLevel("LoadScene");

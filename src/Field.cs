@@ -217,13 +217,13 @@ public class Field:MonoBehaviour
     {
         // Picks the living character nearest to x on the x axis, strictly within range. Returns
         // null when none qualify, including for an empty list.
-        float num = 999999f;
+        float nearest = 999999f;
         int index = -1;
         for (int i = 0; i < chars.Count; i++) {
             if (!chars[i].isDead) {
-                float num3 = Mathf.Abs((chars[i].transform.localPosition.x - x));
-                if (num3 < range && num3 < num) {
-                    num = num3;
+                float distance = Mathf.Abs((chars[i].transform.localPosition.x - x));
+                if (distance < range && distance < nearest) {
+                    nearest = distance;
                     index = i;
                 }
             }
@@ -1255,13 +1255,13 @@ public class Field:MonoBehaviour
         BattleCardManager.instance.init();
 
         //战斗开场的剧情
-        int num3 = this.hasCutSceneForState(11);//剧情表中有无state11
+        int cutScene = this.hasCutSceneForState(11);//剧情表中有无state11
         // With an opening cutscene (trigger 11), positioning and the first wave wait for the
         // cutscene's end. Otherwise the right side is placed now and the entry UI calls
         // prepareForBattle.
-        if (num3 >= 0)//有开场剧情则播放
+        if (cutScene >= 0)//有开场剧情则播放
         {
-            CutSceneManager.playCutScene(num3, true);
+            CutSceneManager.playCutScene(cutScene, true);
         }
         else//没有开场剧情
         {
@@ -2125,44 +2125,44 @@ public class Field:MonoBehaviour
     /// </summary>
     public List<KeyValuePair<Character, KeyValuePair<int, Vector3>>> getDefaultPositionsForCharList(Character.Side side)
     {
-        List<KeyValuePair<Character, KeyValuePair<int, Vector3>>> ga0 = new List<KeyValuePair<Character, KeyValuePair<int, Vector3>>>();
+        List<KeyValuePair<Character, KeyValuePair<int, Vector3>>> positions = new List<KeyValuePair<Character, KeyValuePair<int, Vector3>>>();
         List<Character> mes;
-        float num = 1f;
+        float direction = 1f;
         if (side == Character.Side.SIDE_LEFT)
         {
-            num = -1f;
+            direction = -1f;
             mes = new List<Character>(this.mes);
             mes.Sort(new BattleCharacterAttackRangeComparator<Character>());
         }
         else
         {
-            num = 1f;
+            direction = 1f;
             mes = new List<Character>(this.enemies);
             mes.Sort(new BattleCharacterAttackRangeComparator<Character>());
         }
-        Character key = null;
-        Character character2 = null;
-        float num2 = -9999f;
-        float num3 = -9999f;
+        Character lastInRow0 = null;
+        Character lastInRow1 = null;
+        float row0X = -9999f;
+        float row1X = -9999f;
         for (int i = 0; i < mes.Count; i++)
         {
             KeyValuePair<int, Vector3> kvp = new KeyValuePair<int, Vector3>(-1, Vector3.zero);
-            Character character3 = mes[i];
-            Vector3 ge = new Vector3(num * character3.getNormalAttackRangeInMeter(), 0f, 0f);
-            Vector3 v = new Vector3(num * character3.getNormalAttackRangeInMeter(), 0f, 2f);
-            if (key == null)
+            Character current = mes[i];
+            Vector3 pos0 = new Vector3(direction * current.getNormalAttackRangeInMeter(), 0f, 0f);
+            Vector3 pos1 = new Vector3(direction * current.getNormalAttackRangeInMeter(), 0f, 2f);
+            if (lastInRow0 == null)
             {
-                kvp = new KeyValuePair<int, Vector3>(0, ge);
-                key = character3;
-                num2 = ge.x;
+                kvp = new KeyValuePair<int, Vector3>(0, pos0);
+                lastInRow0 = current;
+                row0X = pos0.x;
             }
             else
             {
-                if (character2 == null)
+                if (lastInRow1 == null)
                 {
-                    kvp = new KeyValuePair<int, Vector3>(1, v);
-                    character2 = character3;
-                    num3 = v.x;
+                    kvp = new KeyValuePair<int, Vector3>(1, pos1);
+                    lastInRow1 = current;
+                    row1X = pos1.x;
                 }
                 else
                 {
@@ -2170,47 +2170,47 @@ public class Field:MonoBehaviour
                     {
                         // > 代表取更靠前的位置
                         // < 代表取更靠后的位置
-                        float num5 = num2 - ((Character.baseVolume * key.volumeFactor) / 2f);
-                        int num6 = 0; // 更后面
-                        if (num5 < (num3 - ((Character.baseVolume * character2.volumeFactor) / 2f)))
+                        float edge = row0X - ((Character.baseVolume * lastInRow0.volumeFactor) / 2f);
+                        int row = 0; // 更后面
+                        if (edge < (row1X - ((Character.baseVolume * lastInRow1.volumeFactor) / 2f)))
                         {
-                            num5 = num3 - ((Character.baseVolume * character2.volumeFactor) / 2f);
-                            num6 = 1; // 更前面
+                            edge = row1X - ((Character.baseVolume * lastInRow1.volumeFactor) / 2f);
+                            row = 1; // 更前面
                         }
                         // Example for the left side: suppose the back edge is at -3, baseVolume
                         // times volumeFactor is 1 and the range x is -5. Then -5 + 0.5 < -3, so
                         // the character keeps its range position. With a range x of -3, it would
                         // instead be placed at -3 - 0.5 = -3.5.
-                        if ((ge.x + ((Character.baseVolume * character3.volumeFactor) / 2f)) < num5)
+                        if ((pos0.x + ((Character.baseVolume * current.volumeFactor) / 2f)) < edge)
                         {
-                            if (num6 == 0)
+                            if (row == 0)
                             {
-                                kvp = new KeyValuePair<int, Vector3>(0, ge);
-                                key = character3;
-                                num2 = ge.x;
+                                kvp = new KeyValuePair<int, Vector3>(0, pos0);
+                                lastInRow0 = current;
+                                row0X = pos0.x;
                             }
                             else
                             {
-                                kvp = new KeyValuePair<int, Vector3>(1, v);
-                                character2 = character3;
-                                num3 = v.x;
+                                kvp = new KeyValuePair<int, Vector3>(1, pos1);
+                                lastInRow1 = current;
+                                row1X = pos1.x;
                             }
                         }
                         else
                         {
                             // 把人往后靠自身体积一半的距离
-                            float num7 = num5 - ((Character.baseVolume * character3.volumeFactor) / 2f);
-                            if (num6 == 0)
+                            float pushedX = edge - ((Character.baseVolume * current.volumeFactor) / 2f);
+                            if (row == 0)
                             {
-                                kvp = new KeyValuePair<int, Vector3>(0, new Vector3(num7, ge.y, ge.z));
-                                key = character3;
-                                num2 = num7;
+                                kvp = new KeyValuePair<int, Vector3>(0, new Vector3(pushedX, pos0.y, pos0.z));
+                                lastInRow0 = current;
+                                row0X = pushedX;
                             }
                             else
                             {
-                                kvp = new KeyValuePair<int, Vector3>(1, new Vector3(num7, v.y, v.z));
-                                character2 = character3;
-                                num3 = num7;
+                                kvp = new KeyValuePair<int, Vector3>(1, new Vector3(pushedX, pos1.y, pos1.z));
+                                lastInRow1 = current;
+                                row1X = pushedX;
                             }
                         }
                     }
@@ -2218,42 +2218,42 @@ public class Field:MonoBehaviour
                     {
                         // Mirror of the left-side rule. Right-side rows grow toward +x, so the row
                         // whose front edge is smaller is the one to fill.
-                        float num5 = num2 + ((Character.baseVolume * key.volumeFactor) / 2f);
-                        int num6 = 0;
-                        if (num5 > (num3 + ((Character.baseVolume * character2.volumeFactor) / 2f)))
+                        float edge = row0X + ((Character.baseVolume * lastInRow0.volumeFactor) / 2f);
+                        int row = 0;
+                        if (edge > (row1X + ((Character.baseVolume * lastInRow1.volumeFactor) / 2f)))
                         {
-                            num5 = num3 + ((Character.baseVolume * character2.volumeFactor) / 2f);
-                            num6 = 1;
+                            edge = row1X + ((Character.baseVolume * lastInRow1.volumeFactor) / 2f);
+                            row = 1;
                         }
-                        if ((ge.x - ((Character.baseVolume * character3.volumeFactor) / 2f)) > num5)
+                        if ((pos0.x - ((Character.baseVolume * current.volumeFactor) / 2f)) > edge)
                         {
-                            if (num6 == 0)
+                            if (row == 0)
                             {
-                                kvp = new KeyValuePair<int, Vector3>(0, ge);
-                                key = character3;
-                                num2 = ge.x;
+                                kvp = new KeyValuePair<int, Vector3>(0, pos0);
+                                lastInRow0 = current;
+                                row0X = pos0.x;
                             }
                             else
                             {
-                                kvp = new KeyValuePair<int, Vector3>(1, v);
-                                character2 = character3;
-                                num3 = v.x;
+                                kvp = new KeyValuePair<int, Vector3>(1, pos1);
+                                lastInRow1 = current;
+                                row1X = pos1.x;
                             }
                         }
                         else
                         {
-                            float num7 = num5 + ((Character.baseVolume * character3.volumeFactor) / 2f);
-                            if (num6 == 0)
+                            float pushedX = edge + ((Character.baseVolume * current.volumeFactor) / 2f);
+                            if (row == 0)
                             {
-                                kvp = new KeyValuePair<int, Vector3>(0, new Vector3(num7, ge.y, ge.z));
-                                key = character3;
-                                num2 = num7;
+                                kvp = new KeyValuePair<int, Vector3>(0, new Vector3(pushedX, pos0.y, pos0.z));
+                                lastInRow0 = current;
+                                row0X = pushedX;
                             }
                             else
                             {
-                                kvp = new KeyValuePair<int, Vector3>(1, new Vector3(num7, v.y, v.z));
-                                character2 = character3;
-                                num3 = num7;
+                                kvp = new KeyValuePair<int, Vector3>(1, new Vector3(pushedX, pos1.y, pos1.z));
+                                lastInRow1 = current;
+                                row1X = pushedX;
                             }
                         }
                     }
@@ -2261,15 +2261,15 @@ public class Field:MonoBehaviour
             }
 
             // 世界BOSS关卡中右侧角色永远在一个位置
-            if (battleInfo.battleType == BattleInfo.BattleType.BT_世界BOSS && character3.side == Character.Side.SIDE_RIGHT)
+            if (battleInfo.battleType == BattleInfo.BattleType.BT_世界BOSS && current.side == Character.Side.SIDE_RIGHT)
             {
                 kvp = new KeyValuePair<int, Vector3>(0, new Vector3(2f, 0f, 0f));
             }
 
-            KeyValuePair<Character, KeyValuePair<int, Vector3>> item = new KeyValuePair<Character, KeyValuePair<int, Vector3>>(character3, kvp);
-            ga0.Add(item);
+            KeyValuePair<Character, KeyValuePair<int, Vector3>> item = new KeyValuePair<Character, KeyValuePair<int, Vector3>>(current, kvp);
+            positions.Add(item);
         }
-        return ga0;
+        return positions;
     }
 
     private void initUI()

@@ -141,26 +141,26 @@ public class MailSystemPanel : SanguoPanel
 
 	public void returnMailAllGet(NetMessageModel message)
 	{
-		ArrayList arrayList = new ArrayList();
+		ArrayList claimedMails = new ArrayList();
 		message.ReadByte();
 		// The count fits in one byte, so one reply lists at most 255 mail ids.
-		int num = (int)message.ReadByte();
-		for (int i = 0; i < num; i++)
+		int count = message.ReadByte();
+		for (int i = 0; i < count; i++)
 		{
-			long num2 = message.ReadLong();
+			long mailId = message.ReadLong();
 			for (int j = 0; j < SanguoPlayer.instance.mailArray.Count; j++)
 			{
 				SanguoMail sanguoMail = (SanguoMail)SanguoPlayer.instance.mailArray[j];
 				// Ids not found locally are skipped without error.
-				if (sanguoMail.id == num2)
+				if (sanguoMail.id == mailId)
 				{
-					arrayList.Add(sanguoMail);
+					claimedMails.Add(sanguoMail);
 					SanguoPlayer.instance.mailArray.RemoveAt(j);
 					break;
 				}
 			}
 		}
-		MailAllLQPanel.instance.initWidget(arrayList, MailAllLQPanel.DataSourceType.DST_Mail);
+		MailAllLQPanel.instance.initWidget(claimedMails, MailAllLQPanel.DataSourceType.DST_Mail);
 		this.updateUI();
 		FunctionHintComn.getInstance.updateUI();
 	}
