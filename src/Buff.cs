@@ -183,9 +183,9 @@ public class Buff : MonoBehaviour
                    || bt.propertytype == 32 || bt.propertytype == 33 || bt.propertytype == 34
                    || bt.propertytype == 35 || bt.propertytype == 36)
             {
-                // These property types also take the sum in ten-thousandths, e.g. 500 with factor
-                // 2 gives 0.1, which the int cast truncates to 0.
-                valueChangedFor3001 = (int)(((bt.value + bt.coefvalue * level + bt.coefcoefvalue * level * level) / 10000.0f) * factor);
+                // These property types are kept in ten-thousandths like the sum, so it is added
+                // as it is: 500 with factor 2 adds 1000.
+                valueChangedFor3001 = (int)((bt.value + bt.coefvalue * level + bt.coefcoefvalue * level * level) * factor);
                 
                 CharacterDataModel.PropertyType ptype = (CharacterDataModel.PropertyType)bt.propertytype;
                 provider.setProperty(ptype, provider.getValue(ptype) + valueChangedFor3001);

@@ -192,8 +192,8 @@ public class GameActivityDrillEctype : SanguoPanel
 				charNode = charNode.GetChild(0);
 				if (charNode != null) {
 					heroAnim = charNode.animation;
-					heroAnim.Play("die01");
 					if (heroAnim != null) {
+						heroAnim.Play("die01");
 						// Jumping to the end of the clip freezes the model in its dead pose
 						// instead of replaying the fall.
 						heroAnim["die01"].time = heroAnim["die01"].length;

@@ -220,6 +220,7 @@ public class GameActivityZhishiJS : SanguoPanel
 
     void updateUI()
     {
+        batCount = 2 + GetBuyNum() - SanguoPlayer.instance.getStageDictValue(DailyState.QUIZ_COUNT);
         if (IsEnterAnswer() && enterInitWidget)
         {
             // 处理终止游戏再次进入 剩余显示时间
@@ -232,8 +233,6 @@ public class GameActivityZhishiJS : SanguoPanel
             leaveIssueTime = leaveIssueTime >= IssueShowMaxTime ? IssueShowMaxTime : leaveIssueTime;
         }
         enterInitWidget = false;
-
-        batCount = 2 + GetBuyNum() - SanguoPlayer.instance.getStageDictValue(DailyState.QUIZ_COUNT);
 
         if (IsEnterAnswer())
         {

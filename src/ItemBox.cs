@@ -61,6 +61,7 @@ public class ItemBox : MonoBehaviour
     {
         isLongPressing = true;
         longPressAcc = 0.0f;
+        swallowClicked = false;
     }
 
     /// <summary>
@@ -74,7 +75,6 @@ public class ItemBox : MonoBehaviour
             SanguoHome.instance.hideTips();
             longPressAcc = 0.0f;
             isLongPressing = false;
-            swallowClicked = false;
         }
     }
 

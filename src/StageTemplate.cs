@@ -96,7 +96,7 @@ public class StageTemplate : BaseTemplate {
         string[] senarioBattlePosSplit = coor.Split(',');
         senarioBattlePos = new float[senarioBattlePosSplit.Length];
         for (int i = 0; i < senarioBattlePosSplit.Length; i++) {
-            senarioBattlePos[i] = float.Parse(senarioBattlePosSplit[i]);
+            senarioBattlePos[i] = float.Parse(senarioBattlePosSplit[i], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

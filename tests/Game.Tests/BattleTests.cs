@@ -137,6 +137,7 @@ public class BattleTests : EngineTest
 		{
 			BuffTemplate.manager[9301] = new BuffTemplate { sid = 9301, effectType = 300, propertytype = (int)CharacterDataModel.PropertyType.PT_patk, value = 10, coefvalue = 2, duration = 5 };
 			BuffTemplate.manager[9100] = new BuffTemplate { sid = 9100, effectType = 100, duration = 3 };
+			BuffTemplate.manager[9306] = new BuffTemplate { sid = 9306, effectType = 300, propertytype = (int)CharacterDataModel.PropertyType.PT_pcrit, value = 500, duration = 5 };
 			CharacterDataModel caster = new GameObject("caster").AddComponent<CharacterDataModel>();
 			CharacterDataModel target = new GameObject("target").AddComponent<CharacterDataModel>();
 			MonsterTemplate mt = new MonsterTemplate { sid = 1, level = 5, hp = 1000 };
@@ -157,10 +158,15 @@ public class BattleTests : EngineTest
 			Assert.True(target.allowWakeAI());
 			target.addBuff(caster, 9100, 1, 1);
 			target.addBuff(caster, 9301, 1, 1).execute();
+			// A rate is kept in ten-thousandths, as the buff's sum is: 500 with factor 2 adds 1000.
+			float pcrit = target.getValue(CharacterDataModel.PropertyType.PT_pcrit);
+			target.addBuff(caster, 9306, 1, 2).execute();
+			Assert.Equal(pcrit + 1000, target.getValue(CharacterDataModel.PropertyType.PT_pcrit));
 			Assert.False(target.allowWakeAI());
 			target.removeAllBuffs();
 			Assert.True(target.allowWakeAI());
 			Assert.Equal(patk, target.getValue(CharacterDataModel.PropertyType.PT_patk));
+			Assert.Equal(pcrit, target.getValue(CharacterDataModel.PropertyType.PT_pcrit));
 		}
 		finally
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -50,6 +51,26 @@ public class DataTests : EngineTest
 		{
 			foreach (KeyValuePair<FieldInfo, object> kv in saved) kv.Key.SetValue(null, kv.Value);
 			EngineHost.PersistentDataPath = oldPath;
+		}
+	}
+
+	[Fact]
+	public void StagePositionWithDecimalsIsReadAlikeUnderACommaDecimalLocale()
+	{
+		CultureInfo saved = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			StageTemplate st = new StageTemplate { enemyList = "1", awardList = "1", starAssess = "1", monsters = "1", showMonster = "1", showAward = "1", coor = "1.5,-2.25" };
+			st.postProcess();
+			Assert.Equal(new[] { 1.5f, -2.25f }, st.senarioBattlePos);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = saved;
 		}
 	}
 

@@ -16,17 +16,6 @@ public class GuideJobTests : ServerTest
 	static void Until(Func<bool> done) { SceneKit.Until(done, Failure); }
 	static void Tap(string path) { SceneKit.Tap(path, Failure); }
 
-	/// <summary>Logout from the settings and the same account's login again on its device.</summary>
-	void Relogin(PlayerState role)
-	{
-		Tap("SanguoHome/settingButton");
-		Tap("SystemSetPanel/OutGameButtonSprite");
-		Until(() => Host.Find("LoginPanel/loginButton") != null);
-		Tap("LoginPanel/loginButton");
-		Until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == role.Nickname);
-		Host.Wait(1);
-	}
-
 	/// <summary>The guide's talk on screen, its line typed out; then a tap goes on.</summary>
 	void Talk(string text)
 	{
@@ -101,7 +90,7 @@ public class GuideJobTests : ServerTest
 		Assert.False(GuideManage.getInstance.isGuideRun);
 
 		// A new login: the guide stays done and the function it opened stays open.
-		Relogin(role);
+		Relogin(role, Until, Tap);
 		Assert.Equal(1, SanguoPlayer.instance.guideDict[GuideManage.stepOneGuideSid]);
 		Assert.False(GuideManage.getInstance.isGuideRun);
 		Assert.NotNull(Host.Find("SanguoHome/DownRightWidget/gameActivity"));

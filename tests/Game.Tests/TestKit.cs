@@ -280,4 +280,15 @@ public static class SceneKit
 		until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == name);
 		if (settle) Host.Wait(1);
 	}
+
+	/// <summary>Logout from the settings and the same account's login again on its device.</summary>
+	public static void Relogin(GameServer.PlayerState role, Action<Func<bool>> until, Action<string> tap)
+	{
+		tap("SanguoHome/settingButton");
+		tap("SystemSetPanel/OutGameButtonSprite");
+		until(() => Host.Find("LoginPanel/loginButton") != null);
+		tap("LoginPanel/loginButton");
+		until(() => Application.loadedLevelName == "sanguohome" && Label("SanguoHome/topLeftWidget/nameLabel") == role.Nickname);
+		Host.Wait(1);
+	}
 }

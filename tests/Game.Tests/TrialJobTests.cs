@@ -744,6 +744,19 @@ public class TrialJobTests : EngineTest, IDisposable
 		Assert.Equal("[C69E6B]Quizzes today: [D6C7A5]2 [-][-]", Label(quiz + "TodayAnswerNumberLabel"));
 		Tap(quiz + "BuyAnswerNumButton");
 		Assert.Equal(LocalizationLoader.getNS(30307), PopupLayer.instance.contentLabel.text);
+
+		// The quiz bought, left and taken up again after a new login: the question's timer goes on
+		// from where it was.
+		Tap(quiz + "BeginButtonSprite");
+		Until(() => Label(quiz + "PlanNumberLabel") == "1/10");
+		System.Threading.Thread.Sleep(5000);
+		Tap(quiz + "BackButtonSprite");
+		Relogin(role, Until, Tap);
+		Tap("SanguoHome/DownRightWidget/gameActivity");
+		Until(() => Host.Find("GameActivityPanel/rootNode/GameActivityZhishiJSBtn") != null);
+		Tap("GameActivityPanel/rootNode/GameActivityZhishiJSBtn");
+		Until(() => Label(quiz + "PlanNumberLabel") == "1/10");
+		Assert.True(int.Parse(Label(quiz + "DownTimeLabel").Substring(8, 2)) <= 25, Label(quiz + "DownTimeLabel"));
 		NoExceptions();
 	}
 
