@@ -183,9 +183,8 @@ public class Buff : MonoBehaviour
                    || bt.propertytype == 32 || bt.propertytype == 33 || bt.propertytype == 34
                    || bt.propertytype == 35 || bt.propertytype == 36)
             {
-                // These property types are kept in ten-thousandths like the sum, so it is added
-                // as it is: 500 with factor 2 adds 1000.
-                valueChangedFor3001 = (int)((bt.value + bt.coefvalue * level + bt.coefcoefvalue * level * level) * factor);
+                // These property types are kept in ten-thousandths like the sum above, so it is
+                // added as it is: 500 with factor 2 adds 1000.
                 
                 CharacterDataModel.PropertyType ptype = (CharacterDataModel.PropertyType)bt.propertytype;
                 provider.setProperty(ptype, provider.getValue(ptype) + valueChangedFor3001);
